@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace DigitalOpus.MB.Core{
+	/// <summary>
+	/// preserve_current_lightmapping is 0 and the default.
+	/// </summary>
+	public enum MB2_LightmapOptions{
+		preserve_current_lightmapping,
+		ignore_UV2,
+		copy_UV2_unchanged,
+		generate_new_UV2_layout
+	}
+}

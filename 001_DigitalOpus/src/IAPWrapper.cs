@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class IAPWrapper
+{
+    public IAPProduct m_product;
+
+    public IAPWrapper()
+    { }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using WBGameRules;
+using System.Security.Cryptography;
+
+public abstract class PurchasableItem
+{
+    protected PurchasableItem()
+    {
+    }
+
+    public string ItemId { get; set; }
+
+    public string Name { get; set; }
+
+    public abstract bool UseItem();
+
+    public bool Consumable { get; protected set; }
+}

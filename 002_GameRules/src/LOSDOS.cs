@@ -1,0 +1,11 @@
+namespace GameRules
+{
+    /// <summary>
+    /// These are column indices of this line-of-sight table, starting at 0.
+    /// </summary>
+    public enum LOSDOS
+    {
+        e_Description = 0,
+        e_Sight = 1,
+    }
+}
