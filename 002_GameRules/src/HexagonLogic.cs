@@ -348,7 +348,7 @@ namespace GameRules
             {
                 foreach (StackLogic stackLogic in stackLogicZocOwnerRed)
                 {
-                    if (stackLogic.Visibility >= VisibilityType.basic) return true;
+                    if (stackLogic.Visibility >= StackVisibility.Detected) return true;
                 }
                 return false;
             }
@@ -357,7 +357,7 @@ namespace GameRules
 
                 foreach (StackLogic stackLogic in stackLogicZocOwnerBlue)
                 {
-                    if (stackLogic.Visibility >= VisibilityType.basic) return true;
+                    if (stackLogic.Visibility >= StackVisibility.Detected) return true;
                 }
                 return false;
             }
@@ -382,7 +382,7 @@ namespace GameRules
 
                     if (m_stackLogic != null && stackLogicPlayer.GetCoordinates().DistanceTo(m_stackLogic.GetCoordinates()) < stackLogicPlayer.MaxDistanceOfSight)
                     {
-                        if (stackLogicPlayer.ComputeVisibilityLevelOfTarget(m_stackLogic) > VisibilityType.none)
+                        if (stackLogicPlayer.ComputeVisibilityLevelOfTarget(m_stackLogic) > StackVisibility.Invisible)
                         {
                             return true;
                         }
@@ -392,7 +392,7 @@ namespace GameRules
                     {
                         if (stackLogicEnemy != m_stackLogic && stackLogicPlayer.GetCoordinates().DistanceTo(stackLogicEnemy.GetCoordinates()) < stackLogicPlayer.MaxDistanceOfSight)
                         {
-                            if (stackLogicPlayer.ComputeVisibilityLevelOfTarget(stackLogicEnemy) > VisibilityType.none)
+                            if (stackLogicPlayer.ComputeVisibilityLevelOfTarget(stackLogicEnemy) > StackVisibility.Invisible)
                             {
                                 return true;
                             }
@@ -409,7 +409,7 @@ namespace GameRules
             foreach (StackLogic stackLogic in existingStacks) {
                 if (stackLogic.GetStackFaction() == enemy)
                 {
-                    if (m_stackLogic != null && stackLogic.ComputeVisibilityLevelOfTarget(m_stackLogic) > VisibilityType.none) return true;
+                    if (m_stackLogic != null && stackLogic.ComputeVisibilityLevelOfTarget(m_stackLogic) > StackVisibility.Invisible) return true;
                 }
             }
             return false;
@@ -428,7 +428,7 @@ namespace GameRules
             {
                 foreach (StackLogic stackLogic in stackLogicZocOwnerRed)
                 {
-                    if (stackLogic.Visibility >= VisibilityType.basic) return true;
+                    if (stackLogic.Visibility >= StackVisibility.Detected) return true;
                 }
                 return false;
             }
@@ -436,7 +436,7 @@ namespace GameRules
             {
                 foreach (StackLogic stackLogic in stackLogicZocOwnerBlue)
                 {
-                    if (stackLogic.Visibility >= VisibilityType.basic) return true;
+                    if (stackLogic.Visibility >= StackVisibility.Detected) return true;
                 }
                 return false;
             }
@@ -463,7 +463,7 @@ namespace GameRules
             {
                 foreach (StackLogic stackLogic in stackLogicZocOwnerRed)
                 {
-                    if (stackLogic.Visibility >= VisibilityType.basic) return true;
+                    if (stackLogic.Visibility >= StackVisibility.Detected) return true;
                 }
                 return false;
             }
@@ -471,7 +471,7 @@ namespace GameRules
             {
                 foreach (StackLogic stackLogic in stackLogicZocOwnerBlue)
                 {
-                    if (stackLogic.Visibility >= VisibilityType.basic) return true;
+                    if (stackLogic.Visibility >= StackVisibility.Detected) return true;
                 }
                 return false;
             }

@@ -11,47 +11,47 @@ namespace GameRules
 	{
 		public static Dictionary<TerrainTypes, GRUNUM> TerrainCostColumns = new Dictionary<TerrainTypes, GRUNUM>()
 		{
-			{ TerrainTypes.Desert, GRUNUM.e_MovPointsTerrain1068 },
-			{ TerrainTypes.Sea, GRUNUM.e_MovPointsTerrain2069 },
-			{ TerrainTypes.Swamp, GRUNUM.e_MovPointsTerrain3070 },
-			{ TerrainTypes.Forest, GRUNUM.e_MovPointsTerrain4071 },
-			{ TerrainTypes.DenseForest, GRUNUM.e_MovPointsTerrain5072 },
-			{ TerrainTypes.DenseUrbanArea, GRUNUM.e_MovPointsTerrain6073 },
-			{ TerrainTypes.OpenUrbanArea, GRUNUM.e_MovPointsTerrain7074 },
-			{ TerrainTypes.Village, GRUNUM.e_MovPointsTerrain8075 },
-			{ TerrainTypes.Ice, GRUNUM.e_MovPointsTerrain9076 },
-			{ TerrainTypes.Summit, GRUNUM.e_MovPointsTerrain10077 },
-			{ TerrainTypes.Valley, GRUNUM.e_MovPointsTerrain11078 }
+			{ TerrainTypes.terrain1, GRUNUM.e_MovPointsTerrain1068 },
+			{ TerrainTypes.terrain2, GRUNUM.e_MovPointsTerrain2069 },
+			{ TerrainTypes.terrain3, GRUNUM.e_MovPointsTerrain3070 },
+			{ TerrainTypes.terrain4, GRUNUM.e_MovPointsTerrain4071 },
+			{ TerrainTypes.terrain5, GRUNUM.e_MovPointsTerrain5072 },
+			{ TerrainTypes.terrain6, GRUNUM.e_MovPointsTerrain6073 },
+			{ TerrainTypes.terrain7, GRUNUM.e_MovPointsTerrain7074 },
+			{ TerrainTypes.terrain8, GRUNUM.e_MovPointsTerrain8075 },
+			{ TerrainTypes.terrain9, GRUNUM.e_MovPointsTerrain9076 },
+			{ TerrainTypes.terrain10, GRUNUM.e_MovPointsTerrain10077 },
+			{ TerrainTypes.terrain11, GRUNUM.e_MovPointsTerrain11078 }
 		};
 
 		public static Dictionary<TerrainTypes, GRUNUM> TerrainDefColumns = new Dictionary<TerrainTypes, GRUNUM>()
 		{
-			{ TerrainTypes.Desert, GRUNUM.e_DefModifierTer01100 },
-			{ TerrainTypes.Sea, GRUNUM.e_DefModifierTer02101 },
-			{ TerrainTypes.Swamp, GRUNUM.e_DefModifierTer03102 },
-			{ TerrainTypes.Forest, GRUNUM.e_DefModifierTer04103 },
-			{ TerrainTypes.DenseForest, GRUNUM.e_DefModifierTer05104 },
-			{ TerrainTypes.DenseUrbanArea, GRUNUM.e_DefModifierTer06105 },
-			{ TerrainTypes.OpenUrbanArea, GRUNUM.e_DefModifierTer07106 },
-			{ TerrainTypes.Village, GRUNUM.e_DefModifierTer08107 },
-			{ TerrainTypes.Ice, GRUNUM.e_DefModifierTer09108 },
-			{ TerrainTypes.Summit, GRUNUM.e_DefModifierTer10109 },
-			{ TerrainTypes.Valley, GRUNUM.e_DefModifierTer11110 }
+			{ TerrainTypes.terrain1, GRUNUM.e_DefModifierTer01100 },
+			{ TerrainTypes.terrain2, GRUNUM.e_DefModifierTer02101 },
+			{ TerrainTypes.terrain3, GRUNUM.e_DefModifierTer03102 },
+			{ TerrainTypes.terrain4, GRUNUM.e_DefModifierTer04103 },
+			{ TerrainTypes.terrain5, GRUNUM.e_DefModifierTer05104 },
+			{ TerrainTypes.terrain6, GRUNUM.e_DefModifierTer06105 },
+			{ TerrainTypes.terrain7, GRUNUM.e_DefModifierTer07106 },
+			{ TerrainTypes.terrain8, GRUNUM.e_DefModifierTer08107 },
+			{ TerrainTypes.terrain9, GRUNUM.e_DefModifierTer09108 },
+			{ TerrainTypes.terrain10, GRUNUM.e_DefModifierTer10109 },
+			{ TerrainTypes.terrain11, GRUNUM.e_DefModifierTer11110 }
 		};
 
 		public static Dictionary<TerrainTypes, string> TerrainEndingExcelId = new Dictionary<TerrainTypes, string>()
 		{
-			{ TerrainTypes.Desert, "TERTER001" },
-			{ TerrainTypes.Sea, "TERTER002" },
-			{ TerrainTypes.Swamp, "TERTER003" },
-			{ TerrainTypes.Forest, "TERTER004" },
-			{ TerrainTypes.DenseForest, "TERTER005" },
-			{ TerrainTypes.DenseUrbanArea, "TERTER006" },
-			{ TerrainTypes.OpenUrbanArea, "TERTER007" },
-			{ TerrainTypes.Village, "TERTER008" },
-			{ TerrainTypes.Ice, "TERTER009" },
-			{ TerrainTypes.Summit, "TERTER010" },
-			{ TerrainTypes.Valley, "TERTER011" }
+			{ TerrainTypes.terrain1, "TERTER001" },
+			{ TerrainTypes.terrain2, "TERTER002" },
+			{ TerrainTypes.terrain3, "TERTER003" },
+			{ TerrainTypes.terrain4, "TERTER004" },
+			{ TerrainTypes.terrain5, "TERTER005" },
+			{ TerrainTypes.terrain6, "TERTER006" },
+			{ TerrainTypes.terrain7, "TERTER007" },
+			{ TerrainTypes.terrain8, "TERTER008" },
+			{ TerrainTypes.terrain9, "TERTER009" },
+			{ TerrainTypes.terrain10, "TERTER010" },
+			{ TerrainTypes.terrain11, "TERTER011" }
 		};
 
 		/// <summary>
@@ -59,64 +59,64 @@ namespace GameRules
 		/// </summary>
 		public static Dictionary<string, TerrainTypes> EndingExcelIdToTerrain = new Dictionary<string, TerrainTypes>()
 		{
-			{ "TERTER001", TerrainTypes.Desert },
-			{ "TERTER002", TerrainTypes.Sea },
-			{ "TERTER003", TerrainTypes.Swamp },
-			{ "TERTER004", TerrainTypes.Forest },
-			{ "TERTER005", TerrainTypes.DenseForest },
-			{ "TERTER006", TerrainTypes.DenseUrbanArea },
-			{ "TERTER007", TerrainTypes.OpenUrbanArea  },
-			{ "TERTER008", TerrainTypes.Village },
-			{ "TERTER009", TerrainTypes.Ice },
-			{ "TERTER010", TerrainTypes.Summit },
-			{ "TERTER011", TerrainTypes.Valley }
+			{ "TERTER001", TerrainTypes.terrain1 },
+			{ "TERTER002", TerrainTypes.terrain2 },
+			{ "TERTER003", TerrainTypes.terrain3 },
+			{ "TERTER004", TerrainTypes.terrain4 },
+			{ "TERTER005", TerrainTypes.terrain5 },
+			{ "TERTER006", TerrainTypes.terrain6 },
+			{ "TERTER007", TerrainTypes.terrain7  },
+			{ "TERTER008", TerrainTypes.terrain8 },
+			{ "TERTER009", TerrainTypes.terrain9 },
+			{ "TERTER010", TerrainTypes.terrain10 },
+			{ "TERTER011", TerrainTypes.terrain11 }
 		};
 
 		public static Dictionary<TerrainTypes, string> TerrainAmbushEndingExcelId = new Dictionary<TerrainTypes, string>()
 		{
-			{ TerrainTypes.Desert, "AMCABT001" },
-			{ TerrainTypes.Sea, "AMCABT002" },
-			{ TerrainTypes.Swamp, "AMCABT003" },
-			{ TerrainTypes.Forest, "AMCABT004" },
-			{ TerrainTypes.DenseForest, "AMCABT005" },
-			{ TerrainTypes.DenseUrbanArea, "AMCABT006" },
-			{ TerrainTypes.OpenUrbanArea, "AMCABT007" },
-			{ TerrainTypes.Village, "AMCABT008" },
-			{ TerrainTypes.Ice, "AMCABT009" },
-			{ TerrainTypes.Summit, "AMCABT010" },
-			{ TerrainTypes.Valley, "AMCABT011" }
+			{ TerrainTypes.terrain1, "AMCABT001" },
+			{ TerrainTypes.terrain2, "AMCABT002" },
+			{ TerrainTypes.terrain3, "AMCABT003" },
+			{ TerrainTypes.terrain4, "AMCABT004" },
+			{ TerrainTypes.terrain5, "AMCABT005" },
+			{ TerrainTypes.terrain6, "AMCABT006" },
+			{ TerrainTypes.terrain7, "AMCABT007" },
+			{ TerrainTypes.terrain8, "AMCABT008" },
+			{ TerrainTypes.terrain9, "AMCABT009" },
+			{ TerrainTypes.terrain10, "AMCABT010" },
+			{ TerrainTypes.terrain11, "AMCABT011" }
 		};
 
 		public static Dictionary<InfrastructureTypes, GRUNUM> InfrastructureCostColumns = new Dictionary<InfrastructureTypes, GRUNUM>()
 		{
-			{ InfrastructureTypes.AirfieldInfra, GRUNUM.e_MovPointsTerrain12079 },
-			{ InfrastructureTypes.BridegeInfra, GRUNUM.e_MovPointsTerrain13080 },
-			{ InfrastructureTypes.RailroadsInfra, GRUNUM.e_MovPointsTerrain14081 },
-			{ InfrastructureTypes.RoadInfra, GRUNUM.e_MovPointsTerrain15082 }
+			{ InfrastructureTypes.infra1, GRUNUM.e_MovPointsTerrain12079 },
+			{ InfrastructureTypes.infra2, GRUNUM.e_MovPointsTerrain13080 },
+			{ InfrastructureTypes.infra3, GRUNUM.e_MovPointsTerrain14081 },
+			{ InfrastructureTypes.infra4, GRUNUM.e_MovPointsTerrain15082 }
 		};
 
 		public static Dictionary<InfrastructureTypes, string> InfrastructureEndingExcelId = new Dictionary<InfrastructureTypes, string>()
 		{
-			{ InfrastructureTypes.AirfieldInfra, "TERTER012" },
-			{ InfrastructureTypes.BridegeInfra, "TERTER013" },
-			{ InfrastructureTypes.RailroadsInfra, "TERTER014" },
-			{ InfrastructureTypes.RoadInfra, "TERTER015" }
+			{ InfrastructureTypes.infra1, "TERTER012" },
+			{ InfrastructureTypes.infra2, "TERTER013" },
+			{ InfrastructureTypes.infra3, "TERTER014" },
+			{ InfrastructureTypes.infra4, "TERTER015" }
 		};
 
 		public static Dictionary<SeparatorTypes, GRUNUM> SeparatorCostColumns = new Dictionary<SeparatorTypes, GRUNUM>()
 		{
-			{ SeparatorTypes.Bocage, GRUNUM.e_MovPointsTerrain16083 },
-			{ SeparatorTypes.DesertWadi, GRUNUM.e_MovPointsTerrain17084 },
-			{ SeparatorTypes.Strait, GRUNUM.e_MovPointsTerrain18085 },
-			{ SeparatorTypes.Escarpment, GRUNUM.e_MovPointsTerrain19086 }
+			{ SeparatorTypes.separator1, GRUNUM.e_MovPointsTerrain16083 },
+			{ SeparatorTypes.separator2, GRUNUM.e_MovPointsTerrain17084 },
+			{ SeparatorTypes.separator3, GRUNUM.e_MovPointsTerrain18085 },
+			{ SeparatorTypes.separator4, GRUNUM.e_MovPointsTerrain19086 }
 		};
 
 		public static Dictionary<SeparatorTypes, string> SeparatorEndingExcelId = new Dictionary<SeparatorTypes, string>()
 		{
-			{ SeparatorTypes.Bocage, "TERTER016" },
-			{ SeparatorTypes.DesertWadi, "TERTER017" },
-			{ SeparatorTypes.Strait, "TERTER018" },
-			{ SeparatorTypes.Escarpment, "TERTER019" }
+			{ SeparatorTypes.separator1, "TERTER016" },
+			{ SeparatorTypes.separator2, "TERTER017" },
+			{ SeparatorTypes.separator3, "TERTER018" },
+			{ SeparatorTypes.separator4, "TERTER019" }
 		};
 
 		/// <summary>

@@ -92,7 +92,7 @@ public partial class ScenarioLogic
     {
         TerrainTypes terrainType = defenseStack.CurrentOccupiedHexagon.m_terrainType;
         string excelTerrain = ParametersConstantsHelper.TerrainEndingExcelId[terrainType].Substring(6);
-        CombatModifier modifier = ParametersData.GetParameterCombatModifier(m_battleName + "CMOTCM" + excelTerrain);
+        CombatModifier modifier = ParametersData.GetParameterCombatModifier(m_battleName + "CMOTCM" + excelTerrain, 1);
         if ( modifier != null )
         {
             modifier.m_camp = CombatCamp.Defense;
@@ -147,7 +147,7 @@ public partial class ScenarioLogic
                     // The id ending is cut after its first six characters and appended to the
                     // battle-specific key.
                     excelDivider = ParametersConstantsHelper.SeparatorEndingExcelId[p.Key].Substring(6);
-                    lowestModifier = ParametersData.GetParameterCombatModifier(m_battleName + "CMOTCM" + excelDivider);
+                    lowestModifier = ParametersData.GetParameterCombatModifier(m_battleName + "CMOTCM" + excelDivider, 1);
                 }
                 LowestAttacksCumul = p.Value;
             }
@@ -157,7 +157,7 @@ public partial class ScenarioLogic
                 if ( p.Key != SeparatorTypes.none )
                 {
                     excelDivider = ParametersConstantsHelper.SeparatorEndingExcelId[p.Key].Substring(6);
-                    tmpNewModifier = ParametersData.GetParameterCombatModifier(m_battleName + "CMOTCM" + excelDivider);
+                    tmpNewModifier = ParametersData.GetParameterCombatModifier(m_battleName + "CMOTCM" + excelDivider, 1);
                 }
                 if ( lowestModifier.m_value > tmpNewModifier.m_value )
                     lowestModifier = tmpNewModifier;
@@ -178,7 +178,7 @@ public partial class ScenarioLogic
 
         if ( existFortification == true )
         {
-            CombatModifier newModifier = ParametersData.GetParameterCombatModifier(m_battleName + "CMOIFD001");
+            CombatModifier newModifier = ParametersData.GetParameterCombatModifier(m_battleName + "CMOIFD001", 1);
             if ( newModifier != null )
             {
                 newModifier.m_camp = CombatCamp.Defense;
@@ -209,7 +209,7 @@ public partial class ScenarioLogic
                 return;
         }
 
-        CombatModifier modifier = ParametersData.GetParameterCombatModifier(m_battleName + "CMOHCT00" + lowestElevationDelta);
+        CombatModifier modifier = ParametersData.GetParameterCombatModifier(m_battleName + "CMOHCT00" + lowestElevationDelta, 1);
         if ( modifier != null )
         {
             modifier.m_camp = CombatCamp.Defense;
@@ -225,11 +225,11 @@ public partial class ScenarioLogic
     /// </summary>
     void ComputeCombinedFightModifiers( List<StackLogic> attackStacks, StackLogic defenseStack )
     {
-        ScenarioConstants.UnitType combinedUnitType1 = (ScenarioConstants.UnitType)ParametersData.GetParameterInt(m_battleName + "CMOCOF001");
-        ScenarioConstants.UnitType combinedUnitType2 = (ScenarioConstants.UnitType)ParametersData.GetParameterInt(m_battleName + "CMOCOF002");
+        ScenarioConstants.UnitType combinedUnitType1 = (ScenarioConstants.UnitType)ParametersData.GetParameterInt(m_battleName + "CMOCOF001", 1);
+        ScenarioConstants.UnitType combinedUnitType2 = (ScenarioConstants.UnitType)ParametersData.GetParameterInt(m_battleName + "CMOCOF002", 1);
         if ( combinedUnitType1 == ScenarioConstants.UnitType.Invalid || combinedUnitType2 == ScenarioConstants.UnitType.Invalid )
                 return;
-        ScenarioConstants.UnitType combinedUnitTypeCumul = (ScenarioConstants.UnitType)ParametersData.GetParameterInt(m_battleName + "CMOCOF003");
+        ScenarioConstants.UnitType combinedUnitTypeCumul = (ScenarioConstants.UnitType)ParametersData.GetParameterInt(m_battleName + "CMOCOF003", 1);
 
         bool attackerHasFirstUnit= false;
         bool attackerHasSecondUnit= false;
@@ -255,7 +255,7 @@ public partial class ScenarioLogic
         if ( attackerHasFirstUnit == true && attackerHasSecondUnit == true &&
             ( attackerHasCumulatedUnit == true || combinedUnitTypeCumul == ScenarioConstants.UnitType.Invalid ) )
         {
-            CombatModifier modifier = ParametersData.GetParameterCombatModifier(m_battleName + "CMOCOF004");
+            CombatModifier modifier = ParametersData.GetParameterCombatModifier(m_battleName + "CMOCOF004", 1);
             modifier.m_camp = CombatCamp.Attack;
             modifier.m_type = CombatModifierType.CombinedFight;
             m_combatModifiers.Add( modifier );
@@ -280,7 +280,7 @@ public partial class ScenarioLogic
         if ( defenderHasFirstUnit == true && defenderHasSecondUnit == true &&
             ( defenderHasCumulatedUnit == true || combinedUnitTypeCumul == ScenarioConstants.UnitType.Invalid ) )
         {
-            CombatModifier modifier = ParametersData.GetParameterCombatModifier(m_battleName + "CMOCOF004");
+            CombatModifier modifier = ParametersData.GetParameterCombatModifier(m_battleName + "CMOCOF004", 1);
             modifier.m_camp = CombatCamp.Defense;
             modifier.m_type = CombatModifierType.CombinedFight;
             m_combatModifiers.Add( modifier );
@@ -425,7 +425,7 @@ public partial class ScenarioLogic
         ScenarioConstants.Faction defenseFaction = defenseStack.GetStackFaction();
         // The scenario parameter picks how hit-point losses are spread. Any value other than 0 to
         // 4 falls back to the purely random spread.
-        int lossesAlgo = ParametersData.GetParameterInt(m_scenarioData.ExcelId + "GEN021");
+        int lossesAlgo = ParametersData.GetParameterInt(m_scenarioData.ExcelId + "GEN021", 1);
         switch ( lossesAlgo )
         {
         case 0:

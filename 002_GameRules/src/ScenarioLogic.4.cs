@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ScenarioConstants;
-using GridConstants;
-using MapTablesHelper;
 
 namespace GameRules
 {

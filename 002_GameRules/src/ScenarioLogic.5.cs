@@ -705,13 +705,13 @@ namespace GameRules
         public int GetWeatherProbability(int weatherId)
         {
             return ParametersData.GetParameterInt(BattleName + "WHDWTR" + weatherId.ToString("000"),
-                (int)WHDWTR.e_WeatherProbability003);
+                (int)WHDWTR.e_Probability004);
         }
 
         public string GetWeatherDescription(int weatherId)
         {
             string value = ParametersData.GetParameterString(BattleName + "WHDWTR" + weatherId.ToString("000"),
-                (int)WHDWTR.e_WeatherDescription000);
+                (int)WHDWTR.e_WeatherDesciptionFrançAis001);
             return value;
         }
 
@@ -733,7 +733,7 @@ namespace GameRules
             for (int id = 1; id <= max; id++)
             {
                 string description = ParametersData.GetParameterString(BattleName + "WHDWTR" + id.ToString("000"),
-                    (int)WHDWTR.e_WeatherDescription000);
+                    (int)WHDWTR.e_WeatherDesciptionFrançAis001);
                 if (description != null && description != "")
                 {
                     resultTab.Add(BattleName + "WHDWTR" + id.ToString("000"));

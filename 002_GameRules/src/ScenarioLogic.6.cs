@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using static ParametersConstantsHelper;
+using static GameRules.ParametersConstantsHelper;
 using System.Linq;
 
 namespace GameRules
@@ -541,32 +541,32 @@ namespace GameRules
 
         public int NbTurnRandomWeather
         {
-            get { return at; }
-            private set { at = value; }
+            get { return m_nbTurnRandomWeather; }
+            private set { m_nbTurnRandomWeather = value; }
         }
 
         public int ForcedWeather
         {
-            get { return au; }
-            private set { au = value; }
+            get { return m_forcedWeather; }
+            private set { m_forcedWeather = value; }
         }
 
         public int CurrentWeather
         {
-            get { return av; }
-            private set { av = value; }
+            get { return m_currentWeather; }
+            private set { m_currentWeather = value; }
         }
 
         public WeatherMode Weathermode
         {
-            get { return aw; }
-            private set { aw = value; }
+            get { return m_weatherMode; }
+            private set { m_weatherMode = value; }
         }
 
         public int NbTurnInBattle
         {
-            get { return ax; }
-            private set { ax = value; }
+            get { return m_nbTurnInBattle; }
+            private set { m_nbTurnInBattle = value; }
         }
 
         public Dictionary<int, int> m_weatherList = new Dictionary<int, int>();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using ArmyBuilder;
 
 namespace GameRules
 {
@@ -234,13 +233,13 @@ namespace GameRules
         public int GetMaxImpulsion()
         {
             int blueMaxImpulsion = m_parametersData.GetParameterInt(ScenarioDataHelper.GetBattleAndScenarioName
-                (m_scenarioData.ExcelId) + "GEN013");
+                (m_scenarioData.ExcelId) + "GEN013", 1);
             int redMaxImpulsion = m_parametersData.GetParameterInt(ScenarioDataHelper.GetBattleAndScenarioName
-                (m_scenarioData.ExcelId) + "GEN014");
+                (m_scenarioData.ExcelId) + "GEN014", 1);
             int blueMaxImpulsionReinforcement = m_parametersData.GetParameterInt(ScenarioDataHelper.GetBattleAndScenarioName
-                (m_scenarioData.ExcelId) + "GEN015");
+                (m_scenarioData.ExcelId) + "GEN015", 1);
             int redMaxImpulsionReinforcement = m_parametersData.GetParameterInt(ScenarioDataHelper.GetBattleAndScenarioName
-                (m_scenarioData.ExcelId) + "GEN016");
+                (m_scenarioData.ExcelId) + "GEN016", 1);
 
             // Both sides share one impulsion count per turn: the larger normal count plus the
             // larger reinforcement count. For example, blue 3, red 2, blue reinforcement 1 and red
@@ -278,7 +277,7 @@ namespace GameRules
                 parameterCode += "014";
             }
 
-            int stackingLimit = m_parametersData.GetParameterInt(parameterCode);
+            int stackingLimit = m_parametersData.GetParameterInt(parameterCode, 1);
             return stackingLimit;
         }
 
@@ -302,7 +301,7 @@ namespace GameRules
                 parameterCode += "037";
             }
 
-            int stackingLimit = m_parametersData.GetParameterInt(parameterCode);
+            int stackingLimit = m_parametersData.GetParameterInt(parameterCode, 1);
             return stackingLimit;
         }
         #endregion
@@ -524,16 +523,16 @@ namespace GameRules
                 // A faction's total is the sum of two parameters: GEN009 plus GEN010 for blue, and
                 // GEN011 plus GEN012 for red.
                 apNumber = ParametersData.GetParameterInt(ScenarioDataHelper.GetBattleAndScenarioName
-                    (m_scenarioData.ExcelId) + "GEN009")
+                    (m_scenarioData.ExcelId) + "GEN009", 1)
                     + ParametersData.GetParameterInt(ScenarioDataHelper.GetBattleAndScenarioName
-                    (m_scenarioData.ExcelId) + "GEN010");
+                    (m_scenarioData.ExcelId) + "GEN010", 1);
             }
             else if (m_scenarioData.ActiveFaction == ScenarioConstants.Faction.Red)
             {
                 apNumber = ParametersData.GetParameterInt(ScenarioDataHelper.GetBattleAndScenarioName
-                    (m_scenarioData.ExcelId) + "GEN011")
+                    (m_scenarioData.ExcelId) + "GEN011", 1)
                     + ParametersData.GetParameterInt(ScenarioDataHelper.GetBattleAndScenarioName
-                    (m_scenarioData.ExcelId) + "GEN012");
+                    (m_scenarioData.ExcelId) + "GEN012", 1);
             }
             return apNumber;
         }
@@ -585,7 +584,7 @@ namespace GameRules
             {
                 // FOG keys use the raw ExcelId, unlike most other lookups in this class, which go
                 // through GetBattleAndScenarioName.
-                line = m_parametersData.GetParameterString(m_scenarioData.ExcelId + "FOG" + i.ToString("000"));
+                line = m_parametersData.GetParameterString(m_scenarioData.ExcelId + "FOG" + i.ToString("000"), 1);
                 // A "0" or empty row ends the list, so no later row is read even inside the range.
                 if (line == "0" || line.Length == 0)
                 {
@@ -628,7 +627,7 @@ namespace GameRules
         {
             // The parameter value "0" is the marker for a map with no limit. Any other value is
             // read as the top corner.
-            return m_parametersData.GetParameterString(m_scenarioData.ExcelId + "MAP001") != "0";
+            return m_parametersData.GetParameterString(m_scenarioData.ExcelId + "MAP001", 1) != "0";
         }
 
         /// <summary>
@@ -636,7 +635,7 @@ namespace GameRules
         /// </summary>
         public MapCoordinate GetUpCorner()
         {
-            return m_parametersData.GetParameterMapCoordinate(m_scenarioData.ExcelId + "MAP001");
+            return m_parametersData.GetParameterMapCoordinate(m_scenarioData.ExcelId + "MAP001", 1);
         }
 
         /// <summary>
@@ -644,7 +643,7 @@ namespace GameRules
         /// </summary>
         public MapCoordinate GetDownCorner()
         {
-            return m_parametersData.GetParameterMapCoordinate(m_scenarioData.ExcelId + "MAP002");
+            return m_parametersData.GetParameterMapCoordinate(m_scenarioData.ExcelId + "MAP002", 1);
         }
         #endregion
 
@@ -665,7 +664,7 @@ namespace GameRules
                 // A hexagon is dropped once it has been attacked OPT009 times this impulsion.
                 // HexagonAttacked is cleared in EndImpulsion.
                 if (HexagonAttacked.ContainsKey(hex) &&
-                    HexagonAttacked[hex] >= m_parametersData.GetParameterInt(ScenarioDatas.ExcelId + "OPT009"))
+                    HexagonAttacked[hex] >= m_parametersData.GetParameterInt(ScenarioDatas.ExcelId + "OPT009", 1))
                     ret.Remove(hex);
             }
 
@@ -676,7 +675,7 @@ namespace GameRules
         {
             // A hexagon never attacked this impulsion is always targetable.
             if (HexagonAttacked.ContainsKey(hex) &&
-                    HexagonAttacked[hex] >= m_parametersData.GetParameterInt(ScenarioDatas.ExcelId + "OPT009"))
+                    HexagonAttacked[hex] >= m_parametersData.GetParameterInt(ScenarioDatas.ExcelId + "OPT009", 1))
             {
                 return false;
             }
@@ -800,18 +799,18 @@ namespace GameRules
         {
             float[] color = new float[4] { 1, 1, 1, 1 };
 
-            int colorLow = ParametersData.GetParameterInt(BattleName + "MCTCOL001");
-            int colorMed = ParametersData.GetParameterInt(BattleName + "MCTCOL002");
+            int colorLow = ParametersData.GetParameterInt(BattleName + "MCTCOL001", 1);
+            int colorMed = ParametersData.GetParameterInt(BattleName + "MCTCOL002", 1);
 
             // Both thresholds are exclusive upper bounds. For example, with low 3 and medium 5,
             // values 1 to 2 get the low colour, 3 to 4 the medium colour, and 5 and above the high
             // colour.
             if (diceValue < colorLow)
-                color = ParametersData.GetParameterColor(BattleName + "GENCOL014");
+                color = ParametersData.GetParameterColor(BattleName + "GENCOL014", 1);
             else if (diceValue < colorMed)
-                color = ParametersData.GetParameterColor(BattleName + "GENCOL015");
+                color = ParametersData.GetParameterColor(BattleName + "GENCOL015", 1);
             else
-                color = ParametersData.GetParameterColor(BattleName + "GENCOL016");
+                color = ParametersData.GetParameterColor(BattleName + "GENCOL016", 1);
 
             return color;
         }
@@ -825,7 +824,7 @@ namespace GameRules
         public int GetScenarioEndTurn()
         {
             // Get last turn of scenario/battle
-            int endTurn = m_parametersData.GetParameterInt(m_scenarioData.ExcelId + "GEN002");
+            int endTurn = m_parametersData.GetParameterInt(m_scenarioData.ExcelId + "GEN002", 1);
             return endTurn;
         }
 
@@ -846,7 +845,7 @@ namespace GameRules
         public int GetCurrentTurnDisplayed(int currentTurn)
         {
             // Get first turn of scenario/battle
-            int firstTurn = m_parametersData.GetParameterInt(m_scenarioData.ExcelId + "GEN001");
+            int firstTurn = m_parametersData.GetParameterInt(m_scenarioData.ExcelId + "GEN001", 1);
 
             // Calculate the turn that user see and can play
             // e.g. GEN_TurnStart is equal to 36, current Turn equals 37
@@ -861,8 +860,8 @@ namespace GameRules
         public int GetScenarioEndTurnDisplayed()
         {
             // Get last and first turns of scenario/battle
-            int endTurn = m_parametersData.GetParameterInt(m_scenarioData.ExcelId + "GEN002");
-            int firstTurn = m_parametersData.GetParameterInt(m_scenarioData.ExcelId + "GEN001");
+            int endTurn = m_parametersData.GetParameterInt(m_scenarioData.ExcelId + "GEN002", 1);
+            int firstTurn = m_parametersData.GetParameterInt(m_scenarioData.ExcelId + "GEN001", 1);
 
             // This counts inclusively. For example, a first turn of 36 and an end turn of 40 give
             // 40 - 36 + 1 = 5 displayed turns.
@@ -1301,7 +1300,7 @@ namespace GameRules
         public int ManageForcedWeather()
         {
             // The forced weather comes directly from OPT003 with no randomness.
-            int sForcedWeather = ParametersData.GetParameterInt(m_scenarioData.ExcelId + "OPT003");
+            int sForcedWeather = ParametersData.GetParameterInt(m_scenarioData.ExcelId + "OPT003", 1);
 
             return sForcedWeather;
         }
@@ -1323,12 +1322,12 @@ namespace GameRules
             if (faction == ScenarioConstants.Faction.Blue)
             {
                 replenishmentMode = (ScenarioConstants.ReplenishmentMode)m_parametersData.
-                    GetParameterInt(m_scenarioData.ExcelId + "REP001");
+                    GetParameterInt(m_scenarioData.ExcelId + "REP001", 1);
             }
             else if (faction == ScenarioConstants.Faction.Red)
             {
                 replenishmentMode = (ScenarioConstants.ReplenishmentMode)m_parametersData.
-                    GetParameterInt(m_scenarioData.ExcelId + "REP011");
+                    GetParameterInt(m_scenarioData.ExcelId + "REP011", 1);
             }
 
             return replenishmentMode;
@@ -1348,12 +1347,12 @@ namespace GameRules
                 // The parameter is 1-based and the enum is 0-based. For example, a stored 1
                 // becomes (SupplyLevel)0.
                 supplyMode = (ScenarioConstants.SupplyLevel)(m_parametersData.
-                    GetParameterInt(m_scenarioData.ExcelId + "REP002") - 1);
+                    GetParameterInt(m_scenarioData.ExcelId + "REP002", 1) - 1);
             }
             else if (faction == ScenarioConstants.Faction.Red)
             {
                 supplyMode = (ScenarioConstants.SupplyLevel)(m_parametersData.
-                    GetParameterInt(m_scenarioData.ExcelId + "REP012") - 1);
+                    GetParameterInt(m_scenarioData.ExcelId + "REP012", 1) - 1);
             }
 
             return supplyMode;
@@ -1371,12 +1370,12 @@ namespace GameRules
             if (faction == ScenarioConstants.Faction.Blue)
             {
                 percent = m_parametersData.
-                    GetParameterFloat(m_scenarioData.ExcelId + "REP003");
+                    GetParameterFloat(m_scenarioData.ExcelId + "REP003", 1);
             }
             else if (faction == ScenarioConstants.Faction.Red)
             {
                 percent = m_parametersData.
-                    GetParameterFloat(m_scenarioData.ExcelId + "REP013");
+                    GetParameterFloat(m_scenarioData.ExcelId + "REP013", 1);
             }
 
             return percent;
@@ -1396,12 +1395,12 @@ namespace GameRules
             if (faction == ScenarioConstants.Faction.Blue)
             {
                 zoc = m_parametersData.
-                    GetParameterInt(m_scenarioData.ExcelId + "REP004") != 0;
+                    GetParameterInt(m_scenarioData.ExcelId + "REP004", 1) != 0;
             }
             else if (faction == ScenarioConstants.Faction.Red)
             {
                 zoc = m_parametersData.
-                    GetParameterInt(m_scenarioData.ExcelId + "REP014") != 0;
+                    GetParameterInt(m_scenarioData.ExcelId + "REP014", 1) != 0;
             }
 
             return zoc;
@@ -1420,12 +1419,12 @@ namespace GameRules
             if (faction == ScenarioConstants.Faction.Blue)
             {
                 constraint = (ScenarioConstants.ReplenishmentConstraints)m_parametersData.
-                    GetParameterInt(m_scenarioData.ExcelId + "REP005");
+                    GetParameterInt(m_scenarioData.ExcelId + "REP005", 1);
             }
             else if (faction == ScenarioConstants.Faction.Red)
             {
                 constraint = (ScenarioConstants.ReplenishmentConstraints)m_parametersData.
-                    GetParameterInt(m_scenarioData.ExcelId + "REP015");
+                    GetParameterInt(m_scenarioData.ExcelId + "REP015", 1);
             }
 
             return constraint;
@@ -1442,11 +1441,11 @@ namespace GameRules
 
             if (faction == ScenarioConstants.Faction.Blue)
             {
-                percent = m_parametersData.GetParameterFloat(m_scenarioData.ExcelId + "REP006");
+                percent = m_parametersData.GetParameterFloat(m_scenarioData.ExcelId + "REP006", 1);
             }
             else if (faction == ScenarioConstants.Faction.Red)
             {
-                percent = m_parametersData.GetParameterFloat(m_scenarioData.ExcelId + "REP016");
+                percent = m_parametersData.GetParameterFloat(m_scenarioData.ExcelId + "REP016", 1);
             }
 
             return percent;

@@ -687,19 +687,19 @@ namespace GameRules
     /// 
 	public List<MapCoordinate> ImmediateObjectifBlue
     {
-        get => ay;
-        set => ay = value;
+        get => m_immediateObjectifBlue;
+        set => m_immediateObjectifBlue = value;
     }
 	public List<MapCoordinate> ImmediateObjectifRed
     {
-        get => az;
-        set => az = value;
+        get => m_immediateObjectifRed;
+        set => m_immediateObjectifRed = value;
     }
 
 	public List<OccupationObjectif> OccupationObjectifs
     {
-        get => ba;
-        set => ba = value;
+        get => m_occupationObjectives;
+        set => m_occupationObjectives = value;
     }
 
 	private bool ImmediateVictoryIsPossible()

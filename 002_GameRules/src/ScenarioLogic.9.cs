@@ -319,7 +319,7 @@ namespace GameRules
       {
         if (occupationObjectif.type == ObjectifType.Principal)
         {
-          var objDisplay = objDisplayList.Find(objD => objD.m_objectifKey == (key + occupationObjectif.objectifDecriptionIndex));
+          var objDisplay = objDisplayList.Find(objD => objD.m_objText + (objD.m_objIndex + 1) == (key + occupationObjectif.objectifDecriptionIndex));
           if (objDisplay == null)
           {
             var occupationObjectifSuccess = DoesPlayerControl(occupationObjectif.coordinate);
@@ -416,7 +416,7 @@ namespace GameRules
       int index = 0;
       foreach (var occupationObjectif in this.OccupationObjectifs)
       {
-        var objDisplay = objDisplayList.Find(objD => objD.m_objectifKey == (key + occupationObjectif.objectifDecriptionIndex));
+        var objDisplay = objDisplayList.Find(objD => objD.m_objText + (objD.m_objIndex + 1) == (key + occupationObjectif.objectifDecriptionIndex));
         if (objDisplay == null)
         {
           var occupationObjectifSuccess = DoesPlayerControl(occupationObjectif.coordinate);

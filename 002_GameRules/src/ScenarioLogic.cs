@@ -99,18 +99,17 @@ namespace GameRules
             return hexagonBorder;
         }
 
-        private enum WeatherMode
-        {
-            BadWeatherTable,
-            GoodWeatherTable,
-            IncertainWeatherTable,
-        }
-
         private int m_weatherCounter = 0;
         private int m_weatherStep = 1;
         private int m_weatherLevel = 1;
 
-        private WeatherMode m_weatherMode = WeatherMode.IncertainWeatherTable;
+        private WeatherMode m_weatherMode = WeatherMode.NoWeather;
+        private int m_nbTurnRandomWeather;
+        private int m_forcedWeather;
+        private int m_currentWeather;
+        private int m_nbTurnInBattle;
+        private List<MapCoordinate> m_immediateObjectifBlue;
+        private List<MapCoordinate> m_immediateObjectifRed;
         private int m_weatherTableIndex = 1;
 
         private List<MapCoordinate> m_firstCoordinateList = new List<MapCoordinate>();
@@ -1153,19 +1152,10 @@ namespace GameRules
 
         #endregion
 
-        private class OccupationObjectif
-        {
-            public string Occupation;
-
-            public string Camp;
-
-            public HashSet<MapCoordinate> ObjectifHexas;
-        }
-
         private static readonly Comparison<KeyValuePair<string, int>> s_ascendingValueComparison = (x, y) => x.Value.CompareTo(y.Value);
 
         private static readonly Comparison<KeyValuePair<string, int>> s_descendingValueComparison = (x, y) => y.Value.CompareTo(x.Value);
 
-        private static Func<KeyValuePair<HexagonLogic, ScenarioConstants.SupplyLevel>, MapCoordinate> s_hexCoordinateSelector = x => x.Key.CurrentMapCoordinate;
+        private static Func<KeyValuePair<HexagonLogic, ScenarioConstants.SupplyLevel>, MapCoordinate> s_hexCoordinateSelector = x => x.Key.m_gridCoordinates;
     }
 }

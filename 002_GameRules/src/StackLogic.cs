@@ -1,20 +1,7 @@
-using Annotations;
-using Constants;
-using Data;
-using GameRules.ComputeUnits;
 using GameRules.IATelveren;
-using IA;
-using Rules;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Rules.ComputeUnits.Stack;
-using Assets.Scripts.Rules.ComputeUnits.Unit;
-using Assets.Scripts.Rules.Data.Parameters;
-using Assets.Scripts.Rules.SerializedDataInterpretors;
-using Assets.Scripts.Utility;
-using Assets.Scripts.Rules.State.Events;
-using Assets.Scripts.Rules.State;
 
 namespace GameRules
 {

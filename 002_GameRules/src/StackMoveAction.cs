@@ -10,6 +10,10 @@ namespace GameRules
         NewStackOccupied,
         NewStackEmpty,
         FusionStack,
+        Split,
+        Remove,
+        Create,
+        Fusion
     };
 
     /// <summary>

@@ -104,7 +104,7 @@ namespace GameRules.Entity
                 {
                     scenarii = new Dictionary<ScenarioConstants.BattleModes, Dictionary<ScenarioConstants.Faction, List<Scenario>>>(Enum.GetValues(typeof(ScenarioConstants.BattleModes)).Length);
                     Dictionary<ScenarioConstants.Faction, List<Scenario>> dictionnary = new Dictionary<ScenarioConstants.Faction, List<Scenario>>(Enum.GetValues(typeof(ScenarioConstants.Faction)).Length);
-                    List<Scenario> list = Parameter.Instance.GetScenarii(string.Format("{0}PORINF007", ExcelId));
+                    List<Scenario> list = Parameter.Instance.GetScenarii(string.Format("{0}PORINF007", ExcelId), 0);
                     // Historical mode gives both factions the same list object, so changing it for
                     // one faction changes it for the other.
                     dictionnary.Add(ScenarioConstants.Faction.Blue, list);
@@ -112,13 +112,13 @@ namespace GameRules.Entity
                     scenarii.Add(ScenarioConstants.BattleModes.Historical, dictionnary);
                     dictionnary = new Dictionary<ScenarioConstants.Faction, List<Scenario>>(Enum.GetValues(typeof(ScenarioConstants.Faction)).Length);
                     // Training mode is the only mode with a separate list per faction.
-                    list = Parameter.Instance.GetScenarii(string.Format("{0}PORINF008", ExcelId));          
+                    list = Parameter.Instance.GetScenarii(string.Format("{0}PORINF008", ExcelId), 0);          
                     dictionnary.Add(ScenarioConstants.Faction.Blue, list);
-                    list = Parameter.Instance.GetScenarii(string.Format("{0}PORINF009", ExcelId));
+                    list = Parameter.Instance.GetScenarii(string.Format("{0}PORINF009", ExcelId), 0);
                     dictionnary.Add(ScenarioConstants.Faction.Red, list);
                     scenarii.Add(ScenarioConstants.BattleModes.Training, dictionnary);
                     dictionnary = new Dictionary<ScenarioConstants.Faction, List<Scenario>>(Enum.GetValues(typeof(ScenarioConstants.Faction)).Length);
-                    list = Parameter.Instance.GetScenarii(string.Format("{0}PORINF010", ExcelId));
+                    list = Parameter.Instance.GetScenarii(string.Format("{0}PORINF010", ExcelId), 0);
                     dictionnary.Add(ScenarioConstants.Faction.Blue, list);
                     // Full battle shares one list between both factions, as in historical mode.
                     dictionnary.Add(ScenarioConstants.Faction.Red, list);

@@ -5,7 +5,7 @@ namespace GameRules.IA
 {
     class AIA_AttackObjectiveMoveAndGetStronger : ArtificialIntelligenceAction
     {
-        public override Sync.Script.NodeType GetNodeType()
+        public override NodeType GetNodeType()
         {
             return NodeType.ActionAttackObjectiveMoveAndGetStronger;
         }

@@ -1,7 +1,6 @@
 #region AIA_AttackObjectivePlannificationChoice
 using System;
 using System.Collections.Generic;
-using GameRules.IA.Helpers;
 
 namespace GameRules.IA
 {

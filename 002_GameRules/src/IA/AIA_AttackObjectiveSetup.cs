@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GameRules.IA.Helpers;
 
 namespace GameRules.IA
 {

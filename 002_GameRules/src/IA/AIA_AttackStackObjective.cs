@@ -35,7 +35,7 @@ namespace GameRules.IA
                 var combatHelper = this.GetParameter<IACombatHelper>(ParamType.CombatHelper);
 
 
-                LogIa(DebugLogType.IaCalc, "Target : " + combatHelper.Target.GetStackTopUnitId().ExcelId +
+                LogIa(DebugLogType.IaDetail, "Target : " + combatHelper.Target.GetStackTopUnitId().ExcelId +
                     "-  with interests : " + ParentCondition.GetConditionValue());
 
 
@@ -85,7 +85,7 @@ namespace GameRules.IA
                     var curStack = stack as StackLogic;
                     s += " / " + curStack.GetStackTopUnitId().ExcelId;
                 }
-                LogIa(DebugLogType.IaCalc, "Attacking with ", s);
+                LogIa(DebugLogType.IaDetail, "Attacking with ", s);
 
                 var attackStackList = new List<StackLogic>();
 
@@ -104,7 +104,7 @@ namespace GameRules.IA
                             {
                                 s2 += "\n    - " + movingUnit;
                             }
-                            LogIa(DebugLogType.IaCalc, "moveAction : " + s2 + "-  pos : " + pair.Key.PrintString());
+                            LogIa(DebugLogType.IaDetail, "moveAction : " + s2 + "-  pos : " + pair.Key.PrintString());
 
                             actionList.Add(moveAction);
 
@@ -152,7 +152,7 @@ namespace GameRules.IA
 
                         airUnitAvailable = airUnitAvailable.GetRange(0, nbAirUnitToUsed);
 
-                        LogIa(DebugLogType.IaCalc, "Using air units : " + nbAirUnitToUsed + " - to compensate ratio : " + newCombatHelper.BestRatio.m_attack + ":" + newCombatHelper.BestRatio.m_defense);
+                        LogIa(DebugLogType.IaDetail, "Using air units : " + nbAirUnitToUsed + " - to compensate ratio : " + newCombatHelper.BestRatio.m_attack + ":" + newCombatHelper.BestRatio.m_defense);
 
                     }
                     else
@@ -160,7 +160,7 @@ namespace GameRules.IA
                         // Outside the ratio band the list is emptied so the attack order carries
                         // no air units.
                         airUnitAvailable.Clear();
-                        LogIa(DebugLogType.IaCalc, "Not using air units");
+                        LogIa(DebugLogType.IaDetail, "Not using air units");
                     }
                 }
 
@@ -185,7 +185,7 @@ namespace GameRules.IA
 
 
 
-                LogIa(DebugLogType.IaCalc, "attackAction : " + attackAction +
+                LogIa(DebugLogType.IaDetail, "attackAction : " + attackAction +
                     " actor list count : " + attackAction.ActorsList.Count +
                     " target coord " + attackAction.TargetCoordinates.PrintString());
 
@@ -278,7 +278,7 @@ namespace GameRules.IA
             }
             else
             {
-                LogIa(DebugLogType.IaCalc, "No insterest found. Continue generation false");
+                LogIa(DebugLogType.IaDetail, "No insterest found. Continue generation false");
                 ChildGeneration.SetParameter<bool>(ParamType.ContinueGeneration, false);
             }
         }

@@ -25,7 +25,7 @@ namespace GameRules.IA
         /// </summary>
         public override void ExecuteActionInternal()
         {
-            LogIa(ArtificialIntelligenceNode.DebugLogType.IaAction, "Action - AIA_DefenseObjectiveStackPositionChoice");
+            LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "Action - AIA_DefenseObjectiveStackPositionChoice");
 
             /*Get Parameters*/
             StackLogic stackLogicToMove = ParentCondition.GetParameter<StackLogic>(ParamType.DefendingStack);

@@ -22,7 +22,7 @@ namespace GameRules.IA
             UnitData conditionUnit = ParentCondition.GetParameter<UnitData>(ParamType.SwappableUnit);
             MapCoordinate objectiveCoordinate = ParentCondition.GetParameter<MapCoordinate>(ParamType.ObjectiveCoord);
 
-            LogIa(DebugLogType.IaVerbose, "condition value :" + ParentCondition.GetConditionValue());
+            LogIa(DebugLogType.IaDetail, "condition value :" + ParentCondition.GetConditionValue());
 
             if (ParentCondition.GetConditionValue() > 0)
             {
@@ -33,11 +33,11 @@ namespace GameRules.IA
                 {
                     MapCoordinate swapCoordinate = this.GetParameter<MapCoordinate>(ParamType.SwapCoordinate);
 
-                    LogIa(DebugLogType.IaVerbose, conditionUnit.ExcelId);
-                    LogIa(DebugLogType.IaVerbose, "swapping units");
-                    LogIa(DebugLogType.IaVerbose, "objective coord : " + objectiveCoordinate.PrintString());
-                    LogIa(DebugLogType.IaVerbose, "unit to swap with : " + swappingUnitData.ExcelId);
-                    LogIa(DebugLogType.IaVerbose, "swapping coord : " + swapCoordinate.PrintString());
+                    LogIa(DebugLogType.IaDetail, conditionUnit.ExcelId);
+                    LogIa(DebugLogType.IaDetail, "swapping units");
+                    LogIa(DebugLogType.IaDetail, "objective coord : " + objectiveCoordinate.PrintString());
+                    LogIa(DebugLogType.IaDetail, "unit to swap with : " + swappingUnitData.ExcelId);
+                    LogIa(DebugLogType.IaDetail, "swapping coord : " + swapCoordinate.PrintString());
 
                     // The swapped unit's move is queued before the move onto the objective, which
                     // assumes the objective hex is vacated first.
@@ -54,8 +54,8 @@ namespace GameRules.IA
                 }
                 else
                 {
-                    LogIa(DebugLogType.IaVerbose, conditionUnit.ExcelId);
-                    LogIa(DebugLogType.IaVerbose, "objective coord : " + objectiveCoordinate.PrintString());
+                    LogIa(DebugLogType.IaDetail, conditionUnit.ExcelId);
+                    LogIa(DebugLogType.IaDetail, "objective coord : " + objectiveCoordinate.PrintString());
 
                     MoveAction objectiveMoveOrder =
                             IAOrderHelper.CreateMoveOrder(conditionUnit.ExcelId, objectiveCoordinate);

@@ -12,12 +12,12 @@ namespace GameRules.IA
 
 		public override void ComputeConditionValueInternal()
 		{
-			LogIa( DebugLogType.Condition, "Condition - AttackObjective MoveAndGetStronger" );
+			LogIa( DebugLogType.IaTitleCondition, "Condition - AttackObjective MoveAndGetStronger" );
 
 			MapCoordinate objcoords = GetParameter<MapCoordinate>( ParamType.ObjectiveCoord );
 			StackLogic stackToMove = GetParameter<StackLogic>( ParamType.ToMoveStack );
 
-			LogIa( DebugLogType.MoreDetails, "With stack ", stackToMove.GetStackTopUnitId().ExcelId );
+			LogIa( DebugLogType.IaDetail, "With stack ", stackToMove.GetStackTopUnitId().ExcelId );
 
 
 			// Get distance from stack to possible target coordinates
@@ -69,7 +69,7 @@ namespace GameRules.IA
 						}
 
 						targetHexagon = iter;
-						LogIa( DebugLogType.MoreDetails, "Can reach ", targetHexagon.m_gridCoordinates.PrintString() );
+						LogIa( DebugLogType.IaDetail, "Can reach ", targetHexagon.m_gridCoordinates.PrintString() );
 					}
 				}
 
@@ -153,7 +153,7 @@ namespace GameRules.IA
 								{
 									targetHexagon = hex;
 									distanceFromObjective = distanceToFriendlyStack;
-									LogIa( DebugLogType.MoreDetails, "Can reach neighbor", targetHexagon.m_gridCoordinates.PrintString() );
+									LogIa( DebugLogType.IaDetail, "Can reach neighbor", targetHexagon.m_gridCoordinates.PrintString() );
 								}
 							}
 						}
@@ -168,7 +168,7 @@ namespace GameRules.IA
 				// finding nothing.
 				if (targetHexagon != stackToMove.CurrentOccupiedHexagon)
 				{
-					LogIa( DebugLogType.MoreDetails, "stack " + stackToMove.GetStackTopUnitId().ExcelId + " on "
+					LogIa( DebugLogType.IaDetail, "stack " + stackToMove.GetStackTopUnitId().ExcelId + " on "
 									+ ( stackToMove.GetCoordinates().PrintString() )
 									+ " original dist : " + originalDistanceFromObjective );
 
@@ -185,19 +185,19 @@ namespace GameRules.IA
 					m_conditionValue = 0.11f +
 										movementDerivedDamageAdjustment +
 										extraDamageBecauseOfDistanceFromObjective;
-					LogIa( DebugLogType.MoreDetails, "m_conditionValue " + m_conditionValue + " - for coord : "
+					LogIa( DebugLogType.IaDetail, "m_conditionValue " + m_conditionValue + " - for coord : "
 						+ ( ( targetHexagon != null ) ? targetHexagon.m_gridCoordinates.PrintString() : "null hex" ) );
 				}
 				else
 				{
 					m_conditionValue = 0f;
-					LogIa( DebugLogType.MoreDetails, "m_conditionValue " + m_conditionValue + " could not find any hex to move on!" );
+					LogIa( DebugLogType.IaDetail, "m_conditionValue " + m_conditionValue + " could not find any hex to move on!" );
 				}
 			}
 			else
 			{
 				m_conditionValue = 0f;
-				LogIa( DebugLogType.MoreDetails, "m_conditionValue " + m_conditionValue + " could not find any hex to move on!" );
+				LogIa( DebugLogType.IaDetail, "m_conditionValue " + m_conditionValue + " could not find any hex to move on!" );
 			}
 		}
 	}

@@ -9,7 +9,7 @@ namespace GameRules.IA
     /// </summary>
     class AIC_AttackObjectivePlannificationChoice : ArtificialIntelligenceCondition
     {
-        public override GameRules.IA.ArtificialIntelligenceNode.NodeType GetNodeType()
+        public override NodeType GetNodeType()
         {
             return NodeType.ConditionAttackObjectivePlannificationChoice;
         }
@@ -19,7 +19,7 @@ namespace GameRules.IA
         /// </summary>
         public override void ComputeConditionValueInternal()
         {
-            LogIa(DebugLogType.Ia, "Condition - AttackObjectivePlannificationChoice");
+            LogIa(DebugLogType.IaDescription, "Condition - AttackObjectivePlannificationChoice");
 
             /////////////////////////////////////////////////////////
             // Gets the objective and the subgroup

@@ -19,8 +19,8 @@ namespace GameRules.IA
 			LogIa( ArtificialIntelligenceNode.DebugLogType.IaTitleCondition, "Condition - AttackTakeDefendObjective" );
 			StackLogic defendingStack = GetParameter<StackLogic>( ParamType.DefendingStack );
 			MapCoordinate objectiveCoord = GetParameter<MapCoordinate>( ParamType.ObjectiveCoord );
-			LogIa( ArtificialIntelligenceNode.DebugLogType.IaTitle, "Stack : " + defendingStack.GetStackTopUnitId().ExcelId + " / Position : " + defendingStack.GetCoordinates().PrintString() + " / Strat move pts : " + defendingStack.GetStrategicMovementPoints() );
-			LogIa( ArtificialIntelligenceNode.DebugLogType.IaTitle, "Obj target Coord : ", objectiveCoord.PrintString() );
+			LogIa( ArtificialIntelligenceNode.DebugLogType.IaDescription, "Stack : " + defendingStack.GetStackTopUnitId().ExcelId + " / Position : " + defendingStack.GetCoordinates().PrintString() + " / Strat move pts : " + defendingStack.GetStrategicMovementPoints() );
+			LogIa( ArtificialIntelligenceNode.DebugLogType.IaDescription, "Obj target Coord : ", objectiveCoord.PrintString() );
 
 			// Defense points are scaled down to a small additive term, so 250 defense points add
 			// 0.25.

@@ -19,7 +19,7 @@ namespace GameRules.IA
             LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "Condition - DefenseObjectivePlannificationChoice");
             string subGroup = GetParameter<string>(ParamType.DefendingSubgroup);
             MapCoordinate currentObjective = GetParameter<MapCoordinate>(ParamType.DefendingObjective);
-            LogIa(ArtificialIntelligenceNode.DebugLogType.Detail, "SubGroup : " + subGroup + " / Objective : " + currentObjective.PrintString());
+            LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "SubGroup : " + subGroup + " / Objective : " + currentObjective.PrintString());
 
             Dictionary<string, float> valuesCache = MasterMind.GetParameter<Dictionary<string, float>>(ParamType.PlannificationConditionValuesCache);
             // The key joins the subgroup and the coordinate text without a separator, so distinct

@@ -17,7 +17,7 @@ namespace GameRules.IA
     /// </summary>
     class AIC_DefenseObjectiveUnitSwapping : ArtificialIntelligenceCondition
     {
-        public override ArtificialIntelligenceNode.NodeType GetNodeType()
+        public override NodeType GetNodeType()
         {
             return NodeType.ConditionDefenseObjectiveUnitSwapping;
         }
@@ -93,14 +93,14 @@ namespace GameRules.IA
                         // still allowed.
                         if (compteurSpecialUnitsObjectif + 1 <= ScenarioLogicAi.GetMaxStackSpecialUnitsLimitForFaction(MasterMind.IaFaction))
                         {
-                            LogIa(ArtificialIntelligenceNode.DebugLogType.IaAction, "special unit can reach objective");
+                            LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "special unit can reach objective");
                             // Example: defense 3, 4 life points, distance 2 gives 9. Farther units
                             // score higher here, not lower.
                             m_conditionValue = swappableUnitBaseDefense + unitFromSwappableStack.CurrentLifePoint + unitFromSwappableStack.Coordinates.DistanceTo(objectiveCoord);
                         }
                         else
                         {
-                            LogIa(ArtificialIntelligenceNode.DebugLogType.IaAction, "max number of special units reached on this objective");
+                            LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "max number of special units reached on this objective");
                         }
                     }
                     else // unit is not special, and the objective is reachable
@@ -115,14 +115,14 @@ namespace GameRules.IA
                         // still fits.
                         if (compteurWeightObjective + swappableUnitWeight <= ScenarioLogicAi.GetMaxStackLimitForFaction(MasterMind.IaFaction))
                         {
-                            LogIa(ArtificialIntelligenceNode.DebugLogType.IaAction, "unit can improve stack on objective");
+                            LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "unit can improve stack on objective");
                             // Doubled so that reinforcing without a swap outranks a swap of the
                             // same unit.
                             m_conditionValue = (swappableUnitBaseDefense + unitFromSwappableStack.CurrentLifePoint + unitFromSwappableStack.Coordinates.DistanceTo(objectiveCoord)) * 2;
                         }
                         else
                         {
-                            LogIa(ArtificialIntelligenceNode.DebugLogType.IaAction, "max weight reached on this objective");
+                            LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "max weight reached on this objective");
 
                             // to priotize swapping an incoming unit which has already done its movement and which awaits to be swapped
                             List<UnitData> unitsOfObjectiveStack = new List<UnitData>(objectiveHexagon.StackLogic.Units);
@@ -174,7 +174,7 @@ namespace GameRules.IA
                                     // unit, so the swap is dropped and the value stays zero.
                                     if (incomingHexagonForWeakestUnit != null)
                                     {
-                                        LogIa(ArtificialIntelligenceNode.DebugLogType.IaAction, "swap unit possible");
+                                        LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "swap unit possible");
                                         ChildAction.SetParameter<UnitData>(ParamType.UnitToSwapWith, weakestUnit);
                                         ChildAction.SetParameter<UnitData>(ParamType.SwapCoordinate, incomingHexagonForWeakestUnit.m_gridCoordinates);
                                         // Not doubled, so a swap ranks below adding a unit to a
@@ -183,29 +183,29 @@ namespace GameRules.IA
                                     }
                                     else
                                     {
-                                        LogIa(ArtificialIntelligenceNode.DebugLogType.IaAction, "impossible to move unittoswapwith from objective hexagon to a neighbor hexagon");
+                                        LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "impossible to move unittoswapwith from objective hexagon to a neighbor hexagon");
                                     }
                                 }
                                 else
                                 {
-                                    LogIa(ArtificialIntelligenceNode.DebugLogType.IaAction, "no interesting swap to do");
+                                    LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "no interesting swap to do");
                                 }
                             }
                             else
                             {
-                                LogIa(ArtificialIntelligenceNode.DebugLogType.IaAction, "not enough pa to do a swap");
+                                LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "not enough pa to do a swap");
                             }
                         }
                     }
                 }
                 else
                 {
-                    LogIa(ArtificialIntelligenceNode.DebugLogType.IaAction, "unit cannot reach objective");
+                    LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "unit cannot reach objective");
                 }
             }
             else
             {
-                LogIa(ArtificialIntelligenceNode.DebugLogType.IaAction, "unit cannot be activated");
+                LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "unit cannot be activated");
             }
 
             LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "condition value : " + m_conditionValue);

@@ -9,7 +9,7 @@ namespace GameRules.IA
     /// </summary>
     class AIC_DefenseSupplyCut : ArtificialIntelligenceCondition
     {
-        public override Sync.Script.NodeType GetNodeType()
+        public override NodeType GetNodeType()
         {
             return NodeType.ConditionDefenseSupplyCut;
         }

@@ -21,7 +21,7 @@ namespace GameRules.IA
         /// </summary>
         public override void ExecuteBeginnerGenerationInternal()
         {
-            LogIa(ArtificialIntelligenceNode.DebugLogType.IaGeneration, "Generation - ArtificialIntelligenceActionAttackObjectiveMove");
+            LogIa(ArtificialIntelligenceNode.DebugLogType.IaTitleGeneration, "Generation - ArtificialIntelligenceActionAttackObjectiveMove");
 
             /*Get Parameters*/
             MapCoordinate attackObjectiveCoord = ParentAction.ParentCondition.GetParameter<MapCoordinate>(ParamType.ObjectiveCoord);
@@ -33,7 +33,7 @@ namespace GameRules.IA
             {
                 foreach (StackLogic friendStack in movableStacks)
                 {
-                    LogIa(ArtificialIntelligenceNode.DebugLogType.IaVerbose, "friend stack to move closer : " + friendStack.GetStackTopUnitId().ExcelId);
+                    LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "friend stack to move closer : " + friendStack.GetStackTopUnitId().ExcelId);
 
                     AIC_AttackObjectiveMoveAndGetStronger icMove = this.AddChild<AIC_AttackObjectiveMoveAndGetStronger, AIA_AttackObjectiveMoveAndGetStronger, AIG_AttackObjectiveMove>();
                     icMove.SetParameter<StackLogic>(ParamType.ToMoveStack, friendStack);

@@ -8,7 +8,7 @@ namespace GameRules.IA
     /// </summary>
     public class AIG_AttackObjectivePlannificationChoice : ArtificialIntelligenceGeneration
     {
-        public override ArtificialIntelligenceNode.NodeType GetNodeType()
+        public override NodeType GetNodeType()
         {
             return NodeType.GenerationAttackObjectivePlannificationChoice;
         }

@@ -10,7 +10,7 @@ namespace GameRules.IA
     /// </summary>
     public class AIG_DefenseObjectiveStackPositionChoice : ArtificialIntelligenceGeneration
     {
-        public override Sync.Script.NodeType GetNodeType()
+        public override NodeType GetNodeType()
         {
             return NodeType.GenerationDefenseObjectiveStackPositionChoice;
         }

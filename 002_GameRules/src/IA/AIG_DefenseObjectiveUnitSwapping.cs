@@ -8,7 +8,7 @@ namespace GameRules.IA
     /// </summary>
     class AIG_DefenseObjectiveUnitSwapping : ArtificialIntelligenceGeneration
     {
-        public override Sync.Script.NodeType GetNodeType()
+        public override NodeType GetNodeType()
         {
             return NodeType.GenerationDefenseObjectiveUnitSwapping;
         }

@@ -27,7 +27,7 @@ namespace GameRules.IA
                 {
                     StackLogic stack = hex.StackLogic;
 
-                    LogIa(DebugLogType.IaVerbose,
+                    LogIa(DebugLogType.IaDetail,
                             "Found enemy : " + stack.GetAllStackTopUnit().ExcelId + " with visiblity : " +
                             stack.Visibility);
 

@@ -1,5 +1,4 @@
 #region AIG_StrategyChoice
-using GameRules.IA.Helpers;
 
 namespace GameRules.IA
 {

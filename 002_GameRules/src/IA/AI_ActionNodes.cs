@@ -49,12 +49,12 @@ namespace GameRules.IA
                 // own attack exceeds 300; a tie goes to defence.
                 if (activeAttackValue > (opponentDefenseValue * thresholdValue))
                 {
-                    LogIa(DebugLogType.IaTitle, "Choosing attack strategy.");
+                    LogIa(DebugLogType.IaDescription, "Choosing attack strategy.");
                     strategyChoice = 1;
                 }
                 else
                 {
-                    LogIa(DebugLogType.IaTitle, "Choosing defense strategy.");
+                    LogIa(DebugLogType.IaDescription, "Choosing defense strategy.");
                     strategyChoice = 2;
                 }
             }
@@ -152,7 +152,7 @@ namespace GameRules.IA
                         defendingStacksByObjective.Add(objective, new List<StackLogic>());
                     }
 
-                    LogIa(DebugLogType.IaTitle, "Assign " + subGroupName + " to objective : " + objective.PrintString() + " (S:" + ParentCondition.GetConditionValue().ToString() + ")");
+                    LogIa(DebugLogType.IaDescription, "Assign " + subGroupName + " to objective : " + objective.PrintString() + " (S:" + ParentCondition.GetConditionValue().ToString() + ")");
 
                     MultipleObjectivesSplitDivision(defendingSubGroup, objective, subGroupName, defenseObjectives);
 

@@ -6,7 +6,7 @@ namespace GameRules.IA
     /// </summary>
     class ArtificialIntelligenceConditionCustomValue : ArtificialIntelligenceCondition
     {
-        public override Sync.Script.NodeType GetNodeType()
+        public override NodeType GetNodeType()
         {
             return NodeType.ConditionCustomValue;
         }

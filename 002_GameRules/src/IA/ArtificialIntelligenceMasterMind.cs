@@ -468,6 +468,11 @@ namespace GameRules.IA
             m_mastermindNodeParameters.SetParameter<T>(paramType, value);
         }
 
+        public void SetParameter(ParamType paramType, object value)
+        {
+            m_mastermindNodeParameters.SetParameter<object>(paramType, value);
+        }
+
         public Dictionary<NodeType, Dictionary<ParamExcelType, object>> MastermindNodesExcelParameters
         {
             get { return m_mastermindNodesExcelParameters; }
@@ -538,7 +543,7 @@ namespace GameRules.IA
 
             // Only AttackObjectives yields Attack objectives; any other parameter type yields
             // Neutral ones.
-            ObjectiveType neutralObjectiveType = objectiveParamExcelType == ParamExcelType.AttackObjectives ? ObjectiveType.Attack : ObjectiveType.Neutral;
+            ObjectiveType neutralObjectiveType = objectiveParamExcelType == ParamExcelType.AttackObjectives ? ObjectiveType.AttackObjectiveCheckpoint : ObjectiveType.DefenseObjectiveCheckpoint;
 
             const int NEUTRAL_OBJECTIVE_PARAMETERS_COUNT = 3; /*(x, y, value)*/
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using GameRules.Map;
 
 namespace GameRules.IA
 {
@@ -128,13 +127,13 @@ namespace GameRules.IA
             }
         }
 
-        protected void LogIa(DebugLogType type, params string[] debugStrings)
+        protected void LogIa(DebugLogType type, params object[] debugStrings)
         {
             if (ApplicationStaticParameters.DEBUG_IA_ACTIVE)
             {
                 string debugString = "";
                 
-                foreach (string s in debugStrings)
+                foreach (object s in debugStrings)
                 {
                     debugString += s;
                 }
@@ -178,6 +177,11 @@ namespace GameRules.IA
 		public void SetParameter<T>(ParamType paramType, object value)
 		{
 			m_nodeParameters.SetParameter<T>(paramType, value);
+		}
+
+		public void SetParameter(ParamType paramType, object value)
+		{
+			m_nodeParameters.SetParameter<object>(paramType, value);
 		}
 		#endregion
 		

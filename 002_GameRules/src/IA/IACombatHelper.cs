@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PerformAction;
 
 namespace GameRules.IA
 {

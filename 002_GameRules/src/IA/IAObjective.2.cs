@@ -337,18 +337,18 @@ namespace GameRules.IA
         // Defines the ideal defense terrains
         static Dictionary<TerrainTypes, float> m_terrainDefenseInterest = new Dictionary<TerrainTypes, float>()
         {
-            { TerrainTypes.Forest, 0 },
-            { TerrainTypes.Desert, 0 },
-            { TerrainTypes.Mountain, 0.5f },
-            { TerrainTypes.Hill, 1 },
-            { TerrainTypes.Marsh, 0.5f },
-            { TerrainTypes.Bocage, 1 },
-            { TerrainTypes.Clear, 0 },
-            { TerrainTypes.Light_Jungle, 0.5f },
-            { TerrainTypes.Light_Woods, 0 },
-            { TerrainTypes.Heavy_Jungle, 0 },
-            { TerrainTypes.Heavy_Woods, 0 },
-            { TerrainTypes.Snow, 0 }
+            { TerrainTypes.terrain4, 0 },
+            { TerrainTypes.terrain1, 0 },
+            { TerrainTypes.terrain10, 0.5f },
+            { TerrainTypes.terrain11, 1 },
+            { TerrainTypes.terrain3, 0.5f },
+            { TerrainTypes.terrain8, 1 },
+            { TerrainTypes.none, 0 },
+            { TerrainTypes.terrain7, 0.5f },
+            { TerrainTypes.terrain6, 0 },
+            { TerrainTypes.terrain2, 0 },
+            { TerrainTypes.terrain5, 0 },
+            { TerrainTypes.terrain9, 0 }
         };
         /// <summary>
         /// Utility adds one value per neighbour link, so a hex with six trench links scores 6 × 0.1
@@ -356,28 +356,28 @@ namespace GameRules.IA
         /// </summary>
         static Dictionary<InfrastructureTypes, float> m_infraUtilityInterest = new Dictionary<InfrastructureTypes, float>()
         {
-            { InfrastructureTypes.None, 0 },
-            { InfrastructureTypes.Trench, 0.1f },
-            { InfrastructureTypes.Minefield, 0.05f },
-            { InfrastructureTypes.Dragons_Teeth, 0 },
-            { InfrastructureTypes.Defensive_ditch, 0 }
+            { InfrastructureTypes.none, 0 },
+            { InfrastructureTypes.infra1, 0.1f },
+            { InfrastructureTypes.infra2, 0.05f },
+            { InfrastructureTypes.infra3, 0 },
+            { InfrastructureTypes.infra4, 0 }
         };
         // Defines the ideal defense separators
         static Dictionary<SeparatorTypes, float> m_separatorDefenseInterest = new Dictionary<SeparatorTypes, float>()
         {
-            { SeparatorTypes.Empty, 0 },
-            { SeparatorTypes.Hedges, 0.5f },
-            { SeparatorTypes.River, 0.5f },
-            { SeparatorTypes.River_Bank, 0.5f },
-            { SeparatorTypes.Road_or_Bridge, 0.5f }
+            { SeparatorTypes.none, 0 },
+            { SeparatorTypes.separator1, 0.5f },
+            { SeparatorTypes.separator3, 0.5f },
+            { SeparatorTypes.separator2, 0.5f },
+            { SeparatorTypes.separator4, 0.5f }
         };
         // Defines the ideal defense elevation
         static Dictionary<Elevation, float> m_elevationDefenseInterest = new Dictionary<Elevation, float>()
         {
-            { Elevation.Flat, 0 },
-            { Elevation.Slight, 0.5f },
-            { Elevation.Steep, 1 },
-            { Elevation.Escarpment, 1.5f }
+            { Elevation.ground, 0 },
+            { Elevation.level1, 0.5f },
+            { Elevation.level2, 1 },
+            { Elevation.level3, 1.5f }
         };
 
         public DefenseSideDirection SideDirection { get { return m_sideDirection; } }

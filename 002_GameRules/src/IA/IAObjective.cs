@@ -1,4 +1,3 @@
-using TypeBars;
 
 namespace GameRules.IA
 {

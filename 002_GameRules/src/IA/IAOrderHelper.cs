@@ -45,7 +45,7 @@ namespace GameRules.IA
                 }
             }
 
-            MoveAction order = new MoveAction(coord, unitIDs, (int)AttackStrengthType.Pursuit);
+            MoveAction order = new MoveAction(coord, unitIDs, (int)PursuitType.pursuit);
 
             return order;
         }

@@ -1,0 +1,23 @@
+// Stand-in for the Unity engine, written for this project: Screen, the size of the game's screen
+// in pixels (1024x768 unless the host sets another with Engine.SetScreenSize) and its orientation.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        internal static int s_width = 1024;
+        internal static int s_height = 768;
+
+        public static int width { get { return s_width; } }
+        public static int height { get { return s_height; } }
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+    }
+
+    public enum ScreenOrientation
+    {
+        Portrait = 1,
+        PortraitUpsideDown = 2,
+        LandscapeLeft = 3,
+        LandscapeRight = 4,
+        AutoRotation = 5
+    }
+}
