@@ -1,8 +1,3 @@
-using System;
-using System.Collections.Generic;
-namespace GameRules {
-  public class MultiplayerGame { }
-}
 namespace GameRules.IA {
   public class AIG_ReinforcementRootNode : ArtificialIntelligenceGeneration { public override NodeType GetNodeType(){return 0;} public override void ExecuteBeginnerGenerationInternal(){} }
   public class AIC_StackBombing : ArtificialIntelligenceCondition { public override NodeType GetNodeType(){return 0;} public override void ComputeConditionValueInternal(){} }
