@@ -24,6 +24,8 @@ namespace UnityEngine
 
         public Camera camera { get { return GetComponent<Camera>(); } }
 
+        public Collider collider { get { return GetComponent<Collider>(); } }
+
         public T GetComponent<T>()
         {
             return m_gameObject != null ? m_gameObject.GetComponent<T>() : default(T);

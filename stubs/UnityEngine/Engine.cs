@@ -15,7 +15,7 @@
 // the builder has returned (after the builder has set their fields, as the inspector would). A
 // prefab's objects are assets: outside the scene, never awoken nor updated; Object.Instantiate
 // makes live copies. Each frame: queued input step, pending scene loads, Start, FixedUpdate,
-// Update, coroutines, LateUpdate, OnGUI, then the destroys asked during the frame. An exception
+// Update, animations and sounds, coroutines, LateUpdate, OnGUI, then the destroys asked during the frame. An exception
 // thrown by a script's message is logged and the frame goes on, as in Unity.
 using System;
 using System.Collections;
@@ -150,6 +150,17 @@ namespace UnityEngine
             s_inputSteps.Enqueue(() => Input.KeyUp(key));
         }
 
+        /// <summary>The on-screen keyboard the game opened and that is still active (its text is what the
+        /// player types; setting its active to false closes it), or null.</summary>
+        public static TouchScreenKeyboard Keyboard
+        {
+            get
+            {
+                TouchScreenKeyboard k = TouchScreenKeyboard.s_open;
+                return k != null && k.active ? k : null;
+            }
+        }
+
         /// <summary>True while queued input steps remain (one is applied per frame).</summary>
         public static bool InputPending { get { return s_inputSteps.Count > 0; } }
 
@@ -183,6 +194,9 @@ namespace UnityEngine
 
             foreach (MonoBehaviour b in Behaviours())
                 if (b.m_started && IsRunning(b)) Send(b, "Update");
+
+            foreach (Object o in FindLiveObjects(typeof(IEngineTicked)))
+                ((IEngineTicked)o).Tick(deltaTime);
 
             RunCoroutines();
 

@@ -51,6 +51,10 @@ namespace UnityEngine
             Engine.ActiveChanged(this);
         }
 
+        public GameObject gameObject { get { return this; } }
+
+        public Camera camera { get { return GetComponent<Camera>(); } }
+
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
         public T GetComponent<T>()

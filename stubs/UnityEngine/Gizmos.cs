@@ -1,7 +1,15 @@
-// Stand-in for the Unity engine, written for this project: Gizmos, editor drawing aids (nothing is drawn).
+// Stand-in for the Unity engine, written for this project: Gizmos, editor drawing aids (nothing is
+// drawn).
 namespace UnityEngine
 {
     public static class Gizmos
     {
+        public static Color color { get; set; } = Color.white;
+
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+
+        public static void DrawSphere(Vector3 center, float radius) { }
+
+        public static void DrawCube(Vector3 center, Vector3 size) { }
     }
 }

@@ -17,6 +17,16 @@ namespace UnityEngine
             this.height = height;
         }
 
+        public Rect(Rect source) : this(source.x, source.y, source.width, source.height) { }
+
+        public void Set(float x, float y, float width, float height)
+        {
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
+        }
+
         public float xMin { get { return x; } }
         public float yMin { get { return y; } }
         public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }

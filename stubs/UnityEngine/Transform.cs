@@ -1,11 +1,12 @@
 // Stand-in for the Unity engine, written for this project: Transform, a GameObject's place in the
 // hierarchy (parent and children) and in space (position, rotation, scale; kept local to the
 // parent, read and written in world space as the game does).
+using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public sealed class Transform : Component
+    public sealed class Transform : Component, IEnumerable
     {
         internal Vector3 m_localPosition = Vector3.zero;
         internal Quaternion m_localRotation = Quaternion.identity;
@@ -35,6 +36,12 @@ namespace UnityEngine
         public Transform GetChild(int index)
         {
             return m_children[index];
+        }
+
+        /// <summary>Enumerates the children.</summary>
+        public IEnumerator GetEnumerator()
+        {
+            return m_children.ToArray().GetEnumerator();
         }
 
         public Vector3 localScale
