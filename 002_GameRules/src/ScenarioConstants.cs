@@ -12,15 +12,15 @@ namespace ScenarioConstants
     }
 
     /// <summary>
-    /// Unit type as read from column 4 of a unit's parameter row (0-based).
+    /// Unit type as read from column 4 of a unit's parameter row; 0 (a missing value) is Invalid.
     /// </summary>
     public enum UnitType
     {
-        Invalid = -1,
-        Type1 = 0,
-        Type2 = 1,
-        Type3 = 2,
-        Type4 = 3
+        Invalid = 0,
+        Type1 = 1,
+        Type2 = 2,
+        Type3 = 3,
+        Type4 = 4
     }
 
     /// <summary>

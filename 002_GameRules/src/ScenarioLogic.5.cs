@@ -811,7 +811,7 @@ namespace GameRules
 
         public int GetTurnDuration(int turn)
         {
-            return ParametersData.GetParameterInt(m_scenarioData.ExcelId + "WHDHWE" + turn.ToString("000"), 2);
+            return ParametersData.GetParameterInt(BattleName + "WHDHWE" + turn.ToString("000"), 2);
         }
 
         public int GetCurrentTurnDuration()
@@ -833,7 +833,7 @@ namespace GameRules
 
         public bool IsDayTurn(int turn)
         {
-            return ParametersData.GetParameterString(m_scenarioData.ExcelId + "WHDHWE" + turn.ToString("000"),
+            return ParametersData.GetParameterString(BattleName + "WHDHWE" + turn.ToString("000"),
                        1) == "D";
         }
 

@@ -12,7 +12,7 @@ namespace GameRules
     /// </summary>
     public class Telveren
     {
-        public DLLWrapper m_wrapper;
+        public DLLWrapper m_wrapper = new DLLWrapper();
 
         public List<KeyValuePair<WBAction, float>> m_resultActionsMove;
 

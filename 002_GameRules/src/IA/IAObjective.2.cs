@@ -61,7 +61,7 @@ namespace GameRules.IA
                 }
 
                 // Compute priority of the scenario objective (base on level of victory points gained).
-                float priority = currentObjective.VPBlueEndPoints + currentObjective.VPRedEndPoints + currentObjective.VPBluePerTurn + currentObjective.VPBluePerTurn;
+                float priority = currentObjective.VPBlueEndPoints + currentObjective.VPRedEndPoints + currentObjective.VPBluePerTurn + currentObjective.VPRedPerTurn;
                 newObjectiveList.Add(new IAObjective(objType, currentObjective.coordinate, priority));
             }
             return newObjectiveList;
