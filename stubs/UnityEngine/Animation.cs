@@ -118,7 +118,7 @@ namespace UnityEngine
         }
 
         public AnimationClip clip { get; }
-        public string name { get; }
+        internal string name { get; }
         public float time { get; set; }
         public float speed { get; set; } = 1f;
         public float length { get { return clip != null ? clip.length : 0f; } }

@@ -44,9 +44,9 @@ namespace UnityEngine
             this.outTangent = outTangent;
         }
 
-        public float time { get; set; }
-        public float value { get; set; }
-        public float inTangent { get; set; }
-        public float outTangent { get; set; }
+        internal readonly float time;
+        internal readonly float value;
+        internal readonly float inTangent;
+        internal readonly float outTangent;
     }
 }

@@ -14,7 +14,7 @@ namespace UnityEngine
 
         public Vector3 size { get; set; }
 
-        public Vector3 min { get { return center - size * 0.5f; } }
+        internal Vector3 min { get { return center - size * 0.5f; } }
 
         public Vector3 max { get { return center + size * 0.5f; } }
 

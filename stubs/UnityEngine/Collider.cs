@@ -32,12 +32,9 @@ namespace UnityEngine
                 far = Math.Min(far, t2);
                 if (near > far) return false;
             }
-            // near is measured along the local direction, whose length matches one world unit of the ray.
+            // near is measured along the local image of one world unit of the ray.
             Vector3 worldPoint = t.TransformPoint(o + d * near);
-            float distance = (worldPoint - ray.origin).magnitude;
-            if (distance > maxDistance) return false;
-            hitInfo = new RaycastHit { point = worldPoint, distance = distance, collider = this };
-            return true;
+            return (worldPoint - ray.origin).magnitude <= maxDistance;
         }
     }
 

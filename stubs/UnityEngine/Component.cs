@@ -31,16 +31,6 @@ namespace UnityEngine
             return m_gameObject != null ? m_gameObject.GetComponent<T>() : default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            return m_gameObject?.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return m_gameObject != null ? m_gameObject.GetComponents<T>() : new T[0];
-        }
-
         public T GetComponentInChildren<T>()
         {
             return m_gameObject != null ? m_gameObject.GetComponentInChildren<T>() : default(T);

@@ -34,7 +34,7 @@ namespace UnityEngine
 
         public bool activeSelf { get { return m_activeSelf; } }
 
-        public bool activeInHierarchy
+        internal bool activeInHierarchy
         {
             get
             {
@@ -62,21 +62,6 @@ namespace UnityEngine
             foreach (Component c in m_components)
                 if (c is T t && !c.m_destroyed) return t;
             return default(T);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in m_components)
-                if (type.IsInstanceOfType(c) && !c.m_destroyed) return c;
-            return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            List<T> list = new List<T>();
-            foreach (Component c in m_components)
-                if (c is T t && !c.m_destroyed) list.Add(t);
-            return list.ToArray();
         }
 
         public T GetComponentInChildren<T>()
@@ -141,11 +126,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.LiveGameObjects())
                 if (go.tag == tag && go.activeInHierarchy) return go;
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
         }
     }
 }

@@ -47,7 +47,7 @@ namespace UnityEngine
             s_mousePosition = position;
             s_held = s_down = true;
             s_touches.Clear();
-            s_touches.Add(new Touch { fingerId = 0, position = position, phase = TouchPhase.Began, tapCount = 1 });
+            s_touches.Add(new Touch { fingerId = 0, position = position, phase = TouchPhase.Began });
         }
 
         internal static void Move(Vector3 position)
@@ -94,7 +94,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum TouchPhase

@@ -21,12 +21,6 @@ namespace UnityEngine
 
         public int renderQueue { get; set; } = 2000;
 
-        public Color color
-        {
-            get { return m_properties.TryGetValue("_Color", out object c) ? (Color)c : Color.white; }
-            set { SetColor("_Color", value); }
-        }
-
         public Texture mainTexture
         {
             get { return m_properties.TryGetValue("_MainTex", out object t) ? t as Texture : null; }

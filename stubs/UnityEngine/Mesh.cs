@@ -39,7 +39,7 @@ namespace UnityEngine
             set { m_colors = value != null ? (Color[])value.Clone() : new Color[0]; }
         }
 
-        public Bounds bounds { get { return m_bounds; } }
+        internal Bounds bounds { get { return m_bounds; } }
 
         public void Clear()
         {

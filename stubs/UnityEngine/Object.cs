@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine, written for this project: UnityEngine.Object, the base of every
 // engine object. A destroyed object compares equal to null and converts to false, as in Unity.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -83,11 +82,6 @@ namespace UnityEngine
             foreach (Object o in Engine.FindLiveObjects(type))
                 return o;
             return null;
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(Engine.FindLiveObjects(type)).ToArray();
         }
     }
 }

@@ -15,8 +15,6 @@ namespace UnityEngine
             m_distance = -Vector3.Dot(m_normal, inPoint);
         }
 
-        public Vector3 normal { get { return m_normal; } }
-
         /// <summary>True if the ray meets the plane ahead of its origin; enter is the distance along the ray.</summary>
         public bool Raycast(Ray ray, out float enter)
         {

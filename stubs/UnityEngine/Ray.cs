@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine, written for this project: Ray (an origin and a unit direction)
-// and RaycastHit (what a ray cast met).
+// and RaycastHit (what a ray cast met; 001 reads only whether it met something).
 namespace UnityEngine
 {
     public struct Ray
@@ -15,17 +15,9 @@ namespace UnityEngine
 
         public Vector3 origin { get { return m_origin; } }
         public Vector3 direction { get { return m_direction; } }
-
-        public Vector3 GetPoint(float distance)
-        {
-            return m_origin + m_direction * distance;
-        }
     }
 
     public struct RaycastHit
     {
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Collider collider { get; internal set; }
     }
 }

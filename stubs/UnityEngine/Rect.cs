@@ -29,13 +29,6 @@ namespace UnityEngine
 
         public float xMin { get { return x; } }
         public float yMin { get { return y; } }
-        public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
-
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
-        }
-
         public override string ToString()
         {
             return "(x:" + x + ", y:" + y + ", width:" + width + ", height:" + height + ")";

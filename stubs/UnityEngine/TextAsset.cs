@@ -20,8 +20,6 @@ namespace UnityEngine
             name = Path.GetFileNameWithoutExtension(file);
         }
 
-        public byte[] bytes { get { return m_bytes; } }
-
         public string text
         {
             get
