@@ -26,6 +26,12 @@ namespace UnityEngine
             if (this.clip == null) this.clip = clip;
         }
 
+        internal override void CopyEngineState(Component source)
+        {
+            foreach (AnimationState s in ((Animation)source).m_states.Values)
+                m_states[s.name] = new AnimationState(s.clip, s.name) { speed = s.speed };
+        }
+
         public AnimationClip GetClip(string name)
         {
             AnimationState s = this[name];

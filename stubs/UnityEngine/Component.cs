@@ -12,6 +12,11 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_gameObject; } }
 
+        /// <summary>Copies, for Object.Instantiate, the state an engine component keeps in collections.</summary>
+        internal virtual void CopyEngineState(Component source)
+        {
+        }
+
         public Transform transform { get { return m_gameObject?.transform; } }
 
         public override string name

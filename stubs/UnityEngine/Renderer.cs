@@ -100,6 +100,11 @@ namespace UnityEngine
     {
         private readonly List<Vector3> m_positions = new List<Vector3>();
 
+        internal override void CopyEngineState(Component source)
+        {
+            m_positions.AddRange(((LineRenderer)source).m_positions);
+        }
+
         public void SetVertexCount(int count)
         {
             while (m_positions.Count < count) m_positions.Add(Vector3.zero);
