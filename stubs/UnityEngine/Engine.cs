@@ -2,7 +2,7 @@
 // Unity member; the start program plays Unity's role through it:
 //
 //   Engine.ResourcesRoot = ".../001_DigitalOpus/Resources";   // text assets for Resources.Load
-//   Engine.DataFolder = "...";            // Application.persistentDataPath and the PlayerPrefs file
+//   Engine.DataFolder = "...";            // persistentDataPath and PlayerPrefs (default ~/.wargame)
 //   Engine.RegisterScene("Portal", () => { ...new GameObject(...), AddComponent, set fields... });
 //   Engine.RegisterPrefab("Prefabs/PhotonClient", () => { var go = new GameObject(...); ...; return go; });
 //   Engine.ResourceResolver = (path, type) => ...;  // optional: any other resource path
@@ -15,8 +15,9 @@
 // the builder has returned (after the builder has set their fields, as the inspector would). A
 // prefab's objects are assets: outside the scene, never awoken nor updated; Object.Instantiate
 // makes live copies. Each frame: queued input step, pending scene loads, Start, FixedUpdate,
-// Update, animations and sounds, coroutines, LateUpdate, OnGUI, then the destroys asked during the frame. An exception
-// thrown by a script's message is logged and the frame goes on, as in Unity.
+// Update, animations and sounds, coroutines, LateUpdate, OnGUI, then the destroys asked during
+// the frame. An exception thrown by a script's message is logged and the frame goes on, as in
+// Unity. Time (including realtimeSinceStartup) advances by the frames' delta times only.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -70,7 +70,9 @@ namespace UnityEngine
             if (!Directory.Exists(dir)) return null;
             string last = parts[parts.Length - 1];
             string loose = null;
-            foreach (string f in Directory.GetFiles(dir))
+            string[] files = Directory.GetFiles(dir);
+            Array.Sort(files, StringComparer.Ordinal);
+            foreach (string f in files)
             {
                 if (f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase)) continue;
                 string stem = Path.GetFileNameWithoutExtension(f);
