@@ -236,6 +236,35 @@ namespace GameRules
                 }
             }
 
+            // Zone by zone, the faction's units whose turn has come take the free hexagons of the
+            // zone, in the order of CompareUnitDataForIAReinforcement (attack strategy); a unit
+            // listed under several zones enters once.
+            List<UnitData> placedUnits = new List<UnitData>();
+            HashSet<MapCoordinate> usedCoordinates = new HashSet<MapCoordinate>();
+            foreach (KeyValuePair<string, List<UnitData>> zoneUnits in reinforcementByHex)
+            {
+                ReinforcementZone zone = tempReserveZone.Find(x => x.Name == zoneUnits.Key);
+                if (zone == null) continue;
+
+                zoneUnits.Value.Sort((a, b) => a == b ? 0 : CompareUnitDataForIAReinforcement(a, b, 1));
+                foreach (UnitData u in zoneUnits.Value)
+                {
+                    if (placedUnits.Contains(u) || u.GetUnitFaction(m_parametersData) != faction || u.StartingTurn > m_scenarioData.CurrentTurn) continue;
+
+                    foreach (MapCoordinate coordinate in zone.CoordinatesList.Keys)
+                    {
+                        HexagonLogic hexagon = m_logicMap.GetHexagonByGridCoord(coordinate);
+                        if (hexagon != null && hexagon.StackLogic == null && !usedCoordinates.Contains(coordinate))
+                        {
+                            possibleActions.Add(new ReinforcementAction(coordinate, new List<string>() { u.ExcelId }));
+                            usedCoordinates.Add(coordinate);
+                            placedUnits.Add(u);
+                            break;
+                        }
+                    }
+                }
+            }
+
             return possibleActions;
         }
 

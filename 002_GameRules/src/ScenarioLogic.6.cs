@@ -687,8 +687,8 @@ namespace GameRules
         public void CreateNewGame(ScenarioData datas, WBParametersData parametersData, WBString.StringContainer mapXmlData, bool useLogicMapReference = false, MapLogic logicMap = null)
         {
             ScenarioInit(datas, parametersData, mapXmlData, useLogicMapReference, logicMap);
-            InitSupplyAndZoc();
             InitControledZone();
+            InitSupplyAndZoc();
         }
 
         public void StartGame(ScenarioData datas, WBParametersData parametersData, WBString.StringContainer mapXmlData, bool useLogicMapReference = false, MapLogic logicMap = null)

@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using Xunit;
+using static GameRules.Tests.ShippedGame;
+
+namespace GameRules.Tests
+{
+    /// <summary>
+    /// Rules the jobs rest on: refusals, zones of control, supply, stacking, replenishment reasons
+    /// and weather.
+    /// </summary>
+    public class RulesBranchesTests
+    {
+        [Fact]
+        public void ActionsOutOfReachAreRefused()
+        {
+            ScenarioLogic logic = Start(out ScenarioData data);
+
+            Assert.False(Move(logic, "GRUNUM001", 5, -4));
+            Assert.Equal(new MapCoordinate(-2, 0), Stack(logic, "GRUNUM001").GetCoordinates());
+            Assert.Equal(3, logic.ActivationPoints);
+            Assert.False(new AttackAction(new MapCoordinate(2, 0), new List<string> { "WB001GRUNUM001" }).IsRealizable(logic));
+        }
+
+        [Fact]
+        public void EnemyZoneOfControlSurroundsAStackAndStopsMovementThrough()
+        {
+            ScenarioLogic logic = Start(out ScenarioData data);
+            StackLogic panzer = Stack(logic, "GRUNUM012");
+            HexagonLogic besidePanzer = logic.LogicMap.GetHexagonByGridCoord(new MapCoordinate(1, 0));
+
+            Assert.Contains(besidePanzer, panzer.ZocList);
+            Assert.NotEqual(ZocType.NoZoc, besidePanzer.zocTypeRed);
+            Assert.Equal(ZocType.NoZoc, besidePanzer.zocTypeBlue);
+
+            Assert.True(Move(logic, "GRUNUM002", 1, 0));
+            StackLogic tanks = Stack(logic, "GRUNUM002");
+            tanks.ComputeAvailableHexagons();
+            Assert.DoesNotContain(logic.LogicMap.GetHexagonByGridCoord(new MapCoordinate(1, -1)), tanks.AvailablesHexagons);
+        }
+
+        [Fact]
+        public void SupplyFallsWithTheDistanceFromTheDepotAndStopsOutsideTheTerritory()
+        {
+            ScenarioLogic logic = Start(out ScenarioData data);
+            Dictionary<HexagonLogic, ScenarioConstants.SupplyLevel> blueSupply = logic.BlueSupplyHexes;
+
+            Assert.Equal(ScenarioConstants.SupplyLevel.Ok, blueSupply[logic.LogicMap.GetHexagonByGridCoord(new MapCoordinate(-5, 2))]);
+            Assert.Equal(ScenarioConstants.SupplyLevel.Medium, blueSupply[logic.LogicMap.GetHexagonByGridCoord(new MapCoordinate(-1, 0))]);
+            Assert.False(blueSupply.ContainsKey(logic.LogicMap.GetHexagonByGridCoord(new MapCoordinate(3, 0))));
+        }
+
+        [Fact]
+        public void AHexagonTakesNoMoreUnitsThanTheStackingLimit()
+        {
+            ScenarioLogic logic = Start(out ScenarioData data);
+            StackLogic infantry = Stack(logic, "GRUNUM001");
+
+            Assert.True(infantry.CanAddUnits(Stack(logic, "GRUNUM002").Units));
+            infantry.AddUnits(Stack(logic, "GRUNUM002").Units);
+            infantry.AddUnits(Stack(logic, "GRUNUM003").Units);
+
+            Assert.False(infantry.CanAddUnit(data.UnitsInReinforcementBox[0]));
+        }
+
+        [Fact]
+        public void ReplenishmentIsRefusedWithItsReason()
+        {
+            ScenarioLogic logic = Start(out ScenarioData data);
+            UnitData infantry = Stack(logic, "GRUNUM001").Units[0];
+
+            Assert.Equal(ScenarioConstants.NoReplenishmentReason.TooMuchLP, logic.IsUnitBaseReplenishable(infantry, ScenarioConstants.Faction.Blue));
+            infantry.CurrentLifePoint = 5;
+            infantry.HasReplenished = true;
+            Assert.Equal(ScenarioConstants.NoReplenishmentReason.HasReplenished, logic.IsUnitBaseReplenishable(infantry, ScenarioConstants.Faction.Blue));
+            infantry.IsAvailable = false;
+            Assert.Equal(ScenarioConstants.NoReplenishmentReason.NotAvailable, logic.IsUnitBaseReplenishable(infantry, ScenarioConstants.Faction.Blue));
+        }
+
+        [Fact]
+        public void HistoricalWeatherFollowsTheTurnsOfTheBattle()
+        {
+            ScenarioLogic logic = Start(out ScenarioData data);
+
+            Assert.Equal(ScenarioLogic.WeatherMode.Historical, logic.Weathermode);
+            Assert.Equal(1, logic.CurrentWeather);
+            Assert.Equal(6, logic.GetTurnDuration(1));
+            Assert.True(logic.IsDayTurn(1));
+            Assert.False(logic.IsDayTurn(4));
+        }
+    }
+}
