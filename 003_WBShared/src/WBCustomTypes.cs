@@ -203,7 +203,7 @@ namespace WBShared
 
             ms.Write(BitConverter.GetBytes((short)(byte)theAction.Option1), 0, 1);
 
-            if (theAction.ActionType == WBActionType.ROTATION)
+            if (theAction.ActionType == WBActionType.Rotation)
             {
                 RotationAction rotationAction = (RotationAction)theAction;
                 ms.WriteByte((byte)rotationAction.ActorsOriginOrientation);
@@ -252,14 +252,14 @@ namespace WBShared
 				}
 				MapOrientation origin = 0;
 				MapOrientation dest = 0;
-				if (actionType == WBActionType.ROTATION)
+				if (actionType == WBActionType.Rotation)
 				{
 					origin = (MapOrientation)bytes[index];
 					index ++;
 					dest = (MapOrientation)bytes[index];
 					index ++;
 				}
-				if(actionType == WBActionType.ROTATION)
+				if(actionType == WBActionType.Rotation)
 				{
 					NetworkSharedLog.LogMessage("origin: " + origin);
 					NetworkSharedLog.LogMessage("dest: " + dest);
@@ -542,8 +542,8 @@ namespace WBShared
 			SerializeShortList(ms, scenarioData.RedG3ReplenishmentPoints);
 
 			// int16 value
-			ms.Write(BitConverter.GetBytes((Int16)scenarioData.Scores[ScenarioConstants.Faction.BLUE].TotalVictoryPoint), 0, sizeof(Int16));
-			ms.Write(BitConverter.GetBytes((Int16)scenarioData.Scores[ScenarioConstants.Faction.RED].TotalVictoryPoint), 0, sizeof(Int16));
+			ms.Write(BitConverter.GetBytes((Int16)scenarioData.Scores[ScenarioConstants.Faction.Blue].TotalVictoryPoint), 0, sizeof(Int16));
+			ms.Write(BitConverter.GetBytes((Int16)scenarioData.Scores[ScenarioConstants.Faction.Red].TotalVictoryPoint), 0, sizeof(Int16));
 			ms.Write(BitConverter.GetBytes((Int16)scenarioData.PreviousBlueControledZoneCount), 0, sizeof(Int16));
 			ms.Write(BitConverter.GetBytes((Int16)scenarioData.PreviousRedControledZoneCount), 0, sizeof(Int16));
 			ms.Write(BitConverter.GetBytes((Int16)scenarioData.LostUnitsCountBlue), 0, sizeof(Int16));
@@ -676,9 +676,9 @@ namespace WBShared
                 scenarioDataReceive.BlueG1ReplenishmentPoints = DeserializeShortToIntList(bytes, ref index);
                 scenarioDataReceive.RedG3ReplenishmentPoints = DeserializeShortToIntList(bytes, ref index);
 
-                scenarioDataReceive.Scores[ScenarioConstants.Faction.BLUE].AllTurnVictoryPoints = BitConverter.ToInt16(bytes, index);
+                scenarioDataReceive.Scores[ScenarioConstants.Faction.Blue].AllTurnVictoryPoints = BitConverter.ToInt16(bytes, index);
                 index += sizeof(Int16);
-                scenarioDataReceive.Scores[ScenarioConstants.Faction.RED].AllTurnVictoryPoints = BitConverter.ToInt16(bytes, index);
+                scenarioDataReceive.Scores[ScenarioConstants.Faction.Red].AllTurnVictoryPoints = BitConverter.ToInt16(bytes, index);
                 index += sizeof(Int16);
                 scenarioDataReceive.PreviousBlueControledZoneCount = BitConverter.ToInt16(bytes, index);
                 index += sizeof(Int16);

@@ -327,16 +327,16 @@ namespace WBClient
             LogConsole(eventData.ToStringFull());
             
             // Used to send messages
-            if (eventData.Code == WBEventCode.EventMessage)
+            if (eventData.Code == (byte)EventCode.BroadcastMessage)
             {
                 // A missing Message key makes the indexer throw; a non-string value becomes null.
-                string message = eventData.Parameters[WBParametersCode.Message] as string;
+                string message = eventData.Parameters[(byte)EventParametersCode.Message] as string;
                 m_unityEventHandlerManager.RaiseUnityEventSendMessage(message);
             }
 
-            if (eventData.Code == WBEventCode.EventGameReady)
+            if (eventData.Code == (byte)EventCode.GameReady)
             {
-                ScenarioData scenarioData = eventData.Parameters[WBParametersCode.ScenarioData] as ScenarioData;
+                ScenarioData scenarioData = eventData.Parameters[(byte)EventParametersCode.ScenarioData] as ScenarioData;
                 
                 m_unityEventHandlerManager.RaiseUnityEventGameReady(scenarioData);
             }
@@ -414,22 +414,22 @@ namespace WBClient
         {
             var parameters = new Dictionary<byte, object>();
 
-            parameters.Add((byte)ParameterCode.UserPseudoToRegister, userAccountName);
-            parameters.Add((byte)ParameterCode.UserPasswordToRegister, password);
-            parameters.Add((byte)ParameterCode.UserEmailToRegister, email);
-            parameters.Add((byte)ParameterCode.Country, country);
+            parameters.Add((byte)OperationParametersCode.UserAccountName, userAccountName);
+            parameters.Add((byte)OperationParametersCode.UserPassword, password);
+            parameters.Add((byte)OperationParametersCode.UserEmail, email);
+            parameters.Add((byte)OperationParametersCode.UserCountry, country);
             // The profile is changed in place before sending: a placeholder victory entry is added
             // so its victory collection is never empty.
             if (profile != null)
             {
-                profile.AddOrUpdateScenarioVictory(new GameRules.ScenarioVictory("at least one entry", 0, GameRules.ScenarioLogic.EndGameType.None));
-                parameters.Add((byte)ParameterCode.Profile, profile);
+                profile.AddOrUpdateScenarioVictory(new GameRules.ScenarioVictory("at least one entry", 0, GameRules.ScenarioLogic.EndGameType.Invalid));
+                parameters.Add((byte)OperationParametersCode.Profile, profile);
             }
             try
             {
                 // The trailing true sends this request encrypted, which needs the encryption set
                 // up in OnStatusChanged.
-                m_peer.OpCustom((byte)OperationCode.RegisterUser, parameters, true, (byte)0, true);
+                m_peer.OpCustom((byte)OperationCode.RegisterAccount, parameters, true, (byte)0, true);
             }
             catch (Exception e)
             {
@@ -446,14 +446,14 @@ namespace WBClient
         {
             var parameters = new Dictionary<byte, object>();
 
-            parameters.Add((byte)ParameterCode.UserPasswordToRegister, password);
-            parameters.Add((byte)ParameterCode.UserEmailToRegister, mail);
-            parameters.Add((byte)ParameterCode.WasAutoLogged, autolog);
-            parameters.Add((byte)ParameterCode.ClientVersion, wbclientversion.ToString());
+            parameters.Add((byte)OperationParametersCode.UserPassword, password);
+            parameters.Add((byte)OperationParametersCode.UserEmail, mail);
+            parameters.Add((byte)OperationParametersCode.Autologin, autolog);
+            parameters.Add((byte)OperationParametersCode.Version, wbclientversion.ToString());
 
             try
             {
-                m_peer.OpCustom((byte)OperationCode.LogIn, parameters, true, (byte)0, true);
+                m_peer.OpCustom((byte)OperationCode.Login, parameters, true, (byte)0, true);
             }
             catch (Exception e)
             {
@@ -469,13 +469,13 @@ namespace WBClient
         {
             var parameters = new Dictionary<byte, object>();
 
-            parameters.Add((byte)ParameterCode.EncryptedData, encrypted);
-            parameters.Add((byte)ParameterCode.UserEmailToRegister, email);
-            parameters.Add((byte)ParameterCode.ClientVersion, wbclientversion.ToString());
+            parameters.Add((byte)OperationParametersCode.EncryptedLogin, encrypted);
+            parameters.Add((byte)OperationParametersCode.UserEmail, email);
+            parameters.Add((byte)OperationParametersCode.Version, wbclientversion.ToString());
 
             try
             {
-                m_peer.OpCustom((byte)OperationCode.AutoLogIn, parameters, true, (byte)0, true);
+                m_peer.OpCustom((byte)OperationCode.AutoLogin, parameters, true, (byte)0, true);
             }
             catch (Exception e)
             {
@@ -487,22 +487,22 @@ namespace WBClient
         {
             var parameters = new Dictionary<byte, object>();
 
-            parameters.Add((byte)ParameterCode.UserPasswordToRegister, password);
-            parameters.Add((byte)ParameterCode.UserEmailToRegister, newEmail);
-            parameters.Add((byte)ParameterCode.Country, country);
-            parameters.Add((byte)ParameterCode.UserPseudoToRegister, username);
+            parameters.Add((byte)OperationParametersCode.UserPassword, password);
+            parameters.Add((byte)OperationParametersCode.UserEmail, newEmail);
+            parameters.Add((byte)OperationParametersCode.UserCountry, country);
+            parameters.Add((byte)OperationParametersCode.UserAccountName, username);
 
             // An empty string means no password change, so the key is omitted rather than sent
             // empty.
             if (newpassword != "")
             {
-                parameters.Add((byte)ParameterCode.NewPassword, newpassword);
+                parameters.Add((byte)OperationParametersCode.UserNewPassword, newpassword);
             }
             if (confirmpassword != "")
-                parameters.Add((byte)ParameterCode.ConfirmPassword, confirmpassword);
+                parameters.Add((byte)OperationParametersCode.UserConfirmPassword, confirmpassword);
             try
             {
-                m_peer.OpCustom((byte)OperationCode.ChangeUser, parameters, true, (byte)0, true);
+                m_peer.OpCustom((byte)OperationCode.ChangeUserInfo, parameters, true, (byte)0, true);
             }
             catch (Exception e)
             {
@@ -515,10 +515,10 @@ namespace WBClient
         {
             var parameters = new Dictionary<byte, object>();
 
-            parameters.Add((byte)ParameterCode.UserGrade, grade);
+            parameters.Add((byte)OperationParametersCode.UserGrade, grade);
             try
             {
-                m_peer.OpCustom((byte)OperationCode.UpdateUser, parameters, true, (byte)0, true);
+                m_peer.OpCustom((byte)OperationCode.UpdateGrade, parameters, true, (byte)0, true);
             }
             catch (Exception e)
             {
@@ -528,7 +528,7 @@ namespace WBClient
 
         public void RequestRaiseEventMessage(string messageToBroadcast)
         {
-            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.Message, messageToBroadcast } };
+            var parameters = new Dictionary<byte, object> { { (byte)EventParametersCode.Message, messageToBroadcast } };
 
             try
             {
@@ -558,7 +558,7 @@ namespace WBClient
         public void UpdateProfile(WBProfile profile, bool forceSave)
         {
 
-            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.Profile, profile }, { (byte)ParameterCode.forceProfileSave, forceSave } };
+            var parameters = new Dictionary<byte, object> { { (byte)OperationParametersCode.Profile, profile }, { (byte)OperationParametersCode.ForceProfileSave, forceSave } };
             
             try
             {
@@ -574,11 +574,11 @@ namespace WBClient
 
         public void UnlockBattle(string code)
         {
-            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.code, code } };
+            var parameters = new Dictionary<byte, object> { { (byte)OperationParametersCode.UnlockingCode, code } };
 
             try
             {
-                m_peer.OpCustom((byte)OperationCode.UnlockCode, parameters, true /*reliable*/);
+                m_peer.OpCustom((byte)OperationCode.UnlockBattle, parameters, true /*reliable*/);
             }
             catch (Exception e)
             {
@@ -589,7 +589,7 @@ namespace WBClient
 
         public void SaveProfile(WBProfile profile)
         {
-            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.Profile, profile } };
+            var parameters = new Dictionary<byte, object> { { (byte)OperationParametersCode.Profile, profile } };
 
             try
             {
@@ -604,11 +604,11 @@ namespace WBClient
 
         public void SendDeviceToken(byte[] deviceToken)
         {
-            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.deviceToken, deviceToken } };
+            var parameters = new Dictionary<byte, object> { { (byte)OperationParametersCode.DeviceToken, deviceToken } };
 
             try
             {
-                m_peer.OpCustom((byte)OperationCode.SendDeviceToken, parameters, true /*reliable*/);
+                m_peer.OpCustom((byte)OperationCode.RegisterDeviceToken, parameters, true /*reliable*/);
             }
             catch (Exception e)
             {
@@ -626,7 +626,7 @@ namespace WBClient
         {
             // Skip and Number page through the list; resetList tells the server whether to start
             // the list over.
-            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.ExcelId, excelId }, { (byte)ParameterCode.Skip, skip }, { (byte)ParameterCode.Number, number }, { (byte)ParameterCode.resetList, resetGameList} };
+            var parameters = new Dictionary<byte, object> { { (byte)OperationParametersCode.ExcelId, excelId }, { (byte)OperationParametersCode.LimitIndexScenarioToSkip, skip }, { (byte)OperationParametersCode.NbScenarioToTake, number }, { (byte)OperationParametersCode.ResetGameList, resetGameList} };
 
             try
             {
@@ -640,7 +640,7 @@ namespace WBClient
 
         public void ShowGames(int war, ScenarioConstants.BattleModes mode, int skip, int number, bool resetGameList)
         {
-            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.war, war }, { (byte)ParameterCode.battleMode, mode }, { (byte)ParameterCode.Skip, skip }, { (byte)ParameterCode.Number, number }, { (byte)ParameterCode.resetList, resetGameList } };
+            var parameters = new Dictionary<byte, object> { { (byte)OperationParametersCode.WarId, war }, { (byte)OperationParametersCode.ModeId, mode }, { (byte)OperationParametersCode.LimitIndexScenarioToSkip, skip }, { (byte)OperationParametersCode.NbScenarioToTake, number }, { (byte)OperationParametersCode.ResetGameList, resetGameList } };
 
             try
             {
@@ -669,7 +669,7 @@ namespace WBClient
         public void CreateGame(string scenarioId, int playerMax, int faction)
         {
             // The scenario id is sent under the raw parameter key 251.
-            var parameters = new Dictionary<byte, object> { { (byte)251, scenarioId }, { (byte)ParameterCode.PlayerMax, playerMax }, { (byte)ParameterCode.faction, faction } };
+            var parameters = new Dictionary<byte, object> { { (byte)251, scenarioId }, { (byte)OperationParametersCode.CreateGamePlayerMax, playerMax }, { (byte)OperationParametersCode.Faction, faction } };
 
             try
             {
@@ -683,7 +683,7 @@ namespace WBClient
 
         public void LeaveGame(int idGame)
         {
-            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.IdGameOnServer, idGame } };
+            var parameters = new Dictionary<byte, object> { { (byte)OperationParametersCode.MultiplayerGameId, idGame } };
 
             try
             {
@@ -702,8 +702,8 @@ namespace WBClient
         public void JoinGame(WBGameInfo gameInfo, int faction)
         {
             var parameters = new Dictionary<byte, object> { 
-                                                            { (byte)ParameterCode.IdGameOnServer, gameInfo.IdGameOnServer },  
-                                                            { (byte)ParameterCode.faction, faction } };
+                                                            { (byte)OperationParametersCode.MultiplayerGameId, gameInfo.IdGameOnServer },  
+                                                            { (byte)OperationParametersCode.Faction, faction } };
 
             try
             {
@@ -720,13 +720,13 @@ namespace WBClient
             // A null action list throws before the try block; the list is sent as an array, and
             // the grade goes under raw key 225.
             var parameters = new Dictionary<byte, object> { 
-                                                            { (byte)ParameterCode.IdGameOnServer, idGame },
-                                                            { (byte)ParameterCode.actionList, actionList.ToArray() },
+                                                            { (byte)OperationParametersCode.MultiplayerGameId, idGame },
+                                                            { (byte)OperationParametersCode.ActionList, actionList.ToArray() },
                                                             { (byte)225, playerGrade },
-                                                            { (byte)ParameterCode.waitClosingGame, waitClosingGame } };
+                                                            { (byte)OperationParametersCode.WaitClosingGame, waitClosingGame } };
             try
             {
-                m_peer.OpCustom((byte)OperationCode.SendTurn, parameters, true /*reliable*/);
+                m_peer.OpCustom((byte)OperationCode.SendNextTurn, parameters, true /*reliable*/);
             }
             catch (Exception e)
             {
@@ -737,7 +737,7 @@ namespace WBClient
 
         public void CloseGame(int idGame)
         {
-            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.IdGameOnServer, idGame } };
+            var parameters = new Dictionary<byte, object> { { (byte)OperationParametersCode.MultiplayerGameId, idGame } };
 
             try
             {
@@ -752,11 +752,11 @@ namespace WBClient
 
         public void AbandonGame(int idGame)
         {
-            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.IdGameOnServer, idGame } };
+            var parameters = new Dictionary<byte, object> { { (byte)OperationParametersCode.MultiplayerGameId, idGame } };
 
             try
             {
-                m_peer.OpCustom((byte)OperationCode.AbondonGame, parameters, true /*reliable*/);
+                m_peer.OpCustom((byte)OperationCode.Surrender, parameters, true /*reliable*/);
             }
             catch (Exception e)
             {
@@ -766,11 +766,11 @@ namespace WBClient
 
 		public void AskScenarioData(int idGame)
 		{
-			var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.IdGameOnServer, idGame } };
+			var parameters = new Dictionary<byte, object> { { (byte)OperationParametersCode.MultiplayerGameId, idGame } };
 			
 			try
 			{
-				m_peer.OpCustom((byte)OperationCode.AskScenarioData, parameters, true /*reliable*/);
+				m_peer.OpCustom((byte)OperationCode.GetScenarioData, parameters, true /*reliable*/);
 			}
 			catch (Exception e)
 			{
@@ -780,11 +780,11 @@ namespace WBClient
 
         public void ReportOpponentName(string oppName, int idGame)
         {
-            var parameters = new Dictionary<byte, object> { { (byte)ParameterCode.UserPseudo, oppName },  { (byte)ParameterCode.IdGameOnServer, idGame } };
+            var parameters = new Dictionary<byte, object> { { (byte)OperationParametersCode.UserAccountName, oppName },  { (byte)OperationParametersCode.MultiplayerGameId, idGame } };
 
             try
             {
-                m_peer.OpCustom((byte)OperationCode.ReportOpponentPseudo, parameters, true /*reliable*/);
+                m_peer.OpCustom((byte)OperationCode.ReportName, parameters, true /*reliable*/);
             }
             catch (Exception e)
             {
