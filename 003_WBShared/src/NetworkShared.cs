@@ -142,5 +142,9 @@ namespace WBShared
 				MoveAction = 250,
 				Profile = 249,
 				Rotation = 248,
+				AttackAction = 247,
+				BombingAction = 246,
+				ReplenishmentAction = 245,
+				ReinforcementAction = 244,
 		}
 }

@@ -487,6 +487,33 @@ namespace WBShared
 
 
 
+		/// <summary>
+		/// Each part of a score, not its total alone, so that the receiver's parts, total and
+		/// later points add up as the sender's would.
+		/// </summary>
+		private static void WriteScore(MemoryStream ms, Score score)
+		{
+			ms.Write(BitConverter.GetBytes((Int16)score.AllTurnVictoryPoints), 0, sizeof(Int16));
+			ms.Write(BitConverter.GetBytes((Int16)score.EndTurnVictoryPoints), 0, sizeof(Int16));
+			ms.Write(BitConverter.GetBytes(score.InflictedDamagePoints), 0, sizeof(float));
+			ms.Write(BitConverter.GetBytes(score.InflictedDamageRatioValue), 0, sizeof(float));
+			ms.Write(BitConverter.GetBytes((Int16)score.Bonus), 0, sizeof(Int16));
+		}
+
+		private static void ReadScore(Score score, byte[] bytes, ref int index)
+		{
+			score.AllTurnVictoryPoints = BitConverter.ToInt16(bytes, index);
+			index += sizeof(Int16);
+			score.EndTurnVictoryPoints = BitConverter.ToInt16(bytes, index);
+			index += sizeof(Int16);
+			score.InflictedDamagePoints = BitConverter.ToSingle(bytes, index);
+			index += sizeof(float);
+			score.InflictedDamageRatioValue = BitConverter.ToSingle(bytes, index);
+			index += sizeof(float);
+			score.Bonus = BitConverter.ToInt16(bytes, index);
+			index += sizeof(Int16);
+		}
+
 		public static byte[] SerializeScenarioData(Object scenario)
 		{
 			ScenarioData scenarioData = (ScenarioData)scenario;
@@ -541,9 +568,9 @@ namespace WBShared
 			SerializeShortList(ms, scenarioData.BlueG1ReplenishmentPoints);
 			SerializeShortList(ms, scenarioData.RedG3ReplenishmentPoints);
 
+			WriteScore(ms, scenarioData.Scores[ScenarioConstants.Faction.Blue]);
+			WriteScore(ms, scenarioData.Scores[ScenarioConstants.Faction.Red]);
 			// int16 value
-			ms.Write(BitConverter.GetBytes((Int16)scenarioData.Scores[ScenarioConstants.Faction.Blue].TotalVictoryPoint), 0, sizeof(Int16));
-			ms.Write(BitConverter.GetBytes((Int16)scenarioData.Scores[ScenarioConstants.Faction.Red].TotalVictoryPoint), 0, sizeof(Int16));
 			ms.Write(BitConverter.GetBytes((Int16)scenarioData.PreviousBlueControledZoneCount), 0, sizeof(Int16));
 			ms.Write(BitConverter.GetBytes((Int16)scenarioData.PreviousRedControledZoneCount), 0, sizeof(Int16));
 			ms.Write(BitConverter.GetBytes((Int16)scenarioData.LostUnitsCountBlue), 0, sizeof(Int16));
@@ -676,10 +703,8 @@ namespace WBShared
                 scenarioDataReceive.BlueG1ReplenishmentPoints = DeserializeShortToIntList(bytes, ref index);
                 scenarioDataReceive.RedG3ReplenishmentPoints = DeserializeShortToIntList(bytes, ref index);
 
-                scenarioDataReceive.Scores[ScenarioConstants.Faction.Blue].AllTurnVictoryPoints = BitConverter.ToInt16(bytes, index);
-                index += sizeof(Int16);
-                scenarioDataReceive.Scores[ScenarioConstants.Faction.Red].AllTurnVictoryPoints = BitConverter.ToInt16(bytes, index);
-                index += sizeof(Int16);
+                ReadScore(scenarioDataReceive.Scores[ScenarioConstants.Faction.Blue], bytes, ref index);
+                ReadScore(scenarioDataReceive.Scores[ScenarioConstants.Faction.Red], bytes, ref index);
                 scenarioDataReceive.PreviousBlueControledZoneCount = BitConverter.ToInt16(bytes, index);
                 index += sizeof(Int16);
                 scenarioDataReceive.PreviousRedControledZoneCount = BitConverter.ToInt16(bytes, index);

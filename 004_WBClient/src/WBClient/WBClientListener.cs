@@ -807,6 +807,10 @@ namespace WBClient
 			PhotonPeer.RegisterType(typeof(WBAction), 253, WBCustomTypes.SerializeWBAction, WBCustomTypes.DeserializeWBAction);
 			PhotonPeer.RegisterType(typeof(MoveAction), 250, WBCustomTypes.SerializeWBAction, WBCustomTypes.DeserializeWBAction);
 			PhotonPeer.RegisterType(typeof(RotationAction), 248, WBCustomTypes.SerializeWBAction, WBCustomTypes.DeserializeWBAction);
+			PhotonPeer.RegisterType(typeof(AttackAction), 247, WBCustomTypes.SerializeWBAction, WBCustomTypes.DeserializeWBAction);
+			PhotonPeer.RegisterType(typeof(BombingAction), 246, WBCustomTypes.SerializeWBAction, WBCustomTypes.DeserializeWBAction);
+			PhotonPeer.RegisterType(typeof(ReplenishmentAction), 245, WBCustomTypes.SerializeWBAction, WBCustomTypes.DeserializeWBAction);
+			PhotonPeer.RegisterType(typeof(ReinforcementAction), 244, WBCustomTypes.SerializeWBAction, WBCustomTypes.DeserializeWBAction);
 			PhotonPeer.RegisterType(typeof(MapCoordinate), 252, WBCustomTypes.SerializeMapCoordinates, WBCustomTypes.DeserializeMapCoordinates);
 			PhotonPeer.RegisterType(typeof(UnitData), 251, WBCustomTypes.SerializeUnitData, WBCustomTypes.DeserializeUnitData);
 			PhotonPeer.RegisterType(typeof(WBProfile), 249, WBCustomTypes.SerializeWBProfile, WBCustomTypes.DeserializeWBProfile);
