@@ -73,17 +73,6 @@ namespace pumpkin.display
             }
         }
 
-        /// <summary>The stage this object is on (through its parents), or null.</summary>
-        public Stage stage
-        {
-            get
-            {
-                DisplayObject o = this;
-                while (o.parent != null) o = o.parent;
-                return o as Stage;
-            }
-        }
-
         /// <summary>The pointer's x in the object's own space (from the engine's Input.mousePosition).</summary>
         public float mouseX
         {
@@ -119,7 +108,6 @@ namespace pumpkin.display
         /// <summary>Calls the listeners of this object, then, if the event bubbles, those of its parents.</summary>
         public override bool dispatchEvent(CEvent e)
         {
-            if (e.target == null) e.target = this;
             bool called = CallListeners(e);
             if (e.bubbles)
                 for (DisplayObject o = parent; o != null; o = o.parent)

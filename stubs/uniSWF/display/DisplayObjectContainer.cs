@@ -68,19 +68,6 @@ namespace pumpkin.display
             return false;
         }
 
-        public int getChildIndex(DisplayObject child)
-        {
-            return m_children.IndexOf(child);
-        }
-
-        public void setChildIndex(DisplayObject child, int index)
-        {
-            if (!m_children.Remove(child)) return;
-            if (index < 0) index = 0;
-            if (index > m_children.Count) index = m_children.Count;
-            m_children.Insert(index, child);
-        }
-
         public DisplayObjectContainer getChildAt(int index)
         {
             return getChildAt<DisplayObjectContainer>(index);

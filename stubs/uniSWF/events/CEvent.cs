@@ -1,5 +1,5 @@
 // Stand-in for the uniSWF renderer, written for this project: CEvent (an event sent through an
-// EventDispatcher: its type, the object it was sent to and the one whose listeners are running)
+// EventDispatcher: its type and the object whose listeners are running)
 // and its kinds that 001 listens for, MouseEvent and FocusEvent.
 namespace pumpkin.events
 {
@@ -17,9 +17,6 @@ namespace pumpkin.events
 
         /// <summary>True if, after its target, the event goes up through the target's parents.</summary>
         public bool bubbles { get; private set; }
-
-        /// <summary>The object the event was sent to.</summary>
-        public object target { get; internal set; }
 
         /// <summary>The object whose listeners are being called.</summary>
         public object currentTarget { get; internal set; }

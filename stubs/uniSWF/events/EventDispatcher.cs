@@ -36,7 +36,6 @@ namespace pumpkin.events
         /// <summary>Sends the event to this object's listeners; true if any was called.</summary>
         public virtual bool dispatchEvent(CEvent e)
         {
-            if (e.target == null) e.target = this;
             return CallListeners(e);
         }
 
