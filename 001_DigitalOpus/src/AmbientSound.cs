@@ -1,5 +1,4 @@
 using UnityEngine;
-using SoundManagerNS;
 using System.Collections.Generic;
 using GameRules;
 

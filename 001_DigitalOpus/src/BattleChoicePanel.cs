@@ -5,7 +5,6 @@ using System.IO;
 using Hashtable = System.Collections.Hashtable;
 
 using UnityEngine;
-using FlatBuffers;
 using pumpkin.display;
 using pumpkin.events;
 using pumpkin.geom;
@@ -13,12 +12,9 @@ using pumpkin.tweener;
 using pumpkin.display.Test;
 using pumpkin.text;
 using pumpkin.tools;
-using WBPortal;
 
 using pumpkin;
-using WBPortal.Net;
 using WBClient;
-using ExternalActivityManager;
 
 /// <summary>
 /// Permet d'afficher et de gérer la fenetre de choix des batailles

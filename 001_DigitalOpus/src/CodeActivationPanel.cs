@@ -6,7 +6,6 @@ using pumpkin.events;
 using UnityEngine;
 using WBClient;
 using GameRules;
-using ExternalActivityManager;
 
 public class CodeActivationPanel : GuiUniSWF
 {

@@ -114,13 +114,13 @@ public class DebugMenuScript : MonoBehaviour
 				// opposite of the player's faction.
 				PersistantSceneObjectHandler.Instance.m_currentIaState = (IaState) (((int) PersistantSceneObjectHandler.Instance.m_currentIaState+1) % 3);
 				
-				if (currentScenarioLogic.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Axis)
+				if (currentScenarioLogic.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Red)
 				{
-					PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = ScenarioConstants.Faction.Allied;
+					PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = ScenarioConstants.Faction.Blue;
 				}
 				else
 				{
-					PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = ScenarioConstants.Faction.Axis;
+					PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = ScenarioConstants.Faction.Red;
 				}
 			}
 			
@@ -128,15 +128,15 @@ public class DebugMenuScript : MonoBehaviour
 			{
 				// Swaps both factions together so the AI and the player always stay on opposite
 				// sides.
-				if (PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction == ScenarioConstants.Faction.Allied)
+				if (PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction == ScenarioConstants.Faction.Blue)
 				{
-					PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = ScenarioConstants.Faction.Axis;
-					currentScenarioLogic.ScenarioDatas.PlayerFaction = ScenarioConstants.Faction.Allied;
+					PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = ScenarioConstants.Faction.Red;
+					currentScenarioLogic.ScenarioDatas.PlayerFaction = ScenarioConstants.Faction.Blue;
 				}
 				else
 				{
-					PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = ScenarioConstants.Faction.Allied;
-					currentScenarioLogic.ScenarioDatas.PlayerFaction = ScenarioConstants.Faction.Axis;
+					PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = ScenarioConstants.Faction.Blue;
+					currentScenarioLogic.ScenarioDatas.PlayerFaction = ScenarioConstants.Faction.Red;
 				}
 			}
 			
@@ -217,10 +217,10 @@ public class DebugMenuScript : MonoBehaviour
 			{
 				// The player defaults to Allied and only switches to Axis when the AI is set to
 				// Allied.
-				currentScenarioLogic.ScenarioDatas.PlayerFaction = ScenarioConstants.Faction.Allied;
-				if(PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction == ScenarioConstants.Faction.Allied)
+				currentScenarioLogic.ScenarioDatas.PlayerFaction = ScenarioConstants.Faction.Blue;
+				if(PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction == ScenarioConstants.Faction.Blue)
 				{
-					currentScenarioLogic.ScenarioDatas.PlayerFaction = ScenarioConstants.Faction.Axis;
+					currentScenarioLogic.ScenarioDatas.PlayerFaction = ScenarioConstants.Faction.Red;
 				}
 				PersistantSceneObjectHandler.Instance.m_scenarioData = null;
 				// Battle.Current and ScenarioId must be set before LoadLevel, so the scenario
@@ -285,7 +285,7 @@ public class DebugMenuScript : MonoBehaviour
 
 		persistantSceneObject.Reset();
 
-		loadingScreenPanel.DisplayTransitionScene("Portal", true, scenarioLogic.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Axis? TransitionManager.TransitionType.FromAxisBattlePlanToPortal : TransitionManager.TransitionType.FromAlliedBattlePlanToPortal);
+		loadingScreenPanel.DisplayTransitionScene("Portal", true, scenarioLogic.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Red? TransitionManager.TransitionType.FromAxisBattlePlanToPortal : TransitionManager.TransitionType.FromAlliedBattlePlanToPortal);
 	}
 	
 	private void QuitInGame ()

@@ -2,7 +2,6 @@ using System;
 using pumpkin.text;
 using pumpkin.display;
 using UnityEngine;
-using localizar;
 
 /// <summary>
 /// The experience block; the amount is fixed, not taken from the scenario.

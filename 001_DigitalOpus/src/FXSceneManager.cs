@@ -2,7 +2,6 @@ using UnityEngine;
 using GameRules;
 using System.Collections.Generic;
 
-public enum FxType{None, Fire, Fire2, Moving, MovingSecond, Hit, Death,FirePlane, DcaPlane, HitPlane, HitFatalPlane, DestroyPlane, Miss, BomberDropBomb, FighterDropBomb};
 
 public class FXSceneManager : MonoBehaviour 
 {

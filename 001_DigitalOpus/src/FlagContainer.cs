@@ -71,9 +71,9 @@ public class FlagContainer : MonoBehaviour {
 	/// <param name='faction'>
 	/// Faction: display flag specific for this faction
 	/// </param>
-	public void DisplayFlag(GameRules.ScenarioConstants.Faction faction)
+	public void DisplayFlag(ScenarioConstants.Faction faction)
 	{
-		if (faction == ScenarioConstants.Faction.BLUE)
+		if (faction == ScenarioConstants.Faction.Blue)
 		{
 			// Accessing material gives this renderer its own material copy.
 			m_impulseFlag.GetComponentInChildren<SkinnedMeshRenderer>().material.SetTexture("_MainTex", blueImpulsionFlagTexture);

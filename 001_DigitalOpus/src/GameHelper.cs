@@ -1,6 +1,5 @@
 using UnityEngine;
 using GameRules;
-using GameRules.WorldBattle.Strategy;
 
 /// <summary>
 /// Helper class holding static experience calculations.

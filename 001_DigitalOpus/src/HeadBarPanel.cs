@@ -4,6 +4,7 @@ using GameRules;
 using pumpkin.display;
 using pumpkin.events;
 using UnityEngine;
+using Movies.UISchemes;
 using WBClient;
 
 public class HeadBarPanel : GuiUniSWF

@@ -363,7 +363,7 @@ public class IngameMenuBar : GuiUniSWF
         ScenarioConstants.Faction faction = scenarioLogic.ScenarioDatas.ActiveFaction;
         List<ReinforcementZone> reinforcementZones;
 
-        if (faction == ScenarioConstants.Faction.R)
+        if (faction == ScenarioConstants.Faction.Red)
         {
             reinforcementZones = scenarioLogic.RedReinforcementZones;
         }
@@ -388,7 +388,7 @@ public class IngameMenuBar : GuiUniSWF
         ScenarioConstants.Faction faction = scenarioLogic.ScenarioDatas.ActiveFaction;
         List<ReinforcementZone> reinforcementZones;
 
-        if (faction == ScenarioConstants.Faction.R)
+        if (faction == ScenarioConstants.Faction.Red)
         {
             reinforcementZones = scenarioLogic.RedReinforcementZones;
         }
@@ -668,7 +668,7 @@ public class IngameMenuBar : GuiUniSWF
 
             List<ReinforcementZone> reinforcementZones;
 
-            if (faction == ScenarioConstants.Faction.R)
+            if (faction == ScenarioConstants.Faction.Red)
             {
                 reinforcementZones = leScenarioLogic.RedReinforcementZones;
             }

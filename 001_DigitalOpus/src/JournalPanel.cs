@@ -228,7 +228,7 @@ public class JournalPanel : GuiUniSWF
 		TextField subtitleTextfield = m_root.getChildByName("scenarioSubtitle") as TextField;
 		
 		string scenarioSubtitle = string.Empty;
-		if (m_scenarioLogicRef.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.FACTION_EAST)
+		if (m_scenarioLogicRef.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Blue)
 		{
 			// The localisation key is built from the scenario id minus its first three characters.
 			// The East faction uses entries 001/002; every other faction uses 004/005.
@@ -434,7 +434,7 @@ public class JournalPanel : GuiUniSWF
 	{
 		// This flag is true when the player is East, so despite its name East maps to the Blue
 		// assets and everything else to Red.
-		bool IS_FACTION_WEST = (m_scenarioLogicRef.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.FACTION_EAST);
+		bool IS_FACTION_WEST = (m_scenarioLogicRef.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Blue);
 		// Layout of the list: [0] stamp logo, [1] stamp, [2] medal (victories only).
 		// FixedUpdate_ScenarioEnding indexes it by these positions, so the order must not change.
 		List<string> assetsList = new List<string>() {"StampLogo", "Stamp"};
@@ -585,7 +585,7 @@ public class JournalPanel : GuiUniSWF
 		
 		//Init the description text
 		textfield = m_objectifsClip.getChildByName("historicalResumeDescription") as TextField;
-		if (m_scenarioLogicRef.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.FACTION_EAST)
+		if (m_scenarioLogicRef.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Blue)
 		{
 			string desc = LocalstringManager.Instance.GetLocalstring("WBCOMB" + m_scenarioLogicRef.ScenarioDatas.ExcelId.Substring(3) + "008");
 			if (desc.Length > 2)
@@ -1256,7 +1256,7 @@ public class JournalPanel : GuiUniSWF
 		TextField text = m_victoryZone.getChildByName("totalPointText") as TextField;
 		text.text = LocalstringManager.Instance.GetLocalstring("WB000TRAGEN023");
 		text = m_victoryZone.getChildByName("firstText") as TextField;
-		if (m_scenarioLogicRef.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.FACTION_EAST)
+		if (m_scenarioLogicRef.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Blue)
 		{
 			text.text = LocalstringManager.Instance.GetLocalstring(m_scenarioLogicRef.BattleName + "TRAGEN002");
 			text.colorTransform = m_color;

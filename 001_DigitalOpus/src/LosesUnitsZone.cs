@@ -3,7 +3,6 @@ using pumpkin.text;
 using pumpkin.display;
 using UnityEngine;
 using GameRules;
-using localizar;
 
 /// <summary>
 /// Shows how many units each side lost, with the player's side always on the first row.

@@ -23,11 +23,11 @@ public class MapButton : WBMovieClipOptimized {
 		GUIManager.Instance.m_soundGUIManager.PlayGUISound("WBHBA/Sound/clic_menu_gen");
 
 		// Update the button frame
-		if (panel.BattleMode == GameRules.ScenarioConstants.BattleModes.HISTORICAL)
+		if (panel.BattleMode == ScenarioConstants.BattleModes.HISTORICAL)
 		{
 			panel.UpdateHistoricalMapButtons (m_index);
 		}
-		else if (panel.BattleMode == GameRules.ScenarioConstants.BattleModes.TRAINING)
+		else if (panel.BattleMode == ScenarioConstants.BattleModes.TRAINING)
 		{
 			panel.UpdateTrainingMapButtons (m_index);
 		}

@@ -1,7 +1,6 @@
 using pumpkin.text;
 using pumpkin.display;
 using UnityEngine;
-using localizar;
 
 /// <summary>
 /// An empty display clip; its clip name is declared but no clip is built from it.

@@ -3,7 +3,6 @@ using System.Globalization;
 using UnityEngine;
 
 using GameRules;
-using WBGraphic;
 
 /// <summary>
 /// Owns every batched mesh of the scene: one baker per unit graph name (plus a "_Grey" twin), one

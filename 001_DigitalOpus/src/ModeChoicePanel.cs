@@ -1,5 +1,5 @@
 using GameRules.Entity;
-using GameRules.ScenarioConstants;
+using ScenarioConstants;
 using pumpkin.display;
 using pumpkin.events;
 using pumpkin.text;

@@ -73,7 +73,7 @@ public class MyGameBattlePanel : WBMovieClip
         string[] bm; 
         // Only entries 1 and 2 of this table are read below; they select the title and subtitle
         // string suffixes for the player's side.
-        if (m_playerFaction == ScenarioConstants.Faction.Allied)
+        if (m_playerFaction == ScenarioConstants.Faction.Blue)
         {
             bm = new string[5] {"Allie", "001", "002", "008", "003"};
         }
@@ -144,7 +144,7 @@ public class MyGameBattlePanel : WBMovieClip
 
         // Only the player's own side gets the selected highlight; the other highlight container is
         // created but left without an image.
-        if (m_playerFaction == ScenarioConstants.Faction.Allied)
+        if (m_playerFaction == ScenarioConstants.Faction.Blue)
         {
             imgLoader = new ImgContainer(iconCamp1.getChildByName<MovieClip>("highLight"), false);
             imgLoader.AddImage("WB000/WB000/multi/", "Multi_EcussonSelected", true);

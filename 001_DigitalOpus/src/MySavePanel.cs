@@ -151,7 +151,7 @@ public class MySavePanel : WBMovieClip
         (m_movieClip.getChildByName("saveText") as TextField).text = LocalstringManager.Instance.GetLocalstring("WB000TRASYS031") + " :";
 
         // Rappel visuelle de l'armée choisie par le joueur
-        if (faction == ScenarioConstants.Faction.FEDERATION)
+        if (faction == ScenarioConstants.Faction.Blue)
         {
             // The chosen side gets the highlighted icon; any faction other than FEDERATION
             // highlights red.

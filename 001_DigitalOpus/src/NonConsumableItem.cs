@@ -1,5 +1,4 @@
 using UnityEngine;
-using WBGameRules;
 
 public abstract class NonConsumableItem : PurchasableItem, INonConsumableItem
 {

@@ -4,7 +4,6 @@ using pumpkin.text;
 using pumpkin.display;
 using pumpkin.events;
 using pumpkin.external;
-using localizar;
 
 /// <summary>
 /// One row of the journal objective list; it is placed by row index rather than by the height of

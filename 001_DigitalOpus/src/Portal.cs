@@ -1,14 +1,10 @@
 using System.IO;
 using System;
-using ParadoxNotion.Serialization;
 using UniSWF;
 using UnityEngine;
 using GameRules;
 using LibUniSWF;
-using InGame;
 using System.Diagnostics;
-using WBServices;
-using GameRules.Localization;
 public class Portal : MonoBehaviour 
 {
     public enum PortalLoadingState {

@@ -5,6 +5,7 @@ using pumpkin.display;
 using pumpkin.events;
 using pumpkin.text;
 using UnityEngine;
+using Movies.UISchemes;
 
 /// <summary>
 /// Account editing panel: shows the current profile's name, e-mail and country, checks the edits

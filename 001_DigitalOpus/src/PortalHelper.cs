@@ -67,11 +67,11 @@ public class PortalHelper
     /// along, so for example column 3 becomes 14 for Commonwealth and stays 3 for every other
     /// faction.
     /// </summary>
-    public int getEnumValue(GameRules.ScenarioConstants.Faction faction, GameRules.PORSCE requestedParameter)
+    public int getEnumValue(ScenarioConstants.Faction faction, GameRules.PORSCE requestedParameter)
     {
         // Some camp descriptions are not in the same order (because enum pos camp contains specific groups of text)
         int OFFSETTOFIRSTRELATIONCAMPPARAMETERS = 11;
-        if (faction == GameRules.ScenarioConstants.Faction.Commonwealth) // relevent for this camp and mission only, not to other camps
+        if (faction == ScenarioConstants.Faction.Red) // relevent for this camp and mission only, not to other camps
         {
             return (int)requestedParameter + OFFSETTOFIRSTRELATIONCAMPPARAMETERS;
         }
@@ -135,7 +135,7 @@ public class PortalHelper
     /// <param name="faction"></param>
     /// <returns></returns>
     [Obsolete("Use PortalHelper.getScenarioList(ScenarioConstants.BattleModes, Battle, ScenarioConstants.Faction) instead.")]
-    public List<string> getScenarioList(GameRules.ScenarioConstants.BattleModes battleMode, string battleNumber, GameRules.ScenarioConstants.Faction faction)
+    public List<string> getScenarioList(ScenarioConstants.BattleModes battleMode, string battleNumber, ScenarioConstants.Faction faction)
     {
         // battleNumber must parse as an int or this throws FormatException. It is padded to three
         // digits, so "5" becomes the id WB005.
@@ -149,7 +149,7 @@ public class PortalHelper
     /// <param name="battle"></param>
     /// <param name="faction"></param>
     /// <returns></returns>
-    public List<string> getScenarioList(GameRules.ScenarioConstants.BattleModes battleMode, GameRules.Entity.Battle battle, GameRules.ScenarioConstants.Faction faction)
+    public List<string> getScenarioList(ScenarioConstants.BattleModes battleMode, GameRules.Entity.Battle battle, ScenarioConstants.Faction faction)
     {
         // The PORINF suffix chooses the list: 007 for multiplayer, 008 for France campaign, 009
         // for Commonwealth campaign, 010 for special ops.
@@ -157,12 +157,12 @@ public class PortalHelper
         List<string> scenarioList = new List<string>();
         switch (battleMode)
         {
-            case GameRules.ScenarioConstants.BattleModes.CampaignSingle:
-                if (faction == GameRules.ScenarioConstants.Faction.France)
+            case ScenarioConstants.BattleModes.CampaignSingle:
+                if (faction == ScenarioConstants.Faction.Blue)
                 {
                     parameterToRead += "008";
                 }
-                else if (faction == GameRules.ScenarioConstants.Faction.Commonwealth)
+                else if (faction == ScenarioConstants.Faction.Red)
                 {
                     parameterToRead += "009";
                 }
@@ -173,10 +173,10 @@ public class PortalHelper
                     Debug.LogError("ScenarioChoicePanel> Error can't handle this camp :\nBattleMode: " + battleMode + ",\nBattle: " + battle + ",\nFaction: " + faction + ".");
                 }
                 break;
-            case GameRules.ScenarioConstants.BattleModes.Multiplayer:
+            case ScenarioConstants.BattleModes.Multiplayer:
                 parameterToRead += "007";
                 break;
-            case GameRules.ScenarioConstants.BattleModes.SpecialOps:
+            case ScenarioConstants.BattleModes.SpecialOps:
                 parameterToRead += "010";
                 break;
         }
@@ -197,17 +197,17 @@ public class PortalHelper
     /// <param name="battleMode"></param>
     /// <param name="battleNumber"></param>
     /// <returns></returns>
-    public List<string> getMultiplayerScenarioList(GameRules.ScenarioConstants.BattleModes battleMode, string battleNumber)
+    public List<string> getMultiplayerScenarioList(ScenarioConstants.BattleModes battleMode, string battleNumber)
     {
         // A copy is taken so that removing filtered entries below does not change the list that
         // getScenarioList returned.
-        List<string> scenarioList = new List<string>(Instance.getScenarioList(battleMode, battleNumber, GameRules.ScenarioConstants.Faction.France));
+        List<string> scenarioList = new List<string>(Instance.getScenarioList(battleMode, battleNumber, ScenarioConstants.Faction.Blue));
 
         // In campaign mode the two factions have separate lists, so they are merged without
         // duplicates and the France order comes first.
-        if (battleMode == GameRules.ScenarioConstants.BattleModes.CampaignSingle)
+        if (battleMode == ScenarioConstants.BattleModes.CampaignSingle)
         {
-            List<string> otherCampScenarioList = Instance.getScenarioList(battleMode, battleNumber, GameRules.ScenarioConstants.Faction.Commonwealth);
+            List<string> otherCampScenarioList = Instance.getScenarioList(battleMode, battleNumber, ScenarioConstants.Faction.Red);
             foreach (string scenario in otherCampScenarioList)
             {
                 if (!scenarioList.Contains(scenario))
@@ -247,7 +247,7 @@ public class PortalHelper
     /// <param name="battleNumber"></param>
     /// <returns></returns>
     [Obsolete("Use PortalHelper.getNbScenario(ScenarioConstants.BattleModes, Battle) instead.")]
-    public int getNbScenario(GameRules.ScenarioConstants.BattleModes battleMode, string battleNumber)
+    public int getNbScenario(ScenarioConstants.BattleModes battleMode, string battleNumber)
     {
         // Only a single "0" is prepended, so battleNumber must already be two digits, as in "05"
         // giving WB005.
@@ -261,20 +261,20 @@ public class PortalHelper
     /// <param name="battle"></param>
     /// <returns></returns>
     [Obsolete("Use Battle.Scenarii(ScenarioConstants.BattleModes, ScenarioConstants.Faction).Count instead.")]
-    public int getNbScenario(GameRules.ScenarioConstants.BattleModes battleMode, Battle battle)
+    public int getNbScenario(ScenarioConstants.BattleModes battleMode, Battle battle)
     {
         int result = 0;
         switch (battleMode)
         {
-            case GameRules.ScenarioConstants.BattleModes.CampaignSingle:
+            case ScenarioConstants.BattleModes.CampaignSingle:
                 // The scenario counts per mode live in PORINF columns 004, 005 and 006. Any
                 // unlisted mode returns 0.
                 result = m_parametersData.GetParameterInt(battle.ExcelId + "PORINF004", 0);
                 break;
-            case GameRules.ScenarioConstants.BattleModes.Multiplayer:
+            case ScenarioConstants.BattleModes.Multiplayer:
                 result = m_parametersData.GetParameterInt(battle.ExcelId + "PORINF005", 0);
                 break;
-            case GameRules.ScenarioConstants.BattleModes.SpecialOps:
+            case ScenarioConstants.BattleModes.SpecialOps:
                 result = m_parametersData.GetParameterInt(battle.ExcelId + "PORINF006", 0);
                 break;
         }
@@ -287,23 +287,23 @@ public class PortalHelper
     /// ones, so the priority is Multiplayer, then Campaign, then SpecialOps. If nothing matches the
     /// result is None.
     /// </summary>
-    public GameRules.ScenarioConstants.BattleModes GetBattleModefromScenario(string excelId, GameRules.ScenarioConstants.Faction faction)
+    public ScenarioConstants.BattleModes GetBattleModefromScenario(string excelId, ScenarioConstants.Faction faction)
     {
-        GameRules.ScenarioConstants.BattleModes returnBattleMode = GameRules.ScenarioConstants.BattleModes.None;
-        List<string> SPList = getScenarioList(GameRules.ScenarioConstants.BattleModes.SpecialOps, excelId.Substring(2, 3), faction);
-        List<string> CampList = getScenarioList(GameRules.ScenarioConstants.BattleModes.CampaignSingle, excelId.Substring(2, 3), faction);
-        List<string> MPList = getScenarioList(GameRules.ScenarioConstants.BattleModes.Multiplayer, excelId.Substring(2, 3), faction);
+        ScenarioConstants.BattleModes returnBattleMode = ScenarioConstants.BattleModes.None;
+        List<string> SPList = getScenarioList(ScenarioConstants.BattleModes.SpecialOps, excelId.Substring(2, 3), faction);
+        List<string> CampList = getScenarioList(ScenarioConstants.BattleModes.CampaignSingle, excelId.Substring(2, 3), faction);
+        List<string> MPList = getScenarioList(ScenarioConstants.BattleModes.Multiplayer, excelId.Substring(2, 3), faction);
         if (SPList.Contains(excelId.Substring(5)))
         {
-            returnBattleMode = GameRules.ScenarioConstants.BattleModes.SpecialOps;
+            returnBattleMode = ScenarioConstants.BattleModes.SpecialOps;
         }
         if (CampList.Contains(excelId.Substring(5)))
         {
-            returnBattleMode = GameRules.ScenarioConstants.BattleModes.CampaignSingle;
+            returnBattleMode = ScenarioConstants.BattleModes.CampaignSingle;
         }
         if (MPList.Contains(excelId.Substring(5)))
         {
-            returnBattleMode = GameRules.ScenarioConstants.BattleModes.Multiplayer;
+            returnBattleMode = ScenarioConstants.BattleModes.Multiplayer;
         }
         return returnBattleMode;
     }
@@ -395,7 +395,7 @@ public class PortalHelper
         }
     }
 
-    public void SetSmallPanel(string key, MovieClip movieClip, GameRules.ScenarioConstants.Faction faction)
+    public void SetSmallPanel(string key, MovieClip movieClip, ScenarioConstants.Faction faction)
     {
         TextField text = movieClip.getChildByName("smallPanelUnit").getChildByName("textValue") as TextField;
         text.text = m_parametersData.GetParameterString(key, getEnumValue(faction, GameRules.PORSCE.PlayerUnit));
@@ -458,14 +458,14 @@ public class PortalHelper
     /// Returns the opposing side: Commonwealth only when the enemy is France, and France in every
     /// other case.
     /// </summary>
-    public GameRules.ScenarioConstants.Faction PlayerCamp(GameRules.ScenarioConstants.Faction ennemyFaction)
+    public ScenarioConstants.Faction PlayerCamp(ScenarioConstants.Faction ennemyFaction)
     {
 
         switch (ennemyFaction)
         {
-            case GameRules.ScenarioConstants.Faction.France: return GameRules.ScenarioConstants.Faction.Commonwealth;
+            case ScenarioConstants.Faction.Blue: return ScenarioConstants.Faction.Red;
         }
-        return (GameRules.ScenarioConstants.Faction.France);
+        return (ScenarioConstants.Faction.Blue);
     }
 
     public string Mode(string scenarioId, string fullBattleCode)
@@ -545,7 +545,7 @@ public class PortalHelper
     }
 
     [Obsolete("Use PortalHelper.GetGUICampColor(Battle, ScenarioConstants.Faction) instead.")]
-    public Color GetGUICampColor(string battleCode, GameRules.ScenarioConstants.Faction faction)
+    public Color GetGUICampColor(string battleCode, ScenarioConstants.Faction faction)
     {
         return GetGUICampColor(Battle.Get(battleCode), faction);
     }
@@ -556,13 +556,13 @@ public class PortalHelper
     /// <param name="battle">Battle of selection</param>
     /// <param name="faction">Faction of selection</param>
     /// <returns>The color to display.</returns>
-    public Color GetGUICampColor(Battle battle, GameRules.ScenarioConstants.Faction faction)
+    public Color GetGUICampColor(Battle battle, ScenarioConstants.Faction faction)
     {
         // If the battle is not found, position 0 is used and the key WB000PORBAS000 is read.
         // Column 8 holds the France colour and column 9 the other camp's colour.
         int battleNumber = GetBattlePortalExcelPosition(battle);
         float[] colorFloatArray;
-        if (faction == GameRules.ScenarioConstants.Faction.France)
+        if (faction == ScenarioConstants.Faction.Blue)
         {
             colorFloatArray = ParametersData.GetParameterColor("WB000PORBAS" + battleNumber.ToString("000"), 8);
         }

@@ -10,8 +10,6 @@ using pumpkin.tweener;
 using GameRules;
 using WBShared;
 using ExitGames.Client.Photon;
-using NetworkShared;
-using AsCommon;
 
 public class PortalMulti_JoinGamePanel : GuiUniSWF
 {

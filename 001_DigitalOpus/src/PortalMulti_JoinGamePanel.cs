@@ -7,7 +7,6 @@ using pumpkin.swf;
 using pumpkin.text;
 using WBClient;
 using WBShared;
-using MAT;
 
 /// <summary>
 /// BigPanel
@@ -70,7 +69,7 @@ public class JoinGameBigPanel : WBMovieClip
 		// panel key, so the two faction branches must stay the same length.
 		string[] _filters = new string[5];
 
-		if (m_playerFaction == ScenarioConstants.Faction.Allies)
+		if (m_playerFaction == ScenarioConstants.Faction.Blue)
 		{
 			_filters[0] = "Allie";
 			_filters[1] = "001";
@@ -172,7 +171,7 @@ public class JoinGameBigPanel : WBMovieClip
 
 		// Slot 1 is always the Allied side and slot 2 the Axis side, so the local profile and the
 		// opponent swap slots with the faction.
-		if (m_playerFaction == ScenarioConstants.Faction.Allies)
+		if (m_playerFaction == ScenarioConstants.Faction.Blue)
 		{
 			TextField _nameCampAllied = m_movieClip.getChildByName("nameCamp1") as TextField;
 			_nameCampAllied.text = WBProfileManager.Instance.CurrentProfile.ProfileName.ToUpper();
@@ -287,7 +286,7 @@ public class JoinGameBigPanel : WBMovieClip
 		// Only the faction name is needed here, so a single slot suffices.
 		string[] _filters = new string[1];
 
-		if (m_playerFaction == ScenarioConstants.Faction.Allies)
+		if (m_playerFaction == ScenarioConstants.Faction.Blue)
 		{
 			_filters[0] = "Allie";
 		}
@@ -411,7 +410,7 @@ public class JoinGameSmallPanel : WBMovieClip
 
 		// The list entry shows the opponent, so the emblem filter is the opposite faction name to
 		// the player's camp.
-		if (_playerFaction == ScenarioConstants.Faction.Allies)
+		if (_playerFaction == ScenarioConstants.Faction.Blue)
 		{
 			_filters[0] = "Axe";
 			_filters[1] = "001";

@@ -339,7 +339,7 @@ public class PortalMulti_MyGamePanel : GuiUniSWF
 		
         PersistantSceneObjectHandler.Instance.m_scenarioData = scenarioData;
         PersistantSceneObjectHandler.Instance.MultiplayerGame = true;
-        PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = ScenarioConstants.Faction.NONE;
+        PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = ScenarioConstants.Faction.Invalid;
         PersistantSceneObjectHandler.Instance.m_currentIaState = IaState.Disabled;
         if (id >= 0)
         {
@@ -349,7 +349,7 @@ public class PortalMulti_MyGamePanel : GuiUniSWF
             loadingScreen.InitializeTips(GameRules.Entity.Battle.Current.ExcelId);
 			// The transition type is chosen from the player's side: ALLIES gets the alliance
 			// multiplayer transition and every other faction gets the axis one.
-			loadingScreen.DisplayTransitionScene("GameScenario", false, (TransitionManager.TransitionType)((scenarioData.PlayerFaction == ScenarioConstants.Faction.ALLIES)?TransitionManagerScenario.ScenarioTransitionType.SCENARIO_ALLIANCE_MULTIPLAYER:TransitionManagerScenario.ScenarioTransitionType.SCENARIO_AXIS_MULTIPLAYER));
+			loadingScreen.DisplayTransitionScene("GameScenario", false, (TransitionManager.TransitionType)((scenarioData.PlayerFaction == ScenarioConstants.Faction.Blue)?TransitionManagerScenario.ScenarioTransitionType.SCENARIO_ALLIANCE_MULTIPLAYER:TransitionManagerScenario.ScenarioTransitionType.SCENARIO_AXIS_MULTIPLAYER));
         }
     }
 

@@ -60,19 +60,19 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
         return (m_battleFilterScrollList.Content.getChildAt(m_battleFilterScrollList.ActualPosition) as ScenarioScrollListText).Link;
     }
 
-    private GameRules.ScenarioConstants.BattleModes SelectedMode()
+    private ScenarioConstants.BattleModes SelectedMode()
     {
         // The mode list is filled in enum order from index 0, so row N maps to enum value N+1;
         // this assumes the enum's first real mode is 1 and that values are contiguous up to
         // MaxMode.
-        return (GameRules.ScenarioConstants.BattleModes) m_modeFilterScrollList.ActualPosition + 1;
+        return (ScenarioConstants.BattleModes) m_modeFilterScrollList.ActualPosition + 1;
     }
 
-    private GameRules.ScenarioConstants.Faction SelectedCamp()
+    private ScenarioConstants.Faction SelectedCamp()
     {
         // Same mapping as SelectedMode: camp row 0 is faction value 1. Infos relies on this to
         // choose between the Allied and Axe tables.
-        return (GameRules.ScenarioConstants.Faction) m_campFilterScrollList.ActualPosition + 1;
+        return (ScenarioConstants.Faction) m_campFilterScrollList.ActualPosition + 1;
     }
 
     private string SelectedScenario()
@@ -184,7 +184,7 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
         {
             // Any faction other than Allied uses the Axe table, including values beyond the two
             // defined here.
-            if (SelectedCamp() == GameRules.ScenarioConstants.Faction.Allied)
+            if (SelectedCamp() == ScenarioConstants.Faction.Blue)
             {
                 return m_infos_Ally;
             }
@@ -317,7 +317,7 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
         // Mode labels use consecutive localisation keys starting at suffix 7. Past suffix 9, the
         // fixed "00" prefix gives a four-digit suffix.
         int cpt = 7;
-        for (int cpt2 = 0; cpt2 < (int)GameRules.ScenarioConstants.BattleModes.MaxMode; ++cpt2)
+        for (int cpt2 = 0; cpt2 < (int)ScenarioConstants.BattleModes.MaxMode; ++cpt2)
         {
             scenarioScrollListText = new ScenarioScrollListText(m_filterScrollListTextClipName);
 
@@ -345,7 +345,7 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
         // Camp labels are per battle, with key suffixes starting at 013 and one per faction.
         int cpt = 13;
         string battle = SelectedBattle();
-        for (int cpt2 = 0; cpt2 < (int)GameRules.ScenarioConstants.Faction.MaxFaction; ++cpt2)
+        for (int cpt2 = 0; cpt2 <= (int)ScenarioConstants.Faction.Red; ++cpt2)
         {
             scenarioScrollListText = new ScenarioScrollListText(m_filterScrollListTextClipName);
 

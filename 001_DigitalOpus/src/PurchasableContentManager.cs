@@ -1,12 +1,9 @@
-using LitJson;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using UnityEngine;
-using WBGameRules;
-using WBPhotonManagement;
 using WBShared;
 
 public class PurchasableContentManager

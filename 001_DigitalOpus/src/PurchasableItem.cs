@@ -1,5 +1,4 @@
 using UnityEngine;
-using WBGameRules;
 using System.Security.Cryptography;
 
 public abstract class PurchasableItem

@@ -169,7 +169,7 @@ public class ReplenishmentPanel : GuiUniSWF
         // preview from a previous stack is never carried over.
         m_fakeActivationPoints = stackLogic.ScenarioLogic.ActivationPoints;
 
-        if (stackLogic.GetStackFaction() == ScenarioConstants.Faction.F2_Blue)
+        if (stackLogic.GetStackFaction() == ScenarioConstants.Faction.Blue)
         {
             // The list is copied so the player's changes do not write back into the scenario data.
             // Blue uses the BlueG1 list and every other faction uses the RedG3 list.

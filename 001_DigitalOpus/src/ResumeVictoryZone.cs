@@ -5,7 +5,6 @@ using pumpkin.text;
 using pumpkin.display;
 using pumpkin.events;
 using pumpkin.external;
-using localizar;
 
 /// <summary>
 /// Says how the battle ended. It reuses the lost-units clip layout, and each branch sets its own

@@ -46,7 +46,7 @@ public class ResumeZone : JournalZone
 
     // The OPFOR player gets the TRAGEN002 label with the blue camp picto on the left; any other
     // faction gets TRAGEN003 with red. The enemy side is always black.
-    if (scenarioLogic.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.FACTION_OPFOR)
+    if (scenarioLogic.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Blue)
     {
       doubleText.Initialize(scenarioLogic.BattleName + "TRAGEN002", scenarioLogic.TBPinfos.PlayerVictoryPointsLastTurn.ToString(), "picCampBlue", color, scenarioLogic.BattleName + "TRAGEN003", scenarioLogic.TBPinfos.EnemyVictoryPointsLastTurn.ToString(), "picCampRed", Color.black, height + 10);
     }

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using GameRules.Entity;
-using GameRules.ScenarioConstants;
+using ScenarioConstants;
 public class ScenarioChoicePanel : GuiUniSWF
 {
     #region Clips
@@ -264,7 +264,7 @@ public class ScenarioChoicePanel : GuiUniSWF
     }
 
     [Obsolete("Use ScenarioChoicePanel.DisplayScenarioChoice(Battle, ScenarioConstants.BattleModes, ScenarioConstants.Faction) instead.")]
-    public void DisplayScenarioChoice(string battleNumber, BattleModes battleMode, Faction faction = Faction.Ally)
+    public void DisplayScenarioChoice(string battleNumber, BattleModes battleMode, Faction faction = Faction.Blue)
     {
         // Builds the id by prepending "WB0", so battleNumber is expected to carry the remaining
         // digits (for example "02" gives "WB002").
@@ -277,7 +277,7 @@ public class ScenarioChoicePanel : GuiUniSWF
     /// Entry point that shows the panel. The battle and mode must be set before Init_Common,
     /// because it builds the camp labels, the scenario lists and the map from them.
     /// </summary>
-    public void DisplayScenarioChoice(Battle battle, BattleModes battleMode, Faction faction = Faction.Ally)
+    public void DisplayScenarioChoice(Battle battle, BattleModes battleMode, Faction faction = Faction.Blue)
     {
         this.Battle = battle;
         BattleMode = battleMode;
@@ -298,9 +298,9 @@ public class ScenarioChoicePanel : GuiUniSWF
         // handler's Ally check pass, so the axis colours and lists are applied and the click sound
         // plays. The axis handler does not check m_animationIsRunning, so this works during the
         // fade-in.
-        if (faction == Faction.Axe)
+        if (faction == Faction.Red)
         {
-            m_selectedCamp = Faction.Ally;
+            m_selectedCamp = Faction.Blue;
             AxisCampButtonMouseClick_Common(null);
         }
 
@@ -352,7 +352,7 @@ public class ScenarioChoicePanel : GuiUniSWF
     /// <summary>
     /// Init default values
     /// </summary>
-    void Init_Common(Faction faction=Faction.Ally)
+    void Init_Common(Faction faction=Faction.Blue)
     {
         // Set state
         m_selectedCamp = faction;
@@ -481,9 +481,9 @@ public class ScenarioChoicePanel : GuiUniSWF
     void AllyCampButtonMouseClick_Common(CEvent mouseEvent)
     {
         // Unlike the axis handler, this one is also blocked while an animation runs.
-        if (m_selectedCamp == Faction.Axe && !m_animationIsRunning )
+        if (m_selectedCamp == Faction.Red && !m_animationIsRunning )
         {
-            m_selectedCamp = Faction.Ally;
+            m_selectedCamp = Faction.Blue;
             GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)SoundManager.EnumMenuGUI.MENU_GUI_CLICK_02_ALLIE);
             this.Update_Common(m_infos_Common_Ally);
 
@@ -507,9 +507,9 @@ public class ScenarioChoicePanel : GuiUniSWF
     {
         // There is no m_animationIsRunning check here; DisplayScenarioChoice depends on that to
         // switch to Axe during the fade-in.
-        if (m_selectedCamp == Faction.Ally)
+        if (m_selectedCamp == Faction.Blue)
         {
-            m_selectedCamp = Faction.Axe;
+            m_selectedCamp = Faction.Red;
             GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)SoundManager.EnumMenuGUI.MENU_GUI_CLICK_02_ALLIE);
             this.Update_Common(m_infos_Common_Axe);
 
@@ -683,15 +683,15 @@ public class ScenarioChoicePanel : GuiUniSWF
                     PersistantSceneObjectHandler.Instance.m_scenarioData = null;
                     PersistantSceneObjectHandler.Instance.m_currentIaState = IaState.Play;
 
-                    if (m_selectedCamp == Faction.Ally)
+                    if (m_selectedCamp == Faction.Blue)
                     {
-                        PersistantSceneObjectHandler.Instance.PlayerFaction = Faction.Ally;
-                        PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = Faction.Axe;
+                        PersistantSceneObjectHandler.Instance.PlayerFaction = Faction.Blue;
+                        PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = Faction.Red;
                     }
                     else
                     {
-                        PersistantSceneObjectHandler.Instance.PlayerFaction = Faction.Axe;
-                        PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = Faction.Ally;
+                        PersistantSceneObjectHandler.Instance.PlayerFaction = Faction.Red;
+                        PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = Faction.Blue;
                     }
 
                     LoadingScreen _pLoadingScreen = (LoadingScreen)GUIManager.Instance.GetPage(UniSWFPageId.LoadingScreenPanel);
@@ -713,7 +713,7 @@ public class ScenarioChoicePanel : GuiUniSWF
                     PersistantSceneObjectHandler.Instance.m_won = false;
                     // m_won is reset for this launch; Init_Training reads it on the way back to
                     // show the purchase popup.
-                    _pLoadingScreen.DisplayTransitionScene("GameScenario", false, (m_selectedCamp == Faction.Ally  ? TransitionManager.TransitionType.ALLIE_TO_GAME  : TransitionManager.TransitionType.AXE_TO_GAME));
+                    _pLoadingScreen.DisplayTransitionScene("GameScenario", false, (m_selectedCamp == Faction.Blue  ? TransitionManager.TransitionType.ALLIE_TO_GAME  : TransitionManager.TransitionType.AXE_TO_GAME));
                 }
             }
         }
@@ -728,7 +728,7 @@ public class ScenarioChoicePanel : GuiUniSWF
         // Copies slots 1 to 5 of the camp's scenario table, which shifts every index down by one.
         String[] _DescriptionString = new String[5];
 
-        if (m_selectedCamp == Faction.Ally)
+        if (m_selectedCamp == Faction.Blue)
         {
             _DescriptionString[0] = this.m_infos_Scenario_Ally[1];
             _DescriptionString[1] = this.m_infos_Scenario_Ally[2];
@@ -841,7 +841,7 @@ public class ScenarioChoicePanel : GuiUniSWF
     {
         this.m_battleModeString = LocalstringManager.Instance.GetLocalstring("WB000PORGEN009"); // FULL BATTLE
 
-        if (m_selectedCamp == Faction.Ally)
+        if (m_selectedCamp == Faction.Blue)
         {
             Update_FullBattle(m_infos_Scenario_Ally[2]);
         }
@@ -914,7 +914,7 @@ public class ScenarioChoicePanel : GuiUniSWF
             m_scenarioTexts.Add(_ScenarioScrollListText);
         }
         String _MapColorString;
-        if ( m_selectedCamp == Faction.Ally )
+        if ( m_selectedCamp == Faction.Blue )
         {
             _MapColorString = "Allie";
         }
@@ -972,7 +972,7 @@ public class ScenarioChoicePanel : GuiUniSWF
             m_mapButtons.Add(_MapButton);
         }
 
-        if (m_selectedCamp == Faction.Ally)
+        if (m_selectedCamp == Faction.Blue)
         {
             // Update_Historical finds buttons by child index, so they must exist before it runs;
             // it also calls SetMapButtons and InitDetailsPanel.

@@ -4,8 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using GameRules;
-using WBGraphic;
-using GameRules.WBString;
+using static GameRules.WBString;
 using UnitData = GameRules.UnitData;
 using GameRules.Entity;
 using GameRules.IA;
@@ -177,13 +176,13 @@ public class ScenarioManager : MonoBehaviour
 
             if(PersistantSceneObjectHandler.Instance.IaActive)
             {
-                if(PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction == ScenarioConstants.Faction.Allies)
+                if(PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction == ScenarioConstants.Faction.Blue)
                 {
-                    PersistantSceneObjectHandler.Instance.m_scenarioData.PlayerFaction = ScenarioConstants.Faction.Axis;
+                    PersistantSceneObjectHandler.Instance.m_scenarioData.PlayerFaction = ScenarioConstants.Faction.Red;
                 }
                 else
                 {
-                    PersistantSceneObjectHandler.Instance.m_scenarioData.PlayerFaction = ScenarioConstants.Faction.Allies;
+                    PersistantSceneObjectHandler.Instance.m_scenarioData.PlayerFaction = ScenarioConstants.Faction.Blue;
                 }
             }
 

@@ -5,7 +5,6 @@ using pumpkin.text;
 using pumpkin.display;
 using pumpkin.events;
 using pumpkin.external;
-using localizar;
 
 
 /// <summary>

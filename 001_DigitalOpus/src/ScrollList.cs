@@ -9,7 +9,6 @@ using pumpkin.geom;
 
 using UnityEngine;
 
-using QuaveTix;
 
 public class ScrollList
 {

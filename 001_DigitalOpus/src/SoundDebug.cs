@@ -3,7 +3,6 @@ using GameRules;
 using pumpkin.display;
 using pumpkin.events;
 using pumpkin.text;
-using Debuging;
 
 public class SoundDebug : GuiUniSWF
 {

@@ -271,7 +271,7 @@ public class StackGraphic : MonoBehaviour {
     {
 
         string graphName = null;
-        if (logicStack.GetStackFaction() == GameRules.ScenarioConstants.Faction.BLUE)
+        if (logicStack.GetStackFaction() == ScenarioConstants.Faction.Blue)
         {
             graphName = "GRUFLABLU";
         }

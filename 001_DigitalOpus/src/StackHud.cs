@@ -293,16 +293,16 @@ public class StackHud : MonoBehaviour
 			stackHudStatusMovieClip.gotoAndStop(state);
 		}else
 		{
-			GameRules.ScenarioConstants.UnitStatus status = m_unitStack.LogicStack.GetStackStatus();
+			ScenarioConstants.UnitStatus status = m_unitStack.LogicStack.GetStackStatus();
 			// Full is the fallback for any status other than OK, REDUCED or DISORGANIZED.
 			int state = stackHudStatusMovieClip.getFrameLabel("Full");
-			if(status == GameRules.ScenarioConstants.UnitStatus.OK)
+			if(status == ScenarioConstants.UnitStatus.OK)
 			{
 				state = stackHudStatusMovieClip.getFrameLabel("Ok");
-			}else if(status == GameRules.ScenarioConstants.UnitStatus.REDUCED)
+			}else if(status == ScenarioConstants.UnitStatus.REDUCED)
 			{
 				state = stackHudStatusMovieClip.getFrameLabel("Reduced");
-			}else if(status == GameRules.ScenarioConstants.UnitStatus.DISORGANIZED)
+			}else if(status == ScenarioConstants.UnitStatus.DISORGANIZED)
 			{
 				state = stackHudStatusMovieClip.getFrameLabel("Desorganised");
 			}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using pumpkin.tween;
 using pumpkin.display;
-using WBDebug;
 using pumpkin.events;
 using pumpkin.text;
 

@@ -1,9 +1,7 @@
-using ParadoxNotion.Serialization;
 using UniSWF;
 using UnityEngine;
 using GameRules;
 using LibUniSWF;
-using InGame;
 using System.Diagnostics;
 
 public class TransitionManager : MonoBehaviour

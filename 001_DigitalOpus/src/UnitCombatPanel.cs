@@ -234,14 +234,14 @@ public class UnitCombatPanel : GuiUniSWF
 
         if (m_bombing)
         {
-            if (scenario.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Allies)
+            if (scenario.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Blue)
                 limitCode = "007";
             else
                 limitCode = "008";
         }
         else
         {
-            if (scenario.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Allies)
+            if (scenario.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Blue)
                 limitCode = "005";
             else
                 limitCode = "006";
@@ -936,10 +936,10 @@ public class UnitCombatPanel : GuiUniSWF
 		int supportType;
 		switch (PersistantSceneObjectHandler.Instance.PlayerFaction)
 		{
-			case ScenarioConstants.Faction.Allies:
+			case ScenarioConstants.Faction.Blue:
 				supportType = Parameter.Instance.GetInt(PersistantSceneObjectHandler.Instance.m_scenarioData.ExcelId + "SUP003", 1);
 				break;
-			case ScenarioConstants.Faction.Axis:
+			case ScenarioConstants.Faction.Red:
 				supportType = Parameter.Instance.GetInt(PersistantSceneObjectHandler.Instance.m_scenarioData.ExcelId + "SUP004", 1);
 				break;
 			default:
@@ -1560,10 +1560,10 @@ public class UnitCombatPanel : GuiUniSWF
 		int supportType;
 		switch (PersistantSceneObjectHandler.Instance.PlayerFaction)
 		{
-			case ScenarioConstants.Faction.Allies:
+			case ScenarioConstants.Faction.Blue:
 				supportType = Parameter.Instance.GetInt(PersistantSceneObjectHandler.Instance.m_scenarioData.ExcelId + "SUP001", 1);
 				break;
-			case ScenarioConstants.Faction.Axis:
+			case ScenarioConstants.Faction.Red:
 				supportType = Parameter.Instance.GetInt(PersistantSceneObjectHandler.Instance.m_scenarioData.ExcelId + "SUP002", 1);
 				break;
 			default:

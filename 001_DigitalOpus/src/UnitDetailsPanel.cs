@@ -7,8 +7,6 @@ using pumpkin.utils;
 using GameRules;
 using System;
 using UnityEngine;
-using WarfareClient.Localization;
-using WarfareClient.Data;
 using Math = System.Math;
 
 public class UnitDetailsPanel : GuiUniSWF

@@ -8,7 +8,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using MilaTix;
 
 /// <summary>
 /// A clickable entry for one unit type. Clicking it creates the shared test stack, rebuilds it for

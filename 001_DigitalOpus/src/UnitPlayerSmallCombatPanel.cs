@@ -4,9 +4,8 @@ using System.Linq;
 using pumpkin.display;
 using GameRules;
 using pumpkin.events;
-using NetworkShared;
+using WBShared;
 using pumpkin.text;
-using NetworkManagement.UI;
 using UnityEngine;
 
 /// <summary>
@@ -178,10 +177,10 @@ public class UnitPlayerSmallCombatPanel : UnitSmallCombatPanel
                     int isSupportSwapping = 0;
                     switch(PersistantSceneObjectHandler.Instance.PlayerFaction)
                     {
-                        case ScenarioConstants.Faction.eFaction_1:
+                        case ScenarioConstants.Faction.Blue:
                             isSupportSwapping = Parameter.Instance.GetInt(((ScenarioDataParent)PersistantSceneObjectHandler.Instance.m_scenarioData).ExcelId + "SUP001",1);
                             break;
-                        case ScenarioConstants.Faction.eFaction_2:
+                        case ScenarioConstants.Faction.Red:
                             isSupportSwapping = Parameter.Instance.GetInt(((ScenarioDataParent)PersistantSceneObjectHandler.Instance.m_scenarioData).ExcelId + "SUP002", 1);
                             break;
                         default:

@@ -4,7 +4,7 @@ using System.Linq;
 using pumpkin.display;
 using GameRules;
 using pumpkin.events;
-using NetworkShared;
+using WBShared;
 using pumpkin.text;
 using UnityEngine;
 

@@ -2,7 +2,7 @@ using System;
 using pumpkin.display;
 using GameRules;
 using pumpkin.events;
-using NetworkShared;
+using WBShared;
 using pumpkin.text;
 using UnityEngine;
 

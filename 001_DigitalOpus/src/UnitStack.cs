@@ -412,13 +412,13 @@ public class UnitStack : MonoBehaviour
 		{
 		switch(m_logicStack.GetStackFaction())
 		{
-		case ScenarioConstants.Faction.ALLIED:
+		case ScenarioConstants.Faction.Blue:
 			Gizmos.color = Color.blue;
 			break;
-		case ScenarioConstants.Faction.GERMAN:
+		case ScenarioConstants.Faction.Red:
 			Gizmos.color = Color.red;
 			break;
-		case ScenarioConstants.Faction.NO_FACTION:
+		case ScenarioConstants.Faction.Invalid:
 			Gizmos.color = Color.grey;
 			break;
 		}

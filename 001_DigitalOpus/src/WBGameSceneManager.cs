@@ -6,7 +6,7 @@ using System.Threading;
 using GameRules;
 using LibUniSWF;
 using WBClient;
-using NetworkShared;
+using WBShared;
 
 //Main Class to init and update all Game content and logic
 //Attached to GO WBSceneManager in InGame Level
@@ -92,11 +92,11 @@ public class WBGameSceneManager : MonoBehaviour
     /// Axis players get environment variant 3 and everyone else variant 1; for example battle "B01"
     /// as Axis loads level "B01_Env3D_3".
     /// </summary>
-    public void LoadEnv3D(string battle, GameRules.ScenarioConstants.Faction faction)	
+    public void LoadEnv3D(string battle, ScenarioConstants.Faction faction)	
     {
         int number = 1;
 
-        if (faction == GameRules.ScenarioConstants.Faction.Faction_Axis)
+        if (faction == ScenarioConstants.Faction.Red)
         {
             number = 3;
         }
@@ -213,13 +213,13 @@ public class WBGameSceneManager : MonoBehaviour
 
         // The AI faction is read on the main thread and passed in, so the worker reads no shared
         // singleton.
-        GameRules.ScenarioConstants.Faction aiFaction = PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction;
+        ScenarioConstants.Faction aiFaction = PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction;
 
         Thread initIAThread = new Thread(new ThreadStart(() => { OnThreadInitIA(aiFaction); }));
         initIAThread.Start();
     }
 
-    void OnThreadInitIA(GameRules.ScenarioConstants.Faction f)
+    void OnThreadInitIA(ScenarioConstants.Faction f)
     {
         try
         {

@@ -2,10 +2,9 @@ using UnityEngine;
 using ExitGames.Client.Photon;
 using System.Collections.Generic;
 using WBClient;
-using WBClient.UnityEventHandlerManager;
+using static WBClient.UnityEventHandlerManager;
 using GameRules;
 using WBShared;
-using WBShared.Singleton;
 
 /// <summary>
 /// Single persistent component that owns the game-server connection. It retries connecting while

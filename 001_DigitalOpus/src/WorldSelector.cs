@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GameRules;
-using LibBattleFormat;
-using PathologicalGames;
-using UiScripts.MainMenu.Frontend.Lobby;
-using UiScripts.MainMenu.Frontend.Lobby.Chat;
 using UnityEngine;
 using WBShared;
 using WBClient;
@@ -121,7 +117,7 @@ public class WorldSelector : MonoBehaviour
         Int32.TryParse(scenarioData.ExcelId.Substring(2, 3), out idLevelToLoad);
         PersistantSceneObjectHandler.Instance.m_scenarioData = scenarioData;
         PersistantSceneObjectHandler.Instance.MultiplayerGame = true;
-        PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = ScenarioConstants.Faction.Irony;
+        PersistantSceneObjectHandler.Instance.DebugArtificialIntelligenceFaction = ScenarioConstants.Faction.Invalid;
         PersistantSceneObjectHandler.Instance.m_currentIaState = IaState.Disabled;
 
         // TryParse leaves 0 on failure, so the load is skipped only if the parsed number is

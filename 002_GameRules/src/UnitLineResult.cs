@@ -1,4 +1,4 @@
-using WBString;
+using static GameRules.WBString;
 
 namespace GameRules
 {

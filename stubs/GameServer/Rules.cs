@@ -11,7 +11,7 @@ using System.Text.RegularExpressions;
 using GameRules;
 using GameRules.Entity;
 using WBShared;
-using WBString;
+using static GameRules.WBString;
 
 namespace GameServer
 {

@@ -1,6 +1,6 @@
 using System.IO;
 using GameRules;
-using WBString;
+using static GameRules.WBString;
 using Xunit;
 
 namespace GameRules.Tests

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using GameRules;
-using WBString;
+using static GameRules.WBString;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using WBString;
+using static GameRules.WBString;
 
 namespace GameRules.IA
 {

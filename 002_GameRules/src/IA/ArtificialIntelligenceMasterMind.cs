@@ -5,7 +5,7 @@ using System.Xml.Xsl;
 using System.Xml.Schema;
 using System.Globalization;
 
-using WBString;
+using static GameRules.WBString;
 
 namespace GameRules.IA
 {

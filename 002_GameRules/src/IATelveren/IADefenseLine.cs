@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using WBString;
+using static GameRules.WBString;
 
 namespace GameRules.IATelveren
 {
