@@ -239,7 +239,7 @@ public class AirUnitDetailsPanel : GuiUniSWF
             HideAnimation();
 			UnitMaterialPanel page = (UnitMaterialPanel)GUIManager.Instance.GetPage(UniSWFPageId.UnitMaterialPanel);
 			page.DisplayUnitMaterialPanel(m_unitLogic.AirUnitData, null, m_unitLogic);
-            GUIManager.Instance.m_soundGUIManager.PlayGUISound(GUISoundsManager.GUISoundsID.BUTTON_CLICK);
+            GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Click);
 		}
     }
     

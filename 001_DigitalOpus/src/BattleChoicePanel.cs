@@ -446,7 +446,7 @@ public class BattleChoicePanel : GuiUniSWF
 		if (didntMove() && !m_animationIsRunning)
 		{
 			m_cabochonScrollList.setPosition (position);
-			GUIManager.Instance.m_soundGUIManager.PlayGUISound(PortalHelper.GuiSounds.OpenCabochonPanel);
+			GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Open);
 			m_detailScrollList.Display();
 			ShowBackgroundBattle();
 			m_cabochonScrollList.Hide();
@@ -461,7 +461,7 @@ public class BattleChoicePanel : GuiUniSWF
 	{
 		if(didntMove() && !m_animationIsRunning)
 		{
-			GUIManager.Instance.m_soundGUIManager.PlayGUISound(PortalHelper.GuiSounds.EntryValidation);
+			GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Validate);
 			HideBattleChoice();
 			ModeChoicePanel _ModeChoicePanel = (ModeChoicePanel)GUIManager.Instance.GetPage(UniSWFPageId.ModeChoicePanel);
 			_ModeChoicePanel.DisplayModeChoice(PortalHelper.Instance.ShortBattleNum(m_detailScrollList.ActualPosition, 2,3), true);
@@ -477,7 +477,7 @@ public class BattleChoicePanel : GuiUniSWF
 		{
 			if (!m_animationIsRunning && m_detailScrollList.isVisible())
 			{
-				GUIManager.Instance.m_soundGUIManager.PlayGUISound(PortalHelper.GuiSounds.ReturnPreviousPage);
+				GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Cancel);
 				// The cabochon row is set to the battle that was shown in the detail view before
 				// it becomes visible again.
 				m_cabochonScrollList.ActualPosition = m_detailScrollList.ActualPosition;
@@ -597,7 +597,7 @@ public class BattleChoicePanel : GuiUniSWF
 		if(m_saveSlotsSavePath.Count>0 && m_saveSlotsSavePath[0]!=null)
 		{
 			Debug.Log("Loading : "+m_saveSlotsSavePath[0]);
-			GUIManager.Instance.m_soundGUIManager.PlayGUISound(PortalHelper.GuiSounds.LoadGame);
+			GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Validate);
 			SaveManager.Instance.LoadLocalGame(m_saveSlotsSavePath[0]);
 		}
 	}
@@ -607,7 +607,7 @@ public class BattleChoicePanel : GuiUniSWF
 		if(m_saveSlotsSavePath.Count>1 && m_saveSlotsSavePath[1]!=null)
 		{
 			Debug.Log("Loading : "+m_saveSlotsSavePath[1]);
-			GUIManager.Instance.m_soundGUIManager.PlayGUISound(PortalHelper.GuiSounds.LoadGame);
+			GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Validate);
 			SaveManager.Instance.LoadLocalGame(m_saveSlotsSavePath[1]);
 		}
 	}

@@ -121,7 +121,7 @@ public class CombatResultChoicePanel : GuiUniSWF
 
 	private void CloseButtonUp(CEvent mouseEvent)
 	{
-        GUIManager.Instance.m_soundGUIManager.PlayGUISound(GUISoundsManager.GUISoundsID.BUTTON_RETURN);
+        GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Cancel);
 		// Closing only sets the flag; hiding the panel is left to whoever polls Closed.
 		m_closed = true;
 	}

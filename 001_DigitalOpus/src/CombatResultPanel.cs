@@ -713,7 +713,7 @@ public class CombatResultPanel : GuiUniSWF
 
     private void CloseButtonUp(CEvent mouseEvent)
     {
-        GUIManager.Instance.m_soundGUIManager.PlayGUISound(GUISound.NextCancel);
+        GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Cancel);
         // This only sets the flag. The panel is not hidden here; whoever reads Closed must react
         // to it.
         m_closed = true;

@@ -721,7 +721,7 @@ public class HeadBarPanel : GuiUniSWF
 
     private void BackbuttonAction()
     {
-        GUIManager.Instance.m_soundGUIManager.PlayGUISound(SoundManager.SFXGUIList.CLOSE, 0f);
+        GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Close, 0f);
         var backImage = new ImgContainer((m_root.getChildByName("backButton") as MovieClip), false);
         backImage.AddImage("WBHBA/img/", "UserbarRetour_Normal");
     }

@@ -721,7 +721,7 @@ public class IngameMenuBar : GuiUniSWF
     public void OnToggleCameraView(CEvent mouseEvent)
     {
         MovieClip tempBar2 = (MovieClip)((MovieClip)m_centerMenuBar).getChildByName("hiddenBar");
-        GUIManager.Instance.m_soundGUIManager.PlayGUISound(SoundManager.SfxClic);
+        GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Click);
         WBGameSceneManager.GetSceneManager().m_cameraController.RequestSwitchOrtho();
         MovieClip toggle2 = (MovieClip)((MovieClip)tempBar2).getChildByName("toggleCameraView");
         WBGameSceneManager.GetSceneManager().m_tutorialManager.StartTutorial("WB000TUTTUT009", true, tempBar2.x + Root.x + toggle2.x + toggle2.width / 2.0f, Root.y + tempBar2.y + toggle2.y + toggle2.height / 2.0f);

@@ -815,7 +815,7 @@ public class JournalPanel : GuiUniSWF
 		}
 		else
 		{			
-			GUIManager.Instance.m_soundGUIManager.PlayGUISound((uint)GuiSoundsManager.GuiSound.PanelEtatMajorQuitter);
+			GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Close);
 			JournalPage = m_precJournalPage;
 			m_precJournalPage = JournalPages.Objectifs;
 			Init_pageTitle();
@@ -1105,7 +1105,7 @@ public class JournalPanel : GuiUniSWF
 		// The objectives page cannot be opened until the ending animation has finished.
 		if (m_scenarioEndingAnimationClip.isPlaying == false)
 		{
-			GUIManager.Instance.m_soundGUIManager.PlayGUISound((uint)GuiSoundsManager.GuiSound.JournalSituation);
+			GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Click);
 			m_precJournalPage = m_journalPage;
 			JournalPage = JournalPages.Objectifs;
 			Init_pageTitle();
@@ -1139,7 +1139,7 @@ public class JournalPanel : GuiUniSWF
 		Init_turnBeginning();
 		Init_objectifs();
 		Init_pageTitle();
-		GUIManager.Instance.m_soundGUIManager.PlayGUISound((uint)GuiSoundsManager.GuiSound.PanelEtatMajorOuverture);
+		GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Open);
 		ShowAnimation();
 	}
 	
@@ -1527,7 +1527,7 @@ public class JournalPanel : GuiUniSWF
 		WBGameSceneManager.GetSceneManager().m_tutorialManager.DropTutorial("WB000TUTTUT038");
 		WBGameSceneManager.GetSceneManager().m_tutorialManager.DropTutorial("WB000TUTTUT037");
 		WBGameSceneManager.GetSceneManager().m_tutorialManager.DropTutorial("WB000TUTTUT044");
-		GUIManager.Instance.m_soundGUIManager.PlayGUISound((uint)GuiSoundsManager.GuiSound.JournalSituation);
+		GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Click);
 		m_precJournalPage = m_journalPage;
 		JournalPage = JournalPages.Objectifs;
 		Init_pageTitle();

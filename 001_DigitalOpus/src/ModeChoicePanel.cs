@@ -264,7 +264,7 @@ using UnityEngine;
 
             // The normal image is restored before hiding, so the button does not fade out or
             // reappear in its pushed state.
-            GUIManager.Instance.m_soundGUIManager.PlayGUISound(GUISoundManager.EClip.MouseUp);
+            GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Click);
 
             MovieClip trainingButton = m_root.getChildByName("trainingButton") as MovieClip;
             ImgContainer trainingButtonBGContainer = new ImgContainer(trainingButton.getChildByName("background") as MovieClip, false);
@@ -308,7 +308,7 @@ using UnityEngine;
             if (m_animationIsRunning == true)
                 return;
 
-            GUIManager.Instance.m_soundGUIManager.PlayGUISound(GUISoundManager.EClip.MouseUp);
+            GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Click);
 
             MovieClip historicalButton = m_root.getChildByName("historicalButton") as MovieClip;
             ImgContainer historicalButtonBGContainer = new ImgContainer(historicalButton.getChildByName("background") as MovieClip, false);
@@ -345,7 +345,7 @@ using UnityEngine;
             if (m_animationIsRunning == true)
                 return;
 
-            GUIManager.Instance.m_soundGUIManager.PlayGUISound(GUISoundManager.EClip.MouseUp);
+            GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Click);
 
             MovieClip fullBattleButton = m_root.getChildByName("fullBattleButton") as MovieClip;
             ImgContainer fullBattleButtonBGContainer = new ImgContainer(fullBattleButton.getChildByName("background") as MovieClip, false);

@@ -178,7 +178,7 @@ public class MySavePanel : WBMovieClip
 
     private void LoadMouseClick(CEvent mouseEvent)
     {
-        GUIManager.Instance.m_soundGUIManager.PlayGUISound(EmSoundGUI.GUI_VALID, 0f);
+        GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Validate, 0f);
         m_renameSave.GetRoot().visible = false;
         m_confirmModificationButton.Root.visible = false;
         // The rename widgets are hidden before loading in case an edit was still open.

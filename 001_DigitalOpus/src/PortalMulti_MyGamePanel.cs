@@ -279,7 +279,7 @@ public class PortalMulti_MyGamePanel : GuiUniSWF
     {
         if (DidntMove() && !m_animationIsRunning)
         {
-            GUIManager.Instance.m_soundGUIManager.PlayGUISound(GUISoundManager.InterfaceSound.BUTTON_GLOBAL);
+            GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Click);
             //Lancement de la partie
             LaunchScenario(m_gameInfoRef.ScenarioId, m_gameInfoRef.IdGameOnServer);
         }
@@ -349,7 +349,7 @@ public class PortalMulti_MyGamePanel : GuiUniSWF
             loadingScreen.InitializeTips(GameRules.Entity.Battle.Current.ExcelId);
 			// The transition type is chosen from the player's side: ALLIES gets the alliance
 			// multiplayer transition and every other faction gets the axis one.
-			loadingScreen.DisplayTransitionScene("GameScenario", false, (TransitionManager.TransitionType)((scenarioData.PlayerFaction == ScenarioConstants.Faction.Blue)?TransitionManagerScenario.ScenarioTransitionType.SCENARIO_ALLIANCE_MULTIPLAYER:TransitionManagerScenario.ScenarioTransitionType.SCENARIO_AXIS_MULTIPLAYER));
+			loadingScreen.DisplayTransitionScene("GameScenario", false, (scenarioData.PlayerFaction == ScenarioConstants.Faction.Blue) ? TransitionManager.TransitionType.Allies : TransitionManager.TransitionType.Axe);
         }
     }
 

@@ -462,7 +462,7 @@ public class ReplenishmentPanel : GuiUniSWF
     private void CancelClick(CEvent e)
     {
         // Cancel
-        GUIManager.Instance.m_soundGUIManager.PlayGUISound(GUISoundManager.GUISoundType.MENU_BACK, 0f);
+        GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Cancel, 0f);
         m_cancelRequested = true;
     }
 

@@ -484,7 +484,7 @@ public class ScenarioChoicePanel : GuiUniSWF
         if (m_selectedCamp == Faction.Red && !m_animationIsRunning )
         {
             m_selectedCamp = Faction.Blue;
-            GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)SoundManager.EnumMenuGUI.MENU_GUI_CLICK_02_ALLIE);
+            GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Click);
             this.Update_Common(m_infos_Common_Ally);
 
             switch (m_battleMode)
@@ -510,7 +510,7 @@ public class ScenarioChoicePanel : GuiUniSWF
         if (m_selectedCamp == Faction.Blue)
         {
             m_selectedCamp = Faction.Red;
-            GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)SoundManager.EnumMenuGUI.MENU_GUI_CLICK_02_ALLIE);
+            GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Click);
             this.Update_Common(m_infos_Common_Axe);
 
             switch (m_battleMode)
@@ -626,7 +626,7 @@ public class ScenarioChoicePanel : GuiUniSWF
     {
         if (m_animationIsRunning==false)
         {
-            GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)SoundManager.EnumMenuGUI.MENU_GUI_CLICK_04_ALLIE);
+            GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Click);
 
             // Make sure the  button is not locked
             String _ScenarioID = GetScenarioNumberString(m_selectedCamp);
@@ -780,7 +780,7 @@ public class ScenarioChoicePanel : GuiUniSWF
             if ((int)m_panelState == 0)
             {
                 WBFlurryManager.Instance.LogEvent("Portal Scenario Details Button");
-                GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)SoundManager.EnumMenuGUI.MENU_GUI_ZOOM_IN_03);
+                GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.ZoomIn);
                 m_panelState = PanelState.Details;
                 switch (m_battleMode)
                 {
@@ -802,7 +802,7 @@ public class ScenarioChoicePanel : GuiUniSWF
             }
             else
             {
-                GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)SoundManager.EnumMenuGUI.MENU_GUI_CLICK_ZOOM_OUT_03);
+                GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.ZoomOut);
                 m_panelState = PanelState.Map;
                 switch (m_battleMode)
                 {

@@ -808,7 +808,7 @@ public class UnitDetailsPanel : GuiUniSWF
 			HideAnimation();			
 			UnitMaterialPanel unitMaterialPanel = ((UnitMaterialPanel) GUIManager.Instance.GetPage(UniSWFPageId.UnitMaterialPanel));
 			unitMaterialPanel.DisplayUnitMaterialPanel(m_unit, m_stackLogic, null, 1);
-			GUIManager.Instance.m_soundGUIManager.PlayGUISound(SoundGUIManager.GUISounds.OpenGridPanels, 0);
+			GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Open, 0);
 		}
 	}
 
@@ -819,7 +819,7 @@ public class UnitDetailsPanel : GuiUniSWF
 			HideAnimation();			
 			UnitMaterialPanel unitMaterialPanel = ((UnitMaterialPanel) GUIManager.Instance.GetPage(UniSWFPageId.UnitMaterialPanel));
 			unitMaterialPanel.DisplayUnitMaterialPanel(m_unit, m_stackLogic, null, 2);
-			GUIManager.Instance.m_soundGUIManager.PlayGUISound(SoundGUIManager.GUISounds.OpenGridPanels, 0);
+			GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Open, 0);
 		}
 	}
 	
@@ -875,7 +875,7 @@ public class UnitDetailsPanel : GuiUniSWF
 	
 	public void HideUnitDetailsPanel(CEvent mouseEvent)
 	{
-		GUIManager.Instance.m_soundGUIManager.PlayGUISound(SoundGUIManager.GUISounds.CloseGridPanels, 0);
+		GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Close, 0);
 		HidePanel();
 	}
 	

@@ -99,7 +99,7 @@ public class UnitEnemySmallCombatPanel : UnitSmallCombatPanel
 			{
 				Debug.LogError("Could not find m_stackToDisplayRef or m_airUnitRef");
 			}
-			GUIManager.Instance.m_soundGUIManager.PlayGUISound(GUISoundID.click);
+			GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Click);
 		}
 	}
 

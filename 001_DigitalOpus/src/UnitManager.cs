@@ -212,7 +212,7 @@ public class UnitManager : MonoBehaviour
     {
       GameObject gameObject = Object.Instantiate((Object) this.UnitStackPrefab) as GameObject;
       unitStack = gameObject.GetComponent<UnitStack>();
-      unitStack.Initialize(stackLogic, (MapCoordinate) null, (VisualStack) null);
+      unitStack.Initialize(stackLogic, (MapCoordinate) null, (GameObject) null);
       gameObject.transform.parent = this.m_unitStackRoot.transform;
       this.m_unitStacks.Add(unitStack.LogicStack, gameObject);
     }
@@ -231,14 +231,14 @@ public class UnitManager : MonoBehaviour
       // top unit; otherwise a fresh visual is built.
       if (oldUnitStack.m_graphicStack.GetComponent<StackGraphic>().IsUnknownUnitMesh() || stackLogic.GetStackTopUnitId().ExcelId != oldUnitStack.m_graphicStack.GetComponent<StackGraphic>().CurrentUnitId)
       {
-        unitStack.Initialize(stackLogic, unitPos, (VisualStack) null);
+        unitStack.Initialize(stackLogic, unitPos, (GameObject) null);
       }
       else
       {
         unitStack.Initialize(stackLogic, unitPos, oldUnitStack.m_graphicStack.GetComponent<StackGraphic>().m_visualStack);
         // The old stack gives up its visual stack and unit id so the two stacks never share one
         // mesh. Its sounds are then rebuilt for the given logic stack.
-        oldUnitStack.m_graphicStack.GetComponent<StackGraphic>().m_visualStack = (VisualStack) null;
+        oldUnitStack.m_graphicStack.GetComponent<StackGraphic>().m_visualStack = (GameObject) null;
         oldUnitStack.m_graphicStack.GetComponent<StackGraphic>().CurrentUnitId = null;
         oldUnitStack.m_graphicStack.GetComponent<StackGraphic>().InitializeSoundStack(stackLogic);
         oldUnitStack.transform.parent = this.m_unitStackRoot.transform;

@@ -253,7 +253,7 @@ public class UnitMaterialPanel : GuiUniSWF
 
 	public void HideUnitMaterialPanel(CEvent mouseEvent)
 	{
-		GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)SoundGUIManager.GUIFXIDs.MULTITOUCH_BUTTON_OFF, 0.0f);
+		GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Close, 0.0f);
 		HidePanel();
 	}
 	

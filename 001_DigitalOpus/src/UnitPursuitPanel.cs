@@ -283,13 +283,13 @@ public class UnitPursuitPanel : GuiUniSWF
 
 	public void PursuitClick(CEvent mouseEvent)
 	{
-		GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)SoundGUIManager.GUIFXIDs.CONFIRM_MENU_OK, 0.0f);
+		GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Validate, 0.0f);
 		m_pursuitValidated = true;
 	}
 
 	public void CancelClick(CEvent mouseEvent)
 	{
-		GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)SoundGUIManager.GUIFXIDs.CONFIRM_MENU_KO, 0.0f);
+		GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Cancel, 0.0f);
 		m_cancelRequested = true;
 	}
 

@@ -164,7 +164,7 @@ class UnitSmallPanel : WBMovieClip
                 Debug.LogError("Could not find m_lastDisplayedStack ");
             }
 
-            GUIManager.Instance.m_soundGUIManager.PlayGUISound(GUISounds.CLICK, 0);
+            GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Click, 0);
         }
     }
 

@@ -115,7 +115,7 @@ public class UnitSmallPursuitPanel : UnitSmallCombatPanel {
                 Debug.LogError("Could not find m_stackToDisplayRef or m_airUnitRef");
             }
 
-            GUIManager.Instance.m_soundGUIManager.PlayGUISound(GUISounds.CLICK, 0);
+            GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Click, 0);
         }
     }
 

@@ -31,7 +31,14 @@ namespace GameRules
         LeftAndRightLoss,
         LeftLoss,
         RightLoss,
-        NoLoss
+        NoLoss,
+        // Outcomes by side, as the combat result panel titles them.
+        AttackerVictorious,
+        AttackerLoser,
+        AttackerSuccessfulRetreat,
+        DefenserVictorious,
+        DefenserLoser,
+        DefenserSuccessfulRetreat
     }
 
     public enum CombatAttackStrength:int

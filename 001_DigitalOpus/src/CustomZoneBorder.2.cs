@@ -1,0 +1,54 @@
+using GameRules;
+using UnityEngine;
+using System.Collections.Generic;
+
+public partial class CustomZoneBorder
+{
+    public void Awake()
+    {
+        m_sceneManager = WBGameSceneManager.GetSceneManager();
+    }
+
+    /// <summary>
+    /// The loops around the zone: every hexagon edge between a hexagon of the zone and one outside
+    /// it is a segment; the segments are chained into loops, and each loop becomes the corners
+    /// between its consecutive segments, closed on its first corner and laid along the map edge
+    /// where the zone reaches it.
+    /// </summary>
+    private List<List<Vector3>> ComputeBorderSegments(HashSet<MapCoordinate> zone)
+    {
+        HashSet<HexagonSegment> segments = new HashSet<HexagonSegment>();
+        foreach (MapCoordinate coordinate in zone)
+        {
+            for (int direction = 0; direction < 6; direction++)
+            {
+                if (!zone.Contains(coordinate.GetNeighborCoordinate(direction)))
+                {
+                    segments.Add(new HexagonSegment(coordinate, (MapOrientation)(byte)direction));
+                }
+            }
+        }
+
+        List<List<Vector3>> borders = new List<List<Vector3>>();
+        foreach (List<HexagonSegment> outline in HexagonSegment.LinkAndOrderSegments(segments))
+        {
+            List<Vector3> border = new List<Vector3>();
+            // The outline repeats its first segment at the end, so the last pair closes the loop.
+            for (int i = 0; i < outline.Count - 1; i++)
+            {
+                Vector3 corner;
+                if (GetBorderPosition(outline[i], outline[i + 1], out corner))
+                {
+                    border.Add(corner);
+                }
+            }
+            if (border.Count > 1)
+            {
+                AdjustBorderSegmentLimit(border);
+                border.Add(border[0]);
+                borders.Add(border);
+            }
+        }
+        return borders;
+    }
+}
