@@ -289,37 +289,48 @@ namespace GameRules
             m_unitsBefore.Add(before);
         }
 
+        /// <summary>
+        /// Left is the attacker, right the defender: a side destroyed, then a retreat, then the
+        /// sides that lost points.
+        /// </summary>
         private CombatResultType ComputeCombatResultType(ScenarioLogic scenarioLogic)
         {
+            bool attackerDestroyed = !m_bombing && m_combatLosses.attTotalPVAtStart > 0 && m_combatLosses.attPVLosses >= m_combatLosses.attTotalPVAtStart;
             bool defenderDestroyed = m_combatLosses.defTotalPVAtStart > 0 && m_combatLosses.defPVLosses >= m_combatLosses.defTotalPVAtStart;
 
-            if (m_bombing)
+            if (attackerDestroyed && defenderDestroyed)
             {
-                if (defenderDestroyed)
-                {
-                    return CombatResultType.DefenserLoser;
-                }
-                return m_combatLosses.defPVLosses > 0 ? CombatResultType.AttackerVictorious : CombatResultType.DefenserVictorious;
+                return CombatResultType.LeftAndRightDestroyed;
             }
-
-            bool attackerDestroyed = m_combatLosses.attTotalPVAtStart > 0 && m_combatLosses.attPVLosses >= m_combatLosses.attTotalPVAtStart;
             if (attackerDestroyed)
             {
-                return CombatResultType.AttackerLoser;
+                return CombatResultType.LeftDestroyed;
             }
             if (defenderDestroyed)
             {
-                return CombatResultType.DefenserLoser;
+                return CombatResultType.RightDestroyed;
             }
             if (m_retreat)
             {
-                return CombatResultType.DefenserSuccessfulRetreat;
+                return CombatResultType.RightRetreat;
             }
-            if (scenarioLogic.m_combatTableResult != null && scenarioLogic.m_combatTableResult.attRetreat > 0)
+            if (!m_bombing && scenarioLogic.m_combatTableResult != null && scenarioLogic.m_combatTableResult.attRetreat > 0)
             {
-                return CombatResultType.AttackerSuccessfulRetreat;
+                return CombatResultType.LeftRetreat;
             }
-            return m_combatLosses.defPVLosses > m_combatLosses.attPVLosses ? CombatResultType.AttackerVictorious : CombatResultType.DefenserVictorious;
+            if (m_combatLosses.attPVLosses > 0 && m_combatLosses.defPVLosses > 0)
+            {
+                return CombatResultType.LeftAndRightLoss;
+            }
+            if (m_combatLosses.attPVLosses > 0)
+            {
+                return CombatResultType.LeftLoss;
+            }
+            if (m_combatLosses.defPVLosses > 0)
+            {
+                return CombatResultType.RightLoss;
+            }
+            return CombatResultType.NoLoss;
         }
 
         /// <summary>

@@ -32,13 +32,8 @@ namespace GameRules
         LeftLoss,
         RightLoss,
         NoLoss,
-        // Outcomes by side, as the combat result panel titles them.
-        AttackerVictorious,
-        AttackerLoser,
-        AttackerSuccessfulRetreat,
-        DefenserVictorious,
-        DefenserLoser,
-        DefenserSuccessfulRetreat
+        LeftRetreat,
+        RightRetreat
     }
 
     public enum CombatAttackStrength:int
