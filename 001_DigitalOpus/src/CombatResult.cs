@@ -335,7 +335,8 @@ namespace GameRules
 
         /// <summary>
         /// The line holds what the unit lost (negative figures) and the fatigue it gained; a
-        /// destroyed unit loses all its attack and defence.
+        /// destroyed unit loses all its attack and defence. Its keyword is one the unit line shows:
+        /// Combat for a destroyed unit, Chase for a retreat, Survive otherwise.
         /// </summary>
         private UnitLineResult ComputeUnitLine(ScenarioLogic scenarioLogic, UnitBefore before)
         {
@@ -347,7 +348,7 @@ namespace GameRules
             int attack = 0;
             int defense = 0;
             bool exhausted = false;
-            UnitLineResultKeyword keyword = UnitLineResultKeyword.None;
+            UnitLineResultKeyword keyword = UnitLineResultKeyword.Survive;
 
             if (before.m_airUnit != null)
             {
@@ -356,18 +357,7 @@ namespace GameRules
                 if (scenarioLogic.AirUnitCombatResult != null && scenarioLogic.AirUnitCombatResult.TryGetValue(unit.ExcelId, out airResult))
                 {
                     pv = -airResult.m_totalPvLoss;
-                    if (airResult.m_totalPvLoss >= airResult.m_initialPv)
-                    {
-                        keyword = UnitLineResultKeyword.Desctruction;
-                    }
-                    else if (!airResult.m_passDCA)
-                    {
-                        keyword = UnitLineResultKeyword.MissionCanceled;
-                    }
-                    else
-                    {
-                        keyword = UnitLineResultKeyword.MissionCompleted;
-                    }
+                    keyword = airResult.m_totalPvLoss >= airResult.m_initialPv ? UnitLineResultKeyword.Combat : UnitLineResultKeyword.Survive;
                 }
                 else
                 {
@@ -399,22 +389,11 @@ namespace GameRules
                 RetreatResult retreatResult = GetRetreatResult(scenarioLogic, before.m_stack, stackNow);
                 if (destroyed)
                 {
-                    if (retreatResult == RetreatResult.ZocDeath)
-                    {
-                        keyword = UnitLineResultKeyword.ZocDeath;
-                    }
-                    else if (retreatResult == RetreatResult.Surrender)
-                    {
-                        keyword = UnitLineResultKeyword.Surrender;
-                    }
-                    else
-                    {
-                        keyword = UnitLineResultKeyword.Desctruction;
-                    }
+                    keyword = UnitLineResultKeyword.Combat;
                 }
                 else if (retreatResult != RetreatResult.Invalid)
                 {
-                    keyword = UnitLineResultKeyword.Retreat;
+                    keyword = UnitLineResultKeyword.Chase;
                 }
             }
 
