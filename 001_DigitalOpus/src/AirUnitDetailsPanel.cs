@@ -75,7 +75,7 @@ public class AirUnitDetailsPanel : GuiUniSWF
 		// visible before Init has filled them.
 		m_root = new WBMovieClipOptimized(m_airUnitDetailsPanelClipName);
 
-        GUIManager.Instance.AddDisplayObject(m_root, (int)InstruService.InstruServiceId.UnitdetailsPage, false);
+        GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.AirUnitDetailsPanel, false);
 		m_root.visible = false;
 
 		m_closeButton = m_root.getChildByName("closeButton") as MovieClip;

@@ -109,7 +109,7 @@ public class BattleChoicePanel : GuiUniSWF
 	{
 		// The root starts hidden; DisplayBattleChoice makes it visible through ShowAnimation.
 		m_root = new WBMovieClipOptimized(m_battleSelectionPanelClipName);
-		GUIManager.Instance.AddDisplayObject(m_root,(int) ModuleId.AboveLevel,false);
+		GUIManager.Instance.AddDisplayObject(m_root,(int)UniSWFDepth.BattleChoicePanel,false);
 		m_root.visible = false;
 
 		m_positionScrollListX = 0;

@@ -47,7 +47,7 @@ public class CodeActivationPanel : GuiUniSWF
 	public void CreateUI()
 	{
 		m_root = new WBMovieClipOptimized(m_codeActivationPanel);
-		GUIManager.Instance.AddDisplayObject(m_root, (int)ModuleId.PopupModal, false);
+		GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.CodeActivationPanel, false);
 		m_root.visible = false;
 
 		// Centers the clip horizontally, which assumes the popup art is 1024 pixels wide. For

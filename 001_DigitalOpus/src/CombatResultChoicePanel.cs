@@ -52,7 +52,7 @@ public class CombatResultChoicePanel : GuiUniSWF
 	{
 		m_root = new WBMovieClipOptimized(m_combatResultChoicePanelClipName);
 
-        GUIManager.Instance.AddDisplayObject(m_root, (int)InstruService.InstruServiceId.CombatresultPage, false);
+        GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.CombatResultChoicePanel, false);
 
 		m_root.visible = false;
 		// Centres the panel once at creation, using the stage size at that moment.

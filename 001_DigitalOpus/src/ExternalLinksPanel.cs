@@ -50,7 +50,7 @@ public class ExternalLinksPanel : GuiUniSWF
     public void CreateUI()
     {
         m_root = new WBMovieClipOptimized(m_externalLinksPanel);
-        GUIManager.Instance.AddDisplayObject(m_root, GUIManager.Depth.INGAMEPANELS, false);
+        GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.PortalExternalLinks, false);
         
         // The panel starts hidden and only appears through ShowAnimation, which
         // DisplayExternalLinksPanel calls.

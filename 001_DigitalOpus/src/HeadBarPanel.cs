@@ -79,9 +79,9 @@ public class HeadBarPanel : GuiUniSWF
         m_root = new WBMovieClipOptimized(m_modeChoicePanelClipName);
         m_emailValid = false;
         m_passwordValid = false;
-        // The clip is added to Layer6 and hidden at once. Visible also starts false, so
+        // The clip is added at its depth and hidden at once. Visible also starts false, so
         // DisplayHeadBar runs the show animation the first time it is called.
-        GUIManager.Instance.AddDisplayObject(m_root, OOParalaxLayersManager.ELayer.Layer6, false);
+        GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.HeadBarPanel, false);
         m_root.visible = false;
 
         //HIDE BG MODAL

@@ -133,9 +133,9 @@ public class IngameMenuBar : GuiUniSWF
         m_leftMenuBar = new WBMovieClipOptimized(m_btnMenu);
         m_rightMenuBar = new WBMovieClipOptimized(m_passBtn);
 
-        GUIManager.Instance.AddDisplayObject(m_root, GUIManager.DisplayLayer.LAYER_INGAMEMENUBAR);
-        GUIManager.Instance.AddDisplayObject(m_leftMenuBar, GUIManager.DisplayLayer.LAYER_INGAMEMENUBAR_LEFT);
-        GUIManager.Instance.AddDisplayObject(m_rightMenuBar, GUIManager.DisplayLayer.LAYER_INGAMEMENUBAR_RIGHT);
+        GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.IngameMenuBar1);
+        GUIManager.Instance.AddDisplayObject(m_leftMenuBar, (int)UniSWFDepth.IngameMenuBar2);
+        GUIManager.Instance.AddDisplayObject(m_rightMenuBar, (int)UniSWFDepth.IngameMenuBar3);
 
         // The centre and left bars start above or left of the screen. ShowAnimation then tweens
         // them into place.

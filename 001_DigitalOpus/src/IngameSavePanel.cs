@@ -64,7 +64,7 @@ public class IngameSavePanel : GuiUniSWF
     {
 		// The root is created hidden; DisplaySavePanel fills it and shows it with the animation.
 		m_root = new WBMovieClipOptimized (m_ingameSavePanelClipName);
-		GUIManager.Instance.AddDisplayObject (m_root, (int) UniSWFPageDisplayLevel.IngameSavePanel, false);
+		GUIManager.Instance.AddDisplayObject (m_root, (int)UniSWFDepth.IngameSavePanel, false);
 		m_root.visible = false;
 		// Centres a clip laid out for a 1024-wide stage: on a 1920 stage it sits at x = 960 - 512
 		// = 448.

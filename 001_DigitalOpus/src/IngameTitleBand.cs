@@ -30,7 +30,7 @@ public class IngameTitleBand : GuiUniSWF
 	private void CreateUI()
     {
 		m_root = new WBMovieClipOptimized(m_titleBandPanelClipName);
-		GUIManager.Instance.AddDisplayObject (m_root, (int)UniSWFPageDisplayLevel.IngameTitleBand,false);
+		GUIManager.Instance.AddDisplayObject (m_root, (int)UniSWFDepth.IngameTitleBand,false);
 		m_root.visible = false;
 
 		MovieClip _BGClip = m_root.getChildByName("textBackground")as MovieClip;

@@ -62,14 +62,14 @@ public class IngameTutorials : GuiUniSWF
     {
         //message
         m_root = new WBMovieClipOptimized(m_IngameMessagePanelClipName);
-        GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFPageDisplayLevel.IngameTutorialPanel, false);
+        GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.IngameTutorialPanel, false);
         // Starts below the bottom edge so the first show slides the panel up into view.
         m_root.x = GetStage().stageWidth - m_root.width - m_screenOffset;
         m_root.y = GetStage().stageHeight + m_screenOffset;
 
         //pointer
         m_pointerRoot = new WBMovieClipOptimized(m_TutorialPointerClipName);
-        GUIManager.Instance.AddDisplayObject(m_pointerRoot, (int)UniSWFPageDisplayLevel.IngameTutorialPointer, false);
+        GUIManager.Instance.AddDisplayObject(m_pointerRoot, (int)UniSWFDepth.TutorialPointer, false);
         m_pointerRoot.x = GetStage().stageWidth / 2;
         m_pointerRoot.y = GetStage().stageHeight / 2;
         m_pointerRoot.visible = false;
@@ -80,7 +80,7 @@ public class IngameTutorials : GuiUniSWF
 
         //bigTuto
         m_bigTutoRoot = new WBMovieClipOptimized(m_BigTutoClipName);
-        GUIManager.Instance.AddDisplayObject(m_bigTutoRoot, (int)UniSWFPageDisplayLevel.IngameTutorialBigTuto, false);
+        GUIManager.Instance.AddDisplayObject(m_bigTutoRoot, (int)UniSWFDepth.BigTutorialPanel, false);
         m_bigTutoRoot.visible = false;
         m_bigTutoRoot.looping = false;
 

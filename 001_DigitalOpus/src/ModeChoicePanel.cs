@@ -38,7 +38,7 @@ using UnityEngine;
         private void CreateUI()
         {
             m_root = new WBMovieClipOptimized(m_modeChoicePanelClipName);
-            GUIManager.Instance.AddDisplayObject(m_root, GUIManager.Depth.BATTLECHOICEPANELS, false);
+            GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.ModeChoicePanel, false);
             m_root.visible = false;
             m_time = 0;
             playMusic = false;

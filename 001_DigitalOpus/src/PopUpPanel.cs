@@ -53,7 +53,7 @@ public class PopUpPanel : GuiUniSWF
         m_root.x = GetStage().stageWidth * 0.5f - 512;
         // The root is centred by offsetting half the stage width by 512, so on a 1280 wide stage
         // it sits at x = 128.
-        GUIManager.Instance.AddDisplayObject(m_root, (int)eSettingsGUIDepth.POPUP_PANEL_DEPTH, false);
+        GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.PopUpPanel, false);
 
         // getting the elements
         m_popUpBig = m_root.getChildByName<MovieClip>("popUpBig");

@@ -38,7 +38,7 @@ public class PopupAchat : GuiUniSWF
 
         // root pos and size
         m_root.x = GetStage().stageWidth * 0.5f - 512;
-        GUIManager.Instance.AddDisplayObject(m_root,(int)eSettingsGUIDepth.POPUP_PACK_DEPTH, false);
+        GUIManager.Instance.AddDisplayObject(m_root,(int)UniSWFDepth.PopupAchatPanel, false);
         
         m_root.visible = false;
 

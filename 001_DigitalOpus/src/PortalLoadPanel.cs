@@ -59,7 +59,7 @@ public class PortalLoadPanel : GuiUniSWF
     private void CreateUI()
     {
         m_root = new WBMovieClipOptimized(m_portalLoadPanelClipName);
-        GUIManager.Instance.AddDisplayObject(m_root, GUIManager.Layer.Interface);
+        GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.PortalLoadPanel);
         m_root.visible = false;
         // Centres the 1024-wide clip horizontally on the stage.
         m_root.x = GetStage().stageWidth * 0.5f - 512; // 512 is 1/2 of 1024 Movie Size 

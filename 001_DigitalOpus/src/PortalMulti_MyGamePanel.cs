@@ -93,7 +93,7 @@ public class PortalMulti_MyGamePanel : GuiUniSWF
 	private void CreateUI()
 	{
 		m_root = new WBMovieClipOptimized(m_portalMulti_MyGamePanelClipName);
-		GUIManager.Instance.AddDisplayObject(m_root, GUIManager.Layer.Page);
+		GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.PortalMulti_MyGamePanel);
 		
 		m_root.visible = false;
 		// Initialisation de la position par défaut du MyGamePanel à 512px du centre

@@ -46,7 +46,7 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
     private void CreateUI()
     {
         m_root = new WBMovieClipOptimized(m_scenarioChoicePanelClipName);
-        GUIManager.Instance.AddDisplayObject(m_root, GUIManager.LayerType.PortalMultiLayer, false);
+        GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.PortalMulti_NewGamePanel, false);
         m_root.visible = false;
         // The panel is centred on the stage assuming a clip width of 1024, which is 512 on each
         // side of the middle.

@@ -145,7 +145,7 @@ public class ScenarioChoicePanel : GuiUniSWF
     {
         #region Root
         m_root = new WBMovieClipOptimized(m_scenarioChoicePanelClipName);
-        GUIManager.Instance.AddDisplayObject(m_root, (int)GUIManager.GUILayer.PANEL);
+        GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.ScenarioChoicePanel);
         ((DisplayObject)m_root).visible = false;
         #endregion
         // Init

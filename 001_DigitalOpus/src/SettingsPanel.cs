@@ -44,7 +44,7 @@ public class SettingsPanel : GuiUniSWF
         m_root.visible = false;
 
         m_root.x = GetStage().stageWidth * 0.5f - 512;
-        GUIManager.Instance.AddDisplayObject(m_root,(int)eSettingsGUIDepth.SETTINGS_PANEL_DEPTH, false);
+        GUIManager.Instance.AddDisplayObject(m_root,(int)UniSWFDepth.SettingsPanel, false);
 
         m_BGClip = m_root.getChildByName<MovieClip>("blackBG");
         // Clicking the dark background outside the window acts like the close button.

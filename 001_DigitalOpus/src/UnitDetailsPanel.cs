@@ -99,7 +99,7 @@ public class UnitDetailsPanel : GuiUniSWF
     public override void Load()
 	{
 		m_root = new WBMovieClipOptimized(m_unitDEtailsPanelClipName);
-		GUIManager.Instance.AddDisplayObject(m_root, GUIManager.DepthsEnum.UnitDetailsPanel_unikTxt);
+		GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.UnitDetailsPanel);
 
         base.Load();
 
@@ -168,7 +168,7 @@ public class UnitDetailsPanel : GuiUniSWF
 		// other stuffs stats
 		MovieClip tabClip = m_commonClip.getChildByName<MovieClip>("swapPages");
 		// Two pages side by side: the histo page is placed one stats page width to the right.
-		m_swapPages = new SwapPagesScrollList(tabClip, m_swapPagesButtonClipName, GUIManager.DepthsEnum.UnitMaterialPanel_materialButton, 2);
+		m_swapPages = new SwapPagesScrollList(tabClip, m_swapPagesButtonClipName, 9, 2);
 		
 		m_statsClip = new WBMovieClipOptimized(m_statsTabClipName);
 		m_swapPages.AddItem(m_statsClip, 0);
