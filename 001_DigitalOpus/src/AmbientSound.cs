@@ -160,7 +160,7 @@ public class AmbientSound : MonoBehaviour
     {
         m_currentState = AmbientSoundState.JournalEndGameMusic;
         // Only these three end types get the victory music; every other end type plays defeat.
-        if (endgameType == ScenarioLogic.EndGameType.Defeat_NoPlace || endgameType == ScenarioLogic.EndGameType.Victory_MaxTurn || endgameType == ScenarioLogic.EndGameType.Victory_Place)
+        if (endgameType == ScenarioLogic.EndGameType.Minor_victory || endgameType == ScenarioLogic.EndGameType.Tactical_victory || endgameType == ScenarioLogic.EndGameType.Decisive_victory)
         {
             PlayMusic(GUIManager.Instance.m_ambientSound.BattleDirectory + "/Sound/Ambient/", "MUS_WAB_Loop_Victory_V1", true);
             GUIManager.Instance.m_soundGUIManager.PlayGUISound(GUIManager.Instance.m_ambientSound.BattleDirectory + "/Sound/Ambient/" + "MUS_WAB_One_Shot_Victory_V1");

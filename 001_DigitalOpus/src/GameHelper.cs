@@ -69,7 +69,7 @@ public static class GameHelper
         // Only a STRATEGIC end gives a bonus, a quarter of the score: 200 gives 50.
         switch (victoryType)
         {
-            case ScenarioLogic.EndGameType.STRATEGIC:
+            case ScenarioLogic.EndGameType.Decisive_victory:
                 xpVictoryType = GameHelper.MOD_XP_VICTORY_DEC * playerScore;
                 break;
             default:

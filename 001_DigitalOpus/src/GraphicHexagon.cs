@@ -53,7 +53,7 @@ public class GraphicHexagon : MonoBehaviour
         foreach (NeighborHexagonLink neighborHexagonLink in m_parentScript.m_logicHexagon.m_neighbors)
         {
 
-            if (neighborHexagonLink.infrastructureType != InfrastructureTypes.None)
+            if (neighborHexagonLink.infrastructureType != InfrastructureTypes.none)
             {
                 GameObject neighborHexagonObject = GetHexagonObject(neighborHexagonLink);
 
@@ -86,7 +86,7 @@ public class GraphicHexagon : MonoBehaviour
         {
             GameObject neighborHexagonObject = GetHexagonObject(neighborHexagonLink);
 
-            if (neighborHexagonLink.separatorType != SeparatorTypes.None && neighborHexagonObject != null)
+            if (neighborHexagonLink.separatorType != SeparatorTypes.none && neighborHexagonObject != null)
             {
 
                 Gizmos.color = HexHelper.GetColorFromSeparator(neighborHexagonLink.separatorType);

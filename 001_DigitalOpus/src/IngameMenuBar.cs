@@ -372,7 +372,7 @@ public class IngameMenuBar : GuiUniSWF
             reinforcementZones = scenarioLogic.BlueReinforcementZones;
         }
 
-        if (scenarioLogic.GetReplenishmentModeForFaction(faction) != ScenarioConstants.ReplenishmentMode.CompleteRefreshment || scenarioLogic.GetReplenishmentModeForFaction(faction) != ScenarioConstants.ReplenishmentMode.WinterRefreshment)
+        if (scenarioLogic.GetReplenishmentModeForFaction(faction) != ScenarioConstants.ReplenishmentMode.ManualUnitTypes)
         {
             if (reinforcementZones.Count == 0)
             {
@@ -408,7 +408,7 @@ public class IngameMenuBar : GuiUniSWF
         Debug.Log("[OnReplenishmentDisabled]");
         ScenarioLogic scenarioLogic = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic();
         ScenarioConstants.Faction faction = scenarioLogic.ScenarioDatas.ActiveFaction;
-        if (scenarioLogic.GetReplenishmentModeForFaction(faction) != ScenarioConstants.ReplenishmentMode.CompleteRefreshment || scenarioLogic.GetReplenishmentModeForFaction(faction) != ScenarioConstants.ReplenishmentMode.WinterRefreshment)
+        if (scenarioLogic.GetReplenishmentModeForFaction(faction) != ScenarioConstants.ReplenishmentMode.ManualUnitTypes)
         {
             GUIManager.Instance.DisplayIngameMessage("WB000TRARPT016", "WB000TRARPT011", 3.0f);
         }
@@ -655,7 +655,7 @@ public class IngameMenuBar : GuiUniSWF
             ScenarioConstants.Faction faction = leScenarioLogic.ScenarioDatas.ActiveFaction;
             // In the automatic replenishment modes the manual button is swapped for its disabled
             // clip. The disabled clip still answers clicks with a message.
-            if (leScenarioLogic.GetReplenishmentModeForFaction(faction) == ScenarioConstants.ReplenishmentMode.AutomaticWinterRefreshment || leScenarioLogic.GetReplenishmentModeForFaction(faction) == ScenarioConstants.ReplenishmentMode.AutomaticCompleteRefreshment)
+            if (leScenarioLogic.GetReplenishmentModeForFaction(faction) == ScenarioConstants.ReplenishmentMode.Automatic)
             {
                 m_replenishmentButton.Root.visible = false;
                 m_replenishmentDisabled.visible = true;

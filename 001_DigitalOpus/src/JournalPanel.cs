@@ -114,7 +114,7 @@ public class JournalPanel : GuiUniSWF
 	private List<string>                m_assetsList                    = null;
 	private List<string>                m_victoryStringsList            = null;
 	
-	private GameRules.ScenarioLogic.EndGameType m_endGameType           = GameRules.ScenarioLogic.EndGameType.NotEnded;
+	private GameRules.ScenarioLogic.EndGameType m_endGameType           = GameRules.ScenarioLogic.EndGameType.NotDetermied;
 	public GameRules.ScenarioLogic.EndGameType  EndGameType
 	{
 		get
@@ -293,7 +293,7 @@ public class JournalPanel : GuiUniSWF
 
 			//Check replenishment
 			ScenarioLogic sl = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic();
-			if (sl.GetReplenishmentModeForFaction(sl.ScenarioDatas.ActiveFaction) != ReplenishmentMode.NONE)
+			if (sl.GetReplenishmentModeForFaction(sl.ScenarioDatas.ActiveFaction) != ScenarioConstants.ReplenishmentMode.NoReplenishment)
 				WBGameSceneManager.GetSceneManager().m_tutorialManager.StartTutorial("WB000TUTTUT038");
 			
 			WBGameSceneManager.GetSceneManager().m_tutorialManager.StartTutorial("WB000TUTTUT044");
@@ -371,11 +371,11 @@ public class JournalPanel : GuiUniSWF
 		{
 		// The key 006 template has its "zzz" replaced with the victory grade. The second Replace
 		// turns any remaining "zzz" into a space.
-		case GameRules.ScenarioLogic.EndGameType.MarginalVictoryWest: 		ret = LocalstringManager.Instance.GetLocalstring("WB000TRATOV006").Replace("zzz", LocalstringManager.Instance.GetLocalstring("WB000TRATOV001")).Replace("zzz", " "); break;
-		case GameRules.ScenarioLogic.EndGameType.ClearVictoryWest: 			ret = LocalstringManager.Instance.GetLocalstring("WB000TRATOV006").Replace("zzz", LocalstringManager.Instance.GetLocalstring("WB000TRATOV002")).Replace("zzz", " "); break;
-		case GameRules.ScenarioLogic.EndGameType.MajorVictoryWest: 			ret = LocalstringManager.Instance.GetLocalstring("WB000TRATOV006").Replace("zzz", LocalstringManager.Instance.GetLocalstring("WB000TRATOV003")).Replace("zzz", " "); break;
-		case GameRules.ScenarioLogic.EndGameType.MarginalVictoryNord: 		ret = LocalstringManager.Instance.GetLocalstring("WB000TRATOV004"); break;
-		case GameRules.ScenarioLogic.EndGameType.Defeat: 					ret = LocalstringManager.Instance.GetLocalstring("WB000TRATOV005"); break;
+		case GameRules.ScenarioLogic.EndGameType.Minor_victory: 		ret = LocalstringManager.Instance.GetLocalstring("WB000TRATOV006").Replace("zzz", LocalstringManager.Instance.GetLocalstring("WB000TRATOV001")).Replace("zzz", " "); break;
+		case GameRules.ScenarioLogic.EndGameType.Tactical_victory: 			ret = LocalstringManager.Instance.GetLocalstring("WB000TRATOV006").Replace("zzz", LocalstringManager.Instance.GetLocalstring("WB000TRATOV002")).Replace("zzz", " "); break;
+		case GameRules.ScenarioLogic.EndGameType.Decisive_victory: 			ret = LocalstringManager.Instance.GetLocalstring("WB000TRATOV006").Replace("zzz", LocalstringManager.Instance.GetLocalstring("WB000TRATOV003")).Replace("zzz", " "); break;
+		case GameRules.ScenarioLogic.EndGameType.Draw: 		ret = LocalstringManager.Instance.GetLocalstring("WB000TRATOV004"); break;
+		case GameRules.ScenarioLogic.EndGameType.Loose: 					ret = LocalstringManager.Instance.GetLocalstring("WB000TRATOV005"); break;
 		default: 															ret = LocalstringManager.Instance.GetLocalstring("WB000TRATOV005"); break;
 		}
 		return ret;
@@ -385,19 +385,19 @@ public class JournalPanel : GuiUniSWF
 		List<string> ret = new List<string>();
 		switch (victoryType)
 		{
-		case GameRules.ScenarioLogic.EndGameType.MarginalVictoryWest: 		ret.Add(LocalstringManager.Instance.GetLocalstring("WB000TRATOV001").Replace("zzz", string.Empty)); break;
-		case GameRules.ScenarioLogic.EndGameType.ClearVictoryWest: 			ret.Add(LocalstringManager.Instance.GetLocalstring("WB000TRATOV002").Replace("zzz", string.Empty)); break;
-		case GameRules.ScenarioLogic.EndGameType.MajorVictoryWest: 			ret.Add(LocalstringManager.Instance.GetLocalstring("WB000TRATOV003").Replace("zzz", string.Empty)); break;
-		case GameRules.ScenarioLogic.EndGameType.MarginalVictoryNord: 		ret.Add(LocalstringManager.Instance.GetLocalstring("WB000TRATOV004")); break;
-		case GameRules.ScenarioLogic.EndGameType.Defeat: 					ret.Add(LocalstringManager.Instance.GetLocalstring("WB000TRATOV005")); break;
+		case GameRules.ScenarioLogic.EndGameType.Minor_victory: 		ret.Add(LocalstringManager.Instance.GetLocalstring("WB000TRATOV001").Replace("zzz", string.Empty)); break;
+		case GameRules.ScenarioLogic.EndGameType.Tactical_victory: 			ret.Add(LocalstringManager.Instance.GetLocalstring("WB000TRATOV002").Replace("zzz", string.Empty)); break;
+		case GameRules.ScenarioLogic.EndGameType.Decisive_victory: 			ret.Add(LocalstringManager.Instance.GetLocalstring("WB000TRATOV003").Replace("zzz", string.Empty)); break;
+		case GameRules.ScenarioLogic.EndGameType.Draw: 		ret.Add(LocalstringManager.Instance.GetLocalstring("WB000TRATOV004")); break;
+		case GameRules.ScenarioLogic.EndGameType.Loose: 					ret.Add(LocalstringManager.Instance.GetLocalstring("WB000TRATOV005")); break;
 		default: 															ret.Add(LocalstringManager.Instance.GetLocalstring("WB000TRATOV005")); break;
 		}
 		// The result always holds two entries, because victoryTextType1 and victoryTextType2 read
 		// [0] and [1]. For West victories the shared word goes first in French and last otherwise;
 		// for other outcomes the second entry is blank.
-		if (victoryType == GameRules.ScenarioLogic.EndGameType.MarginalVictoryWest ||
-			victoryType == GameRules.ScenarioLogic.EndGameType.ClearVictoryWest ||
-			victoryType == GameRules.ScenarioLogic.EndGameType.MajorVictoryWest)
+		if (victoryType == GameRules.ScenarioLogic.EndGameType.Minor_victory ||
+			victoryType == GameRules.ScenarioLogic.EndGameType.Tactical_victory ||
+			victoryType == GameRules.ScenarioLogic.EndGameType.Decisive_victory)
 		{
 			string str = LocalstringManager.Instance.GetLocalstring("WB000TRATOV006").Replace("zzz", string.Empty);
 			if (LocalstringManager.Instance.CurrentLanguage == LocalstringManager.SupportedLanguage.FR)
@@ -420,11 +420,11 @@ public class JournalPanel : GuiUniSWF
 		string ret = string.Empty;
 		switch (victoryType)
 		{
-		case GameRules.ScenarioLogic.EndGameType.MarginalVictoryWest: 		ret = LocalstringManager.Instance.GetLocalstring("WB000TRASEP016"); break;
-		case GameRules.ScenarioLogic.EndGameType.ClearVictoryWest: 			ret = LocalstringManager.Instance.GetLocalstring("WB000TRASEP016"); break;
-		case GameRules.ScenarioLogic.EndGameType.MajorVictoryWest: 			ret = LocalstringManager.Instance.GetLocalstring("WB000TRASEP016"); break;
-		case GameRules.ScenarioLogic.EndGameType.MarginalVictoryNord: 		ret = LocalstringManager.Instance.GetLocalstring("WB000TRASEP015"); break;
-		case GameRules.ScenarioLogic.EndGameType.Defeat: 					ret = LocalstringManager.Instance.GetLocalstring("WB000TRASEP008"); break;
+		case GameRules.ScenarioLogic.EndGameType.Minor_victory: 		ret = LocalstringManager.Instance.GetLocalstring("WB000TRASEP016"); break;
+		case GameRules.ScenarioLogic.EndGameType.Tactical_victory: 			ret = LocalstringManager.Instance.GetLocalstring("WB000TRASEP016"); break;
+		case GameRules.ScenarioLogic.EndGameType.Decisive_victory: 			ret = LocalstringManager.Instance.GetLocalstring("WB000TRASEP016"); break;
+		case GameRules.ScenarioLogic.EndGameType.Draw: 		ret = LocalstringManager.Instance.GetLocalstring("WB000TRASEP015"); break;
+		case GameRules.ScenarioLogic.EndGameType.Loose: 					ret = LocalstringManager.Instance.GetLocalstring("WB000TRASEP008"); break;
 		default: 															ret = LocalstringManager.Instance.GetLocalstring("WB000TRASEP008"); break;
 		}
 		return ret;
@@ -441,9 +441,9 @@ public class JournalPanel : GuiUniSWF
 		
 		switch (victoryType)
 		{
-		case GameRules.ScenarioLogic.EndGameType.MarginalVictoryWest:
-		case GameRules.ScenarioLogic.EndGameType.ClearVictoryWest:
-		case GameRules.ScenarioLogic.EndGameType.MajorVictoryWest:
+		case GameRules.ScenarioLogic.EndGameType.Minor_victory:
+		case GameRules.ScenarioLogic.EndGameType.Tactical_victory:
+		case GameRules.ScenarioLogic.EndGameType.Decisive_victory:
 			assetsList.Add("Medal");
 			// Example: a West victory for the Blue side yields StampLogoBlue, StampVictoryBlue and
 			// MedalVictoryBlue.
@@ -453,8 +453,8 @@ public class JournalPanel : GuiUniSWF
 			else { assetsList[0] += "Red"; assetsList[1] += "Red"; assetsList[2] += "Red"; }
 			break;
 			
-		case GameRules.ScenarioLogic.EndGameType.MarginalVictoryNord:
-		case GameRules.ScenarioLogic.EndGameType.Defeat:
+		case GameRules.ScenarioLogic.EndGameType.Draw:
+		case GameRules.ScenarioLogic.EndGameType.Loose:
 		default:
 			// A defeat has no medal. Only the stamp ([1]) receives a colour suffix; the logo stays
 			// "StampLogoDefeat".
@@ -681,7 +681,7 @@ public class JournalPanel : GuiUniSWF
 			
 			// The single "highest" objective is kept out of the regular rows and drawn after them
 			// under its own column header. Only the last objective of this type is kept.
-			if (objective.m_type == ScenarioLogic.ObjectifType.ONE_OBJECTIF_WOUTE_TURN_MODE)
+			if (objective.m_type == ScenarioLogic.ObjectifType.Losses)
 			{
 				oneObjectifIndex = i;
 				continue ;
@@ -771,7 +771,7 @@ public class JournalPanel : GuiUniSWF
 			ObjectiveDisplay objective = objectivesDisplay[i];
 			
 			//In case of active turn display display it
-			if (objective.m_type == ScenarioLogic.ObjectifType.ACTIVE_TURNS)
+			if (objective.m_type == ScenarioLogic.ObjectifType.Immediate)
 			{
 				string temp = LocalstringManager.Instance.GetLocalstring(objective.m_objText);
 				string[] List = temp.Split(new char[] { '.' });
@@ -927,19 +927,19 @@ public class JournalPanel : GuiUniSWF
 			m_resumeVictoryZone.Initialize(m_color, true, m_endGameType);
 			m_scrollListEnding.AddItem(m_resumeVictoryZone, 0, ScrollList.ScrollListDirection.Vertical);
 		}
-		else if (m_endGameType == GameRules.ScenarioLogic.EndGameType.MarginalVictoryWest || 
-				 m_endGameType == GameRules.ScenarioLogic.EndGameType.ClearVictoryWest || 
-				 m_endGameType == GameRules.ScenarioLogic.EndGameType.MajorVictoryWest)
+		else if (m_endGameType == GameRules.ScenarioLogic.EndGameType.Minor_victory || 
+				 m_endGameType == GameRules.ScenarioLogic.EndGameType.Tactical_victory || 
+				 m_endGameType == GameRules.ScenarioLogic.EndGameType.Decisive_victory)
 		{
 			m_resumeVictoryZone.Initialize(m_color, false, m_endGameType);
 			m_scrollListEnding.AddItem(m_resumeVictoryZone, 0, ScrollList.ScrollListDirection.Vertical);
 		}
-		else if (m_endGameType == GameRules.ScenarioLogic.EndGameType.MarginalVictoryNord)
+		else if (m_endGameType == GameRules.ScenarioLogic.EndGameType.Draw)
 		{
 			m_resumeVictoryZone.Initialize(m_color, false, m_endGameType);
 			m_scrollListEnding.AddItem(m_resumeVictoryZone, 0, ScrollList.ScrollListDirection.Vertical);
 		}
-		else if (m_endGameType == GameRules.ScenarioLogic.EndGameType.Defeat)
+		else if (m_endGameType == GameRules.ScenarioLogic.EndGameType.Loose)
 		{
 			m_resumeVictoryZone.Initialize(m_color, false, m_endGameType);
 			m_scrollListEnding.AddItem(m_resumeVictoryZone, 0, ScrollList.ScrollListDirection.Vertical);
@@ -959,7 +959,7 @@ public class JournalPanel : GuiUniSWF
 		m_assetsList = GetEndScenarioAssets(m_scenarioLogicRef.GetVictoryType(false));
 		m_victoryStringsList = GetEndVictoryTypeStrings(m_scenarioLogicRef.GetVictoryType(false));
 		m_typeOfVictoryNext = m_scenarioEndingClip.getChildByName("typeOfVictoryNext") as MovieClip;
-		if (m_scenarioLogicRef.NextVictoryType() != GameRules.ScenarioLogic.EndGameType.NotEnded)
+		if (m_scenarioLogicRef.NextVictoryType() != GameRules.ScenarioLogic.EndGameType.Invalid)
 		{
 			// In the hint template, %d is replaced with the points needed and %e with the next
 			// victory type.
@@ -973,8 +973,8 @@ public class JournalPanel : GuiUniSWF
 		
 		// Exactly one of the victory and defeat clips stays visible and plays, depending on the
 		// outcome.
-		if (m_endGameType == GameRules.ScenarioLogic.EndGameType.MarginalVictoryNord ||
-			m_endGameType == GameRules.ScenarioLogic.EndGameType.Defeat)
+		if (m_endGameType == GameRules.ScenarioLogic.EndGameType.Draw ||
+			m_endGameType == GameRules.ScenarioLogic.EndGameType.Loose)
 		{
 			m_victoryClip.visible = false;
 			m_defeatClip.play();
@@ -1048,9 +1048,9 @@ public class JournalPanel : GuiUniSWF
 			}
 			switch (m_endGameType)
 			{
-			case GameRules.ScenarioLogic.EndGameType.MarginalVictoryWest:
-			case GameRules.ScenarioLogic.EndGameType.ClearVictoryWest:
-			case GameRules.ScenarioLogic.EndGameType.MajorVictoryWest:
+			case GameRules.ScenarioLogic.EndGameType.Minor_victory:
+			case GameRules.ScenarioLogic.EndGameType.Tactical_victory:
+			case GameRules.ScenarioLogic.EndGameType.Decisive_victory:
 				if (m_victoryClip.getChildByName("stampLogo") != null)
 				{
 					ImgContainer defeat = new ImgContainer(m_victoryClip.getChildByName("stampLogo").getChildByName("imgContainer") as MovieClip);
@@ -1070,8 +1070,8 @@ public class JournalPanel : GuiUniSWF
 					mask.Update();				
 				}
 				break;
-			case GameRules.ScenarioLogic.EndGameType.MarginalVictoryNord:
-			case GameRules.ScenarioLogic.EndGameType.Defeat:
+			case GameRules.ScenarioLogic.EndGameType.Draw:
+			case GameRules.ScenarioLogic.EndGameType.Loose:
 				if (m_defeatClip.getChildByName("stampDefeat") != null)
 				{
 					ImgContainer defeat = new ImgContainer(m_defeatClip.getChildByName("stampDefeat").getChildByName("imgContainer") as MovieClip);
@@ -1406,7 +1406,7 @@ public class JournalPanel : GuiUniSWF
 		text = m_victoryZone.getChildByName("typeOfVictory") as TextField;
 		// Defeat uses a different sentence template from every other outcome. %d is replaced with
 		// the victory type name.
-		if (m_scenarioLogicRef.TBPinfos.VictoryType == GameRules.ScenarioLogic.EndGameType.Defeat)
+		if (m_scenarioLogicRef.TBPinfos.VictoryType == GameRules.ScenarioLogic.EndGameType.Loose)
 		{
 			text.text = LocalstringManager.Instance.GetLocalstring("WB000TRATBP005").Replace("%d", GetVictoryTypeString(m_scenarioLogicRef.TBPinfos.VictoryType));
 		}
@@ -1475,7 +1475,7 @@ public class JournalPanel : GuiUniSWF
 		}
 		
 		//Add the replenishment informations for the player with replenishment option
-		if (sl.GetReplenishmentModeForFaction(sl.ScenarioDatas.ActiveFaction) != ReplenishmentMode.NONE)
+		if (sl.GetReplenishmentModeForFaction(sl.ScenarioDatas.ActiveFaction) != ScenarioConstants.ReplenishmentMode.NoReplenishment)
 		{
 			m_replenishmentZone.Initialize(m_color);
 			m_scrollListBeginning.AddItem(m_replenishmentZone, (m_scrollListBeginning.Count == 0) ? 0.0f : 30.0f, ScrollList.ScrollListDirection.Vertical);

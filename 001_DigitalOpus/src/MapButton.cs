@@ -23,11 +23,11 @@ public class MapButton : WBMovieClipOptimized {
 		GUIManager.Instance.m_soundGUIManager.PlayGUISound("WBHBA/Sound/clic_menu_gen");
 
 		// Update the button frame
-		if (panel.BattleMode == ScenarioConstants.BattleModes.HISTORICAL)
+		if (panel.BattleMode == ScenarioConstants.BattleModes.Historical)
 		{
 			panel.UpdateHistoricalMapButtons (m_index);
 		}
-		else if (panel.BattleMode == ScenarioConstants.BattleModes.TRAINING)
+		else if (panel.BattleMode == ScenarioConstants.BattleModes.Training)
 		{
 			panel.UpdateTrainingMapButtons (m_index);
 		}

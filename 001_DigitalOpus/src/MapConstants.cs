@@ -9,34 +9,34 @@ public static class MapConstants
     /// uses, so the two look alike.
     /// </summary>
     public static Dictionary<TerrainTypes, Color> TerrainColors = new Dictionary<TerrainTypes, Color>() {
-        { TerrainTypes.IMPASSABLE,  Color.black },
-        { TerrainTypes.OPEN,  Color.white },
-        { TerrainTypes.WOODS,  new Color(0.2f, 0.5f, 0.1f, 1.0f) },
-        { TerrainTypes.BRUSH,  Color.red },
-        { TerrainTypes.BOCAGE,  Color.green },
-        { TerrainTypes.VILLAGE,  new Color(1.0f, 0.5f, 0.7f, 1.0f) },
-        { TerrainTypes.VINEYARD,  Color.yellow },
-        { TerrainTypes.FARM,  Color.gray },
-        { TerrainTypes.STREAM,  Color.blue },
-        { TerrainTypes.SWAMP,  Color.magenta },
-        { TerrainTypes.ORCHARD,  new Color(0.0f, 0.3f, 0.0f, 1.0f) },
-        { TerrainTypes.RESACA,  new Color(0.5f, 0.0f, 0.7f, 1.0f) },
+        { TerrainTypes.none,  Color.black },
+        { TerrainTypes.terrain11,  Color.white },
+        { TerrainTypes.terrain4,  new Color(0.2f, 0.5f, 0.1f, 1.0f) },
+        { TerrainTypes.terrain5,  Color.red },
+        { TerrainTypes.terrain6,  Color.green },
+        { TerrainTypes.terrain8,  new Color(1.0f, 0.5f, 0.7f, 1.0f) },
+        { TerrainTypes.terrain9,  Color.yellow },
+        { TerrainTypes.terrain7,  Color.gray },
+        { TerrainTypes.terrain2,  Color.blue },
+        { TerrainTypes.terrain3,  Color.magenta },
+        { TerrainTypes.terrain10,  new Color(0.0f, 0.3f, 0.0f, 1.0f) },
+        { TerrainTypes.terrain1,  new Color(0.5f, 0.0f, 0.7f, 1.0f) },
     };
 
     public static Dictionary<InfrastructureTypes, Color> InfrastructureColors = new Dictionary<InfrastructureTypes, Color>() {
-        { InfrastructureTypes.NONE, Color.white },
-        { InfrastructureTypes.ROAD, Color.red },
-        { InfrastructureTypes.MAINROAD, Color.yellow },
-        { InfrastructureTypes.BRIDGE, Color.blue },
-        { InfrastructureTypes.MAINTARGETHEX, Color.green }
+        { InfrastructureTypes.none, Color.white },
+        { InfrastructureTypes.infra4, Color.red },
+        { InfrastructureTypes.infra3, Color.yellow },
+        { InfrastructureTypes.infra2, Color.blue },
+        { InfrastructureTypes.infra1, Color.green }
     };
 
     public static Dictionary<SeparatorTypes, Color> SeparatoColors = new Dictionary<SeparatorTypes, Color>() {
-        { SeparatorTypes.NONE, Color.white },
-        { SeparatorTypes.GULLY, Color.cyan },
-        { SeparatorTypes.RIVER, Color.blue },
-        { SeparatorTypes.WALL, Color.red },
-        { SeparatorTypes.FORDOASIS, Color.magenta }
+        { SeparatorTypes.none, Color.white },
+        { SeparatorTypes.separator2, Color.cyan },
+        { SeparatorTypes.separator3, Color.blue },
+        { SeparatorTypes.separator1, Color.red },
+        { SeparatorTypes.separator4, Color.magenta }
     };
 
 	/// <summary>
@@ -51,8 +51,8 @@ public static class MapConstants
 			case MapOrientation.NE: return 60f;
 			case MapOrientation.SE: return 120f;
 			case MapOrientation.S: return 180f;
-			case MapOrientation.SO: return -120f;
-			case MapOrientation.NO: return -60f;
+			case MapOrientation.SW: return -120f;
+			case MapOrientation.NW: return -60f;
 			// Unrecognised orientations fall back to north rather than failing.
 			default: return 0f;
 		}
@@ -63,10 +63,10 @@ public static class MapConstants
 	/// </summary>
 	public static Dictionary<Elevation, string> ElevationPrefabName = new Dictionary<Elevation, string>()
 	{
-		{ Elevation.Level0, "Assets/Prefabs/Hexagons/hexagon_0.prefab" },
-		{ Elevation.Level1, "Assets/Prefabs/Hexagons/hexagon_1.prefab" },
-		{ Elevation.Level2, "Assets/Prefabs/Hexagons/hexagon_2.prefab" },
-		{ Elevation.Level3, "Assets/Prefabs/Hexagons/hexagon_3.prefab" }
+		{ Elevation.ground, "Assets/Prefabs/Hexagons/hexagon_0.prefab" },
+		{ Elevation.level1, "Assets/Prefabs/Hexagons/hexagon_1.prefab" },
+		{ Elevation.level2, "Assets/Prefabs/Hexagons/hexagon_2.prefab" },
+		{ Elevation.level3, "Assets/Prefabs/Hexagons/hexagon_3.prefab" }
 	};
 
 	public enum MouseButton

@@ -135,7 +135,7 @@ public class MapManager : MonoBehaviour
                 HexagonLogic logicHex = logicMap.GetHexagonByGridCoord(hexagon.m_gridCoordinates);
                 // A hex counts as out of map when its grid lookup fails or its terrain is Void.
                 // Such hexes are still created, but are hidden and left out of the limits.
-                bool outOfMap = logicHex == null || logicHex.m_terrainType == TerrainTypes.Void;
+                bool outOfMap = logicHex == null || logicHex.m_terrainType == TerrainTypes.none;
                 script.Initialize(hexagon, outOfMap);
 
                 goHexagon.transform.position = GetWorldPositionFromGridCoordinates(hexagon.m_gridCoordinates);
@@ -156,7 +156,7 @@ public class MapManager : MonoBehaviour
         GameObject newHexagon = null;
 
         //instantiate the right hexagon
-        if(Elevation.Height_0 == hexagon.m_logicHexagon.m_elevation)
+        if(Elevation.ground == hexagon.m_logicHexagon.m_elevation)
         {
             newHexagon = PrefabManager.GetPrefabManager().GetPrefabInstance(PrefabId.HexagonHeight0Prefab);
         }

@@ -278,7 +278,7 @@ using UnityEngine;
             scenarioChoice.DisplayScenarioChoice(
                 m_battleNumberShortString.Substring(1, 2),
                 BattleModes.Training,
-                Faction.BI
+                Faction.Blue
             );
         }
         /// <summary>
@@ -319,7 +319,7 @@ using UnityEngine;
             scenarioChoice.DisplayScenarioChoice(
                 m_battleNumberShortString.Substring(1, 2),
                 BattleModes.Historical,
-                Faction.BI
+                Faction.Blue
             );
         }
 
@@ -356,8 +356,8 @@ using UnityEngine;
             ScenarioChoicePanel scenarioChoice = (ScenarioChoicePanel)GUIManager.Instance.GetPage(UniSWFPageId.ScenarioChoicePanel);
             scenarioChoice.DisplayScenarioChoice(
                 m_battleNumberShortString.Substring(1, 2),
-                BattleModes.Full,
-                Faction.BI
+                BattleModes.FullBattle,
+                Faction.Blue
             );
         }
 

@@ -61,7 +61,7 @@ public class Objectives3DGUI : MonoBehaviour
         // picks one; an index out of range leaves the title empty.
         string[] array = sLocalString.Split('.');
         string title = "";
-		if (objective.m_objective.type == GameRules.ScenarioLogic.ObjectifType.Holding) 
+		if (objective.m_objective.type == GameRules.ScenarioLogic.ObjectifType.Principal) 
 		{
 			if (objective.m_objIndex < array.Length && objective.m_objIndex >= 0) {
 				title = array [objective.m_objIndex].Trim ();
@@ -139,7 +139,7 @@ public class Objectives3DGUI : MonoBehaviour
         }
         else
         {
-            if(objective.m_objective.type == ScenarioLogic.ObjectifType.Holding)
+            if(objective.m_objective.type == ScenarioLogic.ObjectifType.Principal)
                 icon.gotoAndStop(1);
             else
                 icon.gotoAndStop(2);

@@ -157,7 +157,7 @@ public class PortalHelper
         List<string> scenarioList = new List<string>();
         switch (battleMode)
         {
-            case ScenarioConstants.BattleModes.CampaignSingle:
+            case ScenarioConstants.BattleModes.Training:
                 if (faction == ScenarioConstants.Faction.Blue)
                 {
                     parameterToRead += "008";
@@ -173,10 +173,10 @@ public class PortalHelper
                     Debug.LogError("ScenarioChoicePanel> Error can't handle this camp :\nBattleMode: " + battleMode + ",\nBattle: " + battle + ",\nFaction: " + faction + ".");
                 }
                 break;
-            case ScenarioConstants.BattleModes.Multiplayer:
+            case ScenarioConstants.BattleModes.Historical:
                 parameterToRead += "007";
                 break;
-            case ScenarioConstants.BattleModes.SpecialOps:
+            case ScenarioConstants.BattleModes.FullBattle:
                 parameterToRead += "010";
                 break;
         }
@@ -205,7 +205,7 @@ public class PortalHelper
 
         // In campaign mode the two factions have separate lists, so they are merged without
         // duplicates and the France order comes first.
-        if (battleMode == ScenarioConstants.BattleModes.CampaignSingle)
+        if (battleMode == ScenarioConstants.BattleModes.Training)
         {
             List<string> otherCampScenarioList = Instance.getScenarioList(battleMode, battleNumber, ScenarioConstants.Faction.Red);
             foreach (string scenario in otherCampScenarioList)
@@ -266,15 +266,15 @@ public class PortalHelper
         int result = 0;
         switch (battleMode)
         {
-            case ScenarioConstants.BattleModes.CampaignSingle:
+            case ScenarioConstants.BattleModes.Training:
                 // The scenario counts per mode live in PORINF columns 004, 005 and 006. Any
                 // unlisted mode returns 0.
                 result = m_parametersData.GetParameterInt(battle.ExcelId + "PORINF004", 0);
                 break;
-            case ScenarioConstants.BattleModes.Multiplayer:
+            case ScenarioConstants.BattleModes.Historical:
                 result = m_parametersData.GetParameterInt(battle.ExcelId + "PORINF005", 0);
                 break;
-            case ScenarioConstants.BattleModes.SpecialOps:
+            case ScenarioConstants.BattleModes.FullBattle:
                 result = m_parametersData.GetParameterInt(battle.ExcelId + "PORINF006", 0);
                 break;
         }
@@ -289,21 +289,21 @@ public class PortalHelper
     /// </summary>
     public ScenarioConstants.BattleModes GetBattleModefromScenario(string excelId, ScenarioConstants.Faction faction)
     {
-        ScenarioConstants.BattleModes returnBattleMode = ScenarioConstants.BattleModes.None;
-        List<string> SPList = getScenarioList(ScenarioConstants.BattleModes.SpecialOps, excelId.Substring(2, 3), faction);
-        List<string> CampList = getScenarioList(ScenarioConstants.BattleModes.CampaignSingle, excelId.Substring(2, 3), faction);
-        List<string> MPList = getScenarioList(ScenarioConstants.BattleModes.Multiplayer, excelId.Substring(2, 3), faction);
+        ScenarioConstants.BattleModes returnBattleMode = ScenarioConstants.BattleModes.Invalid;
+        List<string> SPList = getScenarioList(ScenarioConstants.BattleModes.FullBattle, excelId.Substring(2, 3), faction);
+        List<string> CampList = getScenarioList(ScenarioConstants.BattleModes.Training, excelId.Substring(2, 3), faction);
+        List<string> MPList = getScenarioList(ScenarioConstants.BattleModes.Historical, excelId.Substring(2, 3), faction);
         if (SPList.Contains(excelId.Substring(5)))
         {
-            returnBattleMode = ScenarioConstants.BattleModes.SpecialOps;
+            returnBattleMode = ScenarioConstants.BattleModes.FullBattle;
         }
         if (CampList.Contains(excelId.Substring(5)))
         {
-            returnBattleMode = ScenarioConstants.BattleModes.CampaignSingle;
+            returnBattleMode = ScenarioConstants.BattleModes.Training;
         }
         if (MPList.Contains(excelId.Substring(5)))
         {
-            returnBattleMode = ScenarioConstants.BattleModes.Multiplayer;
+            returnBattleMode = ScenarioConstants.BattleModes.Historical;
         }
         return returnBattleMode;
     }

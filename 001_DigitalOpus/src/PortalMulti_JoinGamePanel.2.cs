@@ -165,7 +165,7 @@ public class PortalMulti_JoinGamePanel : GuiUniSWF
 	private ScenarioConstants.BattleModes SelectedMode(bool manualMode = false, int position = 0)
 	{
 		int index = manualMode ? position : m_modeFilter.ActualPosition;
-		return (ScenarioConstants.BattleModes)index;
+		return (ScenarioConstants.BattleModes)(index - 1);
 	}
 
 	// Recupere le scenario sélectionnée dans le filtre
@@ -458,7 +458,7 @@ public class PortalMulti_JoinGamePanel : GuiUniSWF
 		Loading = true;
 
 		// Affichage des parties
-		WBClientListener.Instance.ShowGames(0, ScenarioConstants.BattleModes.ALL, m_page * m_nbGamesRequest, m_nbGamesRequest, true);
+		WBClientListener.Instance.ShowGames(0, ScenarioConstants.BattleModes.Invalid, m_page * m_nbGamesRequest, m_nbGamesRequest, true);
 
 		if (m_nextMovieClip != null)
 		{
@@ -564,7 +564,7 @@ public class PortalMulti_JoinGamePanel : GuiUniSWF
 
 		if (SelectedBattle().Equals("0"))
 		{
-			if(SelectedMode() == ScenarioConstants.BattleModes.ALL)
+			if(SelectedMode() == ScenarioConstants.BattleModes.Invalid)
 			{
 				for (int i = 1; i < m_battleFilter.Content.numChildren; i ++)
 				{
@@ -584,7 +584,7 @@ public class PortalMulti_JoinGamePanel : GuiUniSWF
 		}
 		else
 		{
-			if(SelectedMode() == ScenarioConstants.BattleModes.ALL)
+			if(SelectedMode() == ScenarioConstants.BattleModes.Invalid)
 			{
 				for (int j = 1; j < m_modeFilter.Content.numChildren; j ++)
 				{

@@ -62,17 +62,17 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
 
     private ScenarioConstants.BattleModes SelectedMode()
     {
-        // The mode list is filled in enum order from index 0, so row N maps to enum value N+1;
-        // this assumes the enum's first real mode is 1 and that values are contiguous up to
-        // MaxMode.
-        return (ScenarioConstants.BattleModes) m_modeFilterScrollList.ActualPosition + 1;
+        // The mode list is filled in enum order from index 0, so row N maps to enum value N;
+        // this assumes the enum's first real mode is 0 and that values are contiguous up to
+        // FullBattle.
+        return (ScenarioConstants.BattleModes) m_modeFilterScrollList.ActualPosition;
     }
 
     private ScenarioConstants.Faction SelectedCamp()
     {
-        // Same mapping as SelectedMode: camp row 0 is faction value 1. Infos relies on this to
-        // choose between the Allied and Axe tables.
-        return (ScenarioConstants.Faction) m_campFilterScrollList.ActualPosition + 1;
+        // Same mapping as SelectedMode: camp row 0 is faction value 0 (Blue). Infos relies on this
+        // to choose between the Allied and Axe tables.
+        return (ScenarioConstants.Faction) m_campFilterScrollList.ActualPosition;
     }
 
     private string SelectedScenario()
@@ -158,7 +158,7 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
             // is used for the unlock check and for game creation.
             if (LockableContentManager.Instance.IsContentUnlocked("WB0" + SelectedBattle() + SelectedScenario()))
             {
-                // The selected camp is sent as its enum integer, which is the 1-based faction
+                // The selected camp is sent as its enum integer, which is the 0-based faction
                 // value.
                 WBClient.WBClientListener.Instance.CreateGame("WB0" + SelectedBattle() + SelectedScenario(), (int) GameRules.GameConstants.GameType.Multiplayer, (int) SelectedCamp());
                 PortalMulti_MyGamePanel portalMulti_MyGamePanel = (PortalMulti_MyGamePanel)GUIManager.Instance.GetPage(UniSWFPageId.PortalMulti_MyGamePanel);
@@ -317,7 +317,7 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
         // Mode labels use consecutive localisation keys starting at suffix 7. Past suffix 9, the
         // fixed "00" prefix gives a four-digit suffix.
         int cpt = 7;
-        for (int cpt2 = 0; cpt2 < (int)ScenarioConstants.BattleModes.MaxMode; ++cpt2)
+        for (int cpt2 = 0; cpt2 <= (int)ScenarioConstants.BattleModes.FullBattle; ++cpt2)
         {
             scenarioScrollListText = new ScenarioScrollListText(m_filterScrollListTextClipName);
 

@@ -29,7 +29,7 @@ public class ReplenishmentZone : JournalZone
 
     // The title depends on the mode: per-region mode gets RPT016, and every other mode gets
     // RPT001.
-    if (scenarioLogic.GetReplenishmentModeForFaction(scenarioLogic.ScenarioDatas.PlayerFaction) == ScenarioConstants.ReplenishmentMode.REPLENISHMENT_PER_REGION)
+    if (scenarioLogic.GetReplenishmentModeForFaction(scenarioLogic.ScenarioDatas.PlayerFaction) == ScenarioConstants.ReplenishmentMode.Automatic)
     {
       textLabel.text = LocalstringManager.Instance.GetLocalstring("WB000TRARPT016").ToUpper();
     }
@@ -56,11 +56,11 @@ public class ReplenishmentZone : JournalZone
 
     // Lines are listed only in per-type-per-region mode, so in any other mode the panel ends right
     // after the description.
-    if (scenarioLogic.GetReplenishmentModeForFaction(scenarioLogic.ScenarioDatas.PlayerFaction) == ScenarioConstants.ReplenishmentMode.REPLENISHMENT_PER_TYPE_PER_REGION)
+    if (scenarioLogic.GetReplenishmentModeForFaction(scenarioLogic.ScenarioDatas.PlayerFaction) == ScenarioConstants.ReplenishmentMode.ManualUnitTypes)
     {
-      // Covers every unit type from INFANTRY up to, but not including, NAVAL.
+      // Covers every unit type from Type1 to Type4.
       // ReplenishmentByTypePoints is indexed from 0, hence i - 1. Types with 0 points get no line.
-      for (int i = (int)ScenarioConstants.UnitType.INFANTRY; i < (int)ScenarioConstants.UnitType.NAVAL; ++i)
+      for (int i = (int)ScenarioConstants.UnitType.Type1; i <= (int)ScenarioConstants.UnitType.Type4; ++i)
       {
         if (scenarioLogic.TBPinfos.ReplenishmentByTypePoints[i - 1] > 0)
         {

@@ -37,7 +37,7 @@ public class ResumeVictoryZone : JournalZone
 			TextLineValue textLineValue = GUIManager.Instance.GetMovieClipPooled<TextLineValue>(TextLineValue.m_textLineClipName, string.Empty);
 			// An immediate victory is described as either a forced retreat or the other immediate
 			// win; endGameType only chooses the subtitle.
-			if(endGameType == ScenarioLogic.EndGameType.ForceRetreat)
+			if(endGameType == ScenarioLogic.EndGameType.Loose)
 			{
 				// The subtitle rows carry text only, with the value left empty.
 				textLineValue.Initialize("WB000TRASEP004", color, string.Empty, this.height+24);
@@ -52,9 +52,9 @@ public class ResumeVictoryZone : JournalZone
 		{
 			// Running out of turns and either side surrendering without moving all end on the same
 			// title and subtitle.
-			if(endGameType == ScenarioLogic.EndGameType.MaximumTurn ||
-			   endGameType == ScenarioLogic.EndGameType.PlayerSurrender_Unmoved ||
-			   endGameType == ScenarioLogic.EndGameType.EnemySurrender_Unmoved)
+			if(endGameType == ScenarioLogic.EndGameType.Decisive_victory ||
+			   endGameType == ScenarioLogic.EndGameType.Tactical_victory ||
+			   endGameType == ScenarioLogic.EndGameType.Minor_victory)
 			{
 				// title
 				TextField textField = this.getChildByName("textLineTitle").getChildByName("text") as TextField;
@@ -66,7 +66,7 @@ public class ResumeVictoryZone : JournalZone
 				textLineValue.Initialize("WB000TRASEP020", color, string.Empty, this.height+24);
 				this.AddChildRemovable(textLineValue.m_movieClip);
 			}
-			else if(endGameType == ScenarioLogic.EndGameType.ElimCampBrown)
+			else if(endGameType == ScenarioLogic.EndGameType.Loose)
 			{
 				// title
 				TextField textField = this.getChildByName("textLineTitle").getChildByName("text") as TextField;

@@ -1099,16 +1099,16 @@ public class ScenarioChoicePanel : GuiUniSWF
 
                 switch (_Victory.VictoryType)
                 {
-                    case ScenarioLogic.EndGameType.DecisiveVictory:
+                    case ScenarioLogic.EndGameType.Decisive_victory:
                         _Score.text = LocalstringManager.Instance.GetLocalstring("WB000PORGEN031");
                         break;
-                    case ScenarioLogic.EndGameType.MajorVictory:
+                    case ScenarioLogic.EndGameType.Tactical_victory:
                         _Score.text = LocalstringManager.Instance.GetLocalstring("WB000PORGEN032");
                         break;
-                    case ScenarioLogic.EndGameType.MinorVictory:
+                    case ScenarioLogic.EndGameType.Minor_victory:
                         _Score.text = LocalstringManager.Instance.GetLocalstring("WB000PORGEN033");
                         break;
-                    case ScenarioLogic.EndGameType.Defeat:
+                    case ScenarioLogic.EndGameType.Loose:
                         _Score.text = LocalstringManager.Instance.GetLocalstring("WB000PORGEN034");
                         _Score = ((DisplayObjectContainer)m_detailsClip).getChildByName("score") as TextField;
                         // For a defeat, the score is replaced with a dash.
@@ -1152,13 +1152,13 @@ public class ScenarioChoicePanel : GuiUniSWF
                 {
                     // Only victories get a medal; a defeat, a draw or no result keeps the flag
                     // icon.
-                    case ScenarioLogic.EndGameType.MinorVictory:
+                    case ScenarioLogic.EndGameType.Minor_victory:
                         _PostFix = ("_Medal_Bronze");
                         break;
-                    case ScenarioLogic.EndGameType.MajorVictory:
+                    case ScenarioLogic.EndGameType.Tactical_victory:
                         _PostFix = ("_Medal_Silver");
                         break;
-                    case ScenarioLogic.EndGameType.DecisiveVictory:
+                    case ScenarioLogic.EndGameType.Decisive_victory:
                         _PostFix = ("_Medal_Gold");
                         break;
                 }
@@ -1397,15 +1397,15 @@ public class ScenarioChoicePanel : GuiUniSWF
             {
                 switch ( _Victory.VictoryType )
                 {
-                    case ScenarioLogic.EndGameType.MinorVictory:
+                    case ScenarioLogic.EndGameType.Minor_victory:
                         _IsVictoryAvail = true;
                         _Icon = "_Medal_Bronze";
                         break;
-                    case ScenarioLogic.EndGameType.MajorVictory:
+                    case ScenarioLogic.EndGameType.Tactical_victory:
                         _IsVictoryAvail = true;
                         _Icon = "_Medal_Silver";
                         break;
-                    case ScenarioLogic.EndGameType.DecisiveVictory:
+                    case ScenarioLogic.EndGameType.Decisive_victory:
                         _IsVictoryAvail = true;
                         _Icon = "_Medal_Gold";
                         break;

@@ -18,7 +18,7 @@ public class ScenarioDataTest : MonoBehaviour
         for (int i = 0; i < 12; i++)
         {
             UnitData unit = new UnitData();
-            unit.Orientation = MapOrientation.West;
+            unit.Orientation = MapOrientation.SW;
             // Each unit gets its own life value, 50 to 61, so a mix-up in order shows up in the
             // log.
             unit.CurrentLifePoint = 50 + i;

@@ -272,7 +272,7 @@ public class ScenarioManager : MonoBehaviour
         UnitData unitData = new UnitData();
         unitData.ExcelId = "WB002GRUNUM001";
         unitData.Coordinates = new MapCoordinate(0, 0);
-        unitData.Orientation = MapOrientation.SouthWest;
+        unitData.Orientation = MapOrientation.SW;
         unitData.CurrentLifePoint = 3;
 
         scenarioData.UnitsList.Add(unitData);

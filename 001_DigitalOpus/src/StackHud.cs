@@ -296,13 +296,13 @@ public class StackHud : MonoBehaviour
 			ScenarioConstants.UnitStatus status = m_unitStack.LogicStack.GetStackStatus();
 			// Full is the fallback for any status other than OK, REDUCED or DISORGANIZED.
 			int state = stackHudStatusMovieClip.getFrameLabel("Full");
-			if(status == ScenarioConstants.UnitStatus.OK)
+			if(status == ScenarioConstants.UnitStatus.Ok)
 			{
 				state = stackHudStatusMovieClip.getFrameLabel("Ok");
-			}else if(status == ScenarioConstants.UnitStatus.REDUCED)
+			}else if(status == ScenarioConstants.UnitStatus.Reduced)
 			{
 				state = stackHudStatusMovieClip.getFrameLabel("Reduced");
-			}else if(status == ScenarioConstants.UnitStatus.DISORGANIZED)
+			}else if(status == ScenarioConstants.UnitStatus.Desorganised)
 			{
 				state = stackHudStatusMovieClip.getFrameLabel("Desorganised");
 			}

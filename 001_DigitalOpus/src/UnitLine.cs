@@ -62,7 +62,7 @@ class UnitLine : WBMovieClipOptimized
         if (stack == null)
         {
 
-            unit.Orientation = MapOrientation.NORTH_WEST;
+            unit.Orientation = MapOrientation.NW;
             stack = new StackLogic(scenariologic, scenariologic.LogicMap.GetHexagonByGridCoord(new MapCoordinate(0, 0)));
             stack.AddUnit(unit);
             stack.CurrentOccupiedHexagon.StackLogic = stack;

@@ -118,22 +118,22 @@ public class UnitManager : MonoBehaviour
     }) + " // Actors list : ";
     foreach (string str2 in actorsList)
       str = str + str2 + " ";
-    // A full stack merging into a fresh stack only flags fusion; its object keeps being used as
+    // A full stack merging into an occupied hex only flags fusion; its object keeps being used as
     // the destination.
-    if (firstStackOrder == StackMoveAction.Fusion && secondStackOrder == StackMoveAction.JoinInNewStack)
+    if (firstStackOrder == StackMoveAction.NewStackOccupied && secondStackOrder == StackMoveAction.FusionStack)
       component1.Fusion = true;
-    if (secondStackOrder == StackMoveAction.Join)
+    if (secondStackOrder == StackMoveAction.NewStackEmpty)
     {
-      if (firstStackOrder == StackMoveAction.Fusion)
+      if (firstStackOrder == StackMoveAction.NewStackOccupied)
       {
         StackLogic key = selectedPathHex[selectedPathHex.Count - 1].StackLogic;
-        // On a full merge into an existing stack, the moving graphics are reparented under the
-        // destination stack's object, so they move with it.
+        // A full stack moving into an empty hex stays the destination's stack: its graphics are
+        // reparented under that stack's object, which is its own.
         component1.m_graphicStack.transform.parent = this.m_unitStacks[key].transform;
       }
       else
       {
-        // A partial move into an occupied hex creates a visual for the destination's logic stack.
+        // A partial move into an empty hex creates a visual for the destination's new logic stack.
         // The old stack's mesh may be handed over and reused.
         UnitStack oldUnitStack = this.AddNewStackWithVisual(selectedPathHex[selectedPathHex.Count - 1].StackLogic, selectedPathHex[0].m_gridCoordinates, component1);
         unitStack.LogicStack.ResetSelectedUnits();
@@ -145,12 +145,12 @@ public class UnitManager : MonoBehaviour
         component1 = oldUnitStack;
       }
     }
-    else if (secondStackOrder == StackMoveAction.JoinInNewStack)
+    else if (secondStackOrder == StackMoveAction.FusionStack)
     {
-      if (firstStackOrder == StackMoveAction.Split)
+      if (firstStackOrder == StackMoveAction.None)
       {
-        // Splitting into an empty hex builds a new logic stack from the selected units; it has no
-        // hexagon yet.
+        // Splitting into an occupied hex builds a moving logic stack from the selected units; it
+        // has no hexagon and is fused into the destination stack on arrival.
         StackLogic stackLogic1 = new StackLogic(component1.LogicStack.ScenarioLogic, (HexagonLogic) null);
         stackLogic1.AddUnits(component1.LogicStack.SelectedUnits);
         UnitStack oldUnitStack = this.AddNewStackWithVisual(stackLogic1, selectedPathHex[0].m_gridCoordinates, component1);
@@ -185,17 +185,17 @@ public class UnitManager : MonoBehaviour
     // The first actor id finds the logic stack the reinforcements ended up in, so ActorsList must
     // not be empty.
     StackLogic stackFromUnitsList = scenarioLogic.GetStackFromUnitsList(actionReinforce.ActorsList[0]);
-    if (actionReinforce.StackAction == StackMoveAction.Join)
+    if (actionReinforce.StackAction == StackMoveAction.Create)
     {
       unitStack = this.AddNewStack(stackFromUnitsList);
       unitStack.LogicStack.ResetSelectedUnits();
       unitStack.UpdateUnitStack(true);
       return unitStack;
     }
-    if (actionReinforce.StackAction != StackMoveAction.JoinInNewStack)
+    if (actionReinforce.StackAction != StackMoveAction.Fusion)
       return unitStack;
-    // When reinforcing in a new stack, the existing object on the target hex is reused and given
-    // the new logic stack. Its dictionary key stays the old logic stack.
+    // When reinforcing into an occupied hex, the existing object on the target hex is reused and
+    // given the merged logic stack. Its dictionary key stays the old logic stack.
     unitStack = WBGameSceneManager.GetSceneManager().m_scenarioManager.m_unitManager.UnitStacks[scenarioLogic.LogicMap.GetHexagonByGridCoord(actionReinforce.TargetCoordinates).StackLogic].GetComponent<UnitStack>();
     unitStack.LogicStack = stackFromUnitsList;
     unitStack.LogicStack.ResetSelectedUnits();

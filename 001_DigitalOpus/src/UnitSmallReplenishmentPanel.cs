@@ -113,7 +113,7 @@ public class UnitSmallReplenishmentPanel : WBMovieClip
     {
         switch(stackLogic.ScenarioLogic.IsUnitManualReplenishable(unitData, stackLogic.GetUnitFaction(unitData)))
         {
-            case ScenarioConstants.NoReplenishmentReason.NONE:
+            case ScenarioConstants.NoReplenishmentReason.OkToReplenish:
                 //Allocation
                 ((m_movieClip.getChildByName("allocationBloc") as MovieClip)).visible = true;
                 ((m_movieClip.getChildByName("noReplenishmentText") as TextField)).visible = false;
@@ -144,48 +144,48 @@ public class UnitSmallReplenishmentPanel : WBMovieClip
                 m_leftArrow.addEventListener(MouseEvent.CLICK, LeftArrowMouseClick);
                 
                 break;
-            case ScenarioConstants.NoReplenishmentReason.HAS_ALREADY_ATTACK:
+            case ScenarioConstants.NoReplenishmentReason.HasAttack:
                 ((m_movieClip.getChildByName("allocationBloc") as MovieClip)).visible = false;
                 ((m_movieClip.getChildByName("noReplenishmentText") as TextField)).visible = true;
                 (m_movieClip.getChildByName("noReplenishmentText") as TextField).text = LocalstringManager.Instance.GetLocalstring("WB000TRARPT002"); //ALREADY HAS ATTACKED
                 break;
 
-            case ScenarioConstants.NoReplenishmentReason.FULL_LIFE:
+            case ScenarioConstants.NoReplenishmentReason.TooMuchLP:
                 ((m_movieClip.getChildByName("allocationBloc") as MovieClip)).visible = false;
                 ((m_movieClip.getChildByName("noReplenishmentText") as TextField)).visible = true;
                 (m_movieClip.getChildByName("noReplenishmentText") as TextField).text = LocalstringManager.Instance.GetLocalstring("WB000TRARPT003"); //STACK AT FULL POINT OF VIE
                 break;
 
-            case ScenarioConstants.NoReplenishmentReason.CANT_RECHARGE_RULE:
+            case ScenarioConstants.NoReplenishmentReason.UnableToReplenish:
                 ((m_movieClip.getChildByName("allocationBloc") as MovieClip)).visible = false;
                 ((m_movieClip.getChildByName("noReplenishmentText") as TextField)).visible = true;
                 (m_movieClip.getChildByName("noReplenishmentText") as TextField).text = LocalstringManager.Instance.GetLocalstring("WB000TRARPT004"); //CAN T RECHARGE RULE
                 break;
 
-            case ScenarioConstants.NoReplenishmentReason.SUPPLIED_UNIT:
+            case ScenarioConstants.NoReplenishmentReason.SupplyLevelToLow:
                 ((m_movieClip.getChildByName("allocationBloc") as MovieClip)).visible = false;
                 ((m_movieClip.getChildByName("noReplenishmentText") as TextField)).visible = true;
                 (m_movieClip.getChildByName("noReplenishmentText") as TextField).text = LocalstringManager.Instance.GetLocalstring("WB000TRARPT005"); //SUPPLIED UNIT
                 break;
 
-            case ScenarioConstants.NoReplenishmentReason.MOVED:
+            case ScenarioConstants.NoReplenishmentReason.HasMove:
                 ((m_movieClip.getChildByName("allocationBloc") as MovieClip)).visible = false;
                 ((m_movieClip.getChildByName("noReplenishmentText") as TextField)).visible = true;
                 (m_movieClip.getChildByName("noReplenishmentText") as TextField).text = LocalstringManager.Instance.GetLocalstring("WB000TRARPT006"); //UNIT PLAYED
                 break;
 
-            case ScenarioConstants.NoReplenishmentReason.HAS_MOVED_NOT_ENOUGH_MP_TO_MOVE_SPECIAL_TERRAIN_NEW_INFANTRY:
+            case ScenarioConstants.NoReplenishmentReason.EnemyZoC:
                 ((m_movieClip.getChildByName("allocationBloc") as MovieClip)).visible = false;
                 ((m_movieClip.getChildByName("noReplenishmentText") as TextField)).visible = true;
                 (m_movieClip.getChildByName("noReplenishmentText") as TextField).text = LocalstringManager.Instance.GetLocalstring("WB000TRARPT007"); //ASSAULT
                 break;
 
-            case ScenarioConstants.NoReplenishmentReason.NEED_ACTIVATION_OR_TURN_BEGIN:
+            case ScenarioConstants.NoReplenishmentReason.NotAvailable:
                 ((m_movieClip.getChildByName("allocationBloc") as MovieClip)).visible = false;
                 ((m_movieClip.getChildByName("noReplenishmentText") as TextField)).visible = true;
                 (m_movieClip.getChildByName("noReplenishmentText") as TextField).text = LocalstringManager.Instance.GetLocalstring("WB000TRARPT008"); //NEED ACTIVATION OR TURN BEGIN
                 break;
-            case ScenarioConstants.NoReplenishmentReason.EXCEED_OBJECTIVE_POINT_LIMIT:
+            case ScenarioConstants.NoReplenishmentReason.HasReplenished:
                 ((m_movieClip.getChildByName("allocationBloc") as MovieClip)).visible = false;
                 ((m_movieClip.getChildByName("noReplenishmentText") as TextField)).visible = true;
                 (m_movieClip.getChildByName("noReplenishmentText") as TextField).text = LocalstringManager.Instance.GetLocalstring("WB000TRARPT009");
@@ -323,16 +323,16 @@ public class UnitSmallReplenishmentPanel : WBMovieClip
         int unitAttackStat = 0;
         switch (newStatus)
         {
-            case ScenarioConstants.UnitStatus.FULL:
+            case ScenarioConstants.UnitStatus.Full:
                 unitAttackStat = m_stackRef.GetUnitFullStatusAttack(m_unitData);
                 break;
-            case ScenarioConstants.UnitStatus.OK:
+            case ScenarioConstants.UnitStatus.Ok:
                 unitAttackStat = m_stackRef.GetUnitOkStatusAttack(m_unitData);
                 break;
-            case ScenarioConstants.UnitStatus.REDUCED:
+            case ScenarioConstants.UnitStatus.Reduced:
                 unitAttackStat = m_stackRef.GetUnitReducedStatusAttack(m_unitData);
                 break;
-            case ScenarioConstants.UnitStatus.DESORGANISED:
+            case ScenarioConstants.UnitStatus.Desorganised:
                 unitAttackStat = m_stackRef.GetUnitDesorganisedStatusAttack(m_unitData);
                 break;
             default:
@@ -343,16 +343,16 @@ public class UnitSmallReplenishmentPanel : WBMovieClip
         int unitDefenseStat = 0;
         switch (newStatus)
         {
-            case ScenarioConstants.UnitStatus.FULL:
+            case ScenarioConstants.UnitStatus.Full:
                 unitDefenseStat = m_stackRef.GetUnitFullStatusDefense(m_unitData);
                 break;
-            case ScenarioConstants.UnitStatus.OK:
+            case ScenarioConstants.UnitStatus.Ok:
                 unitDefenseStat = m_stackRef.GetUnitOkStatusDefense(m_unitData);
                 break;
-            case ScenarioConstants.UnitStatus.REDUCED:
+            case ScenarioConstants.UnitStatus.Reduced:
                 unitDefenseStat = m_stackRef.GetUnitReducedStatusDefense(m_unitData);
                 break;
-            case ScenarioConstants.UnitStatus.DESORGANISED:
+            case ScenarioConstants.UnitStatus.Desorganised:
                 unitDefenseStat = m_stackRef.GetUnitDesorganisedStatusDefense(m_unitData);
                 break;
             default:

@@ -417,7 +417,7 @@ public class WorldSelector : MonoBehaviour
         {
             // Records a fixed victory for the typed progression id, saves it locally, then pushes
             // it to the server without forcing an overwrite.
-            ScenarioVictory sv = new ScenarioVictory(debugProgression, 5000, ScenarioLogic.EndGameType.Flagpole);
+            ScenarioVictory sv = new ScenarioVictory(debugProgression, 5000, ScenarioLogic.EndGameType.Decisive_victory);
             WBProfileManager.Instance.CurrentProfile.AddOrUpdateScenarioVictory(sv);
             WBProfileManager.Instance.SaveCurrentProfile();
 
