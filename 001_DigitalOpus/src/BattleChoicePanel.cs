@@ -516,7 +516,7 @@ public class BattleChoicePanel : GuiUniSWF
 	{
 		// Multiplayer needs the client to be Ready and logged in to Photon. Otherwise the click
 		// starts a login through the head bar instead.
-		if(WBClientListener.Instance.Status==WBClientListener.ClientStatus.Ready&& WBPhotonClient.Instance.IsLogged)
+		if(WBClientListener.Instance.Status==WBClientListener.ClientStatus.Connected&& WBPhotonClient.Instance.IsLogged)
 		{
 			WBPhotonClient.Instance.UpdateUserGrade(WBProfileManager.Instance.CurrentProfile.Grade);
 			GUIManager.Instance.m_soundGUIManager.PlayGUISound("WBHBA/Sound/clic_menu_gen");

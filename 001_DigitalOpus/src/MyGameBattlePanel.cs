@@ -171,7 +171,7 @@ public class MyGameBattlePanel : WBMovieClip
         Debug.Log("GameStates " + m_gameInfoRef.GameStates);
         // A finished game always gets the play button, even with players missing or CanPlay false,
         // because playing it opens the end-of-game score instead.
-        if ((m_gameInfoRef.PlayersConnected < m_gameInfoRef.PlayerMax || !m_gameInfoRef.CanPlay) && m_gameInfoRef.GameStates != (int)WBShared.GameState.Finished)
+        if ((m_gameInfoRef.PlayersConnected < m_gameInfoRef.PlayerMax || !m_gameInfoRef.CanPlay) && m_gameInfoRef.GameStates != (int)ScenarioConstants.GameStates.Finished)
         {
             buttonMClp.visible = false;
             playLockedBtn.visible = true;
@@ -184,7 +184,7 @@ public class MyGameBattlePanel : WBMovieClip
             {
                 playerTurn.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL020");
             }
-            else if (m_gameInfoRef.GameStates == (int)WBShared.GameState.Waiting)
+            else if (m_gameInfoRef.GameStates == (int)ScenarioConstants.GameStates.Waiting)
             {
                 playerTurn.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL027");
             }
@@ -199,11 +199,11 @@ public class MyGameBattlePanel : WBMovieClip
             buttonMClp.visible = true;
             // Waiting with the turn past the ending turn is the game-over-but-not-finished case;
             // the check uses the raw turn, not the clamped display value.
-            if ((m_gameInfoRef.GameStates == (int)WBShared.GameState.Waiting) && (m_gameInfoRef.CurrentTurn > m_gameInfoRef.EndingTurn))
+            if ((m_gameInfoRef.GameStates == (int)ScenarioConstants.GameStates.Waiting) && (m_gameInfoRef.CurrentTurn > m_gameInfoRef.EndingTurn))
             {
                 playerTurn.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL026");
             }
-            else if (m_gameInfoRef.GameStates == (int)WBShared.GameState.Finished)
+            else if (m_gameInfoRef.GameStates == (int)ScenarioConstants.GameStates.Finished)
             {
                 playerTurn.text = LocalstringManager.Instance.GetLocalstring("WB000PORGEN090");
             }
@@ -217,8 +217,8 @@ public class MyGameBattlePanel : WBMovieClip
         // and filters by game id in OnSurrenderedOpponent. Unload must unsubscribe or the handler
         // outlives the card.
         WBClientListener.Instance.SubscribeToPhotonClient(OnSurrenderedOpponent,
-                                                            PhotonOperationCode.IG_HOME.CloseInGameGame,
-                                                            PhotonReturnCode.INGAME_GAME_CLOSED);
+                                                            WBShared.OperationCode.GetScenarioData,
+                                                            WBShared.ReturnCode.OpponentSurrendered);
     }
 
     /// <summary>
@@ -250,31 +250,31 @@ public class MyGameBattlePanel : WBMovieClip
         // only show an error. Any other state does nothing.
         switch (m_gameInfoRef.GameStates)
         {
-            case (int)WBShared.GameState.Finished:
+            case (int)ScenarioConstants.GameStates.Finished:
                 {
                     GUIManager.Instance.GetPage<PopUpPanel>(UniSWFPageId.PopUpPanel)
                         .DisplayErrorMessage(LocalstringManager.Instance.GetLocalstring("WB000PORMUL028"), false, null);
                     break;
                 }
-            case (int)WBShared.GameState.Created:
+            case (int)ScenarioConstants.GameStates.Created:
                 {
                     GUIManager.Instance.GetPage<PopUpPanel>(UniSWFPageId.PopUpPanel)
                         .DisplayPopUpMessage(LocalstringManager.Instance.GetLocalstring("WB000PORMUL029"), LocalstringManager.Instance.GetLocalstring("WB000PORMUL031"), false, true, true, ConfirmAbandon, CancelAbandon);
                     break;
                 }
-            case (int)WBShared.GameState.Starting:
+            case (int)ScenarioConstants.GameStates.Starting:
                 {
                     GUIManager.Instance.GetPage<PopUpPanel>(UniSWFPageId.PopUpPanel)
                         .DisplayPopUpMessage(LocalstringManager.Instance.GetLocalstring("WB000PORMUL029"), LocalstringManager.Instance.GetLocalstring("WB000PORMUL031"), false, true, true, ConfirmAbandon, CancelAbandon);
                     break;
                 }
-            case (int)WBShared.GameState.Playing:
+            case (int)ScenarioConstants.GameStates.Playing:
                 {
                     GUIManager.Instance.GetPage<PopUpPanel>(UniSWFPageId.PopUpPanel)
                         .DisplayPopUpMessage(LocalstringManager.Instance.GetLocalstring("WB000PORMUL029"), LocalstringManager.Instance.GetLocalstring("WB000PORMUL031"), false, true, true, ConfirmAbandon, CancelAbandon);
                     break;
                 }
-            case (int)WBShared.GameState.Waiting:
+            case (int)ScenarioConstants.GameStates.Waiting:
                 {
                     GUIManager.Instance.GetPage<PopUpPanel>(UniSWFPageId.PopUpPanel)
                         .DisplayErrorMessage(LocalstringManager.Instance.GetLocalstring("WB000PORMUL030"), false, null);
@@ -316,7 +316,7 @@ public class MyGameBattlePanel : WBMovieClip
     /// </summary>
     private void PlayButtonMouseUp(CEvent mouseEvent)
     {
-        if (m_gameInfoRef.GameStates == (int)WBShared.GameState.Finished)
+        if (m_gameInfoRef.GameStates == (int)ScenarioConstants.GameStates.Finished)
         {
             //SCENARIO END GAME
             WBClientListener.Instance.AskScenarioData(m_gameInfoRef.IdGameOnServer);
@@ -333,11 +333,11 @@ public class MyGameBattlePanel : WBMovieClip
     /// </summary>
     private void OnSurrenderedOpponent(OperationResponse op)
     {
-        int gameId = (int)op.Parameters[(byte)ParameterCode.GameId];
+        int gameId = (int)op.Parameters[(byte)WBShared.OperationParametersCode.MultiplayerGameId];
         if (gameId == m_gameInfoRef.IdGameOnServer)
         {
 
-            ScenarioData sd = (ScenarioData)op.Parameters[(byte)ParameterCode.ScenarioData];
+            ScenarioData sd = (ScenarioData)op.Parameters[(byte)WBShared.OperationParametersCode.ScenarioData];
             // Display score
             ScenarioLogic mockSl = new ScenarioLogic();
             mockSl.ScenarioDatas = sd;

@@ -97,7 +97,7 @@ public class PortalMulti_JoinGamePanel : GuiUniSWF
 		m_positionBigScrollListX = 0;
 
 		// Subscribe to event
-		WBClientListener.Instance.SubscribeToPhotonClient(GetGameListOnGUI, OperationCode.GetGameList, ReturnCode.Ok);
+		WBClientListener.Instance.SubscribeToPhotonClient(GetGameListOnGUI, OperationCode.ShowGames, ReturnCode.OperationSuccess);
 
 		// Init Prev Next MovieClip
 		m_prevMovieClip = new NextPrevMovieClip(true);
@@ -193,7 +193,7 @@ public class PortalMulti_JoinGamePanel : GuiUniSWF
 			GUIManager.Instance.m_soundGUIManager.PlayGUISound("WBHBA/Sound/clic_menu_gen");
 			if (LockableContentManager.Instance.IsContentUnlocked(gameInfo.ScenarioId))
 			{
-				if (WBClientListener.Instance.Status != WBClientListener.ClientStatus.GAMEROOM)
+				if (WBClientListener.Instance.Status != WBClientListener.ClientStatus.Logged)
 				{
 					WBClientListener.Instance.JoinGame(gameInfo, (int)playerFaction);
 				}
@@ -222,7 +222,7 @@ public class PortalMulti_JoinGamePanel : GuiUniSWF
 			GUIManager.Instance.m_soundGUIManager.PlayGUISound("WBHBA/Sound/clic_menu_gen");
 			if (LockableContentManager.Instance.IsContentUnlocked(gameInfo.ScenarioId))
 			{
-				if (WBClientListener.Instance.Status != WBClientListener.ClientStatus.GAMEROOM)
+				if (WBClientListener.Instance.Status != WBClientListener.ClientStatus.Logged)
 				{
 					WBClientListener.Instance.JoinGame(gameInfo, (int)playerFaction);
 				}
@@ -808,7 +808,7 @@ public class PortalMulti_JoinGamePanel : GuiUniSWF
 	{
 		if (m_loaded && m_root.visible)
 		{
-			if (WBClientListener.Instance.Status == WBClientListener.ClientStatus.GAMEROOM)
+			if (WBClientListener.Instance.Status == WBClientListener.ClientStatus.Logged)
 			{
 				Loading = false;
 			}

@@ -108,11 +108,11 @@ public class PortalMulti_MyGamePanel : GuiUniSWF
 		m_myGameBattlePanelEmpty = new MyGameBattlePanelEmpty(m_myGameBattlePanelEmptyClipName, this);
 
         // S'abonne à l'event qui permet l'envoi de la liste des games
-        WBClientListener.Instance.SubscribeToPhotonClient(this.GetMyGameListOnGUI, OperationCode.MyGame, ReturnCode.Ok);
-		WBClientListener.Instance.SubscribeToPhotonClient(this.LoadLevel, OperationCode.LoadLevel, ReturnCode.Ok);
-		WBClientListener.Instance.SubscribeToPhotonClient(this.LoadLevelFail, OperationCode.LoadLevel, ReturnCode.ScenarioErrorDevilsAreDe);
+        WBClientListener.Instance.SubscribeToPhotonClient(this.GetMyGameListOnGUI, OperationCode.ShowMyGames, ReturnCode.OperationSuccess);
+		WBClientListener.Instance.SubscribeToPhotonClient(this.LoadLevel, OperationCode.GetScenarioData, ReturnCode.OperationSuccess);
+		WBClientListener.Instance.SubscribeToPhotonClient(this.LoadLevelFail, OperationCode.GetScenarioData, ReturnCode.GameNotFull);
 		
-		WBClientListener.Instance.SubscribeToPhotonClient(this.LoadLevelFail, OperationCode.LoadLevel, ReturnCode.ScenarioErrorCantBeAdmin);
+		WBClientListener.Instance.SubscribeToPhotonClient(this.LoadLevelFail, OperationCode.GetScenarioData, ReturnCode.GameDoesntExist);
 	}
 
     private void Init(int gameToReload = -1)
@@ -203,7 +203,7 @@ public class PortalMulti_MyGamePanel : GuiUniSWF
 	public void GetMyGameListOnGUI(OperationResponse op)
 	{
         // Recupère la liste de games 
-        WBGameInfo[] myGameList = (WBGameInfo[])op.Parameters[(byte)ParameterCode.MyGameList];
+        WBGameInfo[] myGameList = (WBGameInfo[])op.Parameters[(byte)OperationParametersCode.GameScenarioList];
         CreateMyGameList(myGameList);
 	}
 	
@@ -234,7 +234,7 @@ public class PortalMulti_MyGamePanel : GuiUniSWF
 		if (m_loaded && m_root.visible)
 		{
 			// Any CONNECT status clears the spinner, even when no list response has come back yet.
-			if(WBClientListener.Instance.Status == WBClientListener.ClientStatus.CONNECT){
+			if(WBClientListener.Instance.Status == WBClientListener.ClientStatus.Connected){
 				Loading = false;
 			}
 			// The carousel is not scrolled while a request is pending, so it cannot animate over a
@@ -312,13 +312,13 @@ public class PortalMulti_MyGamePanel : GuiUniSWF
     {
         GUIManager.Instance.GetPage<PopUpPanel>(UniSWFPageId.PopUpPanel).ClosePopUpPanel();
 
-        ScenarioData scenarioData = op.Parameters[(byte)ParameterCode.ScenarioData] as ScenarioData;
-        WBAction[] previousActionList = op.Parameters[(byte)ParameterCode.PreviousTurn] as WBAction[];
+        ScenarioData scenarioData = op.Parameters[(byte)OperationParametersCode.ScenarioData] as ScenarioData;
+        WBAction[] previousActionList = op.Parameters[(byte)OperationParametersCode.ActionList] as WBAction[];
 		// These casts throw if the response lacks the impulsion, turn or grade, which would stop
 		// the level from loading.
-		PersistantSceneObjectHandler.Instance.MultiCurrentImpulsion = (int)op.Parameters[(byte)ParameterCode.Impulsion];
-		PersistantSceneObjectHandler.Instance.MultiCurrentTurn = (int)op.Parameters[(byte)ParameterCode.Turn];
-		PersistantSceneObjectHandler.Instance.MultiOpponentGrade = (int)op.Parameters[(byte)ParameterCode.OpponentGrade];
+		PersistantSceneObjectHandler.Instance.MultiCurrentImpulsion = (int)op.Parameters[(byte)OperationParametersCode.MultiCurrentImpulsion];
+		PersistantSceneObjectHandler.Instance.MultiCurrentTurn = (int)op.Parameters[(byte)OperationParametersCode.MultiCurrentTurn];
+		PersistantSceneObjectHandler.Instance.MultiOpponentGrade = (int)op.Parameters[(byte)OperationParametersCode.MultiOpponentGrade];
 		// ToList throws if the response has no previous-turn array or it is not a WBAction[].
 		PersistantSceneObjectHandler.Instance.previousActionList = previousActionList.ToList();
 
@@ -386,7 +386,7 @@ public class PortalMulti_MyGamePanel : GuiUniSWF
 			m_gameToReload = -1;
 		}
 		//Verif qui sera utile quand on reviendra de session lost
-		if(WBClientListener.Instance.Status == WBClientListener.ClientStatus.LOGIN){
+		if(WBClientListener.Instance.Status == WBClientListener.ClientStatus.Connected){
 			WBClientListener.Instance.ShowMyGames();
 		}
     }

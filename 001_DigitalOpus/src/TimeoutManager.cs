@@ -17,7 +17,7 @@ public class TimeoutManager : MonoBehaviour
 
     void Update()
     {
-        if (WBClientListener.Instance.Status == WBClientListener.ClientStatus.Login)
+        if (WBClientListener.Instance.Status == WBClientListener.ClientStatus.Connected)
         {
             ResetTimer();
         }

@@ -127,52 +127,52 @@ public class WBPhotonClient : MonoBehaviour {
     /// </summary>
     private void RegisterHandlers()
     {
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogInUnknownMail, OperationCode.Login, ReturnCode.ERROR_PROFILE_EMAIL_INEXISTANT);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandlePasswordUnknown, OperationCode.Login, ReturnCode.ERROR_PROFILE_PASSWORD_INCORRECT);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogInAlreadyLogger, OperationCode.Login, ReturnCode.ERROR_ALREADY_LOGGED);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogged, OperationCode.Login, ReturnCode.OK);
-        // Manual and automatic login share HandleLogged, on both OK and PARTIALSUCCESS. A partial
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogInUnknownMail, OperationCode.Login, ReturnCode.ServerLogInEmailUnknown);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandlePasswordUnknown, OperationCode.Login, ReturnCode.OperationFailed);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogInAlreadyLogger, OperationCode.Login, ReturnCode.ServerLogInUserAlreadyLogged);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogged, OperationCode.Login, ReturnCode.OperationSuccess);
+        // Manual and automatic login share HandleLogged, on both OperationSuccess and SaveConflict. A partial
         // success carries a server profile that HandleLogged merges through HandleSaveConflict.
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogged, OperationCode.AutomaticLogin, ReturnCode.OK);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogged, OperationCode.Login, ReturnCode.PARTIALSUCCESS);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogged, OperationCode.AutomaticLogin, ReturnCode.PARTIALSUCCESS);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogInVersionOutdated, OperationCode.Login, ReturnCode.ERROR_CLIENT_VERSION_OUTDATED);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogInNotActivated, OperationCode.Login, ReturnCode.ERROR_PROFILE_NOT_ACTIVATED);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleErrorMailAlreadyExists, OperationCode.Register, ReturnCode.ERROR_PROFILE_EMAIL_EXISTS);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleRegistered, OperationCode.Register, ReturnCode.OK);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleErrorUnknown, OperationCode.Register, ReturnCode.UNKNOWN_ERROR);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogOff, OperationCode.Logoff, ReturnCode.OK);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogOffFailed, OperationCode.Logoff, ReturnCode.UNKNOWN_ERROR);
-        // ClientDisconnected has two handlers. HandleDisconnection updates state and UI, and
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogged, OperationCode.AutoLogin, ReturnCode.OperationSuccess);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogged, OperationCode.Login, ReturnCode.SaveConflict);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogged, OperationCode.AutoLogin, ReturnCode.SaveConflict);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogInVersionOutdated, OperationCode.Login, ReturnCode.VersionOutDated);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogInNotActivated, OperationCode.Login, ReturnCode.ServerLogInNotActivated);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleErrorMailAlreadyExists, OperationCode.RegisterAccount, ReturnCode.RegisterAccountEmailAlreadyExists);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleRegistered, OperationCode.RegisterAccount, ReturnCode.OperationSuccess);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleErrorUnknown, OperationCode.RegisterAccount, ReturnCode.OperationFailed);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogOff, OperationCode.LogOff, ReturnCode.OperationSuccess);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleLogOffFailed, OperationCode.LogOff, ReturnCode.OperationFailed);
+        // Disconnected has two handlers. HandleDisconnection updates state and UI, and
         // HandleErrorNotConnectedToServer resets the retry delay.
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleConnection, WBClientListener.ClientStatus.ClientConnected);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleDisconnection, WBClientListener.ClientStatus.ClientDisconnected);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleErrorNotConnectedToServer, WBClientListener.ClientStatus.ClientDisconnected);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoSuccess, OperationCode.ChangeProfile, ReturnCode.OK);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoFail, OperationCode.ChangeProfile, ReturnCode.MAIL_EXISTENT);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoFail, OperationCode.ChangeProfile, ReturnCode.USERNAME_EXISTENT);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoPasswordInvalid, OperationCode.ChangeProfile, ReturnCode.PASSWORD_INCORRECT);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoFailedChangePassword, OperationCode.ChangeProfile, ReturnCode.ERROR_CHANGING_PASSWORD);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoFailedChangePassword, OperationCode.ChangeProfile, ReturnCode.PASSWORD_CONFIRM_FAIL);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoFailedChangeEmail, OperationCode.ChangeProfile, ReturnCode.ERROR_CHANGING_MAIL);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoFailedChangePassword, OperationCode.ChangeProfile, ReturnCode.ERROR_CHANGING_USERNAME);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleUpdateUserGradeSuceed, OperationCode.UpdateGrade, ReturnCode.OK);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleUpdateUserGradeFailed, OperationCode.UpdateGrade, ReturnCode.UNKNOWN_ERROR);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleGameCreated, OperationCode.CreateGame, ReturnCode.OK);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleGameNotCreated, OperationCode.CreateGame, ReturnCode.UNKNOWN_ERROR);
-        WBClientListener.Instance.SubscribeToPhotonClient(GetGameListFromServer, OperationCode.GetGameList, ReturnCode.OK);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleConnection, WBClientListener.ClientStatus.Connected);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleDisconnection, WBClientListener.ClientStatus.Disconnected);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleErrorNotConnectedToServer, WBClientListener.ClientStatus.Disconnected);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoSuccess, OperationCode.ChangeUserInfo, ReturnCode.OperationSuccess);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoFail, OperationCode.ChangeUserInfo, ReturnCode.ChangeUserInfoEmailAlreadyTaken);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoFail, OperationCode.ChangeUserInfo, ReturnCode.ChangeUserInfoUserNameAlreadyTaken);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoPasswordInvalid, OperationCode.ChangeUserInfo, ReturnCode.ChangeUserInfoPasswordInvalid);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoFailedChangePassword, OperationCode.ChangeUserInfo, ReturnCode.ChangeUserInfoNoConfirmPassword);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoFailedChangePassword, OperationCode.ChangeUserInfo, ReturnCode.ChangeUserInfoNoMatchChangePassword);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoFailedChangeEmail, OperationCode.ChangeUserInfo, ReturnCode.ChangeUserInfoFailUnknown);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleChangeUserInfoFailedChangePassword, OperationCode.ChangeUserInfo, ReturnCode.ChangeUserInfoUserNameInvalid);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleUpdateUserGradeSuceed, OperationCode.UpdateGrade, ReturnCode.OperationSuccess);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleUpdateUserGradeFailed, OperationCode.UpdateGrade, ReturnCode.OperationFailed);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleGameCreated, OperationCode.CreateGame, ReturnCode.OperationSuccess);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleGameNotCreated, OperationCode.CreateGame, ReturnCode.OperationFailed);
+        WBClientListener.Instance.SubscribeToPhotonClient(GetGameListFromServer, OperationCode.ShowGames, ReturnCode.OperationSuccess);
         // A save conflict can come back from both fetching and uploading a save. Both paths end in
         // the same merge.
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleSaveConflict, OperationCode.GetSave, ReturnCode.PARTIALSUCCESS);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleSaveConflict, OperationCode.SaveToServer, ReturnCode.PARTIALSUCCESS);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleJoingame, OperationCode.JoinGame,ReturnCode.OK);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleReportDone, OperationCode.SendLogs, ReturnCode.OK);
-        WBClientListener.Instance.SubscribeToPhotonClient(HandleReportDone, OperationCode.SendLogs, ReturnCode.UNKNOWN_ERROR);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleSaveConflict, OperationCode.UpdateProfile, ReturnCode.SaveConflict);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleSaveConflict, OperationCode.SaveProfile, ReturnCode.SaveConflict);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleJoingame, OperationCode.JoinGame,ReturnCode.OperationSuccess);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleReportDone, OperationCode.ReportName, ReturnCode.OperationSuccess);
+        WBClientListener.Instance.SubscribeToPhotonClient(HandleReportDone, OperationCode.ReportName, ReturnCode.OperationFailed);
         // Battle unlock replies are handled by PurchasableContentManager, not by methods of this
         // class.
-        WBClientListener.Instance.SubscribeToPhotonClient(PurchasableContentManager.Instance.UnlockWithCodeSucceed, OperationCode.UnlockBattle, ReturnCode.OK);
-        WBClientListener.Instance.SubscribeToPhotonClient(PurchasableContentManager.Instance.UnlockWithCodeTokenAlreadyUsed, OperationCode.UnlockBattle, ReturnCode.ERROR_CODE_ALREADY_USED);
-        WBClientListener.Instance.SubscribeToPhotonClient(PurchasableContentManager.Instance.UnlockWithCodeTokenInvalid, OperationCode.UnlockBattle, ReturnCode.ERROR_WRONG_CODE);
+        WBClientListener.Instance.SubscribeToPhotonClient(PurchasableContentManager.Instance.UnlockWithCodeSucceed, OperationCode.UnlockBattle, ReturnCode.OperationSuccess);
+        WBClientListener.Instance.SubscribeToPhotonClient(PurchasableContentManager.Instance.UnlockWithCodeTokenAlreadyUsed, OperationCode.UnlockBattle, ReturnCode.TokenAlreadyUsed);
+        WBClientListener.Instance.SubscribeToPhotonClient(PurchasableContentManager.Instance.UnlockWithCodeTokenInvalid, OperationCode.UnlockBattle, ReturnCode.TokenInvalid);
     }
 	
 	void Update () 
@@ -194,7 +194,7 @@ public class WBPhotonClient : MonoBehaviour {
         {
             // The countdown only moves while disconnected. While connected the delay stays frozen
             // until a handler resets it.
-            if(WBClientListener.Instance.Status == WBClientListener.ClientStatus.ClientDisconnected)
+            if(WBClientListener.Instance.Status == WBClientListener.ClientStatus.Disconnected)
             {
                 m_timeBeforeNextConnectionTry -= Time.deltaTime;
                 TryConnect();

@@ -135,7 +135,7 @@ public class WorldSelector : MonoBehaviour
     {
         if (idGame > 0)
         {
-            WBClientListener.Instance.SubscribeToPhotonClient(LaunchScenarioFromServer, OperationCode.AskScenario, ReturnCode.Ok);
+            WBClientListener.Instance.SubscribeToPhotonClient(LaunchScenarioFromServer, OperationCode.GetScenarioData, ReturnCode.OperationSuccess);
             WBClientListener.Instance.AskScenarioData((int)idGame);
         }
     }
@@ -165,10 +165,10 @@ public class WorldSelector : MonoBehaviour
     /// </summary>
     void Start()
     {
-        WBClientListener.Instance.SubscribeToPhotonClient(GetGameListOnGUI, OperationCode.ShowGames, ReturnCode.Ok);
-        WBClientListener.Instance.SubscribeToPhotonClient(GetMyGameListOnGUI, OperationCode.GetMyGames, ReturnCode.Ok);
+        WBClientListener.Instance.SubscribeToPhotonClient(GetGameListOnGUI, OperationCode.ShowGames, ReturnCode.OperationSuccess);
+        WBClientListener.Instance.SubscribeToPhotonClient(GetMyGameListOnGUI, OperationCode.ShowMyGames, ReturnCode.OperationSuccess);
 
-        WBClientListener.Instance.SubscribeToPhotonClient(GUILaunchModal, OperationCode.UpdateProfile, ReturnCode.WBProfileMismatch);
+        WBClientListener.Instance.SubscribeToPhotonClient(GUILaunchModal, OperationCode.UpdateProfile, ReturnCode.SaveConflict);
 
         GUIManager.Instance.UnloadScenePages(UIPages.Portal);
         GUIManager.Instance.UnloadScenePages(UIPages.InGame);
@@ -221,7 +221,7 @@ public class WorldSelector : MonoBehaviour
         }
         else
         {
-            if (WBClientListener.Instance.Status == WBClientListener.ClientStatus.Connecting)
+            if (WBClientListener.Instance.Status == WBClientListener.ClientStatus.WaitingEncryption)
             {
 
                 GUI.Label(GetRectFromRatio(new Rect(.9f, .03f, .1f, .05f)), "Logging in...");
@@ -236,7 +236,7 @@ public class WorldSelector : MonoBehaviour
                 {
                     // Connect only from the disconnected state, so a second click while connecting
                     // does not open another connection.
-                    if (WBClientListener.Instance.Status == WBClientListener.ClientStatus.NotConnected)
+                    if (WBClientListener.Instance.Status == WBClientListener.ClientStatus.Disconnected)
                     {
                         WBPhotonClient.Instance.Connect();
                     }
@@ -274,7 +274,7 @@ public class WorldSelector : MonoBehaviour
     void GUIConnectionMenu()
     {
         // The login form appears only once the client is connected but no user is logged in yet.
-        if (WBClientListener.Instance.Status == WBClientListener.ClientStatus.LoggedIn && WBPhotonClient.Instance.IsLogged == false)
+        if (WBClientListener.Instance.Status == WBClientListener.ClientStatus.Connected && WBPhotonClient.Instance.IsLogged == false)
         {
             GUIChooseLogIn();
         }
@@ -287,7 +287,7 @@ public class WorldSelector : MonoBehaviour
         }
 
         //Cancel
-        if (WBClientListener.Instance.Status == WBClientListener.ClientStatus.NotConnected && GUI.Button(GetRectFromRatio(new Rect(.3f, .2f, .3f, .1f)), "Cancel"))
+        if (WBClientListener.Instance.Status == WBClientListener.ClientStatus.Disconnected && GUI.Button(GetRectFromRatio(new Rect(.3f, .2f, .3f, .1f)), "Cancel"))
         {
             menu = Menu.MainMenu;
         }

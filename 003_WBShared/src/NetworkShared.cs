@@ -106,6 +106,8 @@ namespace WBShared
 				ChangeUserInfoNoMatchChangePassword = 204,
 				ChangeUserInfoEmailAlreadyTaken = 205,
 				ChangeUserInfoNoNewPassword = 206,
+				ChangeUserInfoUserNameAlreadyTaken = 207,
+				ChangeUserInfoUserNameInvalid = 208,
 				ServerLogInEmailUnknown = 300,
 				ServerLogInUserAlreadyLogged = 301,
 				ServerLogInNotActivated = 302,
