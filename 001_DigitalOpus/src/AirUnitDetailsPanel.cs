@@ -238,7 +238,7 @@ public class AirUnitDetailsPanel : GuiUniSWF
             // restore it later.
             HideAnimation();
 			UnitMaterialPanel page = (UnitMaterialPanel)GUIManager.Instance.GetPage(UniSWFPageId.UnitMaterialPanel);
-			page.DisplayUnitMaterialPanel(m_unitLogic.AirUnitData, null, m_unitLogic);
+			page.DisplayUnitMaterialPanel(m_unitLogic.AirUnitData, null, m_unitLogic, 1);
             GUIManager.Instance.m_soundGUIManager.PlayGUISound(GUISoundsManager.GUISoundsID.BUTTON_CLICK);
 		}
     }

@@ -33,8 +33,8 @@ public class AirUnitsZone : JournalZone
   public void Initialize(Color color)
   {
     ScenarioLogic scenarioLogic = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic();
-    List<AirUnitLogic> unitStepOnMapAir = scenarioLogic.GetAirUnits(StackGetterFlags.IN_GAME | StackGetterFlags.NOT_FLYING, AirUnitMissionFlags.MISSION_RECON);
-    List<AirUnitLogic> unitAir = scenarioLogic.GetAirUnits(StackGetterFlags.IN_GAME | StackGetterFlags.NOT_FLYING, AirUnitMissionFlags.MISSION_AIR);
+    List<AirUnitLogic> unitStepOnMapAir = scenarioLogic.GetAirUnits(StackGetterFlags.Player | StackGetterFlags.Available, AirUnitMissionFlags.GroundAttack);
+    List<AirUnitLogic> unitAir = scenarioLogic.GetAirUnits(StackGetterFlags.Player | StackGetterFlags.Available, AirUnitMissionFlags.Bombing);
 
     this.updateBounds();
     ClearRemovableChilds();

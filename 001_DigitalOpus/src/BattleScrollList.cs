@@ -45,7 +45,7 @@ public class BattleScrollList : SnapScrollList
 				if (InputManagerUnity.Instance.InputManager.TouchCount == 0)
 				{
 					m_scrollListClicked = false;	
-					if (m_snapSnate == SnapState.Free)
+					if (m_snapSnate == SnapState.MustSnap)
 					{
 						SpeedCalcul();
 						// A release faster than m_impulseRange moves exactly one item, against the

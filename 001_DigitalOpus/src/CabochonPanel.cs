@@ -1,6 +1,7 @@
 using System;
 using pumpkin.display;
 using pumpkin.events;
+using pumpkin.text;
 using pumpkin.geom;
 using pumpkin.tweenUtils;
 using UnityEngine;

@@ -30,7 +30,7 @@ public class CabochonScrollList : SnapScrollList
 				if (InputManagerUnity.Instance.InputManager.TouchCount == 0)
 				{
 					m_scrollListClicked = false;	
-					if (m_snapSnate == SnapState.Free)
+					if (m_snapSnate == SnapState.MustSnap)
 					{
 						SpeedCalcul();
 						if (m_speed.x > m_impulseRange)

@@ -3,6 +3,7 @@ using System;
 using LibUniSWF;
 using pumpkin.display;
 using pumpkin.events;
+using pumpkin.text;
 using UnityEngine;
 using WBClient;
 using GameRules;

@@ -238,35 +238,35 @@ public class CombatResultPanel : GuiUniSWF
         // The title string suffix depends on both the outcome and whether the player was the
         // attacker. Within each condition, && binds tighter than ||, so each line pairs one
         // outcome with one side. Any combination not matched falls through to "005".
-        if (m_combatResult.CombatResultType == CombatResultType.DefenserVictorious && m_combatResult.TheAttackerIsThePlayer)
+        if (m_combatResult.CombatResultType == CombatResultType.LeftDestroyed && m_combatResult.TheAttackerIsThePlayer)
         {
             lResult = "011";
         }
-        else if (m_combatResult.CombatResultType == CombatResultType.AttackerLoser &&
-                 m_combatResult.TheAttackerIsThePlayer || m_combatResult.CombatResultType == CombatResultType.DefenserLoser &&
+        else if (m_combatResult.CombatResultType == CombatResultType.LeftLoss &&
+                 m_combatResult.TheAttackerIsThePlayer || m_combatResult.CombatResultType == CombatResultType.RightLoss &&
                  !m_combatResult.TheAttackerIsThePlayer)
         {
             lResult = "010";
         }
-        else if (m_combatResult.CombatResultType == CombatResultType.DefenserLoser &&
-                 m_combatResult.TheAttackerIsThePlayer || m_combatResult.CombatResultType == CombatResultType.AttackerLoser &&
+        else if (m_combatResult.CombatResultType == CombatResultType.RightLoss &&
+                 m_combatResult.TheAttackerIsThePlayer || m_combatResult.CombatResultType == CombatResultType.LeftLoss &&
                  !m_combatResult.TheAttackerIsThePlayer)
         {
             lResult = "006";
         }
-        else if (m_combatResult.CombatResultType == CombatResultType.AttackerVictorious &&
+        else if (m_combatResult.CombatResultType == CombatResultType.RightDestroyed &&
                  m_combatResult.TheAttackerIsThePlayer)
         {
             lResult = "008";
         }
-        else if (m_combatResult.CombatResultType == CombatResultType.DefenserSuccessfulRetreat &&
-                 m_combatResult.TheAttackerIsThePlayer || m_combatResult.CombatResultType == CombatResultType.AttackerSuccessfulRetreat &&
+        else if (m_combatResult.CombatResultType == CombatResultType.RightRetreat &&
+                 m_combatResult.TheAttackerIsThePlayer || m_combatResult.CombatResultType == CombatResultType.LeftRetreat &&
                  !m_combatResult.TheAttackerIsThePlayer)
         {
             lResult = "009";
         }
-        else if (m_combatResult.CombatResultType == CombatResultType.AttackerSuccessfulRetreat &&
-                 m_combatResult.TheAttackerIsThePlayer || m_combatResult.CombatResultType == CombatResultType.DefenserSuccessfulRetreat &&
+        else if (m_combatResult.CombatResultType == CombatResultType.LeftRetreat &&
+                 m_combatResult.TheAttackerIsThePlayer || m_combatResult.CombatResultType == CombatResultType.RightRetreat &&
                  !m_combatResult.TheAttackerIsThePlayer)
         {
             lResult = "007";

@@ -143,13 +143,13 @@ public class DebugMenuScript : MonoBehaviour
 			
             if (GUI.Button(GetRectFromRatio(new Rect(0.075f,.45f,.075f,.05f)), WBGameSceneManager.GetSceneManager().m_actionManager.MasterMind.IaDifficultyType.ToString()))
 			{
-				if (WBGameSceneManager.GetSceneManager().m_actionManager.MasterMind.IaDifficultyType == GameRules.IA.IADifficultyType.Easy)
+				if (WBGameSceneManager.GetSceneManager().m_actionManager.MasterMind.IaDifficultyType == GameRules.IA.IADifficultyType.Beginner)
 				{
-					WBGameSceneManager.GetSceneManager().m_actionManager.MasterMind.IaDifficultyType = GameRules.IA.IADifficultyType.Hard;
+					WBGameSceneManager.GetSceneManager().m_actionManager.MasterMind.IaDifficultyType = GameRules.IA.IADifficultyType.Intermediate;
 				}
 				else
 				{
-					WBGameSceneManager.GetSceneManager().m_actionManager.MasterMind.IaDifficultyType = GameRules.IA.IADifficultyType.Easy;
+					WBGameSceneManager.GetSceneManager().m_actionManager.MasterMind.IaDifficultyType = GameRules.IA.IADifficultyType.Beginner;
 				}
 			}
 
@@ -285,7 +285,7 @@ public class DebugMenuScript : MonoBehaviour
 
 		persistantSceneObject.Reset();
 
-		loadingScreenPanel.DisplayTransitionScene("Portal", true, scenarioLogic.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Red? TransitionManager.TransitionType.FromAxisBattlePlanToPortal : TransitionManager.TransitionType.FromAlliedBattlePlanToPortal);
+		loadingScreenPanel.DisplayTransitionScene("Portal", true, scenarioLogic.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Red? TransitionManager.TransitionType.Axe : TransitionManager.TransitionType.Allies);
 	}
 	
 	private void QuitInGame ()

@@ -268,9 +268,9 @@ public class IngameCameraController : MonoBehaviour
 	        	middleCoordinate = new MapCoordinate(xMiddle, yMiddle);
 	        }
 	        //Then, the position of the first visible friendly stack is used instead if there is one
-	        foreach(StackLogic iterationStack in WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic().GetStacks(StackGetterFlags.AliveUnits_Friend))
+	        foreach(StackLogic iterationStack in WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic().GetStacks(StackGetterFlags.Friendly))
 	        {
-	        	if(iterationStack.Visibility != StackVisibility.HIDDEN)
+	        	if(iterationStack.Visibility != StackVisibility.Invisible)
 	        	{
 	        		middleCoordinate = iterationStack.GetCoordinates();
 	        		break;
@@ -952,7 +952,7 @@ public class IngameCameraController : MonoBehaviour
         GUIManager.Instance.GetFadePanel().FadeInCompletedEvent -= SwitchOrthoIntro;
 
 	    // Expects at least one friendly stack alive; the list is indexed without a check.
-	    MapCoordinate centerCoord = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic().GetStacks(StackGetterFlags.AliveUnits_Friend)[0].GetCoordinates();
+	    MapCoordinate centerCoord = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic().GetStacks(StackGetterFlags.Friendly)[0].GetCoordinates();
 	    GameObject centerHexagon = WBGameSceneManager.GetSceneManager().m_mapManager.GetGraphicHexagonByCoord(centerCoord);
 
         Update();
@@ -1207,9 +1207,9 @@ public class IngameCameraController : MonoBehaviour
 
     public void StartIngameToScenarioTransition()
     {
-		if(WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic().GetStacks(StackGetterFlags.AliveUnits_Friend).Count > 0)
+		if(WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic().GetStacks(StackGetterFlags.Friendly).Count > 0)
 		{
-		    MapCoordinate centerCoord = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic().GetStacks(StackGetterFlags.AliveUnits_Friend)[0].GetCoordinates();
+		    MapCoordinate centerCoord = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic().GetStacks(StackGetterFlags.Friendly)[0].GetCoordinates();
 	        GameObject centerHexagon = WBGameSceneManager.GetSceneManager().m_mapManager.GetGraphicHexagonByCoord(centerCoord);
 	        m_toIngameScenarioRequested = true;
 	        if (centerHexagon != null)

@@ -593,7 +593,7 @@ public class IngameMenuBar : GuiUniSWF
         // A null hex leaves both texts as they were.
         if (hexSelected != null)
         {
-            Dictionary<MapCoordinate, string> cityLocalisation = leScenarioLogic.ParametersData.GetParameterMapCoordinateColumnDictionary(leScenarioLogic.BattleName + "TERTNI001");
+            Dictionary<MapCoordinate, string> cityLocalisation = leScenarioLogic.ParametersData.GetParameterMapCoordinateColumnDictionary(leScenarioLogic.BattleName + "TERTNI001", 0);
             // isCity is reset for every selected hex, so it reflects only the current hex. The
             // vertical offset logic below depends on that.
             isCity = false;
@@ -790,7 +790,7 @@ public class IngameMenuBar : GuiUniSWF
 
     public void OnNextStack(CEvent mouseEvent)
     {
-        List<StackLogic> targetList = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic().GetStacks(StackGetterFlags.StacksPlayerAttackable | StackGetterFlags.HasUnit);
+        List<StackLogic> targetList = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic().GetStacks(StackGetterFlags.Player | StackGetterFlags.Available);
         if (targetList.Count > 0)
         {
             // The target list is rebuilt on every call and may have shrunk, so an index that is

@@ -299,7 +299,7 @@ public class IngameOptionsMenu : GuiUniSWF
 		// could lose or clear the page override.
 		PersistantSceneObjectHandler.Instance.Reset();
 
-		loadingScreenPanel.DisplayTransitionScene("Portal", true, (scenarioLogic.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Blue) ? TransitionManager.TransitionType.EpicBlurDirectional_Blue : TransitionManager.TransitionType.EpicBlurDirectional_Red);
+		loadingScreenPanel.DisplayTransitionScene("Portal", true, (scenarioLogic.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Blue) ? TransitionManager.TransitionType.Allies : TransitionManager.TransitionType.Axe);
 	}
 
 	private void ValidateQuitGame(CEvent mouseEvent)
@@ -354,7 +354,7 @@ public class IngameOptionsMenu : GuiUniSWF
 
 		PersistantSceneObjectHandler.Instance.Reset();
 
-		loadingScreenPanel.DisplayTransitionScene("Portal", true, (scenarioLogic.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Blue) ? TransitionManager.TransitionType.EpicBlurDirectional_Blue : TransitionManager.TransitionType.EpicBlurDirectional_Red);
+		loadingScreenPanel.DisplayTransitionScene("Portal", true, (scenarioLogic.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Blue) ? TransitionManager.TransitionType.Allies : TransitionManager.TransitionType.Axe);
 	}
 
 	private void ValidateRestartGame(CEvent mouseEvent)
@@ -379,7 +379,7 @@ public class IngameOptionsMenu : GuiUniSWF
 			loadingScreenPanel.InitializeTips(GameRules.Entity.Battle.Current.ExcelId);
 			// The scenario logic is read again for the faction colour. This happens before the
 			// scene change, so it still refers to the current battle.
-			loadingScreenPanel.DisplayTransitionScene("GameScenario", false, (WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic().ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Blue) ? TransitionManager.TransitionType.EpicBlurDirectional_Blue : TransitionManager.TransitionType.EpicBlurDirectional_Red);
+			loadingScreenPanel.DisplayTransitionScene("GameScenario", false, (WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic().ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Blue) ? TransitionManager.TransitionType.Allies : TransitionManager.TransitionType.Axe);
 
 			// Flurry tracker ----------
 			WBFlurryManager.Instance.LogEvent(WBFlurryManager.AddIngameEventDetail("Scenario Restart Level "), false, null);

@@ -1467,8 +1467,8 @@ public class JournalPanel : GuiUniSWF
 		}
 		
 		//Add the air units informations
-		if (sl.GetAirUnits(StackGetterFlags.Empty, AirUnitMissionFlags.All_Air_Zone).Count != 0 ||
-		    sl.GetAirUnitsToSpawn(StackGetterFlags.Empty, AirUnitMissionFlags.All_Air_Zone).Count != 0)
+		if (sl.GetAirUnits(StackGetterFlags.All, AirUnitMissionFlags.All).Count != 0 ||
+		    sl.GetAirUnitsToSpawn(StackGetterFlags.All, AirUnitMissionFlags.All).Count != 0)
 		{
 			m_airUnitsZone.Initialize(m_color);
 			m_scrollListBeginning.AddItem(m_airUnitsZone, (m_scrollListBeginning.Count == 0) ? 0.0f : 30.0f, ScrollList.ScrollListDirection.Vertical);

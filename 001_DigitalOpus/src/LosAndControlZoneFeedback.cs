@@ -440,7 +440,7 @@ public class LosAndControlZoneFeedback : MonoBehaviour
 
 		if(m_isFogInit)
 		{
-			List<StackLogic> allGreenStack = m_scenarioLogic.GetStacks(StackGetterFlags.StackGetter_OnlyPlayer);
+			List<StackLogic> allGreenStack = m_scenarioLogic.GetStacks(StackGetterFlags.Player);
 			
 			foreach( StackLogic stack in allGreenStack )
 			{
@@ -493,7 +493,7 @@ public class LosAndControlZoneFeedback : MonoBehaviour
 					// keeps the search going.
 					StackVisibility isVisible = stack.ComputeVisibilityLevel(stackPosition, currentPosition);
 					
-					if (isVisible > StackVisibility.STACK_NOT_VISIBLE)
+					if (isVisible > StackVisibility.Invisible)
 					{
 						canContinueSearching = true;
 						visibleHexes.Add(currentPosition, currentPosition);

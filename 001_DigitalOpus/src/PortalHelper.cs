@@ -398,9 +398,9 @@ public class PortalHelper
     public void SetSmallPanel(string key, MovieClip movieClip, ScenarioConstants.Faction faction)
     {
         TextField text = movieClip.getChildByName("smallPanelUnit").getChildByName("textValue") as TextField;
-        text.text = m_parametersData.GetParameterString(key, getEnumValue(faction, GameRules.PORSCE.PlayerUnit));
+        text.text = m_parametersData.GetParameterString(key, getEnumValue(faction, GameRules.PORSCE.e_Units004));
         TextField text1 = movieClip.getChildByName("smallPanelTurn").getChildByName("textValue") as TextField;
-        text1.text = m_parametersData.GetParameterString(key, getEnumValue(faction, GameRules.PORSCE.PlayerRound));
+        text1.text = m_parametersData.GetParameterString(key, getEnumValue(faction, GameRules.PORSCE.e_Turn005));
     }
 
     [Obsolete("Use PortalHelper.SetBigPanel(Scenario, string, MovieClip) instead.")]

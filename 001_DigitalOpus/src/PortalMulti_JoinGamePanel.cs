@@ -144,12 +144,12 @@ public class JoinGameBigPanel : WBMovieClip
         string keyMask = "WB0" + m_shortBattleCode + "PORSCE0" + m_gameInfoRef.ScenarioId.Substring(6, 2);
         PortalHelper.Instance.SetStarsGroup(
             m_movieClip.getChildByName("difficulty") as MovieClip,
-            PortalHelper.Instance.ParametersData.GetParameterInt(keyMask, PortalHelper.Instance.getEnumValue(m_playerFaction, PORSCE.Difficulty))
+            PortalHelper.Instance.ParametersData.GetParameterInt(keyMask, PortalHelper.Instance.getEnumValue(m_playerFaction, PORSCE.e_Difficulty007))
         );
 
         PortalHelper.Instance.SetStarsGroup(
             m_movieClip.getChildByName("duration") as MovieClip,
-            PortalHelper.Instance.ParametersData.GetParameterInt(keyMask, PortalHelper.Instance.getEnumValue(m_playerFaction, PORSCE.Duration))
+            PortalHelper.Instance.ParametersData.GetParameterInt(keyMask, PortalHelper.Instance.getEnumValue(m_playerFaction, PORSCE.e_Duration008))
         );
 
 		PortalHelper.Instance.SetSmallPanel(keyMask, m_movieClip, m_playerFaction);
@@ -435,12 +435,12 @@ public class JoinGameSmallPanel : WBMovieClip
         string keyMask = "WB0" + _shortBattleCode + "PORSCE0" + GameInfo.ScenarioId.Substring(6, 2);
         PortalHelper.Instance.SetStarsGroup(
             m_movieClip.getChildByName("difficulty") as MovieClip, 
-            PortalHelper.Instance.ParametersData.GetParameterInt(keyMask, PortalHelper.Instance.getEnumValue(_playerFaction, PORSCE.Difficulty))
+            PortalHelper.Instance.ParametersData.GetParameterInt(keyMask, PortalHelper.Instance.getEnumValue(_playerFaction, PORSCE.e_Difficulty007))
         );
 
         PortalHelper.Instance.SetStarsGroup(
             m_movieClip.getChildByName("duration") as MovieClip, 
-            PortalHelper.Instance.ParametersData.GetParameterInt(keyMask, PortalHelper.Instance.getEnumValue(_playerFaction, PORSCE.Duration))
+            PortalHelper.Instance.ParametersData.GetParameterInt(keyMask, PortalHelper.Instance.getEnumValue(_playerFaction, PORSCE.e_Duration008))
         );
 
 		// Unlike the big panel, the entry's color comes from player one's raw camp, not from

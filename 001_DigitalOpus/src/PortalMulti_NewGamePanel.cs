@@ -289,7 +289,7 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
         {
             if (PortalHelper.Instance.BattleActive(cpt))
             {
-                string battleCpt = PortalHelper.Instance.ShortBattleNum(cpt);
+                string battleCpt = PortalHelper.Instance.ShortBattleNum(cpt, 3, 2);
                 scenarioScrollListText = new ScenarioScrollListText(m_filterScrollListTextClipName, false, null, 0, battleCpt);
 
                 MovieClip m_spacingBox = scenarioScrollListText.getChildByName("spacingBox") as MovieClip;
@@ -319,7 +319,7 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
         int cpt = 7;
         for (int cpt2 = 0; cpt2 <= (int)ScenarioConstants.BattleModes.FullBattle; ++cpt2)
         {
-            scenarioScrollListText = new ScenarioScrollListText(m_filterScrollListTextClipName);
+            scenarioScrollListText = new ScenarioScrollListText(m_filterScrollListTextClipName, false);
 
             MovieClip m_spacingBox = scenarioScrollListText.getChildByName("spacingBox") as MovieClip;
             m_spacingBox.alpha = 0.0f;
@@ -347,7 +347,7 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
         string battle = SelectedBattle();
         for (int cpt2 = 0; cpt2 <= (int)ScenarioConstants.Faction.Red; ++cpt2)
         {
-            scenarioScrollListText = new ScenarioScrollListText(m_filterScrollListTextClipName);
+            scenarioScrollListText = new ScenarioScrollListText(m_filterScrollListTextClipName, false);
 
             MovieClip m_spacingBox = scenarioScrollListText.getChildByName("spacingBox") as MovieClip;
             m_spacingBox.alpha = 0.0f;
@@ -541,9 +541,9 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
         // Difficulty and duration are looked up per faction through getEnumValue, so switching
         // camp changes the star counts.
         PortalHelper.Instance.SetStarsGroup(m_root.getChildByName("difficulty") as MovieClip,
-                                            PortalHelper.Instance.ParametersData.GetParameterInt(dataName, PortalHelper.Instance.getEnumValue(SelectedCamp(), GameRules.PORSCE.difficulty)));
+                                            PortalHelper.Instance.ParametersData.GetParameterInt(dataName, PortalHelper.Instance.getEnumValue(SelectedCamp(), GameRules.PORSCE.e_Difficulty007)));
         PortalHelper.Instance.SetStarsGroup(m_root.getChildByName("duration") as MovieClip,
-                                            PortalHelper.Instance.ParametersData.GetParameterInt(dataName, PortalHelper.Instance.getEnumValue(SelectedCamp(), GameRules.PORSCE.duration)));
+                                            PortalHelper.Instance.ParametersData.GetParameterInt(dataName, PortalHelper.Instance.getEnumValue(SelectedCamp(), GameRules.PORSCE.e_Duration008)));
         PortalHelper.Instance.SetSmallPanel(dataName, m_root, SelectedCamp());
         PortalHelper.Instance.SetBigPanel(battle + scenario + Infos[2], m_root);
     }

@@ -225,13 +225,13 @@ public class ScenarioChoicePanel : GuiUniSWF
         List<String> scenarioList = PortalHelper.Instance.getScenarioList ( m_battleMode, Battle, m_selectedCamp );
         // The index is the scroll list's current position into the scenario list for the current
         // mode, battle and camp; a position outside that list throws.
-        return Scenario.Get ( Battle, scenarioList [ m_scenarioScrollList.ActualPosition ] );
+        return Scenario.Get ( Battle.ExcelId + scenarioList [ m_scenarioScrollList.ActualPosition ] );
     }
 
     public Scenario GetScenario ( Int32 index )
     {
         List<String> scenarioList = PortalHelper.Instance.getScenarioList ( m_battleMode, Battle, m_selectedCamp );
-        return Scenario.Get (Battle, scenarioList [ index ]);
+        return Scenario.Get (Battle.ExcelId + scenarioList [ index ]);
     }
 
     [Obsolete("Use ScenarioChoicePanel.GetSelectedScenario() or ScenarioChoicePanel.GetScenario(int) instead.")]
@@ -587,10 +587,10 @@ public class ScenarioChoicePanel : GuiUniSWF
         // The zone values come from parameter data in stage pixels; they are divided by the
         // container scale so the clip rectangle lines up in local space. With scaleX 0.5, an
         // offset of 100 becomes 200.
-        _MapContainer.clipRect = new Rect((PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.ZoneXOffset))) / _MapContainer.scaleX,
-                                          (PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.ZoneYOffset))) / _MapContainer.scaleY,
-                                          (PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.Width))) / _MapContainer.scaleX,
-                                          (PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.Height))) / _MapContainer.scaleY);
+        _MapContainer.clipRect = new Rect((PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.e_FogTopLeftX009))) / _MapContainer.scaleX,
+                                          (PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.e_FogTopLeftY010))) / _MapContainer.scaleY,
+                                          (PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.e_FogWidth012))) / _MapContainer.scaleX,
+                                          (PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.e_FogHeight011))) / _MapContainer.scaleY);
     }
 
     public void RefreshPlayAndBuyButton()
@@ -713,7 +713,7 @@ public class ScenarioChoicePanel : GuiUniSWF
                     PersistantSceneObjectHandler.Instance.m_won = false;
                     // m_won is reset for this launch; Init_Training reads it on the way back to
                     // show the purchase popup.
-                    _pLoadingScreen.DisplayTransitionScene("GameScenario", false, (m_selectedCamp == Faction.Blue  ? TransitionManager.TransitionType.ALLIE_TO_GAME  : TransitionManager.TransitionType.AXE_TO_GAME));
+                    _pLoadingScreen.DisplayTransitionScene("GameScenario", false, (m_selectedCamp == Faction.Blue  ? TransitionManager.TransitionType.Allies  : TransitionManager.TransitionType.Axe));
                 }
             }
         }
@@ -1047,8 +1047,8 @@ public class ScenarioChoicePanel : GuiUniSWF
             String _Prefix = _Scenario.Battle.ExcelId+"PORSCE"+_Scenario.UID.ToString("000");
             
             // Set coordinates
-            _MapButton.x = PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.ZOffset));
-            _MapButton.y = PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.YOffset));
+            _MapButton.x = PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.e_Coordx002));
+            _MapButton.y = PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.e_Coordy003));
         }
 
         
@@ -1067,8 +1067,8 @@ public class ScenarioChoicePanel : GuiUniSWF
         Scenario _Scenario = GetSelectedScenario();
         String _Prefix = _Scenario.Battle.ExcelId+"PORSCE"+_Scenario.UID.ToString("000");
 
-        PortalHelper.Instance.SetStarsGroup(_DifficultyGroup, PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.DifficultyLevel)));
-        PortalHelper.Instance.SetStarsGroup(_DurationGroup, PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.DurationLevel)));
+        PortalHelper.Instance.SetStarsGroup(_DifficultyGroup, PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.e_Difficulty007)));
+        PortalHelper.Instance.SetStarsGroup(_DurationGroup, PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.e_Duration008)));
     }
 
     /// <summary>
@@ -1332,8 +1332,8 @@ public class ScenarioChoicePanel : GuiUniSWF
             String _Prefix = _Scenario.Battle.ExcelId+"PORSCE" + _Scenario.UID.ToString("000");
 
             // Set coordinates
-            _MapButton.x = PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.ZOffset));
-            _MapButton.y = PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.YOffset));
+            _MapButton.x = PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.e_Coordx002));
+            _MapButton.y = PortalHelper.Instance.ParametersData.GetParameterInt(_Prefix, PortalHelper.Instance.getEnumValue(m_selectedCamp, PORSCE.e_Coordy003));
         }
 
         #endregion

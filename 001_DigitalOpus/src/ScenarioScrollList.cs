@@ -85,7 +85,7 @@ public class ScenarioScrollList : SnapScrollList
             if (InputManagerUnity.Instance.InputManager.TouchCount == 0)
 	        {
 				m_scrollListClicked = false;	
-				if (m_snapSnate == SnapState.Free)
+				if (m_snapSnate == SnapState.MustSnap)
 				{
 					m_actualPosition = (int)((m_hauteurList / 2 * m_content.scaleY - m_content.y) / (m_content.getChildAt(0).height * m_content.scaleY));
 					

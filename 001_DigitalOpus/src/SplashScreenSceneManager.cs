@@ -38,7 +38,7 @@ public class SplashScreenSceneManager : MonoBehaviour
       {
         // The second logo fades in while the first fades out, so both fade times are handed over
         // in one call.
-        splashScreen1.DisplayBattleFactLogo(this.m_valriLiaAppearFadeTime, this.m_torletixDissappearFadeTime);
+        splashScreen1.DisplayDorlaDorLogo(this.m_valriLiaAppearFadeTime, this.m_torletixDissappearFadeTime);
         this.m_currentState = SplashScreenSceneManager.SplashScreenState.ValriLiaLogoDisplayed;
         this.m_currentTime = 0.0f;
       }
@@ -47,7 +47,7 @@ public class SplashScreenSceneManager : MonoBehaviour
     {
       if (splashScreen1.m_skipBfLogoRequested || this.m_currentTime > this.m_valriLiaAppearFadeTime + this.m_logoDelay)
       {
-        splashScreen1.HideBattleFactLogo(this.m_valriLiaDissappearFadeTime);
+        splashScreen1.HideDorlaDorLogo(this.m_valriLiaDissappearFadeTime);
         this.m_currentState = SplashScreenSceneManager.SplashScreenState.ValriLiaLogoIsHiding;
         this.m_currentTime = 0.0f;
       }

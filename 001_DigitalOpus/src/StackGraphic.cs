@@ -165,7 +165,7 @@ public class StackGraphic : MonoBehaviour {
     {
         switch (logicStack.Visibility)
         {
-            case StackVisibility.INVISIBLE:
+            case StackVisibility.Invisible:
                 // Checking the flag first keeps the mesh from being removed twice when the unit
                 // stays invisible over several updates.
                 if (this.m_graphicStackVisible)
@@ -177,7 +177,7 @@ public class StackGraphic : MonoBehaviour {
                     m_lastFxsUnitId = string.Empty;
                 }
                 break;
-            case StackVisibility.DETECTED:
+            case StackVisibility.Detected:
                 DetectedGraphic(logicStack);
                 m_detectedGraphic = true;
 
@@ -185,10 +185,10 @@ public class StackGraphic : MonoBehaviour {
                 // again.
                 m_lastFxsUnitId = string.Empty;
                 break;
-            case StackVisibility.VISIBLE:
+            case StackVisibility.PartlyIdentified:
                 ShowStack(logicStack);
                 break;
-            case StackVisibility.USER: // User stack.
+            case StackVisibility.Identified: // User stack.
                 ShowStack(logicStack);
                 break;
             default:
@@ -299,19 +299,19 @@ public class StackGraphic : MonoBehaviour {
         if (logicStack != null)
         {
             UnitData unitData = logicStack.GetStackTopUnitId();
-            string movementFileName = logicStack.GetUnitSoundName(unitData, SOUSME.MOUVE);
-            string shootFileName = logicStack.GetUnitSoundName(unitData, SOUSME.TIRE);
-            string deathFileName = logicStack.GetUnitSoundName(unitData, SOUSME.DEATH);
-            string hitFileName = logicStack.GetUnitSoundName(unitData, SOUSME.TOUCHE);
+            string movementFileName = logicStack.GetUnitSoundName(unitData, SOUSME.e_MoveFileName004);
+            string shootFileName = logicStack.GetUnitSoundName(unitData, SOUSME.e_FightFileName005);
+            string deathFileName = logicStack.GetUnitSoundName(unitData, SOUSME.e_LostFileName009);
+            string hitFileName = logicStack.GetUnitSoundName(unitData, SOUSME.e_ParFileName008);
             m_effect.GetComponent<EffectManager>().SetFileNames(movementFileName, shootFileName, deathFileName, hitFileName);
         }
     }
 
     public void InitializeAirUnitSound(AirUnitLogic airUnitLogic)
     {
-        string movementFileName = airUnitLogic.GetUnitSoundName(airUnitLogic.AirUnitData, SOUSME.MOUVE);
-        string shootFileName = airUnitLogic.GetUnitSoundName(airUnitLogic.AirUnitData, SOUSME.TIRE);
-        string deathFileName = airUnitLogic.GetUnitSoundName(airUnitLogic.AirUnitData, SOUSME.DEATH);
+        string movementFileName = airUnitLogic.GetUnitSoundName(airUnitLogic.AirUnitData, SOUSME.e_MoveFileName004);
+        string shootFileName = airUnitLogic.GetUnitSoundName(airUnitLogic.AirUnitData, SOUSME.e_FightFileName005);
+        string deathFileName = airUnitLogic.GetUnitSoundName(airUnitLogic.AirUnitData, SOUSME.e_LostFileName009);
         // Air units have no hit sound, so the movement sound is passed in that slot.
         m_effect.GetComponent<EffectManager>().SetFileNames(movementFileName, shootFileName, deathFileName, movementFileName);
     }
@@ -325,7 +325,7 @@ public class StackGraphic : MonoBehaviour {
             {
                 // For hidden or detected stacks the id is not remembered, so FX are prepared again
                 // once the real unit shows.
-                if (stackLogic.Visibility <= StackVisibility.DETECTED)
+                if (stackLogic.Visibility <= StackVisibility.Detected)
                 {
                     m_lastFxsUnitId = string.Empty;
                 }
@@ -334,13 +334,13 @@ public class StackGraphic : MonoBehaviour {
                     m_lastFxsUnitId = unitData.ExcelId;
                 }
 
-                string movementFxName = stackLogic.GetUnitFXName(unitData, MEQNUM.DEPLACEMENT);
-                string moveSecondFxName = stackLogic.GetUnitFXName(unitData, MEQNUM.SECONDDEPLACEMENT);
-                string hitFxName = stackLogic.GetUnitFXName(unitData, MEQNUM.ECRAN_TOUCHE);
-                string deathFxName = stackLogic.GetUnitFXName(unitData, MEQNUM.MORT);
-                string missFxName = stackLogic.GetUnitFXName(unitData, MEQNUM.RATE);
-                string fireFxName = stackLogic.GetUnitFXName(unitData, MEQNUM.TIRE);
-                string fireSecondFxName = stackLogic.GetUnitFXName(unitData, MEQNUM.SECONDTIRE);
+                string movementFxName = stackLogic.GetUnitFXName(unitData, MEQNUM.e_MoveFxFileName060);
+                string moveSecondFxName = stackLogic.GetUnitFXName(unitData, MEQNUM.e_MoveFxFileName2061);
+                string hitFxName = stackLogic.GetUnitFXName(unitData, MEQNUM.e_HitFxFileName062);
+                string deathFxName = stackLogic.GetUnitFXName(unitData, MEQNUM.e_DeathFxFileName063);
+                string missFxName = stackLogic.GetUnitFXName(unitData, MEQNUM.e_MissFxFileName064);
+                string fireFxName = stackLogic.GetUnitFXName(unitData, MEQNUM.e_FireFxFileName065);
+                string fireSecondFxName = stackLogic.GetUnitFXName(unitData, MEQNUM.e_FireFxFileName2067);
 
                 m_FXManager.GetComponent<FXManager>().PrepareFxForDummy(FxType.Moving, m_visualStack, movementFxName, 0);
                 m_FXManager.GetComponent<FXManager>().PrepareFxForDummy(FxType.MovingSecond, m_visualStack, moveSecondFxName, 0);
@@ -357,7 +357,7 @@ public class StackGraphic : MonoBehaviour {
 
                 if (m_effect != null && m_effect.GetComponent<EffectManager>() != null)
                 {
-                    string reactionFx = stackLogic.GetFireFXEvents(unitData, MEQNUM.REACTION);
+                    string reactionFx = stackLogic.GetFireFXEvents(unitData, MEQNUM.e_FxFireEvents057);
                     m_effect.GetComponent<EffectManager>().CreateFireFXEvents(reactionFx, stackLogic.GetShootType());
                 }
             }

@@ -283,7 +283,7 @@ public class StackHud : MonoBehaviour
 		int numberDuplicatedUnits = Mathf.Clamp(m_unitStack.LogicStack.Units.Count,0,4);
 		bgHudMovieClip.gotoAndStop(numberDuplicatedUnits);
 
-		if(m_unitStack.LogicStack.Visibility == GameRules.StackVisibility.CAMERA_VISIBLE)
+		if(m_unitStack.LogicStack.Visibility == GameRules.StackVisibility.PartlyIdentified)
 		{
 			// Seen only by camera: the number is hidden behind "?" and the status shows the
 			// Unknown frame.
@@ -373,19 +373,19 @@ public class StackHud : MonoBehaviour
 		{
 			switch(visibility)
 			{
-			case GameRules.StackVisibility.HIDDEN:
+			case GameRules.StackVisibility.Invisible:
 				stackHudMeshRenderer.enabled		= false;
 				commandHudMeshRenderer.enabled		= false;
 				break;
-			case GameRules.StackVisibility.ROUGH:
+			case GameRules.StackVisibility.Detected:
 				stackHudMeshRenderer.enabled		= false;
 				commandHudMeshRenderer.enabled		= false;
 				break;
-			case GameRules.StackVisibility.CAMERA_VISIBLE:
+			case GameRules.StackVisibility.PartlyIdentified:
 				stackHudMeshRenderer.enabled		= true;
 				commandHudMeshRenderer.enabled		= true;
 				break;
-			case GameRules.StackVisibility.DETAILED:
+			case GameRules.StackVisibility.Identified:
 				stackHudMeshRenderer.enabled		= true;
 				commandHudMeshRenderer.enabled		= true;
 				break;

@@ -255,7 +255,7 @@ internal class StackMovementHelper
                 // Acceleration effects are visible only if the stack is drawn and not hidden in
                 // fog.
                 m_currentEffectManager.PlayAcceleration(
-                    m_unitStack.m_graphicStack.GetComponent<StackGraphic>().m_graphicStackVisible && !(m_unitStack.LogicStack.Visibility == StackVisibility.LosInFogOfWar)); 
+                    m_unitStack.m_graphicStack.GetComponent<StackGraphic>().m_graphicStackVisible && !(m_unitStack.LogicStack.Visibility == StackVisibility.Detected)); 
             }
             
         }
@@ -337,7 +337,7 @@ internal class StackMovementHelper
         }
         else if (m_currentState == MovementState.EndRotation)
         {
-            m_unitStack.StackHud.GetComponent<StackHud>().UpdateInformations(StackHud.InformationTypes.Morale, false,
+            m_unitStack.StackHud.GetComponent<StackHud>().UpdateInformations(3, false,
                 false);
             EndMovement();
             WBGameSceneManager.GetSceneManager().m_scenarioManager.m_unitManager.RefreshVisibilityInformation();
@@ -487,7 +487,7 @@ internal class StackMovementHelper
             m_currentTargetStack.GetComponent<UnitStack>().UpdateUnitStack(false);
             m_currentTargetStack.GetComponent<UnitStack>()
                 .StackHud.GetComponent<StackHud>()
-                .UpdateInformations(StackHud.InformationTypes.Morale, false, false);
+                .UpdateInformations(3, false, false);
 
             tmpMapOrientation =
                 m_unitStack.LogicStack.GetOrientationFromSurrounding(m_unitStack.LogicStack.GetOrientation());
@@ -532,7 +532,7 @@ internal class StackMovementHelper
 
         foreach (StackLogic opponentStackLogic in listOfStackZocEnemy)
         {
-            opponentStackLogic.Visibility = StackVisibility.Zoc;
+            opponentStackLogic.Visibility = StackVisibility.Identified;
             tmpMapOrientation = opponentStackLogic.GetOrientationFromSurrounding(opponentStackLogic.GetOrientation());
             if (opponentStackLogic.GetOrientation() != tmpMapOrientation)
             {

@@ -88,7 +88,7 @@ public class StackPiece : MonoBehaviour
 	{
 		// Above ROUGH every unit gets a background; at ROUGH or below only one does, so the true
 		// stack size stays hidden.
-		m_currentDisplayedUnitCount = stackLogic.Visibility > StackVisibility.ROUGH ? stackLogic.Units.Count : 1;
+		m_currentDisplayedUnitCount = stackLogic.Visibility > StackVisibility.Detected ? stackLogic.Units.Count : 1;
 
 		int unitsShown = 0;
 		for(int i = 0; i < m_currentDisplayedUnitCount; ++i)
@@ -232,7 +232,7 @@ public class StackPiece : MonoBehaviour
 		TextField nameMovieClip = m_profilClip.movieClip.getChildByName("unitName") as TextField;
 		nameMovieClip.colorTransform = textColor;
 
-		if(stackLogic.Visibility == StackVisibility.DETAILED)
+		if(stackLogic.Visibility == StackVisibility.Identified)
 		{
 			// A profile name of "0" means no image, so the portrait added before stays in place.
 			if(stackLogic.Get2DProfileName(topUnit, 1, true) != "0")
@@ -255,7 +255,7 @@ public class StackPiece : MonoBehaviour
 			m_stackStatus.movieClip.visible   = true;
 			m_stackUnknown.movieClip.visible  = false;
 		}
-		else if(stackLogic.Visibility == StackVisibility.CAMERA_VISIBLE)
+		else if(stackLogic.Visibility == StackVisibility.PartlyIdentified)
 		{
 			if(stackLogic.Get2DProfileName(topUnit, 1, true) != "0")
 			{
@@ -316,20 +316,20 @@ public class StackPiece : MonoBehaviour
 
 		// Outside the 2D camera the piece is always hidden, whatever the stack's visibility.
 		bool is2DView =	WBGameSceneManager.GetSceneManager().m_cameraController.IsOn2DCamera();
-		GameRules.StackVisibility visibility = is2DView ? stackLogic.Visibility : StackVisibility.HIDDEN;
+		GameRules.StackVisibility visibility = is2DView ? stackLogic.Visibility : StackVisibility.Invisible;
 		
 		switch(visibility)
 		{
-		case GameRules.StackVisibility.HIDDEN:
+		case GameRules.StackVisibility.Invisible:
 			Hide();
 			break;
-		case GameRules.StackVisibility.ROUGH:
+		case GameRules.StackVisibility.Detected:
 			Show();
 			break;
-		case GameRules.StackVisibility.CAMERA_VISIBLE:
+		case GameRules.StackVisibility.PartlyIdentified:
 			Show();
 			break;
-		case GameRules.StackVisibility.DETAILED:
+		case GameRules.StackVisibility.Identified:
 			Show();
 			break;
 		default:

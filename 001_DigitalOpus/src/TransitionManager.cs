@@ -107,7 +107,7 @@ public class TransitionManager : MonoBehaviour
         LoadingScreen loadingScreen = (LoadingScreen)GUIManager.Instance.GetPage(UniSWFPageId.LoadingScreenPanel);
  
         // The transition type only picks the first-load look here; the tips flag has no effect.
-        loadingScreen.DisplayLoadingScreen(m_levelToLoad,FirstLoad:(transitionType == TransitionType.FirstLoad));
+        loadingScreen.DisplayLoadingScreen(m_levelToLoad,fromSplashScreen:(transitionType == TransitionType.FirstLoad));
     }
 
     public void HideLoadingScreen()

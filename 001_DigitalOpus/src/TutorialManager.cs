@@ -46,7 +46,7 @@ public class TutorialManager : MonoBehaviour
 
         for (int i = 0; i < 30; ++i)
         {
-            string excelIdTuto = scenarioLogic.ParametersData.GetParameterString(excelIdBase + ScenarioDataHelper.FastConvertNumberToString(i + 1));
+            string excelIdTuto = scenarioLogic.ParametersData.GetParameterString(excelIdBase + ScenarioDataHelper.FastConvertNumberToString(i + 1), 0);
 
             // The list ends at the first missing or "0" entry, so any later entries are ignored.
             if (excelIdTuto != null && excelIdTuto != "0")

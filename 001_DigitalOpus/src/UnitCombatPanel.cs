@@ -1114,7 +1114,7 @@ public class UnitCombatPanel : GuiUniSWF
 		
 		// The defenders are listed only if the target stack is Seen. Otherwise the right list
 		// stays empty.
-		if (targetStackLogic.Visibility == StackVisibility.Seen)
+		if (targetStackLogic.Visibility == StackVisibility.Identified)
 		{
 			CombatLineStackTitle combatListStackTitle = GUIManager.Instance.GetMovieClipPooled<CombatLineStackTitle>(m_combatLineEnemyStackClipName);
 			combatListStackTitle.Initialize(this, Color.white, "WB000TRAUCT018", targetStackLogic);
@@ -1841,7 +1841,7 @@ public class UnitCombatPanel : GuiUniSWF
 		Dictionary<string, ModifiersLine> modifierDictionnary = new Dictionary<string, ModifiersLine>();
         foreach (CombatModifier modifier in scenarioLogic.m_combatModifiers)
         {
-            if (modifier.m_impact == CombatModifierImpact.Main)
+            if (modifier.m_impact == CombatModifierImpact.Column)
             {
 			    // The key is built from the battle name, "TRAUCT0" and the modifier type padded to
 			    // two digits, so type 7 becomes "...TRAUCT007". The key is both the label and the
@@ -1859,11 +1859,11 @@ public class UnitCombatPanel : GuiUniSWF
 
 				    modifierDictionnary.Add(key, modifierLine);
 			    }
-			    if (modifier.m_camp == CombatCamp.Player)
+			    if (modifier.m_camp == CombatCamp.Attack)
 			    {
 			    	modifierDictionnary[key].AttackValue = modifier.m_value;
 			    }
-			    else if (modifier.m_camp == CombatCamp.Ennemy)
+			    else if (modifier.m_camp == CombatCamp.Defense)
 			    {
 			    	modifierDictionnary[key].DefenseValue = modifier.m_value;
 			    }
@@ -1880,7 +1880,7 @@ public class UnitCombatPanel : GuiUniSWF
         Dictionary<string, ModifiersLine> notModifierDictionnary = new Dictionary<string, ModifiersLine>();
         foreach(CombatModifier modifier in scenarioLogic.m_combatModifiers)
         {
-            if (modifier.m_impact == CombatModifierImpact.Secondary)
+            if (modifier.m_impact == CombatModifierImpact.Line)
             {
                 string key = scenarioLogic.BattleName + "TRAUCT0" + ((int)modifier.m_type).ToString("00");
                 if (!notModifierDictionnary.ContainsKey(key))
@@ -1891,11 +1891,11 @@ public class UnitCombatPanel : GuiUniSWF
             
                     notModifierDictionnary.Add(key, modifierLine);
                 }
-                if (modifier.m_camp == CombatCamp.Player)
+                if (modifier.m_camp == CombatCamp.Attack)
                 {
                     notModifierDictionnary[key].AttackValue = modifier.m_value;
                 }
-                else if (modifier.m_camp == CombatCamp.Ennemy)
+                else if (modifier.m_camp == CombatCamp.Defense)
                 {
                     notModifierDictionnary[key].DefenseValue = modifier.m_value;
                 }

@@ -604,11 +604,11 @@ public class UnitDetailsPanel : GuiUniSWF
 		// bonus	
 		if(bonus != null)
 		{
-			if(bonus.m_impact == CombatModifierImpact.AttackValueModifier)
+			if(bonus.m_impact == CombatModifierImpact.Column)
 			{
 				m_infosBonus.getChildByName<TextField>("value").text = LocalstringManager.Instance.GetLocalstring("WB000TRAGEN006") + " +" + bonus.m_value;
 			}
-			else if(bonus.m_impact == CombatModifierImpact.DefenseValueModifier)
+			else if(bonus.m_impact == CombatModifierImpact.Line)
 			{
 				m_infosBonus.getChildByName<TextField>("value").text = LocalstringManager.Instance.GetLocalstring("WB000TRAGEN007") + " +" + bonus.m_value;
 			}

@@ -74,32 +74,32 @@ public class UnitLinePanel : WBMovieClip
 		// A keyword outside these cases leaves the result text empty.
 		switch(unitLineResult.Keyword)
 		{
-			case UnitLineResultKeyword.NONE :
+			case UnitLineResultKeyword.None :
 				textResultToDisplay = LocalstringManager.Instance.GetLocalstring("WB000TRAGEN012");
 			break;
 			
-			case UnitLineResultKeyword.STACKATTACK :
+			case UnitLineResultKeyword.StackAttack :
 				textResultToDisplay = LocalstringManager.Instance.GetLocalstring("WB000TRACRT023") + " : " + LocalstringManager.Instance.GetLocalstring("WB000TRACRT024");
 			break;
 			
-			case UnitLineResultKeyword.STACKDEFENSE :
+			case UnitLineResultKeyword.StackDefense :
 				textResultToDisplay = LocalstringManager.Instance.GetLocalstring("WB000TRACRT023") + " : " + LocalstringManager.Instance.GetLocalstring("WB000TRACRT025");
 			break;
 			
 			// The neutral case reuses the same text key as NONE after the stack prefix.
-			case UnitLineResultKeyword.NEUTRALCOEFFICENT :
+			case UnitLineResultKeyword.NeutralCoefficient :
 				textResultToDisplay = LocalstringManager.Instance.GetLocalstring("WB000TRACRT023") + " : " + LocalstringManager.Instance.GetLocalstring("WB000TRAGEN012");
 			break;
 			
-			case UnitLineResultKeyword.COMBAT :
+			case UnitLineResultKeyword.Combat :
 				textResultToDisplay = LocalstringManager.Instance.GetLocalstring("WB000TRACRT033") + " " + LocalstringManager.Instance.GetLocalstring("WB000TRACRT034");
 			break;
 			
-			case UnitLineResultKeyword.CHASE :
+			case UnitLineResultKeyword.Chase :
 				textResultToDisplay = LocalstringManager.Instance.GetLocalstring("WB000TRACRT033") + " " + LocalstringManager.Instance.GetLocalstring("WB000TRACRT035");
 			break;
 			
-			case UnitLineResultKeyword.SURVIVE :
+			case UnitLineResultKeyword.Survive :
 				textResultToDisplay = LocalstringManager.Instance.GetLocalstring("WB000TRACRT033") + " " + LocalstringManager.Instance.GetLocalstring("WB000TRACRT036");
 			break;
 		}

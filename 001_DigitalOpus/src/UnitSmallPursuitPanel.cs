@@ -28,7 +28,7 @@ public class UnitSmallPursuitPanel : UnitSmallCombatPanel {
         // C'est cette méthode dans laquelle on met réelement les infos dans l'icone
         // Elle est appelée par UnitPursuitPanel
 
-        base.Initialize(unitPursuitPanelRef, color, colorLight, unitData, stackToDisplay);
+        base.Initialize(unitPursuitPanelRef, color, colorLight, unitData, stackToDisplay, null);
 
         MovieClip detailClicZoneBut = m_movieClip.getChildByName("detailClicZone") as MovieClip;
         detailClicZoneBut.alpha = 0;

@@ -74,7 +74,7 @@ public class UnitStack : MonoBehaviour
 		
 		m_fusion = false;
 		
-		m_oldStackVisibility = StackVisibility.INVISIBLE;
+		m_oldStackVisibility = StackVisibility.Invisible;
 		
 		// If logicStack is null here, m_logicStack stays unset, and the hud, piece and visibility
 		// calls below depend on it.
@@ -312,7 +312,7 @@ public class UnitStack : MonoBehaviour
 			{
 				script.UpdateVisibility(m_logicStack);
 			}
-			m_stackHud.GetComponent<StackHud>().UpdateVisibility(StackVisibility.VISIBLE);
+			m_stackHud.GetComponent<StackHud>().UpdateVisibility(StackVisibility.PartlyIdentified);
 		}
 		else
 		{

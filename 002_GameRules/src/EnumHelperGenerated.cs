@@ -31,7 +31,9 @@ namespace GameRules
         LeftAndRightLoss,
         LeftLoss,
         RightLoss,
-        NoLoss
+        NoLoss,
+        LeftRetreat,
+        RightRetreat
     }
 
     public enum CombatAttackStrength:int

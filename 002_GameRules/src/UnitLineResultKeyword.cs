@@ -12,6 +12,12 @@ namespace GameRules
 		ZocDeath,
 		MissionCompleted,
 		MissionCanceled,
-		MissionFailed
+		MissionFailed,
+		StackAttack,
+		StackDefense,
+		NeutralCoefficient,
+		Combat,
+		Chase,
+		Survive
 	}
 }
