@@ -247,7 +247,7 @@ public class PortalAccountManagementPanel : GuiUniSWF
             WBPhotonClient.Instance.ChangeUserInfo(m_oldPasswordInput.GetTextFieldText(), m_emailInput.GetTextFieldText(), m_countries.ElementAt(m_scrollList.ActualPosition).Key, m_pseudoInput.GetTextFieldText(), m_newPasswordInput.GetTextFieldText(), m_confirmationInput.GetTextFieldText());
 
             // The spinner stays up after this call. This method does nothing to close it.
-            GUIManager.Instance.GetPage<PopUpPanel>(UniSWFPageId.PopUpPanel).DisplaySpinner();
+            GUIManager.Instance.GetPage<PopUpPanel>(UniSWFPageId.PopUpPanel).DisplaySpinner(string.Empty);
         }
     }
 
