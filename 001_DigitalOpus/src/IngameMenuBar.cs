@@ -372,7 +372,7 @@ public class IngameMenuBar : GuiUniSWF
             reinforcementZones = scenarioLogic.BlueReinforcementZones;
         }
 
-        if (scenarioLogic.GetReplenishmentModeForFaction(faction) != ScenarioConstants.ReplenishmentMode.CompleteRefreshment || scenarioLogic.GetReplenishmentModeForFaction(faction) != ScenarioConstants.ReplenishmentMode.WinterRefreshment)
+        if (scenarioLogic.GetReplenishmentModeForFaction(faction) != ScenarioConstants.ReplenishmentMode.ManualUnitTypes)
         {
             if (reinforcementZones.Count == 0)
             {
@@ -408,7 +408,7 @@ public class IngameMenuBar : GuiUniSWF
         Debug.Log("[OnReplenishmentDisabled]");
         ScenarioLogic scenarioLogic = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic();
         ScenarioConstants.Faction faction = scenarioLogic.ScenarioDatas.ActiveFaction;
-        if (scenarioLogic.GetReplenishmentModeForFaction(faction) != ScenarioConstants.ReplenishmentMode.CompleteRefreshment || scenarioLogic.GetReplenishmentModeForFaction(faction) != ScenarioConstants.ReplenishmentMode.WinterRefreshment)
+        if (scenarioLogic.GetReplenishmentModeForFaction(faction) != ScenarioConstants.ReplenishmentMode.ManualUnitTypes)
         {
             GUIManager.Instance.DisplayIngameMessage("WB000TRARPT016", "WB000TRARPT011", 3.0f);
         }
@@ -593,7 +593,7 @@ public class IngameMenuBar : GuiUniSWF
         // A null hex leaves both texts as they were.
         if (hexSelected != null)
         {
-            Dictionary<MapCoordinate, string> cityLocalisation = leScenarioLogic.ParametersData.GetParameterMapCoordinateColumnDictionary(leScenarioLogic.BattleName + "TERTNI001");
+            Dictionary<MapCoordinate, string> cityLocalisation = leScenarioLogic.ParametersData.GetParameterMapCoordinateColumnDictionary(leScenarioLogic.BattleName + "TERTNI001", 0);
             // isCity is reset for every selected hex, so it reflects only the current hex. The
             // vertical offset logic below depends on that.
             isCity = false;
@@ -655,7 +655,7 @@ public class IngameMenuBar : GuiUniSWF
             ScenarioConstants.Faction faction = leScenarioLogic.ScenarioDatas.ActiveFaction;
             // In the automatic replenishment modes the manual button is swapped for its disabled
             // clip. The disabled clip still answers clicks with a message.
-            if (leScenarioLogic.GetReplenishmentModeForFaction(faction) == ScenarioConstants.ReplenishmentMode.AutomaticWinterRefreshment || leScenarioLogic.GetReplenishmentModeForFaction(faction) == ScenarioConstants.ReplenishmentMode.AutomaticCompleteRefreshment)
+            if (leScenarioLogic.GetReplenishmentModeForFaction(faction) == ScenarioConstants.ReplenishmentMode.Automatic)
             {
                 m_replenishmentButton.Root.visible = false;
                 m_replenishmentDisabled.visible = true;
@@ -790,7 +790,7 @@ public class IngameMenuBar : GuiUniSWF
 
     public void OnNextStack(CEvent mouseEvent)
     {
-        List<StackLogic> targetList = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic().GetStacks(StackGetterFlags.StacksPlayerAttackable | StackGetterFlags.HasUnit);
+        List<StackLogic> targetList = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic().GetStacks(StackGetterFlags.Player | StackGetterFlags.Available);
         if (targetList.Count > 0)
         {
             // The target list is rebuilt on every call and may have shrunk, so an index that is
