@@ -50,6 +50,16 @@ namespace GameRules
         public int TBPBlueEnemyScore { get; set; }
         public int[] TBPBlueReplenishmentByTypePoints { get; set; }
 
+        /// <summary>
+        /// When the save was made and the turn it shows ("current/end"), for the save's card.
+        /// </summary>
+        public int Hour { get; set; }
+        public int Minute { get; set; }
+        public int Day { get; set; }
+        public int Month { get; set; }
+        public int Year { get; set; }
+        public string CurrentAndEndTurns { get; set; }
+
         public ScenarioDataXML()
         {
         }
