@@ -93,7 +93,7 @@ public class PersistantSceneObjectHandler : MonoBehaviour
     /// <summary>
     /// The side the AI plays; Invalid when no AI plays (multiplayer).
     /// </summary>
-    public ScenarioConstants.Faction DebugArtificialIntelligenceFaction { get; set; }
+    public ScenarioConstants.Faction DebugArtificialIntelligenceFaction { get; set; } = ScenarioConstants.Faction.Invalid;
 
     /// <summary>
     /// An AI plays one of the sides unless it is disabled.
