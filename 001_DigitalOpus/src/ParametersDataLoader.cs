@@ -57,7 +57,7 @@ public class ParametersDataLoader : MonoBehaviour
             ResourceManager.Instance.ForceUnloadResource(battle + "/ParametersData/", sheet);
             return result;
         });
-        battle = GameRules.Entity.Battle.Get(scenarioExcelId.GetBattleName());
+        battle = GameRules.Entity.Battle.Get(ScenarioDataHelper.GetBattleName(scenarioExcelId));
     }
 
     [System.Obsolete("GameRules.Parameter automatically loads file. Use GameRules.Parameter.Load(string, string) instead if really needed.")]

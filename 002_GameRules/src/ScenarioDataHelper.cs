@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Xml.Serialization;
 
 namespace GameRules
 {
@@ -6,9 +8,9 @@ namespace GameRules
     /// Scenario ids are a battle id and a scenario sheet, such as "WB001S01"; parameter keys add a
     /// category and a 3-digit line to them, such as "WB001S01GEN001".
     /// </summary>
-    public static class ScenarioDataHelper
+    public class ScenarioDataHelper
     {
-        public static string GetBattleName(this string excelId)
+        public static string GetBattleName(string excelId)
         {
             return excelId.Substring(0, 5);
         }
@@ -111,6 +113,28 @@ namespace GameRules
             scenarioData.RedPlayerScoreList.Add(0);
 
             return scenarioData;
+        }
+
+        /// <summary>
+        /// Writes the game in its XML form (ScenarioDataXML) to the file.
+        /// </summary>
+        public void SaveScenarioDataFromXML(string path, ScenarioData scenarioData)
+        {
+            using (TextWriter writer = new StreamWriter(path))
+            {
+                new XmlSerializer(typeof(ScenarioDataXML)).Serialize(writer, new ScenarioDataXML(scenarioData));
+            }
+        }
+
+        /// <summary>
+        /// Reads back a game written in its XML form.
+        /// </summary>
+        public ScenarioData LoadScenarioDataFromXML(string path)
+        {
+            using (TextReader reader = new StreamReader(path))
+            {
+                return new ScenarioData((ScenarioDataXML)new XmlSerializer(typeof(ScenarioDataXML)).Deserialize(reader));
+            }
         }
     }
 }

@@ -1,0 +1,7 @@
+/// <summary>
+/// Country of a player.
+/// </summary>
+public enum Nation
+{
+    British
+}
