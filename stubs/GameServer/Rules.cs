@@ -32,7 +32,7 @@ namespace GameServer
         {
             if (scenarioId == null || !Regex.IsMatch(scenarioId, "^WB[0-9]{3}S[0-9]{2}$"))
                 return false;
-            string battle = scenarioId.GetBattleName();
+            string battle = ScenarioDataHelper.GetBattleName(scenarioId);
             return File.Exists(Path.Combine(resources, battle, "ParametersData", ScenarioDataHelper.GetScenarioName(scenarioId) + ".txt"))
                 && File.Exists(MapFile(battle));
         }
@@ -57,7 +57,7 @@ namespace GameServer
         {
             ScenarioData data = ScenarioDataHelper.CreateScenarioData(scenarioId, parameters);
             data.PlayerFaction = creator;
-            new ScenarioLogic().CreateNewGame(data, parameters, null, true, Map(scenarioId.GetBattleName()));
+            new ScenarioLogic().CreateNewGame(data, parameters, null, true, Map(ScenarioDataHelper.GetBattleName(scenarioId)));
             return data;
         }
 
@@ -79,7 +79,7 @@ namespace GameServer
             ended = false;
             ScenarioData next = Copy(data, data.ActiveFaction);
             ScenarioLogic logic = new ScenarioLogic();
-            logic.StartGame(next, parameters, null, true, Map(next.ExcelId.GetBattleName()));
+            logic.StartGame(next, parameters, null, true, Map(ScenarioDataHelper.GetBattleName(next.ExcelId)));
             foreach (WBAction action in actions)
             {
                 if (action == null || !action.IsValid(logic))
@@ -112,7 +112,7 @@ namespace GameServer
             try
             {
                 Scenario scenario = Scenario.Get(scenarioId);
-                foreach (List<Scenario> list in Battle.Get(scenarioId.GetBattleName()).Scenarii[(ScenarioConstants.BattleModes)mode].Values)
+                foreach (List<Scenario> list in Battle.Get(ScenarioDataHelper.GetBattleName(scenarioId)).Scenarii[(ScenarioConstants.BattleModes)mode].Values)
                     if (list.Contains(scenario))
                         return true;
                 return false;
