@@ -31,6 +31,8 @@ namespace UnityEngine
 
         public Collider collider { get { return GetComponent<Collider>(); } }
 
+        public Animation animation { get { return GetComponent<Animation>(); } }
+
         public T GetComponent<T>()
         {
             return m_gameObject != null ? m_gameObject.GetComponent<T>() : default(T);
