@@ -75,7 +75,7 @@ public class AirUnitDetailsPanel : GuiUniSWF
 		// visible before Init has filled them.
 		m_root = new WBMovieClipOptimized(m_airUnitDetailsPanelClipName);
 
-        GUIManager.Instance.AddDisplayObject(m_root, (int)InstruService.InstruServiceId.UnitdetailsPage, false);
+        GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.AirUnitDetailsPanel, false);
 		m_root.visible = false;
 
 		m_closeButton = m_root.getChildByName("closeButton") as MovieClip;
@@ -238,7 +238,7 @@ public class AirUnitDetailsPanel : GuiUniSWF
             // restore it later.
             HideAnimation();
 			UnitMaterialPanel page = (UnitMaterialPanel)GUIManager.Instance.GetPage(UniSWFPageId.UnitMaterialPanel);
-			page.DisplayUnitMaterialPanel(m_unitLogic.AirUnitData, null, m_unitLogic);
+			page.DisplayUnitMaterialPanel(m_unitLogic.AirUnitData, null, m_unitLogic, 1);
             GUIManager.Instance.m_soundGUIManager.PlayGUISound((int)GUISound.Click);
 		}
     }

@@ -109,7 +109,7 @@ public class BattleChoicePanel : GuiUniSWF
 	{
 		// The root starts hidden; DisplayBattleChoice makes it visible through ShowAnimation.
 		m_root = new WBMovieClipOptimized(m_battleSelectionPanelClipName);
-		GUIManager.Instance.AddDisplayObject(m_root,(int) ModuleId.AboveLevel,false);
+		GUIManager.Instance.AddDisplayObject(m_root,(int)UniSWFDepth.BattleChoicePanel,false);
 		m_root.visible = false;
 
 		m_positionScrollListX = 0;
@@ -516,7 +516,7 @@ public class BattleChoicePanel : GuiUniSWF
 	{
 		// Multiplayer needs the client to be Ready and logged in to Photon. Otherwise the click
 		// starts a login through the head bar instead.
-		if(WBClientListener.Instance.Status==WBClientListener.ClientStatus.Ready&& WBPhotonClient.Instance.IsLogged)
+		if(WBClientListener.Instance.Status==WBClientListener.ClientStatus.Connected&& WBPhotonClient.Instance.IsLogged)
 		{
 			WBPhotonClient.Instance.UpdateUserGrade(WBProfileManager.Instance.CurrentProfile.Grade);
 			GUIManager.Instance.m_soundGUIManager.PlayGUISound("WBHBA/Sound/clic_menu_gen");

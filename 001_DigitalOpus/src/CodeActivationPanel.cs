@@ -3,6 +3,7 @@ using System;
 using LibUniSWF;
 using pumpkin.display;
 using pumpkin.events;
+using pumpkin.text;
 using UnityEngine;
 using WBClient;
 using GameRules;
@@ -47,7 +48,7 @@ public class CodeActivationPanel : GuiUniSWF
 	public void CreateUI()
 	{
 		m_root = new WBMovieClipOptimized(m_codeActivationPanel);
-		GUIManager.Instance.AddDisplayObject(m_root, (int)ModuleId.PopupModal, false);
+		GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.CodeActivationPanel, false);
 		m_root.visible = false;
 
 		// Centers the clip horizontally, which assumes the popup art is 1024 pixels wide. For

@@ -38,7 +38,7 @@ using UnityEngine;
         private void CreateUI()
         {
             m_root = new WBMovieClipOptimized(m_modeChoicePanelClipName);
-            GUIManager.Instance.AddDisplayObject(m_root, GUIManager.Depth.BATTLECHOICEPANELS, false);
+            GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.ModeChoicePanel, false);
             m_root.visible = false;
             m_time = 0;
             playMusic = false;
@@ -278,7 +278,7 @@ using UnityEngine;
             scenarioChoice.DisplayScenarioChoice(
                 m_battleNumberShortString.Substring(1, 2),
                 BattleModes.Training,
-                Faction.BI
+                Faction.Blue
             );
         }
         /// <summary>
@@ -319,7 +319,7 @@ using UnityEngine;
             scenarioChoice.DisplayScenarioChoice(
                 m_battleNumberShortString.Substring(1, 2),
                 BattleModes.Historical,
-                Faction.BI
+                Faction.Blue
             );
         }
 
@@ -356,8 +356,8 @@ using UnityEngine;
             ScenarioChoicePanel scenarioChoice = (ScenarioChoicePanel)GUIManager.Instance.GetPage(UniSWFPageId.ScenarioChoicePanel);
             scenarioChoice.DisplayScenarioChoice(
                 m_battleNumberShortString.Substring(1, 2),
-                BattleModes.Full,
-                Faction.BI
+                BattleModes.FullBattle,
+                Faction.Blue
             );
         }
 

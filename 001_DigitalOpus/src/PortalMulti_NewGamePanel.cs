@@ -46,7 +46,7 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
     private void CreateUI()
     {
         m_root = new WBMovieClipOptimized(m_scenarioChoicePanelClipName);
-        GUIManager.Instance.AddDisplayObject(m_root, GUIManager.LayerType.PortalMultiLayer, false);
+        GUIManager.Instance.AddDisplayObject(m_root, (int)UniSWFDepth.PortalMulti_NewGamePanel, false);
         m_root.visible = false;
         // The panel is centred on the stage assuming a clip width of 1024, which is 512 on each
         // side of the middle.
@@ -62,17 +62,17 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
 
     private ScenarioConstants.BattleModes SelectedMode()
     {
-        // The mode list is filled in enum order from index 0, so row N maps to enum value N+1;
-        // this assumes the enum's first real mode is 1 and that values are contiguous up to
-        // MaxMode.
-        return (ScenarioConstants.BattleModes) m_modeFilterScrollList.ActualPosition + 1;
+        // The mode list is filled in enum order from index 0, so row N maps to enum value N;
+        // this assumes the enum's first real mode is 0 and that values are contiguous up to
+        // FullBattle.
+        return (ScenarioConstants.BattleModes) m_modeFilterScrollList.ActualPosition;
     }
 
     private ScenarioConstants.Faction SelectedCamp()
     {
-        // Same mapping as SelectedMode: camp row 0 is faction value 1. Infos relies on this to
-        // choose between the Allied and Axe tables.
-        return (ScenarioConstants.Faction) m_campFilterScrollList.ActualPosition + 1;
+        // Same mapping as SelectedMode: camp row 0 is faction value 0 (Blue). Infos relies on this
+        // to choose between the Allied and Axe tables.
+        return (ScenarioConstants.Faction) m_campFilterScrollList.ActualPosition;
     }
 
     private string SelectedScenario()
@@ -158,7 +158,7 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
             // is used for the unlock check and for game creation.
             if (LockableContentManager.Instance.IsContentUnlocked("WB0" + SelectedBattle() + SelectedScenario()))
             {
-                // The selected camp is sent as its enum integer, which is the 1-based faction
+                // The selected camp is sent as its enum integer, which is the 0-based faction
                 // value.
                 WBClient.WBClientListener.Instance.CreateGame("WB0" + SelectedBattle() + SelectedScenario(), (int) GameRules.GameConstants.GameType.Multiplayer, (int) SelectedCamp());
                 PortalMulti_MyGamePanel portalMulti_MyGamePanel = (PortalMulti_MyGamePanel)GUIManager.Instance.GetPage(UniSWFPageId.PortalMulti_MyGamePanel);
@@ -289,7 +289,7 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
         {
             if (PortalHelper.Instance.BattleActive(cpt))
             {
-                string battleCpt = PortalHelper.Instance.ShortBattleNum(cpt);
+                string battleCpt = PortalHelper.Instance.ShortBattleNum(cpt, 3, 2);
                 scenarioScrollListText = new ScenarioScrollListText(m_filterScrollListTextClipName, false, null, 0, battleCpt);
 
                 MovieClip m_spacingBox = scenarioScrollListText.getChildByName("spacingBox") as MovieClip;
@@ -317,9 +317,9 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
         // Mode labels use consecutive localisation keys starting at suffix 7. Past suffix 9, the
         // fixed "00" prefix gives a four-digit suffix.
         int cpt = 7;
-        for (int cpt2 = 0; cpt2 < (int)ScenarioConstants.BattleModes.MaxMode; ++cpt2)
+        for (int cpt2 = 0; cpt2 <= (int)ScenarioConstants.BattleModes.FullBattle; ++cpt2)
         {
-            scenarioScrollListText = new ScenarioScrollListText(m_filterScrollListTextClipName);
+            scenarioScrollListText = new ScenarioScrollListText(m_filterScrollListTextClipName, false);
 
             MovieClip m_spacingBox = scenarioScrollListText.getChildByName("spacingBox") as MovieClip;
             m_spacingBox.alpha = 0.0f;
@@ -347,7 +347,7 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
         string battle = SelectedBattle();
         for (int cpt2 = 0; cpt2 <= (int)ScenarioConstants.Faction.Red; ++cpt2)
         {
-            scenarioScrollListText = new ScenarioScrollListText(m_filterScrollListTextClipName);
+            scenarioScrollListText = new ScenarioScrollListText(m_filterScrollListTextClipName, false);
 
             MovieClip m_spacingBox = scenarioScrollListText.getChildByName("spacingBox") as MovieClip;
             m_spacingBox.alpha = 0.0f;
@@ -541,9 +541,9 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
         // Difficulty and duration are looked up per faction through getEnumValue, so switching
         // camp changes the star counts.
         PortalHelper.Instance.SetStarsGroup(m_root.getChildByName("difficulty") as MovieClip,
-                                            PortalHelper.Instance.ParametersData.GetParameterInt(dataName, PortalHelper.Instance.getEnumValue(SelectedCamp(), GameRules.PORSCE.difficulty)));
+                                            PortalHelper.Instance.ParametersData.GetParameterInt(dataName, PortalHelper.Instance.getEnumValue(SelectedCamp(), GameRules.PORSCE.e_Difficulty007)));
         PortalHelper.Instance.SetStarsGroup(m_root.getChildByName("duration") as MovieClip,
-                                            PortalHelper.Instance.ParametersData.GetParameterInt(dataName, PortalHelper.Instance.getEnumValue(SelectedCamp(), GameRules.PORSCE.duration)));
+                                            PortalHelper.Instance.ParametersData.GetParameterInt(dataName, PortalHelper.Instance.getEnumValue(SelectedCamp(), GameRules.PORSCE.e_Duration008)));
         PortalHelper.Instance.SetSmallPanel(dataName, m_root, SelectedCamp());
         PortalHelper.Instance.SetBigPanel(battle + scenario + Infos[2], m_root);
     }
