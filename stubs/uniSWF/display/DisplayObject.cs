@@ -51,6 +51,11 @@ namespace pumpkin.display
 
         /// <summary>The width on the parent: the object's extent (its own size and its children's) times scaleX.
         /// Setting it changes scaleX, or the own size of an object that has no extent yet.</summary>
+        /// <summary>Bounds are worked out from the children on every read here, so there is nothing to refresh.</summary>
+        public void updateBounds()
+        {
+        }
+
         public virtual float width
         {
             get { return Extent().width * m_scaleX; }
