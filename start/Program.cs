@@ -1,0 +1,172 @@
+// The start of the game: the host's part that Unity plays for the game's scripts, and no more.
+// It points the engine stand-in at the shipped Resources and at a data folder, registers a builder
+// for each scene and prefab the scripts load, loads the first scene and runs frames. Between
+// frames it reads commands typed on standard input:
+//
+//   click NAME        click a visible display object, by name or dotted path (a.b.c)
+//   type NAME TEXT    click a text field, type TEXT into the keyboard it opens and close it
+//   tap X Y           a tap on the screen at pixel (X, Y) (origin bottom left), as on the map
+//   key KEY           a key press (a UnityEngine.KeyCode name)
+//   wait SECONDS      let the game run
+//   show              print the visible pages, clips and their texts
+//   quit              leave
+//
+// Usage: WarGame [--server HOST:PORT] [--data FOLDER] [--log FILE]
+//   --server  the game server (default 127.0.0.1:5055, see stubs/GameServer)
+//   --data    the folder of the profiles, saves and preferences (default ~/.wargame)
+//   --log     where the game's log goes (default standard error)
+using System;
+using System.IO;
+using pumpkin.display;
+using UnityEngine;
+
+public static class Program
+{
+    public const float FrameTime = 1f / 30f;
+
+    public static string ServerHost = "127.0.0.1";
+    public static int ServerPort = 5055;
+
+    public static int Main(string[] args)
+    {
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            switch (args[i])
+            {
+                case "--server":
+                    string[] address = args[i + 1].Split(':');
+                    ServerHost = address[0];
+                    if (address.Length > 1)
+                    {
+                        ServerPort = int.Parse(address[1]);
+                    }
+                    break;
+                case "--data":
+                    Engine.DataFolder = args[i + 1];
+                    break;
+                case "--log":
+                    Engine.LogOutput = new StreamWriter(args[i + 1]) { AutoFlush = true };
+                    break;
+                default:
+                    Console.Error.WriteLine("Unknown option " + args[i]);
+                    return 2;
+            }
+        }
+        if (args.Length % 2 != 0)
+        {
+            Console.Error.WriteLine("Usage: WarGame [--server HOST:PORT] [--data FOLDER] [--log FILE]");
+            return 2;
+        }
+        if (Engine.LogOutput == Console.Out)
+        {
+            Engine.LogOutput = Console.Error;
+        }
+
+        Engine.ResourcesRoot = FindResources();
+        Scenes.Register();
+        Prefabs.Register();
+        Engine.LoadScene(Scenes.Boot);
+        Run(1f);
+
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            if (!Command(line.Trim()))
+            {
+                break;
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Runs one command, then lets the game run half a second; false to leave.
+    /// </summary>
+    private static bool Command(string line)
+    {
+        if (line.Length == 0 || line.StartsWith("#"))
+        {
+            return true;
+        }
+        string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        switch (words[0])
+        {
+            case "quit":
+                return false;
+            case "show":
+                Console.Write(SwfHost.Describe());
+                break;
+            case "wait":
+                Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                break;
+            case "click":
+                if (!SwfHost.Click(words[1]))
+                {
+                    Console.WriteLine("no visible " + words[1]);
+                }
+                break;
+            case "type":
+                Type(words[1], words.Length > 2 ? words[2] : string.Empty);
+                break;
+            case "tap":
+                Engine.Tap(float.Parse(words[1]), float.Parse(words[2]));
+                break;
+            case "key":
+                Engine.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                break;
+            default:
+                Console.WriteLine("unknown command " + words[0]);
+                return true;
+        }
+        Run(0.5f);
+        return true;
+    }
+
+    /// <summary>
+    /// As a player types: the field gets the focus, which opens the keyboard; the text is typed in
+    /// it, then the keyboard is closed.
+    /// </summary>
+    private static void Type(string field, string text)
+    {
+        if (!SwfHost.Click(field))
+        {
+            Console.WriteLine("no visible " + field);
+            return;
+        }
+        Run(FrameTime);
+        if (Engine.Keyboard == null)
+        {
+            SwfHost.Type(field, text);
+            return;
+        }
+        Engine.Keyboard.text = text;
+        Run(FrameTime);
+        Engine.Keyboard.active = false;
+    }
+
+    public static void Run(float seconds)
+    {
+        for (float time = 0f; time < seconds || Engine.InputPending; time += FrameTime)
+        {
+            Engine.Frame(FrameTime);
+            if (Engine.QuitRequested)
+            {
+                Environment.Exit(0);
+            }
+        }
+    }
+
+    private static string FindResources()
+    {
+        DirectoryInfo directory = new DirectoryInfo(AppContext.BaseDirectory);
+        while (directory != null && !Directory.Exists(Path.Combine(directory.FullName, "001_DigitalOpus", "Resources")))
+        {
+            directory = directory.Parent;
+        }
+        if (directory == null)
+        {
+            throw new DirectoryNotFoundException("001_DigitalOpus/Resources not found above " + AppContext.BaseDirectory);
+        }
+        return Path.Combine(directory.FullName, "001_DigitalOpus", "Resources");
+    }
+}
