@@ -3,7 +3,8 @@
 // for each scene and prefab the scripts load, loads the first scene and runs frames. Between
 // frames it reads commands typed on standard input:
 //
-//   click NAME        click a visible display object, by name or dotted path (a.b.c)
+//   click NAME        click a visible display object, by name or dotted path (a.b.c); NAME@N is
+//                     the Nth of the objects so named, counted from 0 in the order shown
 //   type NAME TEXT    click a text field, type TEXT into the keyboard it opens and close it
 //   tap X Y           a tap on the screen at pixel (X, Y) (origin bottom left), as on the map
 //   key KEY           a key press (a UnityEngine.KeyCode name)
@@ -16,6 +17,7 @@
 //   --data    the folder of the profiles, saves and preferences (default ~/.wargame)
 //   --log     where the game's log goes (default standard error)
 using System;
+using System.Collections.Generic;
 using System.IO;
 using pumpkin.display;
 using UnityEngine;
@@ -100,10 +102,13 @@ public static class Program
                 Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
                 break;
             case "click":
-                if (!SwfHost.Click(words[1]))
+                DisplayObject target = Find(words[1]);
+                if (target == null)
                 {
                     Console.WriteLine("no visible " + words[1]);
+                    break;
                 }
+                SwfHost.Click(target);
                 break;
             case "type":
                 Type(words[1], words.Length > 2 ? words[2] : string.Empty);
@@ -123,16 +128,34 @@ public static class Program
     }
 
     /// <summary>
+    /// The object named (NAME@N: the Nth so named, in the order shown), or null.
+    /// </summary>
+    private static DisplayObject Find(string name)
+    {
+        int at = name.LastIndexOf('@');
+        if (at < 0)
+        {
+            return SwfHost.Find(name);
+        }
+        List<DisplayObject> found = SwfHost.FindAll(name.Substring(0, at));
+        found.Reverse();
+        int index = int.Parse(name.Substring(at + 1));
+        return index < found.Count ? found[index] : null;
+    }
+
+    /// <summary>
     /// As a player types: the field gets the focus, which opens the keyboard; the text is typed in
     /// it, then the keyboard is closed.
     /// </summary>
     private static void Type(string field, string text)
     {
-        if (!SwfHost.Click(field))
+        DisplayObject target = Find(field);
+        if (target == null)
         {
             Console.WriteLine("no visible " + field);
             return;
         }
+        SwfHost.Click(target);
         Run(FrameTime);
         if (Engine.Keyboard == null)
         {

@@ -1,0 +1,69 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Plays the game as a player would: the start program runs in a process of its own, with a
+    /// fresh data folder, reads the commands and answers what it shows.
+    /// </summary>
+    public sealed class Player : IDisposable
+    {
+        public readonly string DataFolder = Path.Combine(Path.GetTempPath(), "wargame-test-" + Guid.NewGuid().ToString("N"));
+
+        private static readonly string Program = FindProgram();
+
+        private static string FindProgram()
+        {
+            DirectoryInfo directory = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(directory.FullName, "WarGame.slnx")))
+            {
+                directory = directory.Parent;
+            }
+            string configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+            return Path.Combine(directory.FullName, "start", "bin", configuration, "net10.0", "WarGame.dll");
+        }
+
+        /// <summary>
+        /// Runs the commands, one a line, from the game's start, and returns all it printed.
+        /// </summary>
+        public string Play(string commands, int serverPort = 0)
+        {
+            ProcessStartInfo startInfo = new ProcessStartInfo("dotnet");
+            startInfo.ArgumentList.Add(Program);
+            startInfo.ArgumentList.Add("--data");
+            startInfo.ArgumentList.Add(DataFolder);
+            startInfo.ArgumentList.Add("--log");
+            startInfo.ArgumentList.Add(Path.Combine(DataFolder, "game.log"));
+            if (serverPort != 0)
+            {
+                startInfo.ArgumentList.Add("--server");
+                startInfo.ArgumentList.Add("127.0.0.1:" + serverPort);
+            }
+            startInfo.RedirectStandardInput = true;
+            startInfo.RedirectStandardOutput = true;
+            startInfo.UseShellExecute = false;
+            Directory.CreateDirectory(DataFolder);
+
+            using (Process process = Process.Start(startInfo))
+            {
+                process.StandardInput.Write(commands.Replace("\r", string.Empty) + "\nquit\n");
+                process.StandardInput.Close();
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output;
+            }
+        }
+
+        public string Log
+        {
+            get { return File.ReadAllText(Path.Combine(DataFolder, "game.log")); }
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(DataFolder, true);
+        }
+    }
+}
