@@ -91,6 +91,24 @@ public static class Program
             return true;
         }
         string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        try
+        {
+            if (!Dispatch(words))
+            {
+                return false;
+            }
+        }
+        catch (Exception e)
+        {
+            // As in Unity, a script's exception in an input handler is logged and the game goes on.
+            Debug.LogException(e);
+        }
+        Run(0.5f);
+        return true;
+    }
+
+    private static bool Dispatch(string[] words)
+    {
         switch (words[0])
         {
             case "quit":
@@ -121,9 +139,8 @@ public static class Program
                 break;
             default:
                 Console.WriteLine("unknown command " + words[0]);
-                return true;
+                break;
         }
-        Run(0.5f);
         return true;
     }
 

@@ -119,7 +119,7 @@ public class SaveManager
     }
 
     /// <summary>
-    /// Gives the save a new name; nothing is done when a save has that name already.
+    /// Gives the save a new name, replacing a save of that name as saving does.
     /// </summary>
     public void RenameSave(string newSaveName, string saveFilePath)
     {
@@ -128,12 +128,7 @@ public class SaveManager
         {
             return;
         }
-        if (File.Exists(newFilePath))
-        {
-            Debug.LogWarning("SaveManager> A save is named " + newSaveName + " already: " + saveFilePath + " is not renamed.");
-            return;
-        }
-        File.Move(saveFilePath, newFilePath);
+        File.Move(saveFilePath, newFilePath, true);
     }
 
     public void DeleteSave(string saveFilePath)

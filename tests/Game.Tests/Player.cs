@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 
 namespace Game.Tests
 {
@@ -36,11 +38,8 @@ namespace Game.Tests
             startInfo.ArgumentList.Add(DataFolder);
             startInfo.ArgumentList.Add("--log");
             startInfo.ArgumentList.Add(Path.Combine(DataFolder, "game.log"));
-            if (serverPort != 0)
-            {
-                startInfo.ArgumentList.Add("--server");
-                startInfo.ArgumentList.Add("127.0.0.1:" + serverPort);
-            }
+            startInfo.ArgumentList.Add("--server");
+            startInfo.ArgumentList.Add("127.0.0.1:" + (serverPort != 0 ? serverPort : UnusedPort()));
             startInfo.RedirectStandardInput = true;
             startInfo.RedirectStandardOutput = true;
             startInfo.UseShellExecute = false;
@@ -54,6 +53,18 @@ namespace Game.Tests
                 process.WaitForExit();
                 return output;
             }
+        }
+
+        /// <summary>
+        /// A loopback port nothing listens on, for a game that plays without the server.
+        /// </summary>
+        private static int UnusedPort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         public string Log
