@@ -10,6 +10,7 @@ public static class Scenes
         Engine.RegisterScene(Boot, BuildBoot);
         Engine.RegisterScene("SplashScreen", () => new GameObject("SplashScreenSceneManager").AddComponent<SplashScreenSceneManager>());
         Engine.RegisterScene("Portal", () => new GameObject("Portal").AddComponent<Portal>());
+        GameScenario.Register();
     }
 
     /// <summary>
