@@ -201,6 +201,32 @@ public static class GameScenario
         return controller;
     }
 
+    /// <summary>
+    /// The screen point (pixels, origin bottom left) where the game's camera shows the centre of
+    /// the hexagon at grid coordinates (x, y), as a player sees it; null outside the game scene or
+    /// the map.
+    /// </summary>
+    public static Vector2? HexScreenPoint(int x, int y)
+    {
+        GameObject root = GameObject.FindGameObjectWithTag("SceneManager");
+        WBGameSceneManager sceneManager = root != null ? root.GetComponent<WBGameSceneManager>() : null;
+        if (sceneManager == null || !sceneManager.Initialized)
+        {
+            return null;
+        }
+        GameObject hexagon = sceneManager.m_mapManager.GetGraphicHexagonByCoord(new GameRules.MapCoordinate(x, y));
+        if (hexagon == null)
+        {
+            return null;
+        }
+        Camera camera = sceneManager.m_cameraController.camera;
+        Vector3 local = camera.transform.InverseTransformPoint(hexagon.transform.position);
+        float halfHeight = camera.orthographic ? camera.orthographicSize : local.z * (float)Math.Tan(camera.fieldOfView * Math.PI / 360.0);
+        float viewportX = (local.x / (halfHeight * camera.aspect) + 1f) / 2f;
+        float viewportY = (local.y / halfHeight + 1f) / 2f;
+        return new Vector2(viewportX * Screen.width, viewportY * Screen.height);
+    }
+
     private static IngameCameraController.CameraProfile Profile(bool ortho, float height, float rotationX, float fov, float near, float far)
     {
         IngameCameraController.CameraProfile profile = new IngameCameraController.CameraProfile();

@@ -7,6 +7,8 @@
 //                     the Nth of the objects so named, counted from 0 in the order shown
 //   type NAME TEXT    click a text field, type TEXT into the keyboard it opens and close it
 //   tap X Y           a tap on the screen at pixel (X, Y) (origin bottom left), as on the map
+//   taphex X Y        in the game scene, a tap on the screen point where the game's camera shows
+//                     the centre of the hexagon at grid coordinates (X, Y)
 //   key KEY           a key press (a UnityEngine.KeyCode name)
 //   wait SECONDS      let the game run
 //   show              print the visible pages, clips and their texts
@@ -115,6 +117,15 @@ public static class Program
                 break;
             case "tap":
                 Engine.Tap(float.Parse(words[1]), float.Parse(words[2]));
+                break;
+            case "taphex":
+                Vector2? point = GameScenario.HexScreenPoint(int.Parse(words[1]), int.Parse(words[2]));
+                if (point == null)
+                {
+                    Console.WriteLine("no hexagon " + words[1] + " " + words[2]);
+                    break;
+                }
+                Engine.Tap(point.Value.x, point.Value.y);
                 break;
             case "key":
                 Engine.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
