@@ -1141,7 +1141,7 @@ public class ActionManager : MonoBehaviour
         }
 
         if (m_selectionHexes.ContainsKey(hexagon)
-            && (m_selectionHexes[hexagon] == Hexagon.HexagonTexture.MoveTexture || m_selectionHexes[hexagon] == Hexagon.HexagonTexture.StrategicMoveTexture))
+            && (m_selectionHexes[hexagon] == Hexagon.HexagonTexture.MoveTexture || m_selectionHexes[hexagon] == Hexagon.HexagonTexture.StrategicMoveTexture || m_selectionHexes[hexagon] == Hexagon.HexagonTexture.ZocTexture))
         {
             m_pathTarget = hexagon;
             m_stateMachine.SetState((int)ActionStates.MovementPathDisplay, true);
@@ -1196,7 +1196,8 @@ public class ActionManager : MonoBehaviour
 
     /// <summary>
     /// What the chosen units of the selected stack can do: the hexagons they reach (strategic
-    /// moves apart), the zones of control seen, and the enemies they can attack. Units that
+    /// moves apart), those of an enemy zone of control they reach (a move ends there), and the
+    /// enemies they can attack. Units that
     /// would need more activation points than are left can do nothing.
     /// </summary>
     private void DisplaySelectedStackHexes()
