@@ -11,6 +11,9 @@
 //                     the centre of the hexagon at grid coordinates (X, Y)
 //   key KEY           a key press (a UnityEngine.KeyCode name)
 //   wait SECONDS      let the game run
+//   waitfor NAME [SECONDS]  let the game run until NAME (as for click) is visible, at most SECONDS
+//                     of real time (default 30): work the game does on threads of its own (the
+//                     scenario's start, the computer opponent) takes real time, not frames
 //   show              print the visible pages, clips and their texts
 //   quit              leave
 //
@@ -103,6 +106,9 @@ public static class Program
             case "wait":
                 Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
                 break;
+            case "waitfor":
+                WaitFor(words[1], words.Length > 2 ? float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture) : 30f);
+                break;
             case "click":
                 DisplayObject target = Find(words[1]);
                 if (target == null)
@@ -152,6 +158,23 @@ public static class Program
         found.Reverse();
         int index = int.Parse(name.Substring(at + 1));
         return index < found.Count ? found[index] : null;
+    }
+
+    /// <summary>
+    /// Runs frames until the object named is visible, or the real time given has passed.
+    /// </summary>
+    private static void WaitFor(string name, float seconds)
+    {
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (Find(name) == null)
+        {
+            if (clock.Elapsed.TotalSeconds > seconds)
+            {
+                Console.WriteLine("no visible " + name);
+                return;
+            }
+            Run(FrameTime);
+        }
     }
 
     /// <summary>
