@@ -11,6 +11,12 @@ public static class GameScenario
     public const string Name = "GameScenario";
 
     /// <summary>
+    /// The scenario manager's m_overwriteImpulsionStartingSeed (the start's --seed): the dice's
+    /// seed of a new game, or 0 for a new one each game.
+    /// </summary>
+    public static int Seed = 0;
+
+    /// <summary>
     /// Where the camera looks down from at the start of the game, at the journal and at play.
     /// </summary>
     private static readonly Vector3 IntroPosition = new Vector3(0f, 90f, -70f);
@@ -54,6 +60,7 @@ public static class GameScenario
         ScenarioManager scenarioManager = scenarioObject.AddComponent<ScenarioManager>();
         scenarioManager.m_startingBattle = "WB001";
         scenarioManager.m_startingScenario = "S01";
+        scenarioManager.m_overwriteImpulsionStartingSeed = Seed;
         scenarioManager.m_parametersDataLoader = scenarioObject.AddComponent<ParametersDataLoader>();
         sceneManager.m_scenarioManager = scenarioManager;
 

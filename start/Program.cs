@@ -17,10 +17,12 @@
 //   show              print the visible pages, clips and their texts
 //   quit              leave
 //
-// Usage: WarGame [--server HOST:PORT] [--data FOLDER] [--log FILE]
+// Usage: WarGame [--server HOST:PORT] [--data FOLDER] [--log FILE] [--seed N]
 //   --server  the game server (default 127.0.0.1:5055, see stubs/GameServer)
 //   --data    the folder of the profiles, saves and preferences (default ~/.wargame)
 //   --log     where the game's log goes (default standard error)
+//   --seed    the dice's seed of a new solo game (the scenario manager's inspector value
+//             m_overwriteImpulsionStartingSeed; default 0, a new seed each game)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -54,6 +56,9 @@ public static class Program
                 case "--log":
                     Engine.LogOutput = new StreamWriter(args[i + 1]) { AutoFlush = true };
                     break;
+                case "--seed":
+                    GameScenario.Seed = int.Parse(args[i + 1]);
+                    break;
                 default:
                     Console.Error.WriteLine("Unknown option " + args[i]);
                     return 2;
@@ -61,7 +66,7 @@ public static class Program
         }
         if (args.Length % 2 != 0)
         {
-            Console.Error.WriteLine("Usage: WarGame [--server HOST:PORT] [--data FOLDER] [--log FILE]");
+            Console.Error.WriteLine("Usage: WarGame [--server HOST:PORT] [--data FOLDER] [--log FILE] [--seed N]");
             return 2;
         }
         if (Engine.LogOutput == Console.Out)

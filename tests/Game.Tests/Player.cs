@@ -26,9 +26,10 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Runs the commands, one a line, from the game's start, and returns all it printed.
+        /// Runs the commands, one a line, from the game's start, and returns all it printed; a seed
+        /// other than 0 is the dice's seed of a new solo game.
         /// </summary>
-        public string Play(string commands, int serverPort = 0)
+        public string Play(string commands, int serverPort = 0, int seed = 0)
         {
             ProcessStartInfo startInfo = new ProcessStartInfo("dotnet");
             startInfo.ArgumentList.Add(Program);
@@ -40,6 +41,11 @@ namespace Game.Tests
             {
                 startInfo.ArgumentList.Add("--server");
                 startInfo.ArgumentList.Add("127.0.0.1:" + serverPort);
+            }
+            if (seed != 0)
+            {
+                startInfo.ArgumentList.Add("--seed");
+                startInfo.ArgumentList.Add(seed.ToString());
             }
             startInfo.RedirectStandardInput = true;
             startInfo.RedirectStandardOutput = true;

@@ -1,0 +1,143 @@
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// One test per in-game job, played from the start as a player would: the portal to the first
+    /// scenario of the battle of the ford (WB001S01, Allies against the computer), then taps on the
+    /// map (taphex) and clicks on the game's pages.
+    /// </summary>
+    public class IngameJobsTests
+    {
+        /// <summary>
+        /// From the portal to the journal of the first turn: profile, battle, training mode, the
+        /// scenario, the Allies, play; the game works the scenario out on threads of its own.
+        /// </summary>
+        private const string ToTheJournal =
+            "wait 6\nclick touchScreenText\nwait 2\ntype usernameInput.inputText Alice\nclick validateCreateProfile\nwait 3\n" +
+            "click imgCabochon@0\nwait 1\nclick playButton@0\nwait 2\nclick trainingButton\nwait 2\n" +
+            "click ScenarioScrollListText\nclick allyCampButton\nclick PortalScenarioChoicePanel.playButton\n" +
+            "waitfor turnBeginning.playButton 60\n";
+
+        /// <summary>
+        /// To the map, the first impulsion of the Allies.
+        /// </summary>
+        private const string ToTheMap = ToTheJournal + "click turnBeginning.playButton\nwait 4\n";
+
+        /// <summary>
+        /// The Allies' impulsion passed, the computer's played, the journal of turn 2 closed.
+        /// </summary>
+        private const string ToTurnTwo = ToTheMap +
+            "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n";
+
+        /// <summary>
+        /// The infantry (-2,0) and the tanks (-2,1) are brought next to the panzers (2,0).
+        /// </summary>
+        private const string NextToThePanzers =
+            "taphex -2 1\nwait 1\ntaphex 1 1\nwait 1\ntaphex 1 1\nwait 8\n" +
+            "taphex -2 0\nwait 1\ntaphex 1 0\nwait 1\ntaphex 1 0\nwait 8\n";
+
+        [Fact]
+        public void SoloGameFromThePortalOpensTheJournalOfTheFirstTurn()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheJournal + "show");
+
+                Assert.Contains("IngameJournalPanel", shown);
+                Assert.Contains("scenarioTitle \"CROSSING AT DAWN\"", shown);
+                Assert.Contains("turn \"Turn 1/6\"", shown);
+                Assert.Contains("activationPointsText \"3/3\"", shown);
+            }
+        }
+
+        [Fact]
+        public void TappingAStackShowsItThenItsUnitsDetails()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + "taphex -2 0\nwait 1\nshow\nclick toggleButton\nwait 1\nclick detailButton\nwait 2\nshow");
+
+                Assert.Contains("unitCount \"1 UNITS\"", shown);
+                Assert.Contains("movement \"6\"", shown);
+                Assert.Contains("UnitDetailsPanel", shown);
+                Assert.Contains("unitName \"1ST INFANTRY DIVISION\"", shown);
+            }
+        }
+
+        [Fact]
+        public void ASecondTapOnAReachableHexagonMovesTheStack()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + "taphex -2 0\nwait 1\ntaphex -1 0\nwait 1\nshow\ntaphex -1 0\nwait 6\nshow");
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("activationPointsText \"3/3\"", pages[1]);
+                Assert.Contains("activationPointsText \"2/3\"", pages[2]);
+                Assert.Contains("movement \"5\"", pages[2]);
+            }
+        }
+
+        [Fact]
+        public void AnAttackShowsItsResultThenTheWinnerPursues()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + NextToThePanzers +
+                    "taphex 2 0\nwait 2\nshow\nclick validationButton\nwaitfor IngameCombatResultPanel.closeButton\nshow\n" +
+                    "click IngameCombatResultPanel.closeButton\nwait 2\nshow\nclick validationButton\nwait 6\nshow", seed: 1);
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("ratioValue \"6:1\"", pages[1]);
+                Assert.Contains("title \"THE ENEMY RETREATS\"", pages[2]);
+                Assert.Contains("btnText \"PURSUE\"", pages[3]);
+                Assert.Contains("unitCount \"1 UNITS\"", pages[4]);
+                Assert.Contains("movement \"0\"", pages[4]);
+            }
+        }
+
+        [Fact]
+        public void AnAirUnitBombsTheStackChosen()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + "click supportBtn\nwait 1\ntaphex 3 -1\nwait 2\nshow\nclick validationButton\nwaitfor IngameCombatResultPanel.closeButton\nshow", seed: 1);
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("unitName \"Typhoon squadron\"", pages[1]);
+                Assert.Contains("unitName \"Flak Rgt.\"", pages[1]);
+                Assert.Contains("IngameCombatResultPanel", pages[2]);
+                Assert.Contains("AIU", pages[2]);
+            }
+        }
+
+        [Fact]
+        public void TheReinforcementOfTurnTwoEntersItsZone()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTurnTwo + "click inoutBtn\nwait 1\nclick reinforcementButton\nwait 2\nshow\n" +
+                    "click UnitReinforcementPanel.selectionClicZone\nwait 1\ntaphex -5 1\nwait 3\ntaphex -5 1\nwait 1\nshow", seed: 1);
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("UnitReinforcementPanel", pages[1]);
+                Assert.Contains("activationPointsText \"2/3\"", pages[2]);
+                Assert.Contains("unitCount \"1 UNITS\"", pages[2]);
+            }
+        }
+
+        [Fact]
+        public void PassingLetsTheComputerPlayThenTheNextTurnBegins()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nshow\nclick btnPass\nwaitfor turnBeginning.playButton\nshow", seed: 1);
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("textValue \"The enemy has finished its turn\"", pages[1]);
+                Assert.Contains("turn \"Turn 2/6\"", pages[2]);
+            }
+        }
+    }
+}
