@@ -10,14 +10,19 @@ namespace Game.Tests
     public class IngameJobsTests
     {
         /// <summary>
-        /// From the portal to the journal of the first turn: profile, battle, training mode, the
-        /// scenario, the Allies, play; the game works the scenario out on threads of its own.
+        /// From the portal to the scenario's lesson: profile, battle, training mode, the scenario,
+        /// the Allies, play; the game works the scenario out on threads of its own.
         /// </summary>
-        private const string ToTheJournal =
+        private const string ToTheLesson =
             "wait 6\nclick touchScreenText\nwait 2\ntype usernameInput.inputText Alice\nclick validateCreateProfile\nwait 3\n" +
             "click imgCabochon@0\nwait 1\nclick playButton@0\nwait 2\nclick trainingButton\nwait 2\n" +
             "click ScenarioScrollListText\nclick allyCampButton\nclick PortalScenarioChoicePanel.playButton\n" +
-            "waitfor turnBeginning.playButton 60\n";
+            "waitfor BigTuto.skipButton 60\n";
+
+        /// <summary>
+        /// The lesson closed, the journal of the first turn.
+        /// </summary>
+        private const string ToTheJournal = ToTheLesson + "click BigTuto.skipButton\nwaitfor turnBeginning.playButton\n";
 
         /// <summary>
         /// To the map, the first impulsion of the Allies.
@@ -137,6 +142,76 @@ namespace Game.Tests
                 string[] pages = shown.Split("stage *");
                 Assert.Contains("textValue \"The enemy has finished its turn\"", pages[1]);
                 Assert.Contains("turn \"Turn 2/6\"", pages[2]);
+            }
+        }
+
+        [Fact]
+        public void TheManualReplenishmentOfTheAxisOpensOnTheirStack()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheJournal.Replace("allyCampButton", "axisCampButton") + "click turnBeginning.playButton\nwait 4\n" +
+                    "waitfor IaTurn.textValue\nwait 20\nclick btnPass\nwait 4\ntaphex 2 0\nwait 1\nclick inoutBtn\nwait 1\nclick replenishmentButton\nwait 2\nshow\n" +
+                    "click ReplenishmentPanel.validateBtn\nwait 2\nshow", seed: 1);
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("replenishmentTitle \"REPLENISHMENT\"", pages[1]);
+                Assert.Contains("replenishmentPoints \"4\"", pages[1]);
+                Assert.DoesNotContain("ReplenishmentPanel", pages[2]);
+                Assert.Contains("IngameStackPanelUI", pages[2]);
+            }
+        }
+
+        [Fact]
+        public void AfterTheLastTurnTheJournalGivesTheResultThenThePortalComesBack()
+        {
+            string turn = "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n";
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + turn + turn + turn + turn + turn +
+                    "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor scenarioEnding.closeButton\nshow\n" +
+                    "click scenarioEnding.closeButton\nwaitfor PortalScenarioChoicePanel.playButton\nshow", seed: 1);
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("turn \"SCORE\"", pages[1]);
+                Assert.Contains("victoryTextType1", pages[1]);
+                Assert.Contains("typeOfVictoryNext", pages[1]);
+                Assert.Contains("PortalScenarioChoicePanel", pages[2]);
+                Assert.Contains("WB001S01", player.Log.Substring(player.Log.LastIndexOf("Scenario Start Level")));
+            }
+        }
+
+        [Fact]
+        public void TheScenarioTeachesItsLessonThenEachStepWhenItComes()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheLesson + "show\nclick BigTuto.skipButton\nwaitfor turnBeginning.playButton\n" +
+                    "click turnBeginning.playButton\nwait 4\nshow\ntaphex -2 0\nwait 1\nshow");
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("bigTuto \"Crossing at dawn\"", pages[1]);
+                Assert.Contains("title \"TERRAIN\"", pages[2]);
+                Assert.Contains("title \"STACKS\"", pages[3]);
+                Assert.Contains("Tutorial Id=WB001S01TUTBIG", player.Log);
+            }
+        }
+
+        [Fact]
+        public void TheMenuSavesGivesUpThenQuitsTheGame()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + "taphex -2 0\nwait 1\ntaphex -1 0\nwait 1\ntaphex -1 0\nwait 6\n" +
+                    "click btnMenu\nwait 2\nclick saveButton\nwait 2\ntype saveTitle.inputText Ford\nclick IngameSavePanel.saveButton\nwait 2\n" +
+                    "click btnMenu\nwait 2\nclick IngameOptionsMenu.restartButton\nwait 2\nclick popUpSmall.validateButton\nwaitfor turnBeginning.playButton\n" +
+                    "click turnBeginning.playButton\nwait 4\nshow\n" +
+                    "click btnMenu\nwait 2\nclick IngameOptionsMenu.menuButton\nwait 2\nclick popUpSmall.validateButton\nwaitfor PortalScenarioChoicePanel.playButton\nshow");
+
+                string[] pages = shown.Split("stage *");
+                Assert.True(System.IO.File.Exists(System.IO.Path.Combine(player.DataFolder, "WBSavesSingle", "ford.wbs")));
+                Assert.Contains("activationPointsText \"3/3\"", pages[1]);
+                Assert.Contains("PortalScenarioChoicePanel", pages[2]);
             }
         }
     }
