@@ -47,6 +47,7 @@ public class IngameMenuBar : GuiUniSWF
     private TwoStateButton m_bombingButton;
     private TwoStateButton m_menuButton;
     private TwoStateButton m_layerButton;
+    private TwoStateButton m_nextStackButton;
     private int m_currentStackIndex;
     private StackLogic m_lastNextStack;
     private TextField m_activationPointsText;
@@ -172,6 +173,9 @@ public class IngameMenuBar : GuiUniSWF
         m_layerButton = new TwoStateButton((MovieClip)((MovieClip)m_centerMenuBar).getChildByName("layerBtn"), null, null, OnLayerBtn);
         m_layerButton.AddMultipleForbiddenStates(forbiddenStates);
         m_layerButton.AddMultipleUnAuthorizedStates(unAuthorizedStates);
+
+        m_nextStackButton = new TwoStateButton((MovieClip)((MovieClip)m_centerMenuBar).getChildByName("nextStackBtn"), null, null, OnNextStack);
+        m_nextStackButton.AddMultipleForbiddenStates(forbiddenStates);
 
         m_passButton = new TwoStateButton((MovieClip)((MovieClip)m_rightMenuBar).getChildByName("btnPass"), null, null,
             OnNextImpulsionBtn, LocalstringManager.Instance.GetLocalstring("WB000TRAGEN017").ToUpper());

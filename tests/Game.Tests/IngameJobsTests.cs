@@ -57,16 +57,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TappingAStackShowsItThenItsUnitsDetails()
+        public void NextStackBringsTheSecondStackToTheCentreWhereATapShowsItAndItsUnitsDetails()
         {
             using (Player player = new Player())
             {
-                string shown = player.Play(ToTheMap + "taphex -2 0\nwait 1\nshow\nclick toggleButton\nwait 1\nclick detailButton\nwait 2\nshow");
+                string shown = player.Play(ToTheMap + "click nextStackBtn\nwait 2\nclick nextStackBtn\nwait 2\ntap 512 307\nwait 1\nshow\n" +
+                    "click toggleButton\nwait 1\nclick detailButton\nwait 2\nshow");
 
-                Assert.Contains("unitCount \"1 UNITS\"", shown);
-                Assert.Contains("movement \"6\"", shown);
-                Assert.Contains("UnitDetailsPanel", shown);
-                Assert.Contains("unitName \"1ST INFANTRY DIVISION\"", shown);
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("unitCount \"1 UNITS\"", pages[1]);
+                Assert.Contains("movement \"8\"", pages[1]);
+                Assert.Contains("player_act\n    open", pages[1]);
+                Assert.Contains("UnitDetailsPanel", pages[2]);
+                Assert.Contains("unitName \"2ND ARMOURED DIVISION\"", pages[2]);
             }
         }
 
