@@ -88,6 +88,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEnemyStackTurnsToFaceAStackThatComesNextToIt()
+        {
+            using (Player player = new Player())
+            {
+                player.Play(ToTheMap + "taphex -2 0\nwait 1\ntaphex 1 0\nwait 1\ntaphex 1 0\nwait 8\n" +
+                    "click btnMenu\nwait 2\nclick saveButton\nwait 2\ntype saveTitle.inputText Turn\nclick IngameSavePanel.saveButton\nwait 2");
+
+                string save = System.IO.File.ReadAllText(System.IO.Path.Combine(player.DataFolder, "WBSavesSingle", "turn.wbs"));
+                string redInfantry = save.Substring(save.IndexOf("<ExcelId>WB001GRUNUM011</ExcelId>"));
+                Assert.StartsWith("<ExcelId>WB001GRUNUM011</ExcelId>\n      <Orientation>NW</Orientation>", redInfantry.Replace("\r", string.Empty));
+            }
+        }
+
+        [Fact]
         public void AnAttackShowsItsResultThenTheWinnerPursues()
         {
             using (Player player = new Player())
