@@ -120,6 +120,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TanksAttackingInfantryInAVillageAreAmbushed()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + "taphex -2 1\nwait 1\ntaphex 1 -1\nwait 1\ntaphex 1 -1\nwait 8\n" +
+                    "taphex 2 -1\nwait 2\nclick validationButton\nwaitfor IngameCombatResultPanel.closeButton\nshow", seed: 1);
+
+                Assert.Contains("IngameCombatResultPanel", shown);
+                Assert.Contains("legend \"Ambush\"", shown);
+            }
+        }
+
+        [Fact]
         public void AnAirUnitBombsTheStackChosen()
         {
             using (Player player = new Player())
