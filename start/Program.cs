@@ -7,15 +7,22 @@
 //                     the Nth of the objects so named, counted from 0 in the order shown
 //   type NAME TEXT    click a text field, type TEXT into the keyboard it opens and close it
 //   tap X Y           a tap on the screen at pixel (X, Y) (origin bottom left), as on the map
+//   taphex X Y        in the game scene, a tap on the screen point where the game's camera shows
+//                     the centre of the hexagon at grid coordinates (X, Y)
 //   key KEY           a key press (a UnityEngine.KeyCode name)
 //   wait SECONDS      let the game run
+//   waitfor NAME [SECONDS]  let the game run until NAME (as for click) is visible, at most SECONDS
+//                     of real time (default 30): work the game does on threads of its own (the
+//                     scenario's start, the computer opponent) takes real time, not frames
 //   show              print the visible pages, clips and their texts
 //   quit              leave
 //
-// Usage: WarGame [--server HOST:PORT] [--data FOLDER] [--log FILE]
+// Usage: WarGame [--server HOST:PORT] [--data FOLDER] [--log FILE] [--seed N]
 //   --server  the game server (default 127.0.0.1:5055, see stubs/GameServer)
 //   --data    the folder of the profiles, saves and preferences (default ~/.wargame)
 //   --log     where the game's log goes (default standard error)
+//   --seed    the dice's seed of a new solo game (the scenario manager's inspector value
+//             m_overwriteImpulsionStartingSeed; default 0, a new seed each game)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,6 +56,9 @@ public static class Program
                 case "--log":
                     Engine.LogOutput = new StreamWriter(args[i + 1]) { AutoFlush = true };
                     break;
+                case "--seed":
+                    GameScenario.Seed = int.Parse(args[i + 1]);
+                    break;
                 default:
                     Console.Error.WriteLine("Unknown option " + args[i]);
                     return 2;
@@ -56,7 +66,7 @@ public static class Program
         }
         if (args.Length % 2 != 0)
         {
-            Console.Error.WriteLine("Usage: WarGame [--server HOST:PORT] [--data FOLDER] [--log FILE]");
+            Console.Error.WriteLine("Usage: WarGame [--server HOST:PORT] [--data FOLDER] [--log FILE] [--seed N]");
             return 2;
         }
         if (Engine.LogOutput == Console.Out)
@@ -119,6 +129,9 @@ public static class Program
             case "wait":
                 Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
                 break;
+            case "waitfor":
+                WaitFor(words[1], words.Length > 2 ? float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture) : 30f);
+                break;
             case "click":
                 DisplayObject target = Find(words[1]);
                 if (target == null)
@@ -133,6 +146,15 @@ public static class Program
                 break;
             case "tap":
                 Engine.Tap(float.Parse(words[1]), float.Parse(words[2]));
+                break;
+            case "taphex":
+                Vector2? point = GameScenario.HexScreenPoint(int.Parse(words[1]), int.Parse(words[2]));
+                if (point == null)
+                {
+                    Console.WriteLine("no hexagon " + words[1] + " " + words[2]);
+                    break;
+                }
+                Engine.Tap(point.Value.x, point.Value.y);
                 break;
             case "key":
                 Engine.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
@@ -158,6 +180,23 @@ public static class Program
         found.Reverse();
         int index = int.Parse(name.Substring(at + 1));
         return index < found.Count ? found[index] : null;
+    }
+
+    /// <summary>
+    /// Runs frames until the object named is visible, or the real time given has passed.
+    /// </summary>
+    private static void WaitFor(string name, float seconds)
+    {
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (Find(name) == null)
+        {
+            if (clock.Elapsed.TotalSeconds > seconds)
+            {
+                Console.WriteLine("no visible " + name);
+                return;
+            }
+            Run(FrameTime);
+        }
     }
 
     /// <summary>

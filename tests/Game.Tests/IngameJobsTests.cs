@@ -1,0 +1,248 @@
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// One test per in-game job, played from the start as a player would: the portal to the first
+    /// scenario of the battle of the ford (WB001S01, Allies against the computer), then taps on the
+    /// map (taphex) and clicks on the game's pages.
+    /// </summary>
+    public class IngameJobsTests
+    {
+        /// <summary>
+        /// From the portal to the scenario's lesson: profile, battle, training mode, the scenario,
+        /// the Allies, play; the game works the scenario out on threads of its own.
+        /// </summary>
+        private const string ToTheLesson =
+            "wait 6\nclick touchScreenText\nwait 2\ntype usernameInput.inputText Alice\nclick validateCreateProfile\nwait 3\n" +
+            "click imgCabochon@0\nwait 1\nclick playButton@0\nwait 2\nclick trainingButton\nwait 2\n" +
+            "click ScenarioScrollListText\nclick allyCampButton\nclick PortalScenarioChoicePanel.playButton\n" +
+            "waitfor BigTuto.skipButton 60\n";
+
+        /// <summary>
+        /// The lesson closed, the journal of the first turn.
+        /// </summary>
+        private const string ToTheJournal = ToTheLesson + "click BigTuto.skipButton\nwaitfor turnBeginning.playButton\n";
+
+        /// <summary>
+        /// To the map, the first impulsion of the Allies.
+        /// </summary>
+        private const string ToTheMap = ToTheJournal + "click turnBeginning.playButton\nwait 4\n";
+
+        /// <summary>
+        /// The Allies' impulsion passed, the computer's played, the journal of turn 2 closed.
+        /// </summary>
+        private const string ToTurnTwo = ToTheMap +
+            "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n";
+
+        /// <summary>
+        /// The infantry (-2,0) and the tanks (-2,1) are brought next to the panzers (2,0).
+        /// </summary>
+        private const string NextToThePanzers =
+            "taphex -2 1\nwait 1\ntaphex 1 1\nwait 1\ntaphex 1 1\nwait 8\n" +
+            "taphex -2 0\nwait 1\ntaphex 1 0\nwait 1\ntaphex 1 0\nwait 8\n";
+
+        [Fact]
+        public void SoloGameFromThePortalOpensTheJournalOfTheFirstTurn()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheJournal + "show");
+
+                Assert.Contains("IngameJournalPanel", shown);
+                Assert.Contains("scenarioTitle \"CROSSING AT DAWN\"", shown);
+                Assert.Contains("turn \"Turn 1/6\"", shown);
+                Assert.Contains("activationPointsText \"3/3\"", shown);
+            }
+        }
+
+        [Fact]
+        public void NextStackBringsTheSecondStackToTheCentreWhereATapShowsItAndItsUnitsDetails()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + "click nextStackBtn\nwait 2\nclick nextStackBtn\nwait 2\ntap 512 307\nwait 1\nshow\n" +
+                    "click toggleButton\nwait 1\nclick detailButton\nwait 2\nshow");
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("unitCount \"1 UNITS\"", pages[1]);
+                Assert.Contains("movement \"8\"", pages[1]);
+                Assert.Contains("player_act\n    open", pages[1]);
+                Assert.Contains("UnitDetailsPanel", pages[2]);
+                Assert.Contains("unitName \"2ND ARMOURED DIVISION\"", pages[2]);
+            }
+        }
+
+        [Fact]
+        public void ASecondTapOnAReachableHexagonMovesTheStack()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + "taphex -2 0\nwait 1\ntaphex -1 0\nwait 1\nshow\ntaphex -1 0\nwait 6\nshow");
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("activationPointsText \"3/3\"", pages[1]);
+                Assert.Contains("activationPointsText \"2/3\"", pages[2]);
+                Assert.Contains("movement \"5\"", pages[2]);
+            }
+        }
+
+        [Fact]
+        public void AnEnemyStackTurnsToFaceAStackThatComesNextToIt()
+        {
+            using (Player player = new Player())
+            {
+                player.Play(ToTheMap + "taphex -2 0\nwait 1\ntaphex 1 0\nwait 1\ntaphex 1 0\nwait 8\n" +
+                    "click btnMenu\nwait 2\nclick saveButton\nwait 2\ntype saveTitle.inputText Turn\nclick IngameSavePanel.saveButton\nwait 2");
+
+                string save = System.IO.File.ReadAllText(System.IO.Path.Combine(player.DataFolder, "WBSavesSingle", "turn.wbs"));
+                string redInfantry = save.Substring(save.IndexOf("<ExcelId>WB001GRUNUM011</ExcelId>"));
+                Assert.StartsWith("<ExcelId>WB001GRUNUM011</ExcelId>\n      <Orientation>NW</Orientation>", redInfantry.Replace("\r", string.Empty));
+            }
+        }
+
+        [Fact]
+        public void AnAttackShowsItsResultThenTheWinnerPursues()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + NextToThePanzers +
+                    "taphex 2 0\nwait 2\nshow\nclick validationButton\nwaitfor IngameCombatResultPanel.closeButton\nshow\n" +
+                    "click IngameCombatResultPanel.closeButton\nwait 2\nshow\nclick validationButton\nwait 6\nshow", seed: 1);
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("ratioValue \"6:1\"", pages[1]);
+                Assert.Contains("title \"THE ENEMY RETREATS\"", pages[2]);
+                Assert.Contains("btnText \"PURSUE\"", pages[3]);
+                Assert.Contains("unitCount \"1 UNITS\"", pages[4]);
+                Assert.Contains("movement \"0\"", pages[4]);
+            }
+        }
+
+        [Fact]
+        public void TanksAttackingInfantryInAVillageAreAmbushed()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + "taphex -2 1\nwait 1\ntaphex 1 -1\nwait 1\ntaphex 1 -1\nwait 8\n" +
+                    "taphex 2 -1\nwait 2\nclick validationButton\nwaitfor IngameCombatResultPanel.closeButton\nshow", seed: 1);
+
+                Assert.Contains("IngameCombatResultPanel", shown);
+                Assert.Contains("legend \"Ambush\"", shown);
+            }
+        }
+
+        [Fact]
+        public void AnAirUnitBombsTheStackChosen()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + "click supportBtn\nwait 1\ntaphex 3 -1\nwait 2\nshow\nclick validationButton\nwaitfor IngameCombatResultPanel.closeButton\nshow", seed: 1);
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("unitName \"Typhoon squadron\"", pages[1]);
+                Assert.Contains("unitName \"Flak Rgt.\"", pages[1]);
+                Assert.Contains("IngameCombatResultPanel", pages[2]);
+                Assert.Contains("AIU", pages[2]);
+            }
+        }
+
+        [Fact]
+        public void TheReinforcementOfTurnTwoEntersItsZone()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTurnTwo + "click inoutBtn\nwait 1\nclick reinforcementButton\nwait 2\nshow\n" +
+                    "click UnitReinforcementPanel.selectionClicZone\nwait 1\ntaphex -5 1\nwait 3\ntaphex -5 1\nwait 1\nshow", seed: 1);
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("UnitReinforcementPanel", pages[1]);
+                Assert.Contains("activationPointsText \"2/3\"", pages[2]);
+                Assert.Contains("unitCount \"1 UNITS\"", pages[2]);
+            }
+        }
+
+        [Fact]
+        public void PassingLetsTheComputerPlayThenTheNextTurnBegins()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nshow\nclick btnPass\nwaitfor turnBeginning.playButton\nshow", seed: 1);
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("textValue \"The enemy has finished its turn\"", pages[1]);
+                Assert.Contains("turn \"Turn 2/6\"", pages[2]);
+            }
+        }
+
+        [Fact]
+        public void TheManualReplenishmentOfTheAxisOpensOnTheirStack()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheJournal.Replace("allyCampButton", "axisCampButton") + "click turnBeginning.playButton\nwait 4\n" +
+                    "waitfor IaTurn.textValue\nwait 20\nclick btnPass\nwait 4\ntaphex 2 0\nwait 1\nclick inoutBtn\nwait 1\nclick replenishmentButton\nwait 2\nshow\n" +
+                    "click ReplenishmentPanel.validateBtn\nwait 2\nshow", seed: 1);
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("replenishmentTitle \"REPLENISHMENT\"", pages[1]);
+                Assert.Contains("replenishmentPoints \"4\"", pages[1]);
+                Assert.DoesNotContain("ReplenishmentPanel", pages[2]);
+                Assert.Contains("IngameStackPanelUI", pages[2]);
+            }
+        }
+
+        [Fact]
+        public void AfterTheLastTurnTheJournalGivesTheResultThenThePortalComesBack()
+        {
+            string turn = "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n";
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + turn + turn + turn + turn + turn +
+                    "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor scenarioEnding.closeButton\nshow\n" +
+                    "click scenarioEnding.closeButton\nwaitfor PortalScenarioChoicePanel.playButton\nshow", seed: 1);
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("turn \"SCORE\"", pages[1]);
+                Assert.Contains("victoryTextType1", pages[1]);
+                Assert.Contains("typeOfVictoryNext", pages[1]);
+                Assert.Contains("PortalScenarioChoicePanel", pages[2]);
+                Assert.Contains("WB001S01", player.Log.Substring(player.Log.LastIndexOf("Scenario Start Level")));
+            }
+        }
+
+        [Fact]
+        public void TheScenarioTeachesItsLessonThenEachStepWhenItComes()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheLesson + "show\nclick BigTuto.skipButton\nwaitfor turnBeginning.playButton\n" +
+                    "click turnBeginning.playButton\nwait 4\nshow\ntaphex -2 0\nwait 1\nshow");
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("bigTuto \"Crossing at dawn\"", pages[1]);
+                Assert.Contains("title \"TERRAIN\"", pages[2]);
+                Assert.Contains("title \"STACKS\"", pages[3]);
+                Assert.Contains("Tutorial Id=WB001S01TUTBIG", player.Log);
+            }
+        }
+
+        [Fact]
+        public void TheMenuSavesGivesUpThenQuitsTheGame()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheMap + "taphex -2 0\nwait 1\ntaphex -1 0\nwait 1\ntaphex -1 0\nwait 6\n" +
+                    "click btnMenu\nwait 2\nclick saveButton\nwait 2\ntype saveTitle.inputText Ford\nclick IngameSavePanel.saveButton\nwait 2\n" +
+                    "click btnMenu\nwait 2\nclick IngameOptionsMenu.restartButton\nwait 2\nclick popUpSmall.validateButton\nwaitfor turnBeginning.playButton\n" +
+                    "click turnBeginning.playButton\nwait 4\nshow\n" +
+                    "click btnMenu\nwait 2\nclick IngameOptionsMenu.menuButton\nwait 2\nclick popUpSmall.validateButton\nwaitfor PortalScenarioChoicePanel.playButton\nshow");
+
+                string[] pages = shown.Split("stage *");
+                Assert.True(System.IO.File.Exists(System.IO.Path.Combine(player.DataFolder, "WBSavesSingle", "ford.wbs")));
+                Assert.Contains("activationPointsText \"3/3\"", pages[1]);
+                Assert.Contains("PortalScenarioChoicePanel", pages[2]);
+            }
+        }
+    }
+}
