@@ -9,6 +9,9 @@
 //   tap X Y           a tap on the screen at pixel (X, Y) (origin bottom left), as on the map
 //   key KEY           a key press (a UnityEngine.KeyCode name)
 //   wait SECONDS      let the game run
+//   sleep SECONDS     let the game run in real time (the game server's answers come in real time)
+//   until NAME        let the game run in real time, as a player waits for the screen, until NAME
+//                     is visible (!NAME: until it is not), 30 seconds at most
 //   show              print the visible pages, clips and their texts
 //   quit              leave
 //
@@ -25,6 +28,11 @@ using UnityEngine;
 public static class Program
 {
     public const float FrameTime = 1f / 30f;
+
+    /// <summary>
+    /// The longest an until command waits, in real seconds.
+    /// </summary>
+    private const double UntilLimit = 30;
 
     public static string ServerHost = "127.0.0.1";
     public static int ServerPort = 5055;
@@ -101,6 +109,12 @@ public static class Program
             case "wait":
                 Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
                 break;
+            case "sleep":
+                RealTime(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), null);
+                break;
+            case "until":
+                RealTime(UntilLimit, words[1]);
+                break;
             case "click":
                 DisplayObject target = Find(words[1]);
                 if (target == null)
@@ -125,6 +139,30 @@ public static class Program
         }
         Run(0.5f);
         return true;
+    }
+
+    /// <summary>
+    /// Runs frames at their real pace for the time given or, when a name is given, until the object
+    /// so named is visible (!NAME: is not).
+    /// </summary>
+    private static void RealTime(double seconds, string name)
+    {
+        bool hidden = name != null && name.StartsWith("!");
+        string shown = hidden ? name.Substring(1) : name;
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (name == null || (Find(shown) == null) != hidden)
+        {
+            if (clock.Elapsed.TotalSeconds > seconds)
+            {
+                if (name != null)
+                {
+                    Console.WriteLine((hidden ? "still visible " : "no visible ") + shown);
+                }
+                return;
+            }
+            Run(FrameTime);
+            System.Threading.Thread.Sleep((int)(FrameTime * 1000));
+        }
     }
 
     /// <summary>
@@ -156,6 +194,7 @@ public static class Program
             return;
         }
         SwfHost.Click(target);
+        Stage.instance.focus = target;
         Run(FrameTime);
         if (Engine.Keyboard == null)
         {
