@@ -676,7 +676,7 @@ public class WBPhotonClient : MonoBehaviour {
         WBProfileManager.Instance.UpdateProfile(WBProfileManager.Instance.CurrentProfile, portalAccountManagementPanel.getEmailInput(), portalAccountManagementPanel.getCountryInput(), portalAccountManagementPanel.getPseudoInput(), portalAccountManagementPanel.getOldPasswordInput(), portalAccountManagementPanel.getNewPasswordInput(), portalAccountManagementPanel.getConfirmPasswordInput());
         string popUpTitle = LocalstringManager.Instance.GetLocalstring("WB000TRASYS037");
         string popUpTemp = LocalstringManager.Instance.GetLocalstring("WB000TRASYS006");
-        GUIManager.Instance.GetPage<PopUpPanel>(UniSWFPageId.PopUpPanel).DisplayPopUpMessage(popUpTitle, popUpTemp, false, true);
+        GUIManager.Instance.GetPage<PopUpPanel>(UniSWFPageId.PopUpPanel).DisplayPopUpMessage(popUpTemp, popUpTitle, false, true);
 
         Debug.Log("ChangeUserInfo Success!" + op.DebugMessage);
     }
