@@ -83,7 +83,11 @@ namespace GameServer
             Account creator = accounts.Find(game.Players[game.CreatorFaction]);
             Account opponent = Opponent(game, faction);
             ScenarioData data = game.ScenarioData;
-            bool canPlay = data.GameState == ScenarioConstants.GameStates.Playing && data.ActiveFaction == faction && game.Players.ContainsValue(viewer.Id);
+            // A game that waits to be closed is played once more by the side that did not give up,
+            // or whose turn came when the scenario ended, to see the end (the card's play button).
+            bool waitsForViewer = data.GameState == ScenarioConstants.GameStates.Waiting && faction != game.SurrenderedFaction
+                && (game.SurrenderedFaction != ScenarioConstants.Faction.Invalid || data.ActiveFaction == faction);
+            bool canPlay = ((data.GameState == ScenarioConstants.GameStates.Playing && data.ActiveFaction == faction) || waitsForViewer) && game.Players.ContainsValue(viewer.Id);
             return new WBGameInfo(PlayerMax, game.Players.Count, game.Id, data.ExcelId,
                                   creator.Name, creator.Grade, (int)game.CreatorFaction, creator.Email,
                                   canPlay, data.CurrentTurn, rules.EndTurn(data.ExcelId), (int)data.GameState,
