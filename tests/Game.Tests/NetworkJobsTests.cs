@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using ExitGames.Client.Photon;
+using GameRules;
+using GameServer;
+using WBClient;
+using WBShared;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The network jobs played from the start, each player a start process of its own with its own
+    /// data folder, against the game server stand-in started here on a free loopback port.
+    /// </summary>
+    public class NetworkJobsTests : IDisposable
+    {
+        private const string Password = "secret1";
+
+        /// <summary>The start up to the portal, logged in again by the account kept in the data folder.</summary>
+        private const string Start = "wait 6\nclick touchScreenText\nuntil !connectionButton\n";
+
+        private const string MyGames = "click multiplayerButton\nwait 2\nclick historicalButton\nuntil MyGameBattlePanel\n";
+
+        private readonly Server server = new Server(GameServer.Program.FindResources());
+        private readonly int port;
+
+        public NetworkJobsTests()
+        {
+            port = server.Start(0);
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+        }
+
+        /// <summary>
+        /// From the first start: a profile, an account registered from the head bar, then logged in.
+        /// </summary>
+        private static string Newcomer(string name)
+        {
+            return "wait 6\nclick touchScreenText\nwait 2\ntype usernameInput.inputText " + name + "\nclick validateCreateProfile\nwait 3\nsleep 1\n"
+                + "click connectionButton\nuntil registerButton\nclick registerButton\nwait 1\n"
+                + "type textEmail.inputText " + Email(name) + "\ntype textPassword.inputText " + Password + "\ntype textPasswordConfirm.inputText " + Password + "\n"
+                + "click registerAccount\nuntil popUpText\nshow\nclick validateButton\nwait 1\n"
+                + LogIn(Email(name), Password);
+        }
+
+        private static string LogIn(string email, string password)
+        {
+            return "click connectionButton\nuntil loginButton\ntype emailField.inputText " + email + "\ntype passwordField.inputText " + password
+                + "\nclick loginButton\nuntil !connectionButton\n";
+        }
+
+        private static string Email(string name)
+        {
+            return name.ToLowerInvariant() + "@example.org";
+        }
+
+        /// <summary>What the last show printed.</summary>
+        private static string LastShown(string output)
+        {
+            return output.Substring(output.LastIndexOf("stage"));
+        }
+
+        [Fact]
+        public void J10_RegisterLogInAndLogInAgainAtTheNextStart()
+        {
+            using (Player alice = new Player())
+            {
+                string registered = alice.Play(Newcomer("Alice") + "show", port);
+                string next = alice.Play(Start + "show", port);
+
+                Assert.Contains("Your account is registered.", registered);
+                Assert.DoesNotContain("connectionButton", LastShown(registered));
+                Assert.DoesNotContain("connectionButton", next);
+                Assert.Contains("nom \"Alice\"", next);
+            }
+        }
+
+        [Fact]
+        public void J11_AccountPageChangesNameEmailAndPassword()
+        {
+            using (Player alice = new Player())
+            {
+                alice.Play(Newcomer("Alice"), port);
+                string changed = alice.Play(Start + "click optionsButton\nwait 1\nclick accountButton\nwait 1\n"
+                    + "type pseudoInput.inputText Alicia\ntype emailInput.inputText alicia@example.org\ntype lastPasswordInput.inputText " + Password + "\n"
+                    + "type passwordInput.inputText secret2\ntype confirmationInput.inputText secret2\nclick confirmButton\nuntil popUpText\nshow", port);
+                string next = alice.Play("wait 6\nclick touchScreenText\nwait 2\nsleep 1\n" + LogIn("alicia@example.org", "secret2") + "show", port);
+
+                Assert.Contains("popUpText \"Your account is updated.\"", changed);
+                Assert.DoesNotContain("no visible", next);
+                Assert.DoesNotContain("connectionButton", next);
+                Assert.Contains("nom \"Alicia\"", next);
+            }
+        }
+
+        [Fact]
+        public void J12_NewGameJoinReportLoadAbandonAndClose()
+        {
+            using (Player alice = new Player())
+            using (Player bob = new Player())
+            {
+                string created = alice.Play(Newcomer("Alice") + "click multiplayerButton\nwait 2\nclick newGameButton\nwait 2\nclick createButton\nuntil MyGameBattlePanel\nshow", port);
+                string joined = bob.Play(Newcomer("Bob") + "click multiplayerButton\nwait 2\nclick fullBattleButton\nuntil JoinGameSmallPanel\n"
+                    + "click JoinGameSmallPanel.spacingBox\nwait 2\nclick reportButton\nwait 1\nclick validateButton\nuntil popUpText\nshow\nclick validateButton\nwait 1\n"
+                    + "click joinButton@0\nuntil MyGameBattlePanel\nshow", port);
+                string loaded = alice.Play(Start + MyGames + "show\nclick playButton\nuntil LoadingScreenPanel\nshow", port);
+                string abandoned = bob.Play(Start + MyGames + "click abandonButton\nwait 1\nclick validateButton\nuntil MyGameBattlePanelEmpty\nshow", port);
+                string closed = alice.Play(Start + MyGames + "click playButton\nuntil popUpText\nshow\nclick validateButton\nuntil MyGameBattlePanelEmpty\nshow", port);
+
+                Assert.Contains("playerTurn \"Waiting for an opponent\"", created);
+                Assert.Contains("Thank you, the report was sent.", joined);
+                Assert.Contains("opponentName \"Alice\"", LastShown(joined));
+                Assert.Contains("playerTurn \"Opponent's turn\"", LastShown(joined));
+                Assert.Contains("playerTurn \"Your turn\"", loaded);
+                Assert.Contains("LoadingScreenPanel", LastShown(loaded));
+                Assert.Contains("MyGameBattlePanelEmpty", abandoned);
+                Assert.Contains("Game over. Your score:", closed);
+                Assert.Contains("MyGameBattlePanelEmpty", LastShown(closed));
+            }
+        }
+
+        /// <summary>
+        /// The first player is the game's network layer in this process: it opens the game and,
+        /// once the second player joined from the start, sends its impulsion as the end of a
+        /// multiplayer impulsion does (SendTurn). The second player then has the turn and opens
+        /// the game on it.
+        /// </summary>
+        [Fact]
+        public void J24_OpponentsTurnReachesThePlayerWhoLoadsTheGame()
+        {
+            Opponent alice = new Opponent(port);
+            using (Player bob = new Player())
+            {
+                int game = alice.OpensGame("WB001S01", ScenarioConstants.Faction.Blue);
+                bob.Play(Newcomer("Bob") + "click multiplayerButton\nwait 2\nclick fullBattleButton\nuntil JoinGameSmallPanel\n"
+                    + "click JoinGameSmallPanel.spacingBox\nwait 2\nclick joinButton@0\nuntil MyGameBattlePanel", port);
+                short sent = alice.SendsTurn(game, new MoveAction(new MapCoordinate(-1, 0), new List<string> { "WB001GRUNUM001" }));
+                string loaded = bob.Play(Start + MyGames + "show\nclick playButton\nuntil LoadingScreenPanel\nshow", port);
+                alice.Leaves();
+
+                Assert.Equal((short)ReturnCode.OperationSuccess, sent);
+                Assert.Contains("playerTurn \"Your turn\"", loaded);
+                Assert.Contains("LoadingScreenPanel", LastShown(loaded));
+                Assert.DoesNotContain("Exception", bob.Log);
+            }
+        }
+
+        /// <summary>
+        /// A player through WBClientListener, the client's network layer, in the test's process.
+        /// </summary>
+        private class Opponent
+        {
+            private readonly WBClientListener listener = WBClientListener.Instance;
+            private readonly List<OperationResponse> responses = new List<OperationResponse>();
+
+            public Opponent(int port)
+            {
+                listener.Initialize("127.0.0.1", port, "WarGame");
+                listener.GetEventHandlerManager().HandleOperationResponseReceived += (sender, e) => responses.Add(e.OperationResponseReceived);
+                listener.Connect();
+                Until(() => listener.Status == WBClientListener.ClientStatus.Connected);
+            }
+
+            public int OpensGame(string scenario, ScenarioConstants.Faction side)
+            {
+                listener.RegisterNewUser("Alice", Password, "alice@example.org", 0, new WBProfile(WBProfile.WBProfileType.Local));
+                Answer(OperationCode.RegisterAccount);
+                listener.LogIn("alice@example.org", Password, false);
+                Answer(OperationCode.Login);
+                listener.CreateGame(scenario, 2, (int)side);
+                return (int)Answer(OperationCode.CreateGame)[(byte)OperationParametersCode.MultiplayerGameId];
+            }
+
+            public short SendsTurn(int game, params WBAction[] actions)
+            {
+                listener.SendTurn(game, actions.ToList(), 0);
+                return Answer(OperationCode.SendNextTurn).ReturnCode;
+            }
+
+            public void Leaves()
+            {
+                listener.Disconnect();
+            }
+
+            private OperationResponse Answer(OperationCode operation)
+            {
+                Until(() => responses.Any(response => response.OperationCode == (byte)operation));
+                OperationResponse answer = responses.First(response => response.OperationCode == (byte)operation);
+                responses.Remove(answer);
+                return answer;
+            }
+
+            private void Until(Func<bool> done)
+            {
+                DateTime limit = DateTime.UtcNow.AddSeconds(20);
+                while (!done() && DateTime.UtcNow < limit)
+                {
+                    listener.UpdateClient();
+                    Thread.Sleep(5);
+                }
+                Assert.True(done());
+            }
+        }
+    }
+}
