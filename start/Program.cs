@@ -11,9 +11,11 @@
 //                     the centre of the hexagon at grid coordinates (X, Y)
 //   key KEY           a key press (a UnityEngine.KeyCode name)
 //   wait SECONDS      let the game run
-//   waitfor NAME [SECONDS]  let the game run until NAME (as for click) is visible, at most SECONDS
-//                     of real time (default 30): work the game does on threads of its own (the
-//                     scenario's start, the computer opponent) takes real time, not frames
+//   sleep SECONDS     let the game run in real time (the game server's answers come in real time)
+//   waitfor NAME [SECONDS]  let the game run in real time, as a player waits for the screen, until
+//                     NAME (as for click) is visible (!NAME: until it is not), at most SECONDS
+//                     (default 30): the game server's answers and the work the game does on
+//                     threads of its own (the scenario's start, the computer opponent) take real time
 //   show              print the visible pages, clips and their texts
 //   quit              leave
 //
@@ -32,6 +34,11 @@ using UnityEngine;
 public static class Program
 {
     public const float FrameTime = 1f / 30f;
+
+    /// <summary>
+    /// The longest a waitfor command waits by default, in real seconds.
+    /// </summary>
+    private const double UntilLimit = 30;
 
     public static string ServerHost = "127.0.0.1";
     public static int ServerPort = 5055;
@@ -129,8 +136,11 @@ public static class Program
             case "wait":
                 Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
                 break;
+            case "sleep":
+                RealTime(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), null);
+                break;
             case "waitfor":
-                WaitFor(words[1], words.Length > 2 ? float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture) : 30f);
+                RealTime(words.Length > 2 ? float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture) : UntilLimit, words[1]);
                 break;
             case "click":
                 DisplayObject target = Find(words[1]);
@@ -167,6 +177,30 @@ public static class Program
     }
 
     /// <summary>
+    /// Runs frames at their real pace for the time given or, when a name is given, until the object
+    /// so named is visible (!NAME: is not).
+    /// </summary>
+    private static void RealTime(double seconds, string name)
+    {
+        bool hidden = name != null && name.StartsWith("!");
+        string shown = hidden ? name.Substring(1) : name;
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (name == null || (Find(shown) == null) != hidden)
+        {
+            if (clock.Elapsed.TotalSeconds > seconds)
+            {
+                if (name != null)
+                {
+                    Console.WriteLine((hidden ? "still visible " : "no visible ") + shown);
+                }
+                return;
+            }
+            Run(FrameTime);
+            System.Threading.Thread.Sleep((int)(FrameTime * 1000));
+        }
+    }
+
+    /// <summary>
     /// The object named (NAME@N: the Nth so named, in the order shown), or null.
     /// </summary>
     private static DisplayObject Find(string name)
@@ -183,23 +217,6 @@ public static class Program
     }
 
     /// <summary>
-    /// Runs frames until the object named is visible, or the real time given has passed.
-    /// </summary>
-    private static void WaitFor(string name, float seconds)
-    {
-        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-        while (Find(name) == null)
-        {
-            if (clock.Elapsed.TotalSeconds > seconds)
-            {
-                Console.WriteLine("no visible " + name);
-                return;
-            }
-            Run(FrameTime);
-        }
-    }
-
-    /// <summary>
     /// As a player types: the field gets the focus, which opens the keyboard; the text is typed in
     /// it, then the keyboard is closed.
     /// </summary>
@@ -212,6 +229,7 @@ public static class Program
             return;
         }
         SwfHost.Click(target);
+        Stage.instance.focus = target;
         Run(FrameTime);
         if (Engine.Keyboard == null)
         {
