@@ -75,7 +75,7 @@ namespace Game.Tests
 
                 string saves = Path.Combine(player.DataFolder, "WBSavesSingle");
                 Assert.Equal(new[] { Path.Combine(saves, "charlie.wbs") }, Directory.GetFiles(saves, "*.wbs"));
-                Assert.Contains("saveName \"CHARLIE\"", shown);
+                Assert.Contains("saveName \"Charlie\"", shown);
                 Assert.Contains("LoadingScreenPanel", shown);
                 Assert.Contains("LoadScene executing", player.Log);
             }
