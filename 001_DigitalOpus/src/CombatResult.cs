@@ -9,7 +9,8 @@ namespace GameRules
     /// carried out, when it notes every unit that takes part (the actors and the defending stack)
     /// and where every stack stands; ComputeCombatResult, once the action is done, reads the
     /// losses, ratios, dice and retreats of the scenario and makes one line per unit with what the
-    /// unit lost.
+    /// unit lost; the steps of status lost, which the scenario does not count, are added up from
+    /// the lines.
     /// </summary>
     public class CombatResult
     {
@@ -36,6 +37,7 @@ namespace GameRules
             public string m_flag;
             public int m_lifePoints;
             public float m_fatigue;
+            public bool m_exhausted;
             public ScenarioConstants.UnitStatus m_status;
             public float m_attack;
             public float m_defense;
@@ -265,6 +267,27 @@ namespace GameRules
                 // The loss texts count a line once: it starts checked and is unchecked when read.
                 line.Checked = true;
                 m_unitLineResultList[before.m_unit.ExcelId] = line;
+                AddStatusLosses(before, line);
+            }
+        }
+
+        /// <summary>
+        /// The steps of status the unit lost go to its side's status losses; the step an
+        /// exhaustion the combat brought adds is counted apart, as lost by tiredness.
+        /// </summary>
+        private void AddStatusLosses(UnitBefore before, UnitLineResult line)
+        {
+            int statusLosses = Math.Max(-line.Sta, 0);
+            int byTiredness = statusLosses > 0 && line.IsUnitExhausted && !before.m_exhausted ? 1 : 0;
+            if (before.m_attacker)
+            {
+                m_combatLosses.attStatusLosses += statusLosses;
+                m_combatLosses.attStatusLossesByTiredness += byTiredness;
+            }
+            else
+            {
+                m_combatLosses.defStatusLosses += statusLosses;
+                m_combatLosses.defStatusLossesByTiredness += byTiredness;
             }
         }
 
@@ -284,6 +307,7 @@ namespace GameRules
                 // Reading the attack brings the unit's status up to date, so it is read after.
                 before.m_attack = stack.GetUnitNormalAttack(unit);
                 before.m_defense = stack.GetUnitNormalDefense(unit);
+                before.m_exhausted = stack.IsUnitExhausted(unit);
             }
             before.m_status = unit.Status;
             m_unitsBefore.Add(before);

@@ -112,7 +112,15 @@ namespace Game.Tests
 
                 string[] pages = shown.Split("stage *");
                 Assert.Contains("ratioValue \"6:1\"", pages[1]);
+                Assert.Contains("luckyText \"100 % chance of victory\"", pages[1]);
+                Assert.Contains("combatLineStackTitle \"A > MAIN STACK\"", pages[1]);
                 Assert.Contains("title \"THE ENEMY RETREATS\"", pages[2]);
+                Assert.Contains("legendInitialRoll \"Dice roll\"", pages[2]);
+                Assert.Contains("legend \"The enemy retreats\"", pages[2]);
+                Assert.Contains("textUnit \"MAIN STACK  A\"", pages[2]);
+                // The defender lost a step of status in the combat.
+                Assert.Contains("statusLostContainerCamp2\n              bg\n              text \"1\"", pages[2]);
+                Assert.Contains("valueStatusDetail1Camp2\n              bg\n              text \"1\"", pages[2]);
                 Assert.Contains("btnText \"PURSUE\"", pages[3]);
                 Assert.Contains("unitCount \"1 UNITS\"", pages[4]);
                 Assert.Contains("movement \"0\"", pages[4]);
@@ -129,6 +137,7 @@ namespace Game.Tests
 
                 Assert.Contains("IngameCombatResultPanel", shown);
                 Assert.Contains("legend \"Ambush\"", shown);
+                Assert.Contains("legend \"Initial ratio\"", shown);
             }
         }
 
@@ -142,8 +151,11 @@ namespace Game.Tests
                 string[] pages = shown.Split("stage *");
                 Assert.Contains("unitName \"Typhoon squadron\"", pages[1]);
                 Assert.Contains("unitName \"Flak Rgt.\"", pages[1]);
+                Assert.Contains("ratioValue \"5 attack points\"", pages[1]);
                 Assert.Contains("IngameCombatResultPanel", pages[2]);
-                Assert.Contains("AIU", pages[2]);
+                Assert.Contains("textUnit \"SUPPORT  AIU\"", pages[2]);
+                Assert.Contains("legendRatio \"ATTACK POINTS\"", pages[2]);
+                Assert.Contains("legendRoll \"Dice roll\"", pages[2]);
             }
         }
 
