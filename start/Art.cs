@@ -19,7 +19,7 @@ public static class Art
         {
             return null;
         }
-        if (path.Contains("/Sound/"))
+        if (path.StartsWith("Sound/") || path.Contains("/Sound/"))
         {
             return new AudioClip();
         }

@@ -134,11 +134,12 @@ public class LocalstringManager
     }
 
     /// <summary>
-    /// The text with its "zzz" mark replaced by the given value (a camp's name on a title band).
+    /// The text with its "zzz" mark replaced by the text of the second id (a camp's name on a title
+    /// band, which is given by its id).
     /// </summary>
     public string GetLocalstring(string localstringId, string value)
     {
-        return GetLocalstring(localstringId).Replace("zzz", value);
+        return GetLocalstring(localstringId).Replace("zzz", GetLocalstring(value));
     }
 
     /// <summary>

@@ -115,6 +115,13 @@ public class WBGameSceneManager : MonoBehaviour
         InitializeInGame();
     }
 
+    void OnDestroy()
+    {
+        // The in-game pages InitPages loaded go with the scene, as its other objects do: they read
+        // this manager every frame, and a restart loads them anew.
+        GUIManager.Instance.UnloadScenePages(UIPages.InGame);
+    }
+
     void InitializeInGame()
     {
         // Leaving Done here is what lets InitUpdate start the stage sequence on the next Update.
