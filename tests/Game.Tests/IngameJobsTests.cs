@@ -65,7 +65,7 @@ namespace Game.Tests
                     "click toggleButton\nwait 1\nclick detailButton\nwait 2\nshow");
 
                 string[] pages = shown.Split("stage *");
-                Assert.Contains("unitCount \"1 UNITS\"", pages[1]);
+                Assert.Contains("unitCount \"1 UNIT\"", pages[1]);
                 Assert.Contains("movement \"8\"", pages[1]);
                 Assert.Contains("player_act\n    open", pages[1]);
                 Assert.Contains("UnitDetailsPanel", pages[2]);
@@ -122,7 +122,7 @@ namespace Game.Tests
                 Assert.Contains("statusLostContainerCamp2\n              bg\n              text \"1\"", pages[2]);
                 Assert.Contains("valueStatusDetail1Camp2\n              bg\n              text \"1\"", pages[2]);
                 Assert.Contains("btnText \"PURSUE\"", pages[3]);
-                Assert.Contains("unitCount \"1 UNITS\"", pages[4]);
+                Assert.Contains("unitCount \"1 UNIT\"", pages[4]);
                 Assert.Contains("movement \"0\"", pages[4]);
             }
         }
@@ -170,7 +170,7 @@ namespace Game.Tests
                 string[] pages = shown.Split("stage *");
                 Assert.Contains("UnitReinforcementPanel", pages[1]);
                 Assert.Contains("activationPointsText \"2/3\"", pages[2]);
-                Assert.Contains("unitCount \"1 UNITS\"", pages[2]);
+                Assert.Contains("unitCount \"1 UNIT\"", pages[2]);
             }
         }
 
@@ -179,11 +179,14 @@ namespace Game.Tests
         {
             using (Player player = new Player())
             {
-                string shown = player.Play(ToTheMap + "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nshow\nclick btnPass\nwaitfor turnBeginning.playButton\nshow", seed: 1);
+                string shown = player.Play(ToTheMap + "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nshow\nclick btnPass\nwaitfor turnBeginning.playButton\nshow\n" +
+                    "click turnBeginning.playButton\nwait 4\ntaphex 0 0\nwait 1\nshow", seed: 1);
 
                 string[] pages = shown.Split("stage *");
                 Assert.Contains("textValue \"The enemy has finished its turn\"", pages[1]);
                 Assert.Contains("turn \"Turn 2/6\"", pages[2]);
+                // The computer brought its three stacks together on the ford, which was empty.
+                Assert.Contains("unitCount \"3 UNITS\"", pages[3]);
             }
         }
 
@@ -252,8 +255,13 @@ namespace Game.Tests
 
                 string[] pages = shown.Split("stage *");
                 Assert.True(System.IO.File.Exists(System.IO.Path.Combine(player.DataFolder, "WBSavesSingle", "ford.wbs")));
+                // The restarted game starts anew, without the panel of the stack moved before.
                 Assert.Contains("activationPointsText \"3/3\"", pages[1]);
+                Assert.DoesNotContain("IngameStackPanelUI", pages[1]);
+                // Giving a solo game up keeps it in the autosave and goes back to the portal.
+                Assert.True(System.IO.File.Exists(System.IO.Path.Combine(player.DataFolder, "WBSavesSingle", "autosave.wbs")));
                 Assert.Contains("PortalScenarioChoicePanel", pages[2]);
+                Assert.DoesNotContain("NullReferenceException", player.Log);
             }
         }
     }
