@@ -1,12 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Threading;
-using ExitGames.Client.Photon;
-using GameRules;
 using GameServer;
-using WBClient;
-using WBShared;
 using Xunit;
 
 namespace Game.Tests
@@ -126,85 +119,32 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The first player is the game's network layer in this process: it opens the game and,
-        /// once the second player joined from the start, sends its impulsion as the end of a
-        /// multiplayer impulsion does (SendTurn). The second player then has the turn and opens
-        /// the game on it.
+        /// Alice opens the game, moves her infantry from (-2,0) to (-1,0) and ends her impulsion,
+        /// which sends her turn; Bob opens the game on it, finds her infantry moved, and ends his
+        /// impulsion in turn, which hands the turn back to Alice.
         /// </summary>
         [Fact]
-        public void J24_OpponentsTurnReachesThePlayerWhoLoadsTheGame()
+        public void J24_ATurnSentAtTheEndOfTheImpulsionReachesTheOpponentWhoSendsHisBack()
         {
-            Opponent alice = new Opponent(port);
+            using (Player alice = new Player())
             using (Player bob = new Player())
             {
-                int game = alice.OpensGame("WB001S01", ScenarioConstants.Faction.Blue);
+                const string ToTheMap = Start + MyGames + "click playButton\nwaitfor turnBeginning.playButton 60\nclick turnBeginning.playButton\nwait 4\n";
+                const string Pass = "click btnPass\nwaitfor MyGameBattlePanel\nshow";
+                alice.Play(Newcomer("Alice") + "click multiplayerButton\nwait 2\nclick newGameButton\nwait 2\nclick createButton\nwaitfor MyGameBattlePanel", port);
                 bob.Play(Newcomer("Bob") + "click multiplayerButton\nwait 2\nclick fullBattleButton\nwaitfor JoinGameSmallPanel\n"
                     + "click JoinGameSmallPanel.spacingBox\nwait 2\nclick joinButton@0\nwaitfor MyGameBattlePanel", port);
-                short sent = alice.SendsTurn(game, new MoveAction(new MapCoordinate(-1, 0), new List<string> { "WB001GRUNUM001" }));
-                string loaded = bob.Play(Start + MyGames + "show\nclick playButton\nwaitfor LoadingScreenPanel\nshow", port);
-                alice.Leaves();
+                string sent = alice.Play(ToTheMap + "taphex -2 0\nwait 1\ntaphex -1 0\nwait 1\ntaphex -1 0\nwait 6\n" + Pass, port);
+                string received = bob.Play(ToTheMap + "taphex -2 0\nwait 2\nshow\ntaphex -1 0\nwait 2\nshow\n" + Pass, port);
+                string back = alice.Play(Start + MyGames + "show", port);
 
-                Assert.Equal((short)ReturnCode.OperationSuccess, sent);
-                Assert.Contains("playerTurn \"Your turn\"", loaded);
-                Assert.Contains("LoadingScreenPanel", LastShown(loaded));
-                Assert.DoesNotContain("Exception", bob.Log);
-            }
-        }
-
-        /// <summary>
-        /// A player through WBClientListener, the client's network layer, in the test's process.
-        /// </summary>
-        private class Opponent
-        {
-            private readonly WBClientListener listener = WBClientListener.Instance;
-            private readonly List<OperationResponse> responses = new List<OperationResponse>();
-
-            public Opponent(int port)
-            {
-                listener.Initialize("127.0.0.1", port, "WarGame");
-                listener.GetEventHandlerManager().HandleOperationResponseReceived += (sender, e) => responses.Add(e.OperationResponseReceived);
-                listener.Connect();
-                Until(() => listener.Status == WBClientListener.ClientStatus.Connected);
-            }
-
-            public int OpensGame(string scenario, ScenarioConstants.Faction side)
-            {
-                listener.RegisterNewUser("Alice", Password, "alice@example.org", 0, new WBProfile(WBProfile.WBProfileType.Local));
-                Answer(OperationCode.RegisterAccount);
-                listener.LogIn("alice@example.org", Password, false);
-                Answer(OperationCode.Login);
-                listener.CreateGame(scenario, 2, (int)side);
-                return (int)Answer(OperationCode.CreateGame)[(byte)OperationParametersCode.MultiplayerGameId];
-            }
-
-            public short SendsTurn(int game, params WBAction[] actions)
-            {
-                listener.SendTurn(game, actions.ToList(), 0);
-                return Answer(OperationCode.SendNextTurn).ReturnCode;
-            }
-
-            public void Leaves()
-            {
-                listener.Disconnect();
-            }
-
-            private OperationResponse Answer(OperationCode operation)
-            {
-                Until(() => responses.Any(response => response.OperationCode == (byte)operation));
-                OperationResponse answer = responses.First(response => response.OperationCode == (byte)operation);
-                responses.Remove(answer);
-                return answer;
-            }
-
-            private void Until(Func<bool> done)
-            {
-                DateTime limit = DateTime.UtcNow.AddSeconds(20);
-                while (!done() && DateTime.UtcNow < limit)
-                {
-                    listener.UpdateClient();
-                    Thread.Sleep(5);
-                }
-                Assert.True(done());
+                Assert.Contains("playerTurn \"Opponent's turn\"", LastShown(sent));
+                string[] pages = received.Split("stage *");
+                Assert.DoesNotContain("unitCount", pages[1]);
+                Assert.Contains("unitCount \"1 UNIT\"", pages[2]);
+                Assert.Contains("playerTurn \"Opponent's turn\"", pages[3]);
+                Assert.Contains("playerTurn \"Your turn\"", back);
+                Assert.DoesNotContain("[log] Exception", bob.Log);
             }
         }
     }
