@@ -185,6 +185,8 @@ namespace UnityEngine
                 Send(b, "Start");
             }
 
+            // As in Unity, Time.deltaTime in FixedUpdate is the fixed step.
+            Time.deltaTime = Time.FixedStep;
             s_fixedTime += Math.Min(deltaTime, 1f / 3f);
             while (s_fixedTime >= Time.FixedStep)
             {
@@ -192,6 +194,7 @@ namespace UnityEngine
                 foreach (MonoBehaviour b in Behaviours())
                     if (b.m_started && IsRunning(b)) Send(b, "FixedUpdate");
             }
+            Time.deltaTime = deltaTime;
 
             foreach (MonoBehaviour b in Behaviours())
                 if (b.m_started && IsRunning(b)) Send(b, "Update");

@@ -227,6 +227,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AVictoryGivesItsExperienceWhichRaisesTheGradeShownOnThePortal()
+        {
+            string turn = "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n";
+            using (Player player = new Player())
+            {
+                // A profile 5 experience points short of the next grade.
+                player.Play("wait 6\nclick touchScreenText\nwait 2\ntype usernameInput.inputText Alice\nclick validateCreateProfile\nwait 3");
+                string profileFile = System.IO.Path.Combine(player.DataFolder, "WBSavesSingle", "LocalProfile.wbp");
+                GameRules.WBProfile profile = (GameRules.WBProfile)WBShared.WBCustomTypes.DeserializeWBProfile(System.IO.File.ReadAllBytes(profileFile));
+                profile.Xp = 95;
+                System.IO.File.WriteAllBytes(profileFile, WBShared.WBCustomTypes.SerializeWBProfile(profile));
+
+                // The tanks, the infantry and the artillery take the ford (0,0) and hold it.
+                string shown = player.Play(ToTheMap.Replace("type usernameInput.inputText Alice\nclick validateCreateProfile\n", string.Empty) +
+                    "taphex -2 1\nwait 1\ntaphex 0 0\nwait 1\ntaphex 0 0\nwait 8\ntaphex 0 0\nwait 1\n" +
+                    "taphex -2 0\nwait 1\ntaphex 0 0\nwait 1\ntaphex 0 0\nwait 8\ntaphex 0 0\nwait 1\n" +
+                    "taphex -3 0\nwait 1\ntaphex 0 0\nwait 1\ntaphex 0 0\nwait 8\n" + turn + turn + turn + turn + turn +
+                    "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor scenarioEnding.closeButton\nshow\n" +
+                    "click scenarioEnding.closeButton\nshow\nwaitfor PortalScenarioChoicePanel.playButton\nshow", seed: 2);
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("text \"MINOR\"", pages[1]);
+                Assert.Contains("xp \"+12XP\"", pages[2]);
+                Assert.Contains("PortalScenarioChoicePanel", pages[3]);
+                Assert.Contains("grade \"Private\"", pages[3]);
+                profile = (GameRules.WBProfile)WBShared.WBCustomTypes.DeserializeWBProfile(System.IO.File.ReadAllBytes(profileFile));
+                Assert.Equal(107, profile.Xp);
+                Assert.Equal(1, profile.Grade);
+            }
+        }
+
+        [Fact]
         public void TheScenarioTeachesItsLessonThenEachStepWhenItComes()
         {
             using (Player player = new Player())
