@@ -152,6 +152,7 @@ namespace Game.Tests
                 Assert.Contains("unitName \"Typhoon squadron\"", pages[1]);
                 Assert.Contains("unitName \"Flak Rgt.\"", pages[1]);
                 Assert.Contains("ratioValue \"5 attack points\"", pages[1]);
+                Assert.Contains("luckyText \"60 % chance of victory\"", pages[1]);
                 Assert.Contains("IngameCombatResultPanel", pages[2]);
                 Assert.Contains("textUnit \"SUPPORT  AIU\"", pages[2]);
                 Assert.Contains("legendRatio \"ATTACK POINTS\"", pages[2]);
