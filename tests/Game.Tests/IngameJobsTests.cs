@@ -209,6 +209,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TanksBeatenTwiceAreReplenishedAtTheStartOfTheThirdTurn()
+        {
+            string turn = "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n";
+            using (Player player = new Player())
+            {
+                player.Play(ToTheMap + "taphex -2 1\nwait 1\ntaphex -1 1\nwait 1\ntaphex -1 1\nwait 6\n" + turn + turn +
+                    "click btnMenu\nwait 2\nclick saveButton\nwait 2\ntype saveTitle.inputText Turn\nclick IngameSavePanel.saveButton\nwait 2", seed: 1);
+
+                string save = System.IO.File.ReadAllText(System.IO.Path.Combine(player.DataFolder, "WBSavesSingle", "turn.wbs"));
+                string tanks = save.Substring(save.IndexOf("<ExcelId>WB001GRUNUM002</ExcelId>"));
+                tanks = tanks.Substring(0, tanks.IndexOf("</UnitData>"));
+                // Attacked next to the ford in turns 1 and 2, the tanks fell back to 3 of their 8
+                // life points; the Allies' automatic replenishment gives them half of 8 back.
+                Assert.Contains("<CurrentLifePoint>7</CurrentLifePoint>", tanks);
+            }
+        }
+
+        [Fact]
         public void AfterTheLastTurnTheJournalGivesTheResultThenThePortalComesBack()
         {
             string turn = "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n";
