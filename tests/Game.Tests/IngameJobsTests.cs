@@ -152,6 +152,7 @@ namespace Game.Tests
                 Assert.Contains("unitName \"Typhoon squadron\"", pages[1]);
                 Assert.Contains("unitName \"Flak Rgt.\"", pages[1]);
                 Assert.Contains("ratioValue \"5 attack points\"", pages[1]);
+                Assert.Contains("luckyText \"60 % chance of victory\"", pages[1]);
                 Assert.Contains("IngameCombatResultPanel", pages[2]);
                 Assert.Contains("textUnit \"SUPPORT  AIU\"", pages[2]);
                 Assert.Contains("legendRatio \"ATTACK POINTS\"", pages[2]);
@@ -204,6 +205,24 @@ namespace Game.Tests
                 Assert.Contains("replenishmentPoints \"4\"", pages[1]);
                 Assert.DoesNotContain("ReplenishmentPanel", pages[2]);
                 Assert.Contains("IngameStackPanelUI", pages[2]);
+            }
+        }
+
+        [Fact]
+        public void TanksBeatenTwiceAreReplenishedAtTheStartOfTheThirdTurn()
+        {
+            string turn = "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n";
+            using (Player player = new Player())
+            {
+                player.Play(ToTheMap + "taphex -2 1\nwait 1\ntaphex -1 1\nwait 1\ntaphex -1 1\nwait 6\n" + turn + turn +
+                    "click btnMenu\nwait 2\nclick saveButton\nwait 2\ntype saveTitle.inputText Turn\nclick IngameSavePanel.saveButton\nwait 2", seed: 1);
+
+                string save = System.IO.File.ReadAllText(System.IO.Path.Combine(player.DataFolder, "WBSavesSingle", "turn.wbs"));
+                string tanks = save.Substring(save.IndexOf("<ExcelId>WB001GRUNUM002</ExcelId>"));
+                tanks = tanks.Substring(0, tanks.IndexOf("</UnitData>"));
+                // Attacked next to the ford in turns 1 and 2, the tanks fell back to 3 of their 8
+                // life points; the Allies' automatic replenishment gives them half of 8 back.
+                Assert.Contains("<CurrentLifePoint>7</CurrentLifePoint>", tanks);
             }
         }
 
