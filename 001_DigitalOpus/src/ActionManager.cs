@@ -853,6 +853,8 @@ public class ActionManager : MonoBehaviour
             m_stateMachine.SetState((int)ActionStates.EndGameState);
             return;
         }
+        // The dice of the new impulsion, as a loaded impulsion and the AI's copy of it have them.
+        logic.CreateImpulsionRandom();
         logic.StartNewImpulsion();
         m_stateMachine.SetState((int)ActionStates.StartImpulsion);
     }
@@ -2168,7 +2170,9 @@ public class ActionManager : MonoBehaviour
             m_artificialIntelligenceActionIndex++;
             m_nextArtificialIntelligenceActionTime = Time.time + m_artificialIntelligenceActionDelay;
 
-            if (action == null || !action.IsValid(logic))
+            // Reinforcements come from the box and air units are no stacks: only the actors of a
+            // move must all be stacks on the map.
+            if (action == null || (action.ActionType == WBActionType.Move && !action.IsValid(logic)))
             {
                 continue;
             }

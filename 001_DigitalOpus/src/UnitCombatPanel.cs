@@ -248,8 +248,8 @@ public class UnitCombatPanel : GuiUniSWF
         }
 
         // The parameter key is the scenario id plus "SUP" plus a code that depends on mode and
-        // faction (007/008 for bombing, 005/006 for ground, Allies first). If the parameter is not
-        // found, the limit is 1.
+        // faction (007/008 for bombing, 005/006 for ground, Allies first); the limit is column 1
+        // of that row, 0 when the row is not found.
         return scenario.ParametersData.GetParameterInt(scenario.ScenarioDatas.ExcelId + "SUP" + limitCode, 1);
     }
 

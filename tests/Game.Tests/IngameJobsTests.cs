@@ -191,6 +191,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PlayingTheAxisTheComputerPlaysTheAlliesSecondTurnThenHandsItBack()
+        {
+            using (Player player = new Player())
+            {
+                string shown = player.Play(ToTheJournal.Replace("allyCampButton", "axisCampButton") + "click turnBeginning.playButton\nwait 4\n" +
+                    "waitfor IaTurn.textValue\nwait 20\nclick btnPass\nwait 4\nclick btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n" +
+                    "waitfor IaTurn.textValue\nwait 20\nshow\nclick btnPass\nwait 4\ntaphex 0 -1\nwait 1\nshow", seed: 1);
+
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("textValue \"The enemy has finished its turn\"", pages[1]);
+                Assert.Contains("activationPointsText \"3/3\"", pages[2]);
+                // The Allies' reinforcement entered and went on to (0,-1).
+                Assert.Contains("unitCount \"1 UNIT\"", pages[2]);
+            }
+        }
+
+        [Fact]
         public void TheManualReplenishmentOfTheAxisOpensOnTheirStack()
         {
             using (Player player = new Player())

@@ -29,8 +29,8 @@ namespace GameRules.IA
                     faction = "007";
                 }
 
-                // The cap on bombing units comes from a scenario parameter keyed by battle id,
-                // "SUP" and a faction code, defaulting to 1 when absent.
+                // The cap on bombing units is column 1 of the scenario's "SUP" row of the
+                // faction; without that row it is 0 and no unit bombs.
                 int maxBombingUnitCount =
                     ScenarioLogicAi.ParametersData.GetParameterInt(
                             ScenarioLogicAi.ScenarioDatas.ExcelId + "SUP" + faction, 1);

@@ -51,7 +51,7 @@ namespace GameRules.IA
         public void SetSupportLimit()
         {
             // The faction of the player selects which of two parameter suffixes builds the key;
-            // the limit is 1 when the parameter is absent.
+            // the limit is column 1 of that row, 0 when the row is absent.
             string defenseOrAttack;
             if (m_scenarioLogic.ScenarioDatas.PlayerFaction == ScenarioConstants.Faction.Blue)
                 defenseOrAttack = "006";
