@@ -82,7 +82,9 @@ namespace GameServer
             logic.StartGame(next, parameters, null, true, Map(ScenarioDataHelper.GetBattleName(next.ExcelId)));
             foreach (WBAction action in actions)
             {
-                if (action == null || !action.IsValid(logic))
+                // Reinforcements come from the box and air units are no stacks: only the actors of
+                // a move must all be stacks on the map, as the game has it.
+                if (action == null || (action is MoveAction && !action.IsValid(logic)))
                     return null;
                 // The client has the reachable hexagons of a stack once it is selected.
                 if (action is MoveAction)
