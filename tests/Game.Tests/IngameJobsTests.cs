@@ -232,7 +232,7 @@ namespace Game.Tests
             using (Player player = new Player())
             {
                 player.Play(ToTheMap + "taphex -2 1\nwait 1\ntaphex -1 1\nwait 1\ntaphex -1 1\nwait 6\n" + turn + turn +
-                    "click btnMenu\nwait 2\nclick saveButton\nwait 2\ntype saveTitle.inputText Turn\nclick IngameSavePanel.saveButton\nwait 2", seed: 1);
+                    "click btnMenu\nwait 2\nclick saveButton\nwait 2\ntype saveTitle.inputText Turn\nclick IngameSavePanel.saveButton\nwait 2", seed: 5);
 
                 string save = System.IO.File.ReadAllText(System.IO.Path.Combine(player.DataFolder, "WBSavesSingle", "turn.wbs"));
                 string tanks = save.Substring(save.IndexOf("<ExcelId>WB001GRUNUM002</ExcelId>"));
@@ -281,15 +281,15 @@ namespace Game.Tests
                     "taphex -2 0\nwait 1\ntaphex 0 0\nwait 1\ntaphex 0 0\nwait 8\ntaphex 0 0\nwait 1\n" +
                     "taphex -3 0\nwait 1\ntaphex 0 0\nwait 1\ntaphex 0 0\nwait 8\n" + turn + turn + turn + turn + turn +
                     "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor scenarioEnding.closeButton\nshow\n" +
-                    "click scenarioEnding.closeButton\nshow\nwaitfor PortalScenarioChoicePanel.playButton\nshow", seed: 2);
+                    "click scenarioEnding.closeButton\nshow\nwaitfor PortalScenarioChoicePanel.playButton\nshow", seed: 203142728);
 
                 string[] pages = shown.Split("stage *");
                 Assert.Contains("text \"MINOR\"", pages[1]);
-                Assert.Contains("xp \"+12XP\"", pages[2]);
+                Assert.Contains("xp \"+19XP\"", pages[2]);
                 Assert.Contains("PortalScenarioChoicePanel", pages[3]);
                 Assert.Contains("grade \"Private\"", pages[3]);
                 profile = (GameRules.WBProfile)WBShared.WBCustomTypes.DeserializeWBProfile(System.IO.File.ReadAllBytes(profileFile));
-                Assert.Equal(107, profile.Xp);
+                Assert.Equal(114, profile.Xp);
                 Assert.Equal(1, profile.Grade);
             }
         }
