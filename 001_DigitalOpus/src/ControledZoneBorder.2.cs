@@ -10,26 +10,13 @@ public partial class ControledZoneBorder
     }
 
     /// <summary>
-    /// The loops around the set of hexagons: every hexagon edge between a hexagon of the set and
-    /// one outside it is a segment; the segments are chained into loops, and each loop becomes the
-    /// corners between its consecutive segments, closed on its first corner.
+    /// The loops around the set of hexagons: each outline of the set becomes the corners between
+    /// its consecutive segments, closed on its first corner.
     /// </summary>
     private List<List<Vector3>> ComputeBorderSegments(HashSet<MapCoordinate> hexagons)
     {
-        HashSet<HexagonSegment> segments = new HashSet<HexagonSegment>();
-        foreach (MapCoordinate coordinate in hexagons)
-        {
-            for (int direction = 0; direction < 6; direction++)
-            {
-                if (!hexagons.Contains(coordinate.GetNeighborCoordinate(direction)))
-                {
-                    segments.Add(new HexagonSegment(coordinate, (MapOrientation)(byte)direction));
-                }
-            }
-        }
-
         List<List<Vector3>> borders = new List<List<Vector3>>();
-        foreach (List<HexagonSegment> outline in HexagonSegment.LinkAndOrderSegments(segments))
+        foreach (List<HexagonSegment> outline in HexagonSegment.GetOutlines(hexagons))
         {
             List<Vector3> border = new List<Vector3>();
             // The outline repeats its first segment at the end, so the last pair closes the loop.

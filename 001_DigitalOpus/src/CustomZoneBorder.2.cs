@@ -10,27 +10,14 @@ public partial class CustomZoneBorder
     }
 
     /// <summary>
-    /// The loops around the zone: every hexagon edge between a hexagon of the zone and one outside
-    /// it is a segment; the segments are chained into loops, and each loop becomes the corners
-    /// between its consecutive segments, closed on its first corner and laid along the map edge
-    /// where the zone reaches it.
+    /// The loops around the zone: each outline of the zone becomes the corners between its
+    /// consecutive segments, closed on its first corner and laid along the map edge where the
+    /// zone reaches it.
     /// </summary>
     private List<List<Vector3>> ComputeBorderSegments(HashSet<MapCoordinate> zone)
     {
-        HashSet<HexagonSegment> segments = new HashSet<HexagonSegment>();
-        foreach (MapCoordinate coordinate in zone)
-        {
-            for (int direction = 0; direction < 6; direction++)
-            {
-                if (!zone.Contains(coordinate.GetNeighborCoordinate(direction)))
-                {
-                    segments.Add(new HexagonSegment(coordinate, (MapOrientation)(byte)direction));
-                }
-            }
-        }
-
         List<List<Vector3>> borders = new List<List<Vector3>>();
-        foreach (List<HexagonSegment> outline in HexagonSegment.LinkAndOrderSegments(segments))
+        foreach (List<HexagonSegment> outline in HexagonSegment.GetOutlines(zone))
         {
             List<Vector3> border = new List<Vector3>();
             // The outline repeats its first segment at the end, so the last pair closes the loop.

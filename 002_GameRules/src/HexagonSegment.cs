@@ -100,6 +100,26 @@ namespace GameRules
 
             return returnValue;
         }
+        /// <summary>
+        /// The outlines of a set of hexagons: every edge between a hexagon of the set and one
+        /// outside it, linked and ordered by LinkAndOrderSegments.
+        /// </summary>
+        public static List<List<HexagonSegment>> GetOutlines(HashSet<MapCoordinate> hexagons)
+        {
+            HashSet<HexagonSegment> segments = new HashSet<HexagonSegment>();
+            foreach (MapCoordinate coordinate in hexagons)
+            {
+                for (int direction = 0; direction < 6; direction++)
+                {
+                    if (!hexagons.Contains(coordinate.GetNeighborCoordinate(direction)))
+                    {
+                        segments.Add(new HexagonSegment(coordinate, (MapOrientation)(byte)direction));
+                    }
+                }
+            }
+            return LinkAndOrderSegments(segments);
+        }
+
         public MapCoordinate ComputeCounterPartCoordinate()
         {
             return this.m_coordinate.GetNeighborCoordinate((byte)this.m_orientation);
