@@ -133,8 +133,10 @@ namespace Game.Tests
             using (Player player = new Player())
             {
                 string shown = player.Play(ToTheMap + "taphex -2 1\nwait 1\ntaphex 1 -1\nwait 1\ntaphex 1 -1\nwait 8\n" +
-                    "taphex 2 -1\nwait 2\nclick validationButton\nwaitfor IngameCombatResultPanel.closeButton\nshow", seed: 1);
+                    "taphex 2 -1\nwait 2\nshow\nclick validationButton\nwaitfor IngameCombatResultPanel.closeButton\nshow", seed: 1);
 
+                // The village's defence takes the ratio of 7 against 5 (1:1) a column down.
+                Assert.Contains("ratioValue \"1:2\"", shown.Split("stage *")[1]);
                 Assert.Contains("IngameCombatResultPanel", shown);
                 Assert.Contains("legend \"Ambush\"", shown);
                 Assert.Contains("legend \"Initial ratio\"", shown);
@@ -285,11 +287,11 @@ namespace Game.Tests
 
                 string[] pages = shown.Split("stage *");
                 Assert.Contains("text \"MINOR\"", pages[1]);
-                Assert.Contains("xp \"+19XP\"", pages[2]);
+                Assert.Contains("xp \"+12XP\"", pages[2]);
                 Assert.Contains("PortalScenarioChoicePanel", pages[3]);
                 Assert.Contains("grade \"Private\"", pages[3]);
                 profile = (GameRules.WBProfile)WBShared.WBCustomTypes.DeserializeWBProfile(System.IO.File.ReadAllBytes(profileFile));
-                Assert.Equal(114, profile.Xp);
+                Assert.Equal(107, profile.Xp);
                 Assert.Equal(1, profile.Grade);
             }
         }

@@ -92,7 +92,7 @@ namespace Game.Tests
                     + Options + "click settingsButton\nwait 2\nclick validateButton\nwait 1");
 
                 Assert.Contains("toggleMap [2/2]", shown);
-                Assert.Contains("lastChoice \"Light\"", shown);
+                Assert.Contains("lastChoice \"Off\"", shown);
                 Assert.Contains("com.warsandbattles.MusicVolume\t40", File.ReadAllText(Path.Combine(player.DataFolder, "PlayerPrefs.txt")));
             }
         }
