@@ -9,6 +9,8 @@
 //   tap X Y           a tap on the screen at pixel (X, Y) (origin bottom left), as on the map
 //   taphex X Y        in the game scene, a tap on the screen point where the game's camera shows
 //                     the centre of the hexagon at grid coordinates (X, Y)
+//   drag NAME X Y     a finger pressed on a visible display object (named as for click), moved to
+//                     the screen point (X, Y) over half a second, held there a second and lifted
 //   key KEY           a key press (a UnityEngine.KeyCode name)
 //   wait SECONDS      let the game run
 //   sleep SECONDS     let the game run in real time (the game server's answers come in real time)
@@ -29,6 +31,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using pumpkin.display;
+using pumpkin.events;
 using UnityEngine;
 
 public static class Program
@@ -39,6 +42,13 @@ public static class Program
     /// The longest a waitfor command waits by default, in real seconds.
     /// </summary>
     private const double UntilLimit = 30;
+
+    /// <summary>
+    /// The frames a drag's finger takes to move to where it is lifted, and the seconds it rests
+    /// there first.
+    /// </summary>
+    private const int DragMoveFrames = 15;
+    private const float DragRest = 1f;
 
     public static string ServerHost = "127.0.0.1";
     public static int ServerPort = 5055;
@@ -157,6 +167,9 @@ public static class Program
             case "tap":
                 Engine.Tap(float.Parse(words[1]), float.Parse(words[2]));
                 break;
+            case "drag":
+                Drag(words[1], words[2].Split(' '));
+                break;
             case "taphex":
                 Vector2? point = GameScenario.HexScreenPoint(int.Parse(words[1]), int.Parse(words[2]));
                 if (point == null)
@@ -239,6 +252,37 @@ public static class Program
         Engine.Keyboard.text = text;
         Run(FrameTime);
         Engine.Keyboard.active = false;
+    }
+
+    /// <summary>
+    /// As a finger drags: it goes down on the object's origin (the object gets MOUSE_DOWN, as from
+    /// the renderer), moves to the screen point in steps, rests and is lifted. The release is sent
+    /// to the stage (MOUSE_UP): nothing here finds what lies under a point.
+    /// </summary>
+    private static void Drag(string name, string[] point)
+    {
+        DisplayObject target = Find(name);
+        if (target == null)
+        {
+            Console.WriteLine("no visible " + name);
+            return;
+        }
+        Vector2 from = SwfHost.ScreenPoint(target);
+        Vector2 to = new Vector2(float.Parse(point[0]), float.Parse(point[1]));
+        Engine.PointerDown(from.x, from.y);
+        Run(FrameTime);
+        target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_DOWN));
+        for (int frame = 1; frame <= DragMoveFrames; frame++)
+        {
+            Vector2 at = Vector2.Lerp(from, to, (float)frame / DragMoveFrames);
+            Engine.PointerMove(at.x, at.y);
+        }
+        // The moves, one a frame, then the rest.
+        Run(FrameTime);
+        Run(DragRest);
+        Engine.PointerUp();
+        Run(FrameTime);
+        Stage.instance.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_UP));
     }
 
     public static void Run(float seconds)

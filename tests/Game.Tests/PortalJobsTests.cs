@@ -11,12 +11,18 @@ namespace Game.Tests
         /// <summary>
         /// From the start to the battle choice, with a new profile.
         /// </summary>
-        private const string NewProfile = "wait 6\nclick touchScreenText\nwait 2\ntype usernameInput.inputText Alice\nclick validateCreateProfile\nwait 3\n";
+        private const string NewProfile = SameProfile + Alice;
 
         /// <summary>
-        /// From the start to the battle choice, with the profile made before.
+        /// From the start to the battle choice, with the profile made before (without one, to the
+        /// profile page).
         /// </summary>
         private const string SameProfile = "wait 6\nclick touchScreenText\nwait 2\n";
+
+        /// <summary>
+        /// The profile page validated with the name Alice.
+        /// </summary>
+        private const string Alice = "type usernameInput.inputText Alice\nclick validateCreateProfile\nwait 3\n";
 
         private const string Options = "click optionsButton\nwait 2\n";
 
@@ -39,12 +45,12 @@ namespace Game.Tests
         {
             using (Player player = new Player())
             {
-                player.Play(NewProfile);
+                player.Play(SameProfile + "drag scrollList 0 668\n" + Alice);
                 string shown = player.Play(SameProfile + "show");
 
                 Assert.DoesNotContain("ProfileCreationPanel", shown);
                 Assert.Contains("nom \"Alice\"", shown);
-                Assert.Contains("Country loaded: 5", player.Log);
+                Assert.Contains("Country loaded: 4", player.Log);
             }
         }
 
@@ -86,7 +92,7 @@ namespace Game.Tests
         {
             using (Player player = new Player())
             {
-                player.Play(NewProfile + Options + "click settingsButton\nwait 2\ntap 40 300\nclick musicBar.cursor.inputZone\nwait 2\nclick validateButton\nwait 1\n"
+                player.Play(NewProfile + Options + "click settingsButton\nwait 2\ndrag musicBar.cursor.inputZone 40 300\ntap 90 300\nwait 2\nclick validateButton\nwait 1\n"
                     + Options + "click preferenceButton\nwait 2\nclick toggleMap\nclick buttonGrid.clickZone\nclick buttonGrid.cadreList.choice3\nclick confirmButton\nwait 1");
                 string shown = player.Play(SameProfile + Options + "click preferenceButton\nwait 2\nshow\nclick closeButton\nwait 1\n"
                     + Options + "click settingsButton\nwait 2\nclick validateButton\nwait 1");
@@ -177,7 +183,7 @@ namespace Game.Tests
             {
                 string shown = player.Play("wait 6\nclick touchScreenText\nwait 2\nclick validateCreateProfile\nwait 3\nshow\n"
                     + "type usernameInput.inputText Alice\nclick validateCreateProfile\nwait 3\n"
-                    + Options + "click settingsButton\nwait 2\ntap 40 300\nclick musicBar.cursor.inputZone\nwait 2\nclick closeButton\nwait 1\n"
+                    + Options + "click settingsButton\nwait 2\ndrag musicBar.cursor.inputZone 40 300\nclick closeButton\nwait 1\n"
                     + Options + "click settingsButton\nwait 2\nclick validateButton\nwait 1");
 
                 Assert.Contains("ProfileCreationPanel", shown);

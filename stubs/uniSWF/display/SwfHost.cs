@@ -3,6 +3,7 @@
 //
 //   DisplayObject o = SwfHost.Find("popUpSmall.validateButton");  // a visible object by name or dotted path
 //   SwfHost.Click("validateButton");        // MOUSE_DOWN, MOUSE_UP, then CLICK sent to it (they bubble)
+//   Vector2 p = SwfHost.ScreenPoint(o);     // where the object's origin is on the screen
 //   SwfHost.Focus("loginField");            // Stage.focus set to it (FOCUS_IN sent; FOCUS_OUT to the former)
 //   SwfHost.Type("inputText", "Bob");       // a TextField's text set as typed, CEvent.CHANGED sent to it
 //   Console.Write(SwfHost.Describe());      // the visible objects, their texts and frames
@@ -17,6 +18,7 @@ using System.Collections.Generic;
 using System.Text;
 using pumpkin.events;
 using pumpkin.text;
+using UnityEngine;
 
 namespace pumpkin.display
 {
@@ -62,6 +64,19 @@ namespace pumpkin.display
             target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_DOWN));
             target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_UP));
             target.dispatchEvent(new MouseEvent(MouseEvent.CLICK));
+        }
+
+        /// <summary>Where the object's origin is on the screen: pixels, origin bottom left, as the engine's
+        /// Input.mousePosition (the stage's origin is its top left).</summary>
+        public static Vector2 ScreenPoint(DisplayObject target)
+        {
+            float x = 0f, y = 0f;
+            for (DisplayObject o = target; o != null && !(o is Stage); o = o.parent)
+            {
+                x = o.x + x * o.scaleX;
+                y = o.y + y * o.scaleY;
+            }
+            return new Vector2(x, Screen.height - y);
         }
 
         /// <summary>Gives the keyboard focus to the object found: false if there is none.</summary>
