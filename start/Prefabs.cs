@@ -11,6 +11,7 @@ public static class Prefabs
         Engine.RegisterPrefab("Prefabs/ManagerUpdater", () => Single<ManagerUpdater>("ManagerUpdater"));
         Engine.RegisterPrefab("Prefabs/NotificationManager", () => Single<NotificationManager>("NotificationManager"));
         Engine.ResourceResolver = Art.Resolve;
+        pumpkin.display.DisplayObjectContainer.PlaceholderChildSize = Art.PlaceholderChildSize;
         IngamePrefabs.Register();
     }
 

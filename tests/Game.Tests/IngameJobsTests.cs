@@ -209,19 +209,42 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheManualReplenishmentOfTheAxisOpensOnTheirStack()
+        public void TheAxisGiveAReplenishmentPointToTheirBeatenPanzers()
         {
             using (Player player = new Player())
             {
+                // Turn 1: the panzers (2,0) attack the ford from (1,0) and lose; turn 2: the
+                // computer beats them again, then they go back to (2,1), out of the enemy's zone of
+                // control, where the Axis's manual replenishment can give them points.
                 string shown = player.Play(ToTheJournal.Replace("allyCampButton", "axisCampButton") + "click turnBeginning.playButton\nwait 4\n" +
-                    "waitfor IaTurn.textValue\nwait 20\nclick btnPass\nwait 4\ntaphex 2 0\nwait 1\nclick inoutBtn\nwait 1\nclick replenishmentButton\nwait 2\nshow\n" +
-                    "click ReplenishmentPanel.validateBtn\nwait 2\nshow", seed: 1);
+                    "waitfor IaTurn.textValue\nwait 20\nclick btnPass\nwait 4\n" +
+                    "taphex 2 0\nwait 1\ntaphex 1 0\nwait 1\ntaphex 1 0\nwait 8\ntaphex 0 0\nwait 2\nclick validationButton\n" +
+                    "waitfor IngameCombatResultPanel.closeButton\nclick IngameCombatResultPanel.closeButton\nwait 2\n" +
+                    "click btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n" +
+                    "waitfor IaTurn.textValue\nwait 20\nclick btnPass\nwait 4\n" +
+                    "taphex 1 1\nwait 1\ntaphex 2 1\nwait 1\ntaphex 2 1\nwait 8\n" +
+                    "click inoutBtn\nwait 1\nclick replenishmentButton\nwait 2\nshow\n" +
+                    "click rightArrow\nwait 1\nshow\nclick ReplenishmentPanel.validateBtn\nwait 2\nshow\n" +
+                    "click btnMenu\nwait 2\nclick saveButton\nwait 2\ntype saveTitle.inputText Turn\nclick IngameSavePanel.saveButton\nwait 2", seed: 6);
 
                 string[] pages = shown.Split("stage *");
-                Assert.Contains("replenishmentTitle \"REPLENISHMENT\"", pages[1]);
-                Assert.Contains("replenishmentPoints \"4\"", pages[1]);
-                Assert.DoesNotContain("ReplenishmentPanel", pages[2]);
-                Assert.Contains("IngameStackPanelUI", pages[2]);
+                // The page lists the stack's armour: the panzers' line, with its arrows.
+                Assert.Contains("replenishmentPoints \"2\"", pages[1]);
+                Assert.Contains("replenishmentLineStackTitle \"ARMOUR\"", pages[1]);
+                Assert.Contains("unitName \"Pz. Div.\"", pages[1]);
+                Assert.Contains("pvValue \"Life points 3/8\"", pages[1]);
+                Assert.Contains("pvAllocated \"0\"\n            rightArrow *", pages[1]);
+                // A point of the armour's two is given to them.
+                Assert.Contains("replenishmentPoints \"1\"", pages[2]);
+                Assert.Contains("pvValue \"Life points 4/8\"", pages[2]);
+                Assert.Contains("pvAllocated \"1\"", pages[2]);
+                Assert.DoesNotContain("ReplenishmentPanel", pages[3]);
+                Assert.Contains("IngameStackPanelUI", pages[3]);
+
+                string save = System.IO.File.ReadAllText(System.IO.Path.Combine(player.DataFolder, "WBSavesSingle", "turn.wbs"));
+                string panzers = save.Substring(save.IndexOf("<ExcelId>WB001GRUNUM012</ExcelId>"));
+                panzers = panzers.Substring(0, panzers.IndexOf("</UnitData>"));
+                Assert.Contains("<CurrentLifePoint>4</CurrentLifePoint>", panzers);
             }
         }
 

@@ -2,7 +2,10 @@
 // object with an ordered list of children (the last one on top). A placeholder clip (see
 // MovieClip) answers a lookup of a child it does not hold yet by making it: a child asked by name
 // is a placeholder TextField (also a MovieClip) of that name, a child asked by index fills the
-// list up to that index with unnamed placeholders. Any other container answers null.
+// list up to that index with unnamed placeholders. Any other container answers null. A placeholder
+// child is 100 x 100 unless the host's PlaceholderChildSize gives its name another size; as the
+// bounds of a symbol hold all that is drawn in it, the placeholder's own size grows to hold the
+// child it makes.
 using System;
 using System.Collections.Generic;
 using pumpkin.text;
@@ -15,6 +18,10 @@ namespace pumpkin.display
         private readonly List<DisplayObject> m_children = new List<DisplayObject>();
 
         public bool mouseChildrenEnabled { get; set; } = true;
+
+        /// <summary>Host side (not a uniSWF member): the authored size of the placeholder child of that name,
+        /// or null for the default 100 x 100. The start sets it from its art.</summary>
+        public static Func<string, Vector2?> PlaceholderChildSize { get; set; }
 
         public int numChildren { get { return m_children.Count; } }
 
@@ -78,7 +85,7 @@ namespace pumpkin.display
             if (index < 0) return null;
             if (IsPlaceholder)
                 while (m_children.Count <= index)
-                    addChild(TextField.Placeholder("instance" + (m_children.Count + 1)));
+                    AddPlaceholder("instance" + (m_children.Count + 1));
             return index < m_children.Count ? m_children[index] as T : null;
         }
 
@@ -93,7 +100,24 @@ namespace pumpkin.display
             foreach (DisplayObject child in m_children)
                 if (child.name == name) return child as T;
             if (!IsPlaceholder) return null;
-            return addChild(TextField.Placeholder(name)) as T;
+            return AddPlaceholder(name) as T;
+        }
+
+        /// <summary>Adds a placeholder child of that name, of the size the host gives it, and grows the
+        /// container's own size to hold it.</summary>
+        private TextField AddPlaceholder(string name)
+        {
+            TextField child = TextField.Placeholder(name);
+            Vector2? size = PlaceholderChildSize != null ? PlaceholderChildSize(name) : null;
+            if (size.HasValue)
+            {
+                child.srcWidth = size.Value.x;
+                child.srcHeight = size.Value.y;
+            }
+            srcWidth = Math.Max(srcWidth, child.x + child.srcWidth);
+            srcHeight = Math.Max(srcHeight, child.y + child.srcHeight);
+            addChild(child);
+            return child;
         }
 
         internal override Rect Extent()
