@@ -5,8 +5,8 @@ using static GameRules.Tests.ShippedGame;
 namespace GameRules.Tests
 {
     /// <summary>
-    /// Rules the jobs rest on: refusals, zones of control, supply, stacking, replenishment reasons
-    /// and weather.
+    /// Rules the jobs rest on: refusals, zones of control, supply, stacking, replenishment reasons,
+    /// weather and the victory's degrees.
     /// </summary>
     public class RulesBranchesTests
     {
@@ -19,6 +19,17 @@ namespace GameRules.Tests
             Assert.Equal(new MapCoordinate(-2, 0), Stack(logic, "GRUNUM001").GetCoordinates());
             Assert.Equal(3, logic.ActivationPoints);
             Assert.False(new AttackAction(new MapCoordinate(2, 0), new List<string> { "WB001GRUNUM001" }).IsRealizable(logic));
+        }
+
+        [Fact]
+        public void ReinforcementOutsideItsZoneIsRefused()
+        {
+            ScenarioLogic logic = Start(out ScenarioData data);
+            PlayUntil(logic, ScenarioConstants.Faction.Blue, 2);
+
+            Assert.False(new ReinforcementAction(new MapCoordinate(-2, 2), new List<string> { "WB001GRUNUM004" }).ExecuteAction(logic));
+
+            Assert.Single(data.UnitsInReinforcementBox);
         }
 
         [Fact]
@@ -86,6 +97,22 @@ namespace GameRules.Tests
             Assert.Equal(6, logic.GetTurnDuration(1));
             Assert.True(logic.IsDayTurn(1));
             Assert.False(logic.IsDayTurn(4));
+        }
+
+        [Fact]
+        public void HoldingTheObjectiveScoresAndDecidesTheVictory()
+        {
+            ScenarioLogic logic = Start(out ScenarioData data);
+            Assert.Equal(ScenarioLogic.EndGameType.Draw, logic.GetVictoryType());
+            Assert.True(Move(logic, "GRUNUM001", 0, 0));
+
+            PlayUntil(logic, ScenarioConstants.Faction.Blue, 3);
+
+            Assert.True(data.Scores[ScenarioConstants.Faction.Blue].AllTurnVictoryPoints >= 2);
+            Assert.True(logic.GetVictoryPointsDifference() > 0);
+            data.Scores[ScenarioConstants.Faction.Blue].Bonus = 30;
+            Assert.Equal(ScenarioLogic.EndGameType.Decisive_victory, logic.GetVictoryType());
+            Assert.Equal(ScenarioLogic.EndGameType.Loose, logic.GetVictoryType(true));
         }
     }
 }

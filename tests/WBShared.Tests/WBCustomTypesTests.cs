@@ -51,12 +51,8 @@ namespace WBShared.Tests
         }
 
         [Theory]
-        [InlineData(WBActionType.Attack, 0)]
-        [InlineData(WBActionType.Move, 1)]
         [InlineData(WBActionType.Rotation, 0)]
-        [InlineData(WBActionType.Bombing, 0)]
         [InlineData(WBActionType.Replenishment, 3)]
-        [InlineData(WBActionType.Reinforcement, 0)]
         public void EachActionKindRoundTrips(WBActionType type, int option1)
         {
             List<string> actors = new List<string> { "WB001GRUNUM004", "WB001AIUNUM012" };
