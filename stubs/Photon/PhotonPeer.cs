@@ -18,7 +18,7 @@
 // No real encryption: EstablishEncryption is only a request and an answer; an operation sent with
 // encrypt=true travels in clear, with a flag that the server can read. As with the callers' library,
 // OpCustom(..., encrypt: true) is refused (returns false) until EncryptionEstablished was reported.
-// The appName given to Connect is kept (ApplicationName) but not sent. Nothing times out.
+// The appName given to Connect is not sent. Nothing times out.
 
 using System;
 using System.Collections.Generic;
@@ -71,29 +71,16 @@ namespace ExitGames.Client.Photon
             if (listener == null)
                 throw new ArgumentNullException("listener");
             Listener = listener;
-            UsedProtocol = protocolType;
         }
 
         public IPhotonPeerListener Listener { get; private set; }
 
-        /// <summary>As asked in the constructor; the stand-in uses TCP in every case.</summary>
-        public ConnectionProtocol UsedProtocol { get; private set; }
-
         /// <summary>The "host:port" of the last Connect.</summary>
         public string ServerAddress { get; private set; }
-
-        /// <summary>The application name of the last Connect (not sent to the server).</summary>
-        public string ApplicationName { get; private set; }
 
         /// <summary>While true, SendOutgoingCommands writes nothing; queued messages wait until it is
         /// false again (used by the callers to simulate a stalled link).</summary>
         public bool IsSendingOnlyAcks { get; set; }
-
-        /// <summary>True once EncryptionEstablished was reported for the current connection.</summary>
-        public bool IsEncryptionAvailable { get { lock (stateLock) return encryptionAvailable; } }
-
-        /// <summary>Messages up to this level go to DebugReturn.</summary>
-        public DebugLevel DebugOut { get; set; } = DebugLevel.ERROR;
 
         /// <summary>
         /// Registers a custom type for sending and receiving, under a one-byte code that the server
@@ -135,7 +122,6 @@ namespace ExitGames.Client.Photon
                     encryptionRequested = false;
                     encryptionAvailable = false;
                     ServerAddress = serverAddress;
-                    ApplicationName = applicationName;
                 }
             }
             if (refusal != null)
@@ -477,7 +463,7 @@ namespace ExitGames.Client.Photon
         /// for Service() when it comes from the background thread.</summary>
         private void Debug(DebugLevel level, string message, bool queued = false)
         {
-            if (level == DebugLevel.OFF || level > DebugOut)
+            if (level == DebugLevel.OFF || level > DebugLevel.ERROR)
                 return;
             if (queued)
                 Enqueue(new Incoming { DebugLevel = level, DebugMessage = message });

@@ -17,7 +17,6 @@
 
 using System;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 
 namespace ExitGames.Client.Photon
@@ -35,29 +34,9 @@ namespace ExitGames.Client.Photon
             Client = client;
             client.NoDelay = true;
             stream = client.GetStream();
-            AcceptEncryption = true;
         }
 
         public TcpClient Client { get; private set; }
-
-        public EndPoint RemoteEndPoint
-        {
-            get
-            {
-                try { return Client.Client.RemoteEndPoint; }
-                catch (Exception) { return null; }
-            }
-        }
-
-        /// <summary>Whether the answer to the client's encryption request is "accepted" (default) or
-        /// "refused".</summary>
-        public bool AcceptEncryption { get; set; }
-
-        /// <summary>True once an encryption request was answered as accepted.</summary>
-        public bool IsEncrypted { get; private set; }
-
-        /// <summary>False after Close(), after the client left, or after a send failed.</summary>
-        public bool IsConnected { get { return !closed; } }
 
         /// <summary>
         /// Blocks until the client's next operation request and returns it. Encryption requests are
@@ -89,9 +68,7 @@ namespace ExitGames.Client.Photon
                     case MessageKind.OperationRequest:
                         return Protocol.DecodeOperationRequest(body);
                     case MessageKind.EncryptionRequest:
-                        bool accept = AcceptEncryption;
-                        if (Send(MessageKind.EncryptionResponse, new[] { (byte)(accept ? 1 : 0) }) && accept)
-                            IsEncrypted = true;
+                        Send(MessageKind.EncryptionResponse, new[] { (byte)1 });
                         break;
                     default:
                         throw new InvalidDataException("Unexpected message kind " + (int)kind + " from the client.");

@@ -1,10 +1,8 @@
 // Stand-in for the in-app purchase store plugin, written for this project: GoogleIAB, the Android
-// store's own calls that the game makes (consuming products makes them no longer owned).
+// store's own calls that the game makes (consuming products: none is owned, so nothing changes).
 public static class GoogleIAB
 {
     public static void consumeProducts(string[] productIds)
     {
-        foreach (string id in productIds ?? new string[0])
-            if (id != null) IAP.Consume(id);
     }
 }

@@ -85,12 +85,6 @@ namespace UnityEngine
         /// ResourcesRoot (the type is the one asked, Object for an untyped load); what it builds is an asset.</summary>
         public static Func<string, Type, Object> ResourceResolver { get; set; }
 
-        public static void SetScreenSize(int width, int height)
-        {
-            Screen.s_width = width;
-            Screen.s_height = height;
-        }
-
         /// <summary>The builder run when the game loads the scene of that name.</summary>
         public static void RegisterScene(string name, Action build)
         {
@@ -144,11 +138,10 @@ namespace UnityEngine
             s_inputSteps.Enqueue(() => Input.Release());
         }
 
-        /// <summary>Queues a key press: down for the next frame, up for the one after.</summary>
+        /// <summary>Queues a key press: down for the next frame.</summary>
         public static void Key(KeyCode key)
         {
             s_inputSteps.Enqueue(() => Input.KeyDown(key));
-            s_inputSteps.Enqueue(() => Input.KeyUp(key));
         }
 
         /// <summary>The on-screen keyboard the game opened and that is still active (its text is what the

@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         private static Vector3 s_mousePosition;
         private static bool s_held, s_down, s_up;
-        private static readonly HashSet<KeyCode> s_keysHeld = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
         private static readonly List<Touch> s_touches = new List<Touch>();
 
@@ -23,9 +22,7 @@ namespace UnityEngine
 
         public static int touchCount { get { return s_touches.Count; } }
         public static Touch GetTouch(int index) { return s_touches[index]; }
-        public static Touch[] touches { get { return s_touches.ToArray(); } }
 
-        public static bool GetKey(KeyCode key) { return s_keysHeld.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
 
         internal static void BeginFrame()
@@ -37,7 +34,6 @@ namespace UnityEngine
                 Touch t = s_touches[i];
                 if (t.phase == TouchPhase.Ended) { s_touches.RemoveAt(i); continue; }
                 t.phase = TouchPhase.Stationary;
-                t.deltaPosition = Vector2.zero;
                 s_touches[i] = t;
             }
         }
@@ -47,18 +43,16 @@ namespace UnityEngine
             s_mousePosition = position;
             s_held = s_down = true;
             s_touches.Clear();
-            s_touches.Add(new Touch { fingerId = 0, position = position, phase = TouchPhase.Began });
+            s_touches.Add(new Touch { position = position, phase = TouchPhase.Began });
         }
 
         internal static void Move(Vector3 position)
         {
-            Vector2 delta = new Vector2(position.x - s_mousePosition.x, position.y - s_mousePosition.y);
             s_mousePosition = position;
             for (int i = 0; i < s_touches.Count; i++)
             {
                 Touch t = s_touches[i];
                 t.position = position;
-                t.deltaPosition = delta;
                 t.phase = TouchPhase.Moved;
                 s_touches[i] = t;
             }
@@ -78,21 +72,13 @@ namespace UnityEngine
 
         internal static void KeyDown(KeyCode key)
         {
-            s_keysHeld.Add(key);
             s_keysDown.Add(key);
-        }
-
-        internal static void KeyUp(KeyCode key)
-        {
-            s_keysHeld.Remove(key);
         }
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 

@@ -1,11 +1,11 @@
 // Stand-in for the Unity engine, written for this project: Screen, the size of the game's screen
-// in pixels (1024x768 unless the host sets another with Engine.SetScreenSize) and its orientation.
+// in pixels (1024x768) and its orientation.
 namespace UnityEngine
 {
     public static class Screen
     {
-        internal static int s_width = 1024;
-        internal static int s_height = 768;
+        private const int s_width = 1024;
+        private const int s_height = 768;
 
         public static int width { get { return s_width; } }
         public static int height { get { return s_height; } }

@@ -93,17 +93,6 @@ namespace pumpkin.display
             }
         }
 
-        /// <summary>True if the object and all its parents are visible.</summary>
-        internal bool VisibleInTree
-        {
-            get
-            {
-                for (DisplayObject o = this; o != null; o = o.parent)
-                    if (!o.visible) return false;
-                return true;
-            }
-        }
-
         /// <summary>The unscaled box of the object's content in its own space.</summary>
         internal virtual Rect Extent()
         {

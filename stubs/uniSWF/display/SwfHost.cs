@@ -4,7 +4,6 @@
 //   DisplayObject o = SwfHost.Find("popUpSmall.validateButton");  // a visible object by name or dotted path
 //   SwfHost.Click("validateButton");        // MOUSE_DOWN, MOUSE_UP, then CLICK sent to it (they bubble)
 //   Vector2 p = SwfHost.ScreenPoint(o);     // where the object's origin is on the screen
-//   SwfHost.Focus("loginField");            // Stage.focus set to it (FOCUS_IN sent; FOCUS_OUT to the former)
 //   SwfHost.Type("inputText", "Bob");       // a TextField's text set as typed, CEvent.CHANGED sent to it
 //   Console.Write(SwfHost.Describe());      // the visible objects, their texts and frames
 //
@@ -77,15 +76,6 @@ namespace pumpkin.display
                 y = o.y + y * o.scaleY;
             }
             return new Vector2(x, Screen.height - y);
-        }
-
-        /// <summary>Gives the keyboard focus to the object found: false if there is none.</summary>
-        public static bool Focus(string nameOrPath)
-        {
-            DisplayObject target = Find(nameOrPath);
-            if (target == null) return false;
-            Stage.instance.focus = target;
-            return true;
         }
 
         /// <summary>Sets the text of the TextField found, as typed into it, and sends it CEvent.CHANGED:
