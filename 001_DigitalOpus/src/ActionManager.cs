@@ -194,6 +194,7 @@ public class ActionManager : MonoBehaviour
     private bool m_introTransitionStarted = false;
     private bool m_journalDisplayed = false;
     private int m_lastJournalTurn = -1;
+    private bool m_resumingSavedImpulsion = false;
     private float m_titleBandHideTime = -1.0f;
     private bool m_passTutorialStarted = false;
     private bool m_leavingScene = false;
@@ -308,6 +309,11 @@ public class ActionManager : MonoBehaviour
         m_combatResultList = new List<CombatResult>();
         m_objectiveDisplayState = ObjectiveDisplayStates.Hidden;
 
+        if (PersistantSceneObjectHandler.Instance.LoadingFromSave && !PersistantSceneObjectHandler.Instance.MultiplayerGame)
+        {
+            ResumeSavedImpulsion();
+        }
+
         if (IsBigTutorialToShow())
         {
             m_stateMachine.SetNextPlannedStateFor((int)ActionStates.BigTutorialState, (int)ActionStates.StartImpulsion);
@@ -319,6 +325,37 @@ public class ActionManager : MonoBehaviour
         }
 
         m_initialized = true;
+    }
+
+    /// <summary>
+    /// A solo game loaded from a save goes on with the impulsion saved. The rules restored it
+    /// (ScenarioLogic.StartSavedImpulsion) with the stacks, the units' movement points and what
+    /// they did, but without what a new impulsion works out: the activation points left, which the
+    /// save keeps (SaveManager), and the turn-beginning infos the journal shows, which the scenario
+    /// data keeps as the turn's first impulsion worked them out. A save that does not keep the
+    /// activation points goes on with the full points of the active side, less one for each of its
+    /// units already activated, as each activation spends one.
+    /// </summary>
+    private void ResumeSavedImpulsion()
+    {
+        ScenarioLogic logic = Logic;
+        int activationPoints = PersistantSceneObjectHandler.Instance.SavedActivationPoints;
+        if (activationPoints < 0)
+        {
+            activationPoints = logic.GetImpulseTotalActivationPoints();
+            foreach (UnitData unit in logic.ScenarioDatas.UnitsList)
+            {
+                if (unit.m_unitImpulsionData != null && unit.m_unitImpulsionData.Activated
+                    && unit.GetUnitFaction(logic.ParametersData) == logic.ScenarioDatas.ActiveFaction)
+                {
+                    activationPoints--;
+                }
+            }
+            activationPoints = Math.Max(activationPoints, 0);
+        }
+        logic.ActivationPoints = activationPoints;
+        logic.LoadTurnBeginningPanelInfos(logic.ScenarioDatas.PlayerFaction);
+        m_resumingSavedImpulsion = true;
     }
 
     private void AddState(ActionStates state, StateMachine.StateFunction onEnter, StateMachine.StateFunction onUpdate, StateMachine.StateFunction onExit)
@@ -660,14 +697,18 @@ public class ActionManager : MonoBehaviour
         }
 
         // Units of the modes that replenish by themselves get their points at each impulsion, as
-        // the AI's copy of the scenario does.
-        foreach (ReplenishmentAction replenishment in logic.LaunchAutomaticReplenishment(logic.ScenarioDatas.ActiveFaction))
+        // the AI's copy of the scenario does; a resumed impulsion had them before it was saved.
+        if (!m_resumingSavedImpulsion)
         {
-            if (replenishment.ExecuteAction(logic))
+            foreach (ReplenishmentAction replenishment in logic.LaunchAutomaticReplenishment(logic.ScenarioDatas.ActiveFaction))
             {
-                m_sceneManager.m_scenarioManager.AddMultiAction(replenishment);
+                if (replenishment.ExecuteAction(logic))
+                {
+                    m_sceneManager.m_scenarioManager.AddMultiAction(replenishment);
+                }
             }
         }
+        m_resumingSavedImpulsion = false;
 
         if (logic.ScenarioDatas.CurrentTurn != m_lastJournalTurn)
         {

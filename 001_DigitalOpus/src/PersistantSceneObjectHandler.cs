@@ -110,6 +110,12 @@ public class PersistantSceneObjectHandler : MonoBehaviour
 
     public bool LoadingFromSave { get; set; }
 
+    /// <summary>
+    /// The activation points left to the impulsion of the save being loaded (SaveManager), which
+    /// the game scene gives back to the rules; -1 when the save does not keep them.
+    /// </summary>
+    public int SavedActivationPoints { get; set; } = -1;
+
     public Dictionary<string, UnitImpulsionData> ImpulsionData
     {
         get { return m_impulsionData; }
@@ -158,6 +164,7 @@ public class PersistantSceneObjectHandler : MonoBehaviour
         m_scenarioData = null;
         ScenarioId = null;
         LoadingFromSave = false;
+        SavedActivationPoints = -1;
         m_impulsionData.Clear();
         previousActionList = null;
         m_gameIdOnServer = -1;

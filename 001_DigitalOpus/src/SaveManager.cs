@@ -8,7 +8,7 @@ using GameRules.Entity;
 /// <summary>
 /// Local saves of solo games: one file a save in the single player save folder, named after the
 /// save in lower case with FilePathing.SaveExt, holding the game as ScenarioDataXML (XML) with the
-/// time of the save and the turn it shows.
+/// activation points left to the impulsion, the time of the save and the turn it shows.
 /// </summary>
 public class SaveManager
 {
@@ -37,7 +37,7 @@ public class SaveManager
     /// </summary>
     public void SaveGame(ScenarioLogic scenarioLogic, string saveName, int hour, int minute, int day, int month, int year, string currentAndEndTurns)
     {
-        ScenarioDataXML scenarioDataXML = new ScenarioDataXML(scenarioLogic.ScenarioDatas);
+        ScenarioDataXML scenarioDataXML = new ScenarioDataXML(scenarioLogic);
         scenarioDataXML.Hour = hour;
         scenarioDataXML.Minute = minute;
         scenarioDataXML.Day = day;
@@ -95,11 +95,13 @@ public class SaveManager
 
     /// <summary>
     /// Resumes the saved game: the player takes the side saved, the AI the other, and the game
-    /// scene is loaded through the transition screen.
+    /// scene is loaded through the transition screen. What the scenario data does not hold of the
+    /// saved impulsion (its activation points) waits in the handler for the game scene.
     /// </summary>
     public void LoadLocalGame(string saveFilePath)
     {
-        ScenarioData scenarioData = new ScenarioData(ReadSave(saveFilePath));
+        ScenarioDataXML save = ReadSave(saveFilePath);
+        ScenarioData scenarioData = new ScenarioData(save);
 
         PersistantSceneObjectHandler handler = PersistantSceneObjectHandler.Instance;
         Battle.Current = Battle.Get(ScenarioDataHelper.GetBattleName(scenarioData.ExcelId));
@@ -107,6 +109,7 @@ public class SaveManager
         handler.m_scenarioData = scenarioData;
         handler.ImpulsionData.Clear();
         handler.LoadingFromSave = true;
+        handler.SavedActivationPoints = save.ActivationPoints;
         handler.MultiplayerGame = false;
         handler.m_won = false;
         handler.m_currentIaState = IaState.Play;

@@ -60,8 +60,26 @@ namespace GameRules
         public int Year { get; set; }
         public string CurrentAndEndTurns { get; set; }
 
+        /// <summary>
+        /// The activation points the active side had left when the save was made, which the
+        /// scenario data does not hold: a saved impulsion goes on with them. -1 in a save that does
+        /// not keep them (read from a file without them, or made from the scenario data alone);
+        /// the game then works them out from the units already activated.
+        /// </summary>
+        public int ActivationPoints { get; set; } = -1;
+
         public ScenarioDataXML()
         {
+        }
+
+        /// <summary>
+        /// The game as it stands in the rules: its scenario data and the activation points left
+        /// to the active side.
+        /// </summary>
+        public ScenarioDataXML(ScenarioLogic scenarioLogic)
+            : this(scenarioLogic.ScenarioDatas)
+        {
+            ActivationPoints = scenarioLogic.ActivationPoints;
         }
 
         public ScenarioDataXML(ScenarioData scenarioData)

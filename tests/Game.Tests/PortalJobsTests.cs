@@ -68,16 +68,45 @@ namespace Game.Tests
         {
             using (Player player = new Player())
             {
+                // A game of the Allies saved from its menu once the infantry moved (-2,0) to
+                // (-1,0): 2 of the 3 activation points left, 5 of the infantry's 8 movement points.
+                player.Play(NewProfile + "click imgCabochon@0\nwait 1\nclick playButton@0\nwait 2\nclick trainingButton\nwait 2\n"
+                    + "click ScenarioScrollListText\nclick allyCampButton\nclick PortalScenarioChoicePanel.playButton\nwaitfor BigTuto.skipButton 60\n"
+                    + "click BigTuto.skipButton\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n"
+                    + "taphex -2 0\nwait 1\ntaphex -1 0\nwait 1\ntaphex -1 0\nwait 6\n"
+                    + "click btnMenu\nwait 2\nclick saveButton\nwait 2\ntype saveTitle.inputText Bravo\nclick IngameSavePanel.saveButton\nwait 2");
                 WriteSave(player, "alpha");
-                WriteSave(player, "bravo");
-                string shown = player.Play(NewProfile + "click loadButton\nwait 2\nclick deleteButton@0\nclick validateButton\nwait 1\n"
-                    + "click editButton\ntype rename.inputText Charlie\nclick modifButton\nshow\nclick loadButton\nshow\nwait 3");
 
+                // The game saved, renamed and loaded goes on: the journal of its turn, then the
+                // infantry moves on with its points left and no activation point, the tanks with
+                // one, and the impulsion ends with the computer's.
+                string shown = player.Play(SameProfile + "click loadButton\nwait 2\nclick deleteButton@0\nclick validateButton\nwait 1\n"
+                    + "click editButton\ntype rename.inputText Charlie\nclick modifButton\nshow\nclick loadButton\nshow\n"
+                    + "waitfor BigTuto.skipButton 60\nclick BigTuto.skipButton\nwaitfor turnBeginning.playButton\nshow\nclick turnBeginning.playButton\nwait 4\n"
+                    + "taphex -1 0\nwait 1\nshow\ntaphex -1 1\nwait 1\ntaphex -1 1\nwait 6\nshow\n"
+                    + "taphex -1 1\nwait 1\ntaphex -2 1\nwait 1\ntaphex -1 0\nwait 1\ntaphex -1 0\nwait 6\nshow\n"
+                    + "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nshow");
+
+                // Passing keeps the game in the autosave.
                 string saves = Path.Combine(player.DataFolder, "WBSavesSingle");
-                Assert.Equal(new[] { Path.Combine(saves, "charlie.wbs") }, Directory.GetFiles(saves, "*.wbs"));
-                Assert.Contains("saveName \"Charlie\"", shown);
-                Assert.Contains("LoadingScreenPanel", shown);
+                string[] files = Directory.GetFiles(saves, "*.wbs");
+                System.Array.Sort(files, System.StringComparer.Ordinal);
+                Assert.Equal(new[] { Path.Combine(saves, "autosave.wbs"), Path.Combine(saves, "charlie.wbs") }, files);
+                string[] pages = shown.Split("stage *");
+                Assert.Contains("saveName \"Charlie\"", pages[1]);
+                Assert.Contains("LoadingScreenPanel", pages[2]);
                 Assert.Contains("LoadScene executing", player.Log);
+                Assert.Contains("IngameJournalPanel", pages[3]);
+                Assert.Contains("turn \"Turn 1/6\"", pages[3]);
+                Assert.Contains("activationPointsText \"2/3\"", pages[3]);
+                Assert.Contains("movement \"5\"", pages[4]);
+                Assert.Contains("activationPointsText \"2/3\"", pages[4]);
+                Assert.Contains("movement \"4\"", pages[5]);
+                Assert.Contains("activationPointsText \"2/3\"", pages[5]);
+                Assert.Contains("movement \"7\"", pages[6]);
+                Assert.Contains("activationPointsText \"1/3\"", pages[6]);
+                Assert.Contains("textValue \"The enemy has finished its turn\"", pages[7]);
+                Assert.DoesNotContain("Exception:", player.Log);
             }
         }
 

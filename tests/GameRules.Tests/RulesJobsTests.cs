@@ -216,8 +216,12 @@ namespace GameRules.Tests
             ScenarioData fromDatabase = new ScenarioData(new ScenarioDataDB(data), 0, data.PlayerFaction);
             XmlSerializer serializer = new XmlSerializer(typeof(ScenarioDataXML));
             StringWriter writer = new StringWriter();
-            serializer.Serialize(writer, new ScenarioDataXML(data));
-            ScenarioData fromXml = new ScenarioData((ScenarioDataXML)serializer.Deserialize(new StringReader(writer.ToString())));
+            serializer.Serialize(writer, new ScenarioDataXML(logic));
+            ScenarioDataXML xml = (ScenarioDataXML)serializer.Deserialize(new StringReader(writer.ToString()));
+            ScenarioData fromXml = new ScenarioData(xml);
+            // The XML form keeps the activation points left to the impulsion, which the scenario
+            // data does not hold.
+            Assert.Equal(2, xml.ActivationPoints);
 
             foreach (ScenarioData saved in new[] { fromDatabase, fromXml })
             {
