@@ -30,6 +30,12 @@ namespace Game.Tests
         private const string ToTheMap = ToTheJournal + "click turnBeginning.playButton\nwait 4\n";
 
         /// <summary>
+        /// The same with the Axis, once the computer has played the Allies' first impulsion.
+        /// </summary>
+        private static readonly string AxisToTheMap = ToTheJournal.Replace("allyCampButton", "axisCampButton") +
+            "click turnBeginning.playButton\nwait 4\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwait 4\n";
+
+        /// <summary>
         /// The Allies' impulsion passed, the computer's played, the journal of turn 2 closed.
         /// </summary>
         private const string ToTurnTwo = ToTheMap +
@@ -198,8 +204,7 @@ namespace Game.Tests
         {
             using (Player player = new Player())
             {
-                string shown = player.Play(ToTheJournal.Replace("allyCampButton", "axisCampButton") + "click turnBeginning.playButton\nwait 4\n" +
-                    "waitfor IaTurn.textValue\nwait 20\nclick btnPass\nwait 4\nclick btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n" +
+                string shown = player.Play(AxisToTheMap + "click btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n" +
                     "waitfor IaTurn.textValue\nwait 20\nshow\nclick btnPass\nwait 4\ntaphex 0 -1\nwait 1\nshow", seed: 1);
 
                 string[] pages = shown.Split("stage *");
@@ -218,8 +223,7 @@ namespace Game.Tests
                 // Turn 1: the panzers (2,0) attack the ford from (1,0) and lose; turn 2: the
                 // computer beats them again, then they go back to (2,1), out of the enemy's zone of
                 // control, where the Axis's manual replenishment can give them points.
-                string shown = player.Play(ToTheJournal.Replace("allyCampButton", "axisCampButton") + "click turnBeginning.playButton\nwait 4\n" +
-                    "waitfor IaTurn.textValue\nwait 20\nclick btnPass\nwait 4\n" +
+                string shown = player.Play(AxisToTheMap +
                     "taphex 2 0\nwait 1\ntaphex 1 0\nwait 1\ntaphex 1 0\nwait 8\ntaphex 0 0\nwait 2\nclick validationButton\n" +
                     "waitfor IngameCombatResultPanel.closeButton\nclick IngameCombatResultPanel.closeButton\nwait 2\n" +
                     "click btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n" +
