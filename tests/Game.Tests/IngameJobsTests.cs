@@ -38,8 +38,19 @@ namespace Game.Tests
         /// <summary>
         /// The Allies' impulsion passed, the computer's played, the journal of turn 2 closed.
         /// </summary>
-        private const string ToTurnTwo = ToTheMap +
+        private const string ToTurnTwo = ToTheMap + NextTurn;
+
+        /// <summary>
+        /// A turn passed: the player's impulsion, then the computer's, then the journal of the next
+        /// turn closed.
+        /// </summary>
+        private const string NextTurn =
             "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n";
+
+        /// <summary>
+        /// The game saved from the menu as "Turn" (see SavedUnit).
+        /// </summary>
+        private const string SaveAsTurn = "click btnMenu\nwait 2\nclick saveButton\nwait 2\ntype saveTitle.inputText Turn\nclick IngameSavePanel.saveButton\nwait 2";
 
         /// <summary>
         /// The infantry (-2,0) and the tanks (-2,1) are brought next to the panzers (2,0).
@@ -47,6 +58,16 @@ namespace Game.Tests
         private const string NextToThePanzers =
             "taphex -2 1\nwait 1\ntaphex 1 1\nwait 1\ntaphex 1 1\nwait 8\n" +
             "taphex -2 0\nwait 1\ntaphex 1 0\nwait 1\ntaphex 1 0\nwait 8\n";
+
+        /// <summary>
+        /// A unit's data in the game saved as "Turn", as SaveManager writes it.
+        /// </summary>
+        private static string SavedUnit(Player player, string excelId)
+        {
+            string save = System.IO.File.ReadAllText(System.IO.Path.Combine(player.DataFolder, "WBSavesSingle", "turn.wbs"));
+            string unit = save.Substring(save.IndexOf("<ExcelId>" + excelId + "</ExcelId>"));
+            return unit.Substring(0, unit.IndexOf("</UnitData>"));
+        }
 
         [Fact]
         public void SoloGameFromThePortalOpensTheJournalOfTheFirstTurn()
@@ -98,11 +119,9 @@ namespace Game.Tests
         {
             using (Player player = new Player())
             {
-                player.Play(ToTheMap + "taphex -2 0\nwait 1\ntaphex 1 0\nwait 1\ntaphex 1 0\nwait 8\n" +
-                    "click btnMenu\nwait 2\nclick saveButton\nwait 2\ntype saveTitle.inputText Turn\nclick IngameSavePanel.saveButton\nwait 2");
+                player.Play(ToTheMap + "taphex -2 0\nwait 1\ntaphex 1 0\nwait 1\ntaphex 1 0\nwait 8\n" + SaveAsTurn);
 
-                string save = System.IO.File.ReadAllText(System.IO.Path.Combine(player.DataFolder, "WBSavesSingle", "turn.wbs"));
-                string redInfantry = save.Substring(save.IndexOf("<ExcelId>WB001GRUNUM011</ExcelId>"));
+                string redInfantry = SavedUnit(player, "WB001GRUNUM011");
                 Assert.StartsWith("<ExcelId>WB001GRUNUM011</ExcelId>\n      <Orientation>NW</Orientation>", redInfantry.Replace("\r", string.Empty));
             }
         }
@@ -230,8 +249,7 @@ namespace Game.Tests
                     "waitfor IaTurn.textValue\nwait 20\nclick btnPass\nwait 4\n" +
                     "taphex 1 1\nwait 1\ntaphex 2 1\nwait 1\ntaphex 2 1\nwait 8\n" +
                     "click inoutBtn\nwait 1\nclick replenishmentButton\nwait 2\nshow\n" +
-                    "click rightArrow\nwait 1\nshow\nclick ReplenishmentPanel.validateBtn\nwait 2\nshow\n" +
-                    "click btnMenu\nwait 2\nclick saveButton\nwait 2\ntype saveTitle.inputText Turn\nclick IngameSavePanel.saveButton\nwait 2", seed: 6);
+                    "click rightArrow\nwait 1\nshow\nclick ReplenishmentPanel.validateBtn\nwait 2\nshow\n" + SaveAsTurn, seed: 6);
 
                 string[] pages = shown.Split("stage *");
                 // The page lists the stack's armour: the panzers' line, with its arrows.
@@ -247,9 +265,7 @@ namespace Game.Tests
                 Assert.DoesNotContain("ReplenishmentPanel", pages[3]);
                 Assert.Contains("IngameStackPanelUI", pages[3]);
 
-                string save = System.IO.File.ReadAllText(System.IO.Path.Combine(player.DataFolder, "WBSavesSingle", "turn.wbs"));
-                string panzers = save.Substring(save.IndexOf("<ExcelId>WB001GRUNUM012</ExcelId>"));
-                panzers = panzers.Substring(0, panzers.IndexOf("</UnitData>"));
+                string panzers = SavedUnit(player, "WB001GRUNUM012");
                 Assert.Contains("<CurrentLifePoint>4</CurrentLifePoint>", panzers);
             }
         }
@@ -257,15 +273,11 @@ namespace Game.Tests
         [Fact]
         public void TanksBeatenTwiceAreReplenishedAtTheStartOfTheThirdTurn()
         {
-            string turn = "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n";
             using (Player player = new Player())
             {
-                player.Play(ToTheMap + "taphex -2 1\nwait 1\ntaphex -1 1\nwait 1\ntaphex -1 1\nwait 6\n" + turn + turn +
-                    "click btnMenu\nwait 2\nclick saveButton\nwait 2\ntype saveTitle.inputText Turn\nclick IngameSavePanel.saveButton\nwait 2", seed: 5);
+                player.Play(ToTheMap + "taphex -2 1\nwait 1\ntaphex -1 1\nwait 1\ntaphex -1 1\nwait 6\n" + NextTurn + NextTurn + SaveAsTurn, seed: 5);
 
-                string save = System.IO.File.ReadAllText(System.IO.Path.Combine(player.DataFolder, "WBSavesSingle", "turn.wbs"));
-                string tanks = save.Substring(save.IndexOf("<ExcelId>WB001GRUNUM002</ExcelId>"));
-                tanks = tanks.Substring(0, tanks.IndexOf("</UnitData>"));
+                string tanks = SavedUnit(player, "WB001GRUNUM002");
                 // Attacked next to the ford in turns 1 and 2, the tanks fell back to 3 of their 8
                 // life points; the Allies' automatic replenishment gives them half of 8 back.
                 Assert.Contains("<CurrentLifePoint>7</CurrentLifePoint>", tanks);
@@ -275,10 +287,9 @@ namespace Game.Tests
         [Fact]
         public void AfterTheLastTurnTheJournalGivesTheResultThenThePortalComesBack()
         {
-            string turn = "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n";
             using (Player player = new Player())
             {
-                string shown = player.Play(ToTheMap + turn + turn + turn + turn + turn +
+                string shown = player.Play(ToTheMap + NextTurn + NextTurn + NextTurn + NextTurn + NextTurn +
                     "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor scenarioEnding.closeButton\nshow\n" +
                     "click scenarioEnding.closeButton\nwaitfor PortalScenarioChoicePanel.playButton\nshow", seed: 1);
 
@@ -294,7 +305,6 @@ namespace Game.Tests
         [Fact]
         public void AVictoryGivesItsExperienceWhichRaisesTheGradeShownOnThePortal()
         {
-            string turn = "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor turnBeginning.playButton\nclick turnBeginning.playButton\nwait 4\n";
             using (Player player = new Player())
             {
                 // A profile 5 experience points short of the next grade.
@@ -308,7 +318,7 @@ namespace Game.Tests
                 string shown = player.Play(ToTheMap.Replace("type usernameInput.inputText Alice\nclick validateCreateProfile\n", string.Empty) +
                     "taphex -2 1\nwait 1\ntaphex 0 0\nwait 1\ntaphex 0 0\nwait 8\ntaphex 0 0\nwait 1\n" +
                     "taphex -2 0\nwait 1\ntaphex 0 0\nwait 1\ntaphex 0 0\nwait 8\ntaphex 0 0\nwait 1\n" +
-                    "taphex -3 0\nwait 1\ntaphex 0 0\nwait 1\ntaphex 0 0\nwait 8\n" + turn + turn + turn + turn + turn +
+                    "taphex -3 0\nwait 1\ntaphex 0 0\nwait 1\ntaphex 0 0\nwait 8\n" + NextTurn + NextTurn + NextTurn + NextTurn + NextTurn +
                     "click btnPass\nwaitfor IaTurn.textValue\nwait 20\nclick btnPass\nwaitfor scenarioEnding.closeButton\nshow\n" +
                     "click scenarioEnding.closeButton\nshow\nwaitfor PortalScenarioChoicePanel.playButton\nshow", seed: 203142728);
 
