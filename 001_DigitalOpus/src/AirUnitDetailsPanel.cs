@@ -116,12 +116,17 @@ public class AirUnitDetailsPanel : GuiUniSWF
 		string unitName = LocalstringManager.Instance.GetLocalstring(m_unitLogic.GetNameLocalId());
 
         // A "/" in the localized name splits it over two lines, e.g. "Fighter Group/12th Wing"
-        // gives "Fighter Group" and "12th Wing". Without a "/", both lines keep whatever text they
-        // already had.
+        // gives "Fighter Group" and "12th Wing". Without a "/", the whole name goes on the first
+        // line and the second line is emptied.
         if (unitName.IndexOf("/") >= 0)
         {
 			m_unitNameLine1.text = unitName.Remove(unitName.IndexOf("/"));
 			m_unitNameLine2.text = unitName.Substring(unitName.IndexOf("/")+1);
+        }
+        else
+        {
+			m_unitNameLine1.text = unitName;
+			m_unitNameLine2.text = "";
         }
 		m_unitLogoImg.AddImage(m_battleName + "/UniSWF/UnitFlag/", m_unitLogic.GetUnitFlagName(m_unitLogic.AirUnitData), true);
 		m_unitCountryImg.AddImage(m_battleName + "/UniSWF/UnitFlag/", m_unitLogic.GetUnitCountryFlagName(m_unitLogic.AirUnitData), true);
