@@ -255,7 +255,7 @@ internal class AirUnitSplineAnimation
         if (m_ratio > m_airUnitSplineParameters.m_dcaShootStartTiming && m_dcaPlayed == false)
         {
 
-            if (m_airUnitResult.m_numberFireDCA > 0)
+            if (m_airUnitResult.m_numberFireDCA > 0 && m_effectManager != null)
             {
                 m_effectManager.PlayFx(FxType.DcaPlane, -1, "Fire/WAV/AntiAir");
             }
@@ -268,11 +268,11 @@ internal class AirUnitSplineAnimation
             // A fatal hit is shown either when the total loss reaches the initial value or when
             // the spline type is Destroyed, even if the numbers alone would not be fatal. With no
             // loss at all, no hit effect plays.
-            if (m_airUnitResult.m_totalPvLoss >= m_airUnitResult.m_initialPv || m_airSplineType == AirSplineType.Destroyed)
+            if (m_effectManager != null && (m_airUnitResult.m_totalPvLoss >= m_airUnitResult.m_initialPv || m_airSplineType == AirSplineType.Destroyed))
             {
                 m_effectManager.PlayFx(FxType.HitFatalPlane, -1, string.Empty);
             }
-            else if (m_airUnitResult.m_totalPvLoss > 0)
+            else if (m_effectManager != null && m_airUnitResult.m_totalPvLoss > 0)
             {
                 m_effectManager.PlayFx(FxType.HitPlane, -1, string.Empty);
             }
@@ -291,7 +291,7 @@ internal class AirUnitSplineAnimation
     {
         if(m_airSplineType == AirSplineType.AttackOk)
         {
-            if(m_ratio > m_airUnitSplineParameters.m_airUnitShootTiming && m_shootPlayed == false && m_isBomber == false)
+            if(m_ratio > m_airUnitSplineParameters.m_airUnitShootTiming && m_shootPlayed == false && m_isBomber == false && m_effectManager != null)
             {
                 m_shootPlayed = true;
 
@@ -316,13 +316,19 @@ internal class AirUnitSplineAnimation
                     go = ResourceManager.Instance.LoadResource(battle + "/FX/Effects/", "Bomb_Impact");
 
                     string sSound = "AirUnits/SFX_WAB_Avion_Chasseur_Explo_Bombe_V" + UnityEngine.Random.Range(1, 2).ToString();
-                    m_effectManager.PlaySound(m_effectManager.GetAudioSourceFx(), sSound, 1f, 0.1f);
+                    if (m_effectManager != null)
+                    {
+                        m_effectManager.PlaySound(m_effectManager.GetAudioSourceFx(), sSound, 1f, 0.1f);
+                    }
                 }
                 else
                 {
                     go = ResourceManager.Instance.LoadResource(battle + "/FX/Effects/", "Zone_Bombing");
                     string sSound = "AirUnits/SFX_WAB_Avion_Bombardier_Bombe_Explo_V" + UnityEngine.Random.Range(1, 2).ToString();
-                    m_effectManager.PlaySound(m_effectManager.GetAudioSourceFx(), sSound, 1f, 0.1f);
+                    if (m_effectManager != null)
+                    {
+                        m_effectManager.PlaySound(m_effectManager.GetAudioSourceFx(), sSound, 1f, 0.1f);
+                    }
                 }
 
                 if(go != null)
@@ -350,7 +356,7 @@ internal class AirUnitSplineAnimation
                 }
             }
 
-            if (m_ratio > m_airUnitSplineParameters.m_airUnitBomberDropBombTiming && m_isBomber == true && m_bomberDropBombPlayed == false)
+            if (m_ratio > m_airUnitSplineParameters.m_airUnitBomberDropBombTiming && m_isBomber == true && m_bomberDropBombPlayed == false && m_effectManager != null)
             {
                 m_bomberDropBombPlayed = true;
 
@@ -360,7 +366,7 @@ internal class AirUnitSplineAnimation
                 m_effectManager.PlaySound(m_effectManager.GetAudioSourceFx(), sSound, 1f, 0.1f);
             }
 
-            if (m_ratio > m_airUnitSplineParameters.m_airUnitFighterDropBombTiming && m_isBomber == false && m_fighterDropBombPlayed == false)
+            if (m_ratio > m_airUnitSplineParameters.m_airUnitFighterDropBombTiming && m_isBomber == false && m_fighterDropBombPlayed == false && m_effectManager != null)
             {
                 m_fighterDropBombPlayed = true;
 
@@ -376,9 +382,12 @@ internal class AirUnitSplineAnimation
                 m_destructionPlayed = true;
 
                 string sSound = "AirUnits/SFX_WAB_Plane_Explo_V" + UnityEngine.Random.Range(1, 2).ToString();
-                m_effectManager.PlaySound(m_effectManager.GetAudioSourceFx(), sSound, 1f, 0.1f);
+                if (m_effectManager != null)
+                {
+                    m_effectManager.PlaySound(m_effectManager.GetAudioSourceFx(), sSound, 1f, 0.1f);
 
-                m_effectManager.PlayFx(FxType.DestroyPlane, -1, string.Empty);
+                    m_effectManager.PlayFx(FxType.DestroyPlane, -1, string.Empty);
+                }
 
                 UnitStack unitStack = m_airUnitObject.GetComponent<UnitStack>();
                 if (unitStack != null)
