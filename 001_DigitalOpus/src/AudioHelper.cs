@@ -187,7 +187,7 @@ public class AudioHelper
                 // Another helper took over the same source, so this helper counts as done.
                 isDone = true;
             }
-            else if (!m_loop && m_currentTime >= m_clip.length)
+            else if (!m_loop && m_currentTime - m_delayRequested >= m_clip.length)
             {
                 isDone = true;
             }
