@@ -115,9 +115,9 @@ public class BattleScrollList : SnapScrollList
 	public string BattleNum()
 	{
 		string str = string.Empty;
-		// Pads one digit with a zero: position 0 gives "01" and position 8 gives "9", as the test
-		// is < 9 rather than < 10.
-		if (m_actualPosition + 1 < 9)
+		// Pads one digit with a zero: position 0 gives "01" and position 8 gives "09", as the test
+		// is < 10.
+		if (m_actualPosition + 1 < 10)
 		{
 			str = "0" + (m_actualPosition + 1);
 		}
