@@ -723,9 +723,8 @@ public class EffectManager : MonoBehaviour {
         foreach (KeyValuePair<string, AudioHelper> pairFX in m_audioHelpers)
         {
             AudioHelper helper = pairFX.Value;
-            // Clip.name holds only the asset name, without the folder, so this "CombatAmbiance/"
-            // check may never match.
-            if (helper.Clip.name.Contains("CombatAmbiance/"))
+            // Combat ambiance sounds are the ones played on the combat ambiance source.
+            if (helper.AudioSource == m_combatAmbiance)
             {
                 helper.RequestFadeOut(this.m_fadeOutTime);
             }
