@@ -137,7 +137,7 @@ public class FogOfWar : MonoBehaviour
         // Clear the fog when game start
         for (int i = 0; i < colors.Length; i++)
         {
-            colors[i].a += 1.0f;
+            colors[i].a = 0.0f;
         }
         mesh.colors = colors;
 
