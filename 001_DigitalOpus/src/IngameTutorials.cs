@@ -214,9 +214,9 @@ public class IngameTutorials : GuiUniSWF
             // background width, and the background is hidden.
             float offset = -(this.GetStage().width * 0.5f - m_bigTutoRoot.getChildByName("background").width * 0.5f);
             Debug.Log("Offest: " + offset); 
-            // The offset is added to the current x, so showing the lesson more than once on a wide
-            // screen moves it further each time.
-            m_bigTutoRoot.x += offset;
+            // The offset is set as the x, so showing the lesson more than once on a wide screen
+            // keeps it in the same place.
+            m_bigTutoRoot.x = offset;
             m_bigTutoRoot.getChildByName("background").visible = false;
         }
 
