@@ -95,7 +95,7 @@ public class JournalZone : WBMovieClipOptimized
 
 	protected TextLineValue CreateTextLine(string textLineClipName)
 	{
-		TextLineValue lineValue = GUIManager.Instance.WBMovieClipFactory.Create<TextLineValue>(TextLineValue.m_textLineClipName);
+		TextLineValue lineValue = GUIManager.Instance.WBMovieClipFactory.Create<TextLineValue>(textLineClipName);
 		m_toRemoveTextLines.Add(lineValue);
 
 		return lineValue;
