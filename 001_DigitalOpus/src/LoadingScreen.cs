@@ -298,7 +298,7 @@ public class LoadingScreen : GuiUniSWF
                         int probability = GameRules.Parameter.Instance.GetInt(tip, 4);
                         
                         // Add to probability max the probability of the tip
-                        m_tipsProbabilityMax += Mathf.Min(1, probability);
+                        m_tipsProbabilityMax += probability;
 
                         // Add tip to available tip list
                         m_availableTipsExcelId.Add(tip);
