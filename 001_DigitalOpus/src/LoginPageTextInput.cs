@@ -116,9 +116,10 @@ class LoginPageTextInput
 	{
 		if (m_text != null) 
 		{
-			// Restores the last text read from the keyboard, so the text field shows what was
+			// Copies the text of the keyboard still open, so the text field shows what was
 			// typed when focus leaves.
-			m_text.text = m_lastText;
+			if (m_keyboard != null && m_keyboard.active && m_keyboard.text != null)
+				m_text.text = m_keyboard.text;
 		}
 		
 		if (m_keyboard != null) 
