@@ -300,9 +300,9 @@ public class LosAndControlZoneFeedback : MonoBehaviour
 		int minZ = Math.Max(posZ - precision, 0);
 		// Only a window of 3 vertices around the centre is scanned; a radius larger than that
 		// window would leave fog unchanged at the edges.
-		int maxZ = Math.Min(posZ + precision, m_mapSizeWidth);
+		int maxZ = Math.Min(posZ + precision, m_mapSizeWidth - 1);
 		int minX = Math.Max(posX - precision, 0);
-		int maxX = Math.Min(posX + precision, m_mapSizeHeight);
+		int maxX = Math.Min(posX + precision, m_mapSizeHeight - 1);
 
 		for (int z = minZ; z <= maxZ; z++)
 		{
@@ -358,9 +358,9 @@ public class LosAndControlZoneFeedback : MonoBehaviour
 			int posZ = (int)(localPos.z / m_mapSizeHorizontal);
 			int precision = (int)3;
 			int minZ = Math.Max(posZ - precision, 0);
-			int maxZ = Math.Min(posZ + precision, m_mapSizeWidth);
+			int maxZ = Math.Min(posZ + precision, m_mapSizeWidth - 1);
 			int minX = Math.Max(posX - precision, 0);
-			int maxX = Math.Min(posX + precision, m_mapSizeHeight);
+			int maxX = Math.Min(posX + precision, m_mapSizeHeight - 1);
 			
 			for (int z = minZ; z <= maxZ; z++)
 			{
