@@ -74,9 +74,9 @@ public class ManagerUpdater : MonoBehaviour
 
     public void Update()
     {
-        // Registering a manager from inside a manager's Update changes the list during this
-        // foreach.
-        foreach (UpdatedManager manager in m_managerList)
+        // Registering a manager from inside a manager's Update changes the list, so this
+        // foreach walks a copy.
+        foreach (UpdatedManager manager in m_managerList.ToArray())
         {
             manager.Update();
         }
