@@ -34,9 +34,9 @@ namespace Movies.UISchemes
         /// <param name="mouseEvent">Evenement de la souris</param>
         public override void OnTextFieldIn(CEvent mouseEvent)
         {
-            // Opened with the masked display text, so the keyboard starts from the asterisks
-            // rather than the stored password.
-            m_keyboard = UnityEngine.TouchScreenKeyboard.Open(m_text.text, m_keyboardType, m_autoCorrection, m_multiLine, m_secure, m_alert, m_defaultText);
+            // Opened with the stored password, so the keyboard starts from the real text
+            // rather than the masked asterisks.
+            m_keyboard = UnityEngine.TouchScreenKeyboard.Open(m_password, m_keyboardType, m_autoCorrection, m_multiLine, m_secure, m_alert, m_defaultText);
 
             // On remonte le layout si du texte et d'autres éléments d'IHM se retrouvent sous le clavier
             if (IsTxtInputHiddenByKeyboard())
