@@ -149,8 +149,8 @@ public class PortalAccountManagementPanel : GuiUniSWF
         m_confirmationInput.SetTextFieldText(string.Empty);
 
         // A country of 0 selects index 1. Any other code selects its index in m_countries.
-        // FindIndex returns -1 when the code is not in the list.
-        m_scrollList.ActualPosition = (WBProfileManager.Instance.CurrentProfile.Country == 0 ? 1 : m_countries.FindIndex(x => x.Key == WBProfileManager.Instance.CurrentProfile.Country));
+        // FindIndex returns -1 when the code is not in the list, and index 0 is then selected.
+        m_scrollList.ActualPosition = (WBProfileManager.Instance.CurrentProfile.Country == 0 ? 1 : Math.Max(0, m_countries.FindIndex(x => x.Key == WBProfileManager.Instance.CurrentProfile.Country)));
     }
 
     /// <summary>

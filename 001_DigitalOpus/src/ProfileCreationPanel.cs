@@ -111,10 +111,11 @@ public class ProfileCreationPanel : GuiUniSWF
             m_countryLines.Add(countryLine);
         }
 		
-		// Preselects the country of the current language; if none matches FindIndex gives -1.
-		m_scrollList.ActualPosition = m_countries.FindIndex(delegate(KeyValuePair<int, string> x) {
+		// Preselects the country of the current language; if none matches FindIndex gives -1, and
+		// index 0 is then selected.
+		m_scrollList.ActualPosition = Math.Max(0, m_countries.FindIndex(delegate(KeyValuePair<int, string> x) {
             return x.Key == LocalstringManager.GetCountryUID(LocalstringManager.Instance.CurrentLanguage);
-        });
+        }));
 		
 		m_scrollList.PositionHasChanged = true;
 		
