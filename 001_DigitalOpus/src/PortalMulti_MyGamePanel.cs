@@ -375,7 +375,7 @@ public class PortalMulti_MyGamePanel : GuiUniSWF
         Loading = true;
         // ActualPosition is only read when there are matches, because with no matches the carousel
         // holds just the placeholder.
-        if (m_myGameList.Length > 0)
+        if (m_myGameList != null && m_myGameList.Length > 0)
 		{
 			// The currently centred match is remembered so the refreshed list reopens on it, even
 			// if its index has changed.
