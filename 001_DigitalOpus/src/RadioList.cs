@@ -70,9 +70,8 @@ public class RadioList
         int k = 2;
         foreach (string str in m_ChoiceElemList.Keys)
         {
-            // Labels of two characters or fewer as the current choice cause no other entries to be
-            // refreshed.
-            if (str != tf1.text && tf1.text.Length > 2)
+            // Every label other than the current choice is written to the next slot.
+            if (str != tf1.text)
             {
                 TextField et2 = (m_cadreList.getChildByName("choice" + k).getChildByName("choiceText")) as TextField;
                 et2.text = str;
