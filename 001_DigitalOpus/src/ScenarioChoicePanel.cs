@@ -359,6 +359,7 @@ public class ScenarioChoicePanel : GuiUniSWF
         // Each opening returns to the map view at the top of the list; the mode initialiser then
         // moves to the highlighted scenario.
         m_panelState = PanelState.Map;
+        ((DisplayObject)m_detailsClip).visible = false;
         m_scenarioScrollList.ActualPosition = 0;
 
         ImgContainer _ModeBackground = new ImgContainer(((DisplayObjectContainer)m_root).getChildByName("background") as MovieClip);
@@ -1211,6 +1212,7 @@ public class ScenarioChoicePanel : GuiUniSWF
         Int32 _NumberOfScenario = PortalHelper.Instance.getNbScenario(m_battleMode, Battle);
         
         m_trainingClipMap = ((DisplayObjectContainer)m_trainingClip).getChildByName("mapPanel") as MovieClip;
+        ((DisplayObject)m_trainingClipMap).visible = true;
 
         // need rasterize features
         m_trainingClipMap.clipRect = new Rect(m_trainingClipMap.x, m_trainingClipMap.y, m_trainingClipMap.srcWidth, m_trainingClipMap.srcHeight);
