@@ -163,6 +163,10 @@ public class SnapScrollList : ScrollList
 		{
 			m_actualPosition = 0;
 		}
+		if (m_content.numChildren == 0)
+		{
+			return 0;
+		}
 
 		int hasFirstOrLast = 0;
 		// Returns 1 on the last item, -1 on the first, 0 otherwise; when a single item is both
