@@ -116,8 +116,8 @@ public class SoundGUIManager : MonoBehaviour
             return;
         }
 
-        // m_directory is set only through SetDirectory. A null value throws on Equals here.
-        if (!m_directory.Equals(string.Empty))
+        // m_directory is set only through SetDirectory. A null value is treated as empty here.
+        if (!string.IsNullOrEmpty(m_directory))
         {
             this.PlayGUISound(m_directory + "/Sound/GUI/" + soundName, fadeIn);
         }
