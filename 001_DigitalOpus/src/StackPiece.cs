@@ -340,9 +340,9 @@ public class StackPiece : MonoBehaviour
 	public void Show()
 	{
 		gameObject.SetActive(true);
-		// Only the first m_currentDisplayedUnitCount backgrounds are shown; this assumes that many
-		// exist. Without 3D backgrounds that list is empty, and a non-zero count fails here.
-		for(int i = m_currentDisplayedUnitCount - 1; i >= 0; --i)
+		// Only the first m_currentDisplayedUnitCount backgrounds, at most m_maxDisplayedStack, are
+		// shown; this assumes that many exist. Without 3D backgrounds that list is empty, and a non-zero count fails here.
+		for(int i = Mathf.Min(m_currentDisplayedUnitCount, m_maxDisplayedStack) - 1; i >= 0; --i)
 		{
 			GameObject object3D = m_bgs3D[i];
 			StackPieceBG c = object3D.GetComponent<StackPieceBG>();
