@@ -855,7 +855,9 @@ public class UnitCombatPanel : GuiUniSWF
 	public void DisplayUnitStack_Bombing(StackLogic stackToDisplayLeft, StackLogic targetStackLogic, List<StackLogic> bombingGroundStacks, List<AirUnitLogic> bombingAirUnits)
 	{
 		GUIManager.Instance.ResetMovieClipPool(m_unitPlayerPanelClipName);
+		GUIManager.Instance.ResetMovieClipPool(m_unitEnemyPanelClipName);
 		GUIManager.Instance.ResetMovieClipPool(m_combatLinePlayerStackClipName);
+		GUIManager.Instance.ResetMovieClipPool(m_combatLineEnemyStackClipName);
 		m_root.visible = true;
         pumpkin.text.TextField titleBomb = m_root.getChildByName("bombingRatioClip").getChildByName("ratioTitle") as pumpkin.text.TextField;
         titleBomb.text = LocalstringManager.Instance.GetLocalstring("WB000TRAUCT023").ToUpper();
