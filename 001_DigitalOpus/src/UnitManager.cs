@@ -425,10 +425,9 @@ public class UnitManager : MonoBehaviour
     // The flag is never changed, so both null-return branches are dead and this always returns an
     // empty list.
     bool flag = true;
-    if ((Object) currentSelectedStack != (Object) null)
+    if ((Object) currentSelectedStack != (Object) null && (Object) currentTargetStack != (Object) null)
     {
-      // Reads currentTargetStack without checking it, while the actor list above does check it for
-      // null.
+      // Reads currentTargetStack only when it is set, as the actor list above does.
       AttackAction action = new AttackAction(currentTargetStack.GetComponent<UnitStack>().LogicStack.GetCoordinates(), actorsList);
       WBGameSceneManager.GetSceneManager().m_scenarioManager.AddMultiAction((WBAction) action);
     }
