@@ -23,6 +23,7 @@ public class UnitReinforcementPanel : WBMovieClip
     UnitData m_unitData;
     StackLogic m_stackRef;
     bool m_selected;
+    bool m_countedAsSpecial;
     protected ImgContainer m_imgContainerUnitInsign;
     protected bool m_lastUnitInsignVisible;
 
@@ -197,10 +198,12 @@ public class UnitReinforcementPanel : WBMovieClip
                     if (weight == 0 && m_reinforcementPanelRef.SelectedSpecialUnitsCount + 1 <= m_stackRef.ScenarioLogic.GetMaxStackSpecialUnitsLimitForFaction(m_reinforcementPanelRef.Faction))
                     {
                         m_reinforcementPanelRef.SelectedSpecialUnitsCount++;
+                        m_countedAsSpecial = true;
                     }
                     else
                     {
                         m_reinforcementPanelRef.SelectedUnitsWeight += m_stackRef.GetUnitWeight(m_unitData);
+                        m_countedAsSpecial = false;
                     }
                     SetSelected(true);
                 }
@@ -211,11 +214,12 @@ public class UnitReinforcementPanel : WBMovieClip
             }
             else
             {
-                // Undoes the pick by weight alone. A weight-zero unit that went down the weight
-                // path on selection still lowers the special count here.
-                if (weight == 0)
+                // Undoes the pick along the same path it took on selection: the special count if
+                // it was counted as special, otherwise the weight.
+                if (m_countedAsSpecial)
                 {
                     m_reinforcementPanelRef.SelectedSpecialUnitsCount--;
+                    m_countedAsSpecial = false;
                 }
                 else
                 {
