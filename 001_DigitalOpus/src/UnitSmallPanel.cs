@@ -109,15 +109,6 @@ class UnitSmallPanel : WBMovieClip
 
         DisplayFlagAndUnitProfile();
 
-        ImgContainer insignContainer = new ImgContainer(m_movieClip.getChildByName("ImgContainerUnitInsign") as MovieClip, false);
-        string insignPath = stackToDisplay.GetUnitInsignia(unitData);
-        // A unit without its own insignia falls back to the one of its mother formation.
-        if (insignPath == null)
-        {
-            insignPath = stackToDisplay.GetMotherFormationInsignia(unitData);
-        }
-        insignContainer.AddImage(stackToDisplay.ScenarioLogic.BattleName + "/UniSWF/UnitFlag/", insignPath, true, false, false, new Color());
-
         UpdateBolt();
     }
 
@@ -126,9 +117,18 @@ class UnitSmallPanel : WBMovieClip
         //Profile
         ImgContainer unitImg = new ImgContainer(m_movieClip.getChildByName("ImgContainerUnit") as MovieClip, false);
         // Called again on each selection change because gotoAndStop swaps the frame and the
-        // profile image has to be added to the new frame's container.
+        // profile and insignia images have to be added to the new frame's containers.
         string imgName = m_lastDisplayedStack.Get2DProfileName(m_unitData, 1, false);
         unitImg.AddImage(m_lastDisplayedStack.ScenarioLogic.BattleName + "/UniSWF/UnitProfile/", imgName + m_suffixeImg, true, false, false, new Color());
+
+        ImgContainer insignContainer = new ImgContainer(m_movieClip.getChildByName("ImgContainerUnitInsign") as MovieClip, false);
+        string insignPath = m_lastDisplayedStack.GetUnitInsignia(m_unitData);
+        // A unit without its own insignia falls back to the one of its mother formation.
+        if (insignPath == null)
+        {
+            insignPath = m_lastDisplayedStack.GetMotherFormationInsignia(m_unitData);
+        }
+        insignContainer.AddImage(m_lastDisplayedStack.ScenarioLogic.BattleName + "/UniSWF/UnitFlag/", insignPath, true, false, false, new Color());
     }
 
 
