@@ -300,9 +300,8 @@ public class UnitSmallReplenishmentPanel : WBMovieClip
     private bool IsMaxAllocatedPVValid()
     {
         // The check runs before the increment, so life can reach base life exactly: 9 + 0 < 10
-        // allows a tenth point. The second limit compares a point count with a value named as a
-        // percentage.
-        return (m_unitData.CurrentLifePoint + m_pvAllocated < m_stackRef.GetBaseLifePoints(m_unitData) && m_pvAllocated <= m_stackRef.ScenarioLogic.GetMaximumLPPercentToReplenishByFaction(m_stackRef.GetStackFaction()));
+        // allows a tenth point. The second limit keeps the point count under the per-unit cap.
+        return (m_unitData.CurrentLifePoint + m_pvAllocated < m_stackRef.GetBaseLifePoints(m_unitData) && m_pvAllocated < m_unitMaxReplenishmentPV);
     }
 
     /// <summary>

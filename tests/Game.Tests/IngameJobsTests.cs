@@ -249,7 +249,7 @@ namespace Game.Tests
                     "waitfor IaTurn.textValue\nwait 20\nclick btnPass\nwait 4\n" +
                     "taphex 1 1\nwait 1\ntaphex 2 1\nwait 1\ntaphex 2 1\nwait 8\n" +
                     "click inoutBtn\nwait 1\nclick replenishmentButton\nwait 2\nshow\n" +
-                    "click rightArrow\nwait 1\nshow\nclick ReplenishmentPanel.validateBtn\nwait 2\nshow\n" + SaveAsTurn, seed: 6);
+                    "click rightArrow\nwait 1\nshow\nclick rightArrow\nwait 1\nshow\nclick ReplenishmentPanel.validateBtn\nwait 2\nshow\n" + SaveAsTurn, seed: 6);
 
                 string[] pages = shown.Split("stage *");
                 // The page lists the stack's armour: the panzers' line, with its arrows.
@@ -258,15 +258,18 @@ namespace Game.Tests
                 Assert.Contains("unitName \"Pz. Div.\"", pages[1]);
                 Assert.Contains("pvValue \"Life points 3/8\"", pages[1]);
                 Assert.Contains("pvAllocated \"0\"\n            rightArrow *", pages[1]);
-                // A point of the armour's two is given to them.
+                // A point of the armour's two is given to them, a click each.
                 Assert.Contains("replenishmentPoints \"1\"", pages[2]);
                 Assert.Contains("pvValue \"Life points 4/8\"", pages[2]);
                 Assert.Contains("pvAllocated \"1\"", pages[2]);
-                Assert.DoesNotContain("ReplenishmentPanel", pages[3]);
-                Assert.Contains("IngameStackPanelUI", pages[3]);
+                // The second point too: a turn gives back up to half of their 8.
+                Assert.Contains("replenishmentPoints \"0\"", pages[3]);
+                Assert.Contains("pvValue \"Life points 5/8\"", pages[3]);
+                Assert.DoesNotContain("ReplenishmentPanel", pages[4]);
+                Assert.Contains("IngameStackPanelUI", pages[4]);
 
                 string panzers = SavedUnit(player, "WB001GRUNUM012");
-                Assert.Contains("<CurrentLifePoint>4</CurrentLifePoint>", panzers);
+                Assert.Contains("<CurrentLifePoint>5</CurrentLifePoint>", panzers);
             }
         }
 
