@@ -336,7 +336,8 @@ public class UnitStackPanel : GuiUniSWF
     {
         for(int i = 0; i < selectedUnits.Count; i++)
         {
-            selectedUnitsListToUpdate.Add(selectedUnits[i].ExcelId);
+            if(!selectedUnitsListToUpdate.Contains(selectedUnits[i].ExcelId))
+                selectedUnitsListToUpdate.Add(selectedUnits[i].ExcelId);
         }
     }
     
