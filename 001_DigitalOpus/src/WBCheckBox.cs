@@ -27,9 +27,9 @@ public class WBCheckBox
 
         m_listenerFunc = listenerFunc;
 
-        // The toggle starts on frame 1, which shows as activated, while Activated itself is still
-        // false until SetActivation or ResetState is called.
-        root.gotoAndStop(1);
+        // The toggle starts on the frame that matches Activated, which is false until
+        // SetActivation or ResetState is called.
+        root.gotoAndStop(GetFrameState());
 
         //Insertion des evenements
         root.addEventListener(MouseEvent.MOUSE_UP, DoMouseUp);
