@@ -593,7 +593,7 @@ public class WorldSelector : MonoBehaviour
 
         if (GUI.Button(GetRectFromRatio(new Rect(.05f, .50f, .3f, .08f)), "Log in User2"))
         {
-            WBClientListener.Instance.LogIn("user2@mail.example", "passwd", false);
+            WBClientListener.Instance.LogIn("user2@mail.example", "passwordRegister", false);
             menu = Menu.MainMenu;
         }
 
@@ -667,6 +667,11 @@ public class WorldSelector : MonoBehaviour
     private float currentTimeCreateGame = 0;
     private float currentTimeAskGames = 0;
     private int integerRequestNb;
+
+    void Update()
+    {
+        UpdateRequest();
+    }
 
     /// <summary>
     /// Sends at most one request of each kind per frame, spaced 2 seconds apart, until the slider
