@@ -268,6 +268,8 @@ namespace GameRules
         public string GetUnitSoundName(UnitData unit, SOUSME soundType)
         {
             string mainEquipmentExcelId = GetMainEquipmentExcelId(unit);
+            if(mainEquipmentExcelId == "0")
+                return null;
             // The sound line key is the battle name + "SOUSME" + characters 11 to 13 of the
             // equipment id. The sound type is used as the column index.
             return ParametersData.GetParameterString(m_scenarioLogic.BattleName + "SOUSME" + mainEquipmentExcelId.Substring(11, 3), (int)soundType); 

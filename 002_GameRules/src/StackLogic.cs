@@ -2608,6 +2608,8 @@ namespace GameRules
         public string GetUnitSoundName(UnitData unit, SOUSME soundType)
         {
             string equipmentExcelId = GetMainEquipmentExcelId(unit, 1);
+            if (equipmentExcelId == "0")
+                return null;
             // Sound id built from the battle name and 3 characters of the equipment id; column 15
             // must hold an id of at least 14 characters.
             return ParametersData.GetParameterString(m_scenarioLogic.BattleName + "SOUSME" + equipmentExcelId.Substring(11, 3), (int)soundType);
