@@ -21,11 +21,14 @@ namespace GameRules
 
         public override bool IsRealizable(ScenarioLogic scenarioLogic)
         {
-            return true;
+            return scenarioLogic.LogicMap.GetHexagonByGridCoord(TargetCoordinates).StackLogic != null;
         }
 
         public override bool ExecuteAction(ScenarioLogic scenarioLogic)
         {
+            if (scenarioLogic.LogicMap.GetHexagonByGridCoord(TargetCoordinates).StackLogic == null)
+                return false;
+
             List<HexagonLogic> tmpZOC = new List<HexagonLogic>();
 
             List<HexagonLogic> conflictZone = new List<HexagonLogic>();
