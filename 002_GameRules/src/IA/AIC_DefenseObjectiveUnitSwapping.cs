@@ -176,7 +176,7 @@ namespace GameRules.IA
                                     {
                                         LogIa(ArtificialIntelligenceNode.DebugLogType.IaDetail, "swap unit possible");
                                         ChildAction.SetParameter<UnitData>(ParamType.UnitToSwapWith, weakestUnit);
-                                        ChildAction.SetParameter<UnitData>(ParamType.SwapCoordinate, incomingHexagonForWeakestUnit.m_gridCoordinates);
+                                        ChildAction.SetParameter<MapCoordinate>(ParamType.SwapCoordinate, incomingHexagonForWeakestUnit.m_gridCoordinates);
                                         // Not doubled, so a swap ranks below adding a unit to a
                                         // stack that still has room.
                                         m_conditionValue = swappableUnitBaseDefense + unitFromSwappableStack.CurrentLifePoint + unitFromSwappableStack.Coordinates.DistanceTo(objectiveCoord);
