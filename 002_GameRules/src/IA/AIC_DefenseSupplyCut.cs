@@ -109,10 +109,10 @@ namespace GameRules.IA
                 // A hex scores its own interest plus that of its two ring neighbours; with a hex
                 // value of 1 and all three marked, the score is 3.
                 float interestForCoord = valueFromTarget + valueFromPrevious + valueFromNext;
-                // The loop exits at the first hex whose score is not above the current best,
-                // rather than moving on to the next hex.
+                // A hex whose score is not above the current best is skipped, and the scan moves
+                // on to the next hex.
                 if (interestForCoord <= 0.0f || interestForCoord <= supplyCutInterestMax)
-                        break;    
+                        continue;    
 
                 bool canBeAtRange = defenseStackLogic.CanBeAtRange(targetStackLogic.GetCoordinates());
 
