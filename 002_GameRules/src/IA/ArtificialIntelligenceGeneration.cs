@@ -173,7 +173,7 @@ namespace GameRules.IA
 
             m_childConditions.Add(condition);
 
-            condition.SetParameter<AIGeneration>(ParamType.ParentGenerationType, this);
+            condition.SetParameter<ArtificialIntelligenceGeneration>(ParamType.ParentGenerationType, this);
             condition.SetParameter<AIAction>(ParamType.ChildActionType, action);
             
             action.SetParameter<AICondition>(ParamType.ParentConditionType, condition);
