@@ -341,8 +341,13 @@ namespace GameRules.IA
                         // positive.
                         int modifier = Math.Min(replenishmentPointsSummarized[((int)stack.GetUnitType(unit)) - 1], (stack.GetBaseLifePoints(unit) - unit.CurrentLifePoint));
                         replenishmentPointsSummarized[((int)stack.GetUnitType(unit)) - 1] -= modifier;
-                        ra.Option1 = modifier;
-                        results.Add(ra);
+                        if (results.Contains(ra))
+                            ra.Option1 += modifier;
+                        else
+                        {
+                            ra.Option1 = modifier;
+                            results.Add(ra);
+                        }
                     }
                 }
             }
