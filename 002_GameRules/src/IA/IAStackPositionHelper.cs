@@ -147,9 +147,12 @@ namespace GameRules.IA
                     HexagonLogic hexLogic = scenarioLogic.LogicMap.GetHexagonByGridCoord(kvp.Value);
                     if (hexLogic != null)
                     {
-                        // The hexagon the stack currently stands on is emptied before the stack
-                        // returns to its saved hexagon.
-                        startHexa.StackLogic = null;
+                        // The hexagon the stack currently stands on is emptied, unless another
+                        // restored stack already holds it, before the stack returns to its saved hexagon.
+                        if (startHexa.StackLogic == stackLogic)
+                        {
+                            startHexa.StackLogic = null;
+                        }
                         hexLogic.StackLogic = stackLogic;
                         stackLogic.CurrentOccupiedHexagon = hexLogic;
                         stackLogic.SetCoordinates(hexLogic.m_gridCoordinates);
