@@ -39,7 +39,7 @@ namespace GameRules.IA
             List<List<MapCoordinate>> line = objective.LineToNeighbor(deployCoord);
             // The answer is the direction of the second hex on the line, which is the first step
             // away from the objective.
-            if (line.Count > 1 && line[0].Count > 0) // In either expection, don't try to use LineTo
+            if (line.Count > 1 && line[1].Count > 0) // In either expection, don't try to use LineTo
             {
                 return objective.GetDirection(line[1][0]);
             }
