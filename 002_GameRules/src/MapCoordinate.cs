@@ -130,7 +130,7 @@ namespace GameRules
 
         /// <summary>
         /// Works at any distance. Same x gives N or S, and the cell itself gives S. Same y gives NE
-        /// or SE. Otherwise y is compared against half the x gap, truncated. From (0,0) to (4,-3),
+        /// or SW. Otherwise y is compared against half the x gap, truncated. From (0,0) to (4,-3),
         /// diff is 2 and -3 &lt; -2, so the result is SE.
         /// </summary>
         public MapOrientation GetFarDirection(MapCoordinate target)
@@ -144,7 +144,7 @@ namespace GameRules
             if (target.m_y == this.m_y)
             {
                 if (target.m_x > this.m_x) return MapOrientation.NE;
-                else return MapOrientation.SE;
+                else return MapOrientation.SW;
             }
 
             int diff = Math.Abs((target.m_x - this.m_x) / 2);
