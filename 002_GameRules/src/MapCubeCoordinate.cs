@@ -60,7 +60,8 @@ namespace GameRules
             for (int i = 0; i <= n; i++)
             {
                 // Interpolate linearly from this (i == 0) to the target (i == n).
-                cubeCoords=this * (1 - (float)i / n) + targetCoordinates* ((float)i / n);           
+                float t = n == 0 ? 0f : (float)i / n;
+                cubeCoords=this * (1 - t) + targetCoordinates* t;
                 newCoords = cubeCoords.GetMapCoordinates();
 
                 // A sample on a border gives several cells. Drop those already recorded as single
