@@ -79,22 +79,19 @@ namespace GameRules
                 // gives the orientation the units take.
                 if (!orientationFound)
                     return false;
+                int tmpUnitCount = 0;
                 foreach (string actor in ActorsList)
                 {
                     UnitData tmpUnit = scenarioLogic.ScenarioDatas.UnitsInReinforcementBox.Find(x => x.ExcelId == actor);
 
                     // Each unit costs one activation point; a missing unit, a full stack or no
-                    // points left aborts the whole action, though units already added keep their
-                    // changes and spent points.
-                    if (tmpUnit != null && m_stackLogic.CanAddUnit(tmpUnit) && scenarioLogic.ActivationPoints > 0)
+                    // points left aborts the whole action. Points are spent and units activated
+                    // only once the stack has been placed.
+                    if (tmpUnit != null && m_stackLogic.CanAddUnit(tmpUnit) && scenarioLogic.ActivationPoints > tmpUnitCount)
                     {
                         tmpUnit.Orientation = tmpOrientation;
                         m_stackLogic.AddUnit(tmpUnit);
-                        scenarioLogic.ActivationPoints -= 1;
-                        tmpUnit.m_unitImpulsionData.Activated = true;
-                        tmpUnit.m_unitImpulsionData.HasMove = false;
-                        tmpUnit.m_unitImpulsionData.HasAlreadyAttack = false;
-                        tmpUnit.IsAvailable = true;
+                        tmpUnitCount++;
                     }
                     else
                     {
@@ -129,6 +126,11 @@ namespace GameRules
                 // checks keep this from adding duplicates.
                 foreach (var unitData in m_stackLogic.Units)
                 {
+                    scenarioLogic.ActivationPoints -= 1;
+                    unitData.m_unitImpulsionData.Activated = true;
+                    unitData.m_unitImpulsionData.HasMove = false;
+                    unitData.m_unitImpulsionData.HasAlreadyAttack = false;
+                    unitData.IsAvailable = true;
                     if (scenarioLogic.ScenarioDatas.UnitsInReinforcementBox.Contains(unitData))
                         scenarioLogic.ScenarioDatas.UnitsInReinforcementBox.Remove(unitData);
                     if (!scenarioLogic.ScenarioDatas.UnitsList.Contains(unitData))

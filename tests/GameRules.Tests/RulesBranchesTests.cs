@@ -30,6 +30,18 @@ namespace GameRules.Tests
             Assert.False(new ReinforcementAction(new MapCoordinate(-2, 2), new List<string> { "WB001GRUNUM004" }).ExecuteAction(logic));
 
             Assert.Single(data.UnitsInReinforcementBox);
+
+            // A hexagon of the zone that holds a full stack refuses it too, and it costs nothing.
+            StackLogic infantry = Stack(logic, "GRUNUM001");
+            Assert.True(Move(logic, "GRUNUM001", -5, 1));
+            infantry.AddUnits(Stack(logic, "GRUNUM002").Units);
+            infantry.AddUnits(Stack(logic, "GRUNUM003").Units);
+            int points = logic.ActivationPoints;
+
+            Assert.False(new ReinforcementAction(new MapCoordinate(-5, 1), new List<string> { "WB001GRUNUM004" }).ExecuteAction(logic));
+
+            Assert.Equal(points, logic.ActivationPoints);
+            Assert.False(data.UnitsInReinforcementBox[0].m_unitImpulsionData.Activated);
         }
 
         [Fact]
