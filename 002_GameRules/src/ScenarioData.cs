@@ -258,14 +258,16 @@ namespace GameRules
                 this.Scores[ScenarioConstants.Faction.Red].AllTurnVictoryPoints += RedPlayerScoreList[index];
             }
 
-            // After the loop, index is Count - 1, which is the last entry. If BluePlayerScoreList
-            // is empty the loop never runs, index stays 0, and reading [0] throws. Integer
+            // After the loop, index is Count - 1, which is the last entry. If a score list is
+            // empty, its inflicted-damage points are left as they are. Integer
             // division truncates, and a ratio of zero throws DivideByZeroException. With a last
             // entry of 40 and a ratio of 10 the result is 4, and 45 would also give 4.
-            this.Scores[ScenarioConstants.Faction.Blue].InflictedDamagePoints = BluePlayerScoreList[index] / this.Scores[ScenarioConstants.Faction.Blue].InflictedDamageRatioValue;
+            if (BluePlayerScoreList.Count > 0)
+                this.Scores[ScenarioConstants.Faction.Blue].InflictedDamagePoints = BluePlayerScoreList[index] / this.Scores[ScenarioConstants.Faction.Blue].InflictedDamageRatioValue;
             // The same last-index rule applies to Red, using Blue's count as the index, so a
-            // shorter Red list fails here.
-            this.Scores[ScenarioConstants.Faction.Red].InflictedDamagePoints = RedPlayerScoreList[index] / this.Scores[ScenarioConstants.Faction.Red].InflictedDamageRatioValue;
+            // shorter non-empty Red list fails here.
+            if (RedPlayerScoreList.Count > 0)
+                this.Scores[ScenarioConstants.Faction.Red].InflictedDamagePoints = RedPlayerScoreList[index] / this.Scores[ScenarioConstants.Faction.Red].InflictedDamageRatioValue;
 
             // TBP unit arrays are taken as they are from the XML and don't get the
             // CreateUnitImpulsionData step that DB loading applies.
