@@ -246,7 +246,7 @@ namespace GameRules
                 ReinforcementZone zone = tempReserveZone.Find(x => x.Name == zoneUnits.Key);
                 if (zone == null) continue;
 
-                zoneUnits.Value.Sort((a, b) => a == b ? 0 : CompareUnitDataForIAReinforcement(a, b, 1));
+                zoneUnits.Value.Sort((a, b) => CompareUnitDataForIAReinforcement(a, b, 1));
                 foreach (UnitData u in zoneUnits.Value)
                 {
                     if (placedUnits.Contains(u) || u.GetUnitFaction(m_parametersData) != faction || u.StartingTurn > m_scenarioData.CurrentTurn) continue;
@@ -287,13 +287,12 @@ namespace GameRules
                     // Sort by least useful to the greatest
                     if (strategy == 1) // Attack Strategy
                     {
-                        // Equal values return 1 rather than 0, so the comparer never reports a tie
-                        // and is not symmetric for equal units.
-                        if (a.GetUnitBaseAttack(m_parametersData) > b.GetUnitBaseAttack(m_parametersData)) return -1; else return 1;
+                        // Equal values return 0, so equal units are reported as a tie.
+                        if (a.GetUnitBaseAttack(m_parametersData) > b.GetUnitBaseAttack(m_parametersData)) return -1; else if (a.GetUnitBaseAttack(m_parametersData) < b.GetUnitBaseAttack(m_parametersData)) return 1; else return 0;
                     }
                     else // Defensive Strategy
                     {
-                        if (a.GetUnitBaseDefense(m_parametersData) > b.GetUnitBaseDefense(m_parametersData)) return -1; else return 1;
+                        if (a.GetUnitBaseDefense(m_parametersData) > b.GetUnitBaseDefense(m_parametersData)) return -1; else if (a.GetUnitBaseDefense(m_parametersData) < b.GetUnitBaseDefense(m_parametersData)) return 1; else return 0;
                     }
                 }
             }
