@@ -499,7 +499,7 @@ namespace GameRules
                 // of it passes the number of Type1 units still alive. With 3 Type1 units the
                 // ordered picks go 0, 1, 2, 3, then start again at 0. When no Type1 unit is left,
                 // only the list length bounds it.
-                if ( type1sChanged > tempList1.Count || ( Type1Count != 0 && (type1sChanged/2) > Type1Count ) )
+                if ( type1sChanged < -1 || type1sChanged > tempList1.Count || ( Type1Count != 0 && (type1sChanged/2) > Type1Count ) )
                 {
                     type1sChanged = 0;
                 }
@@ -540,7 +540,7 @@ namespace GameRules
                     }
                     pvToLose--;
                     type1sChanged++;
-                    if ( type1sChanged > tempList2.Count || ( Type1Count != 0 && (type1sChanged/2) > Type1Count ) )
+                    if ( type1sChanged < -1 || type1sChanged > tempList2.Count || ( Type1Count != 0 && (type1sChanged/2) > Type1Count ) )
                     {
                         type1sChanged = 0;
                     }
@@ -581,7 +581,7 @@ namespace GameRules
                         }
                         pvToLose--;
                         type1sChanged++;
-                        if ( type1sChanged > tempList3.Count || ( Type1Count != 0 && (type1sChanged/2) > Type1Count ) )
+                        if ( type1sChanged < -1 || type1sChanged > tempList3.Count || ( Type1Count != 0 && (type1sChanged/2) > Type1Count ) )
                         {
                             type1sChanged = 0;
                         }
@@ -622,7 +622,7 @@ namespace GameRules
                             }
                             pvToLose--;
                             type1sChanged++;
-                            if ( type1sChanged > tempList4.Count || ( Type1Count != 0 && (type1sChanged/2) > Type1Count ) )
+                            if ( type1sChanged < -1 || type1sChanged > tempList4.Count || ( Type1Count != 0 && (type1sChanged/2) > Type1Count ) )
                             {
                                 type1sChanged = 0;
                             }
@@ -663,7 +663,7 @@ namespace GameRules
                                 }
                                 pvToLose--;
                                 type1sChanged++;
-                                if ( type1sChanged > tempList5.Count || ( Type1Count != 0 && (type1sChanged/2) > Type1Count ) )
+                                if ( type1sChanged < -1 || type1sChanged > tempList5.Count || ( Type1Count != 0 && (type1sChanged/2) > Type1Count ) )
                                 {
                                     type1sChanged = 0;
                                 }
@@ -704,7 +704,7 @@ namespace GameRules
                                     }
                                     pvToLose--;
                                     type1sChanged++;
-                                    if ( type1sChanged > tempList6.Count || ( Type1Count != 0 && (type1sChanged/2) > Type1Count ) )
+                                    if ( type1sChanged < -1 || type1sChanged > tempList6.Count || ( Type1Count != 0 && (type1sChanged/2) > Type1Count ) )
                                     {
                                         type1sChanged = 0;
                                     }
@@ -764,7 +764,7 @@ namespace GameRules
                 }
                 pvToLose--;
                 type1sChanged++;
-                if ( type1sChanged > tempList1.Count || ( Type1Count != 0 && (type1sChanged/2) > Type1Count ) )
+                if ( type1sChanged < -1 || type1sChanged > tempList1.Count || ( Type1Count != 0 && (type1sChanged/2) > Type1Count ) )
                 {
                     type1sChanged = 0;
                 }
