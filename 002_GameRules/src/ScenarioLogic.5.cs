@@ -794,9 +794,8 @@ namespace GameRules
 
         public int GetForcedWeatherIdIfExists()
         {
-            // This passes the built key string itself, not a value looked up from the table, so
-            // the digits are taken from that key.
-            return GetWeatherIdByString(m_scenarioData.ExcelId + "OPT003");
+            // This passes the value stored in the option table, so the digits are taken from that value.
+            return GetWeatherIdByString(ParametersData.GetParameterString(m_scenarioData.ExcelId + "OPT003", 1));
         }
 
         public int GetWeatherIdByString(string weatherString)
