@@ -487,7 +487,7 @@ namespace GameRules
             foreach (StackLogic observerStackLogic in observers)
             {
                 StackVisibility levelOfView = observerStackLogic.ComputeVisibilityLevel
-                    (currentPosition, observerStackLogic.GetCoordinates());
+                    (currentPosition, observedStack.GetCoordinates());
                 if (levelOfView == StackVisibility.Identified)
                 {
                     return StackVisibility.Identified;
@@ -1269,7 +1269,7 @@ namespace GameRules
                 {
                     if (sNbTurnShift + currentTurn <= 0)
                     {
-                        sTurn = NbTurnInBattle - (sNbTurnShift + currentTurn);
+                        sTurn = NbTurnInBattle + (sNbTurnShift + currentTurn);
                     }
                     else
                     {
