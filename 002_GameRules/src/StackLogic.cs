@@ -407,6 +407,9 @@ namespace GameRules
                     zocBorder.HexagonBorder.Remove(toTestHex);
             }
 
+            if (zocBorder.HexagonBorder.Count == 0)
+                return;
+
             // To avoid extra branches
             HexagonLogic hexStart = zocBorder.HexagonBorder[0];
             Stack<HexagonLogic> tStart = new Stack<HexagonLogic>();
@@ -618,6 +621,7 @@ namespace GameRules
 
             stack.m_shortestPathList = new List<HexagonLogic>();
             stack.m_distComparer.m_destination = targetHex;
+            stack.m_linkCostForCurrentPathfind.Clear();
 
             stack.m_currentMovementPointsPF = unit.m_unitImpulsionData.MovementPoints;
             stack.m_currentStratMovementPointsPF = stack.GetUnitStrategicMovement(unit);
@@ -1611,6 +1615,7 @@ namespace GameRules
         {
             float minCostFound = -1;
             m_currentMovementPointsPF = -1;
+            m_linkCostForCurrentPathfind.Clear();
 
             for (int supplyIndex = 0; supplyIndex < supplyList.Count; supplyIndex++)
             {
@@ -1632,15 +1637,15 @@ namespace GameRules
                 touchedHexagons.Add(supplyHexagons[supplyIndex]);
                 currentShortestPathList = new List<HexagonLogic>();
 
-                // The first source sets the starting bound of 12; later sources start from the
+                // The first source searched sets the starting bound of 12; later sources start from the
                 // best cost so far so they only search for something cheaper.
-                if (supplyIndex == 0)
+                if (m_currentMovementPointsPF == -1)
                     m_currentMovementPointsPF = 12;
 
                 minCostFound = m_currentMovementPointsPF + 0.01f;
                 m_distComparer.m_destination = m_currentOccupiedHexagon;
-                // The recursion shares m_linkCostForCurrentPathfind, which is not cleared here, so
-                // supply costs can mix with movement costs left in the cache.
+                // The recursion uses m_linkCostForCurrentPathfind, cleared at the start of this
+                // method, so the cache holds only supply costs here.
                 ComputeUnitShortestSupplyMovementCost(supplyHexagons[supplyIndex], touchedHexagons, ref minCostFound, 0);
 
                 if (minCostFound < m_currentMovementPointsPF)
