@@ -262,7 +262,7 @@ namespace GameRules
         {
             get
             {
-                return (TurnInfo & (int)MultipleParamInfos.FourthParam) >> 0x0018;
+                return (TurnInfo >> 0x0018) & (int)MultipleParamInfos.FirstParam;
             }
             set
             {
