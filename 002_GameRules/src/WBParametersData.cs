@@ -324,7 +324,7 @@ namespace GameRules
             Dictionary<MapCoordinate, string> result2 = new Dictionary<MapCoordinate, string>();
 
             // we get the full array (with null MapCoordiante inside)
-            MapCoordinate[,] arrayResult = GetParameterMapCoordinateArray(uniqueKey, columnNumber, 1, uniqueKeysCount);
+            MapCoordinate[,] arrayResult = GetParameterMapCoordinateArray(uniqueKey, columnNumber, columnNumber + 1, uniqueKeysCount);
             // Length counts every element of the 2D array. With a single column it equals the row
             // count.
             for (int i = 0; i < arrayResult.Length; i++)
@@ -491,12 +491,11 @@ namespace GameRules
             if (fourNumbers.Length == 4)
             {
                 float rResult, gResult, bResult, aResult;
-                // These parses use the current culture, unlike the invariant parses elsewhere in
-                // this class.
-                if (float.TryParse(fourNumbers[0], out rResult) &&
-                    float.TryParse(fourNumbers[1], out gResult) &&
-                    float.TryParse(fourNumbers[2], out bResult) &&
-                    float.TryParse(fourNumbers[3], out aResult))
+                // These parses use the invariant culture, like the other parses in this class.
+                if (float.TryParse(fourNumbers[0], NumberStyles.Any, CultureInfo.InvariantCulture, out rResult) &&
+                    float.TryParse(fourNumbers[1], NumberStyles.Any, CultureInfo.InvariantCulture, out gResult) &&
+                    float.TryParse(fourNumbers[2], NumberStyles.Any, CultureInfo.InvariantCulture, out bResult) &&
+                    float.TryParse(fourNumbers[3], NumberStyles.Any, CultureInfo.InvariantCulture, out aResult))
                 {
                     result[0] = rResult;
                     result[1] = gResult;
