@@ -33,8 +33,6 @@ namespace ExitGames.Client.Photon
         /// <summary>Port used when the address given to Connect has none.</summary>
         public const int DefaultPort = 5055;
 
-        private enum State { Disconnected, Connecting, Connected }
-
         /// <summary>One TCP connection attempt; a reconnect makes a new one, so an old reader
         /// thread can tell that it no longer owns the peer.</summary>
         private class Link
@@ -58,7 +56,7 @@ namespace ExitGames.Client.Photon
         private readonly Queue<Incoming> incoming = new Queue<Incoming>();
         private readonly List<KeyValuePair<MessageKind, byte[]>> outgoing = new List<KeyValuePair<MessageKind, byte[]>>();
 
-        private State state = State.Disconnected;
+        private PeerStateValue state = PeerStateValue.Disconnected;
         private Link link;
         private bool encryptionRequested;
         private bool encryptionAvailable;
@@ -77,6 +75,10 @@ namespace ExitGames.Client.Photon
 
         /// <summary>The "host:port" of the last Connect.</summary>
         public string ServerAddress { get; private set; }
+
+        /// <summary>Where the connection stands: Disconnected as soon as it is dropped, before the
+        /// listener hears of it.</summary>
+        public PeerStateValue PeerState { get { lock (stateLock) return state; } }
 
         /// <summary>While true, SendOutgoingCommands writes nothing; queued messages wait until it is
         /// false again (used by the callers to simulate a stalled link).</summary>
@@ -112,11 +114,11 @@ namespace ExitGames.Client.Photon
             string refusal = null;
             lock (stateLock)
             {
-                if (state != State.Disconnected)
-                    refusal = "Connect: the peer is already " + (state == State.Connecting ? "connecting" : "connected") + ".";
+                if (state != PeerStateValue.Disconnected)
+                    refusal = "Connect: the peer is already " + (state == PeerStateValue.Connecting ? "connecting" : "connected") + ".";
                 else
                 {
-                    state = State.Connecting;
+                    state = PeerStateValue.Connecting;
                     newLink = new Link();
                     link = newLink;
                     encryptionRequested = false;
@@ -145,7 +147,7 @@ namespace ExitGames.Client.Photon
         {
             lock (stateLock)
             {
-                if (state == State.Disconnected || link == null)
+                if (state == PeerStateValue.Disconnected || link == null)
                     return;
                 Drop(link, null);
             }
@@ -190,7 +192,7 @@ namespace ExitGames.Client.Photon
                     if (myLink.Cancelled)
                         return; // Disconnect() already reported the end of this attempt.
                     Debug(DebugLevel.ERROR, "Connect to " + host + ":" + port + " failed: " + e.Message, true);
-                    state = State.Disconnected;
+                    state = PeerStateValue.Disconnected;
                     Enqueue(new Incoming { Status = StatusCode.ExceptionOnConnect });
                     Enqueue(new Incoming { Status = StatusCode.Disconnect });
                 }
@@ -208,7 +210,7 @@ namespace ExitGames.Client.Photon
                 stream = client.GetStream();
                 myLink.Client = client;
                 myLink.Stream = stream;
-                state = State.Connected;
+                state = PeerStateValue.Connected;
                 connectedAt = DateTime.UtcNow;
                 Enqueue(new Incoming { Status = StatusCode.Connect });
             }
@@ -288,7 +290,7 @@ namespace ExitGames.Client.Photon
                     myLink.Client.Close();
             }
             catch (Exception) { }
-            state = State.Disconnected;
+            state = PeerStateValue.Disconnected;
             encryptionRequested = false;
             encryptionAvailable = false;
             if (reason.HasValue)
@@ -315,7 +317,7 @@ namespace ExitGames.Client.Photon
             string refusal = null;
             lock (stateLock)
             {
-                if (state != State.Connected)
+                if (state != PeerStateValue.Connected)
                     refusal = "OpCustom " + customOpCode + ": not connected.";
                 else if (encrypt && !encryptionAvailable)
                     refusal = "OpCustom " + customOpCode + ": encryption asked but not established (call EstablishEncryption and wait for EncryptionEstablished).";
@@ -340,7 +342,7 @@ namespace ExitGames.Client.Photon
             string refusal = null;
             lock (stateLock)
             {
-                if (state != State.Connected)
+                if (state != PeerStateValue.Connected)
                     refusal = "EstablishEncryption: not connected.";
                 else if (encryptionRequested)
                     refusal = "EstablishEncryption: already asked.";
@@ -365,7 +367,7 @@ namespace ExitGames.Client.Photon
             lock (stateLock)
             {
                 myLink = link;
-                if (state != State.Connected || myLink == null || myLink.Stream == null)
+                if (state != PeerStateValue.Connected || myLink == null || myLink.Stream == null)
                     return false;
             }
             lock (sendLock)
@@ -431,7 +433,7 @@ namespace ExitGames.Client.Photon
             {
                 if (item.Status.Value == StatusCode.EncryptionEstablished)
                     lock (stateLock)
-                        if (state == State.Connected)
+                        if (state == PeerStateValue.Connected)
                             encryptionAvailable = true;
                 Listener.OnStatusChanged(item.Status.Value);
             }

@@ -377,10 +377,12 @@ namespace WBClient
                     LogWarning("Exception !");
                     m_status = ClientStatus.Exception;
                     break;
-                // Any unlisted status code is treated as a disconnect.
+                // Any unlisted status code is treated as a disconnect only when the peer is no
+                // longer connected.
                 default:
                     LogMessage("StatusCode not handled : [" + statusCode + "]");
-                    m_status = ClientStatus.Disconnected;
+                    if (m_peer.PeerState == PeerStateValue.Disconnected)
+                        m_status = ClientStatus.Disconnected;
                     break;
             }
             
