@@ -1,718 +1,901 @@
-using System;
 using UnityEngine;
-using GameRules;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using WBClient;
 using pumpkin.display;
 using pumpkin.events;
-using pumpkin.swf;
 using pumpkin.text;
-using WBClient;
+using pumpkin.tweener;
+using GameRules;
 using WBShared;
+using ExitGames.Client.Photon;
 
-/// <summary>
-/// BigPanel
-/// the big panel displayed when you click on an intersection.
-/// </summary>
-public class JoinGameBigPanel : WBMovieClip
+public class PortalMulti_JoinGamePanel : GuiUniSWF
 {
-	private PortalMulti_JoinGamePanel m_joinGamePanelRef;
-	private WBShared.WBGameInfo m_gameInfoRef;
-	private ScenarioConstants.Faction m_playerFaction;
-	private string m_shortBattleCode;
+	#region CONST
+	// UniSWF
+	private const string m_portalMulti_JoinGamePanelClipName = "Swf/Portal/PortalMulti_JoinGamePanel.swf:PortalMulti_JoinGamePanel";
+	private const string m_joinGameBigPanelClipName = "Swf/Portal/PortalMulti_JoinGamePanel.swf:JoinGameBigPanel";
+	private const string m_joinGameSmallPanelClipName = "Swf/Portal/PortalMulti_JoinGamePanel.swf:JoinGameSmallPanel";
+	private const string m_joinGameSmallPanelEmptyClipName = "Swf/Portal/PortalMulti_JoinGamePanel.swf:JoinGameSmallPanelEmpty";
+	private const string m_filterScrollListTextClipName = "Swf/Portal/PortalMulti_JoinGamePanel.swf:FilterScrollListText";
 
-	private TwoStateButton m_joinButton;
-	private TwoStateButton m_closeButton;
-	private TwoStateButton m_reportButton;
+	// Constantes
+	private const int m_nbGamesRequest = 10;
+	private const int m_nbSmallPanelEmpty = 5;
+	#endregion
+	
+	#region ATTRIBUTES
+	// Attribut d'animation
+	private float m_positionSmallScrollListY;
+	private float m_positionBigScrollListX;
+	
+	// ScrollList
+	private BattleScrollList m_bigPanelScrollList;
+	private JoinScrollList m_smallPanelScrollList;
+	private ScenarioScrollList m_battleFilter;
+	private ScenarioScrollList m_modeFilter;
+	private ScenarioScrollList m_scenarioFilter;
+	private NextPrevMovieClip m_nextMovieClip;
+	private NextPrevMovieClip m_prevMovieClip;
+	private bool m_setToTheBotton;
 
-	private float m_width;
-	private bool m_firstTime = true;
+	// Filtres et liste des parties
+	private WBGameInfo[] m_gameList;
+	private bool m_loading;
+	private int m_page;
 
-	public JoinGameBigPanel() { }
-
-	/// <summary>
-	/// The first call stores the clip's authored width; later calls restore it, so a panel reused
-	/// for another game does not keep a width stretched by earlier content.
-	/// </summary>
-	private void ResetWidth()
+	// Panels affichés
+	private List<JoinGameBigPanel> m_joinGameBigPanels = new List<JoinGameBigPanel>();
+	private List<JoinGameSmallPanelEmpty> m_joinGameSmallEmptyPanels = new List<JoinGameSmallPanelEmpty>();
+	#endregion
+	
+	#region PUBLIC METHODS
+	public PortalMulti_JoinGamePanel()
 	{
-		// Initialize and InitEmpty both call this before filling content, so the width is captured
-		// before any text or image changes it.
-		if (m_firstTime)
+	}
+	
+	public override UniSWFPageId GetUniSWFPageId()
+	{
+		return UniSWFPageId.PortalMulti_JoinGamePanel;
+	}
+	
+	public override void Load()
+	{
+		CreateUI();
+		base.Load();
+	}
+	
+	public override void Unload()
+	{
+		m_joinGameBigPanels.Clear();
+		m_joinGameSmallEmptyPanels.Clear();
+
+		m_prevMovieClip.Unload();
+		m_nextMovieClip.Unload();
+
+		PortalHelper.Instance.ClearTextFilters(m_battleFilterTexts);
+		PortalHelper.Instance.ClearTextFilters(m_modeFilterTexts);
+		PortalHelper.Instance.ClearTextFilters(m_scenarioFilterTexts);
+
+		// Désinscription à l'envent
+		WBClientListener.Instance.UnSubscribeToPhotonClient(GetGameListOnGUI);
+	}
+	
+	// Fonction de création des éléments graphiques
+	private void CreateUI()
+	{
+		// Génération de l'UI
+		m_root = new WBMovieClipOptimized(m_portalMulti_JoinGamePanelClipName);
+		GUIManager.Instance.AddDisplayObject(m_root, 9, false);
+		m_root.visible = false;
+		m_root.x = GetStage().stageWidth * 0.5f - 512.0f;
+
+		// Conteneur
+		m_positionSmallScrollListY = 0;
+		m_positionBigScrollListX = 0;
+
+		// Subscribe to event
+		WBClientListener.Instance.SubscribeToPhotonClient(GetGameListOnGUI, OperationCode.ShowGames, ReturnCode.OperationSuccess);
+
+		// Init Prev Next MovieClip
+		m_prevMovieClip = new NextPrevMovieClip(true);
+		m_nextMovieClip = new NextPrevMovieClip(false);
+
+		// Creation de pool
+		GUIManager.Instance.CreateMovieClipPool<JoinGameSmallPanel>(m_joinGameSmallPanelClipName, m_nbGamesRequest, string.Empty);
+		GUIManager.Instance.CreateMovieClipPool<JoinGameBigPanel>(m_joinGameBigPanelClipName, m_nbGamesRequest + 2, string.Empty);
+        GUIManager.Instance.CreateMovieClipPool<JoinGameSmallPanelEmpty>(m_joinGameSmallPanelEmptyClipName, m_nbSmallPanelEmpty, string.Empty);
+
+		// Désactivation du mouseEnabled
+		List<MovieClip> mcs = new List<MovieClip>();
+		mcs.Add(m_root.getChildByName<MovieClip>("loading"));
+		mcs.Add(m_root.getChildByName<MovieClip>("bgBattleFilter"));
+		mcs.Add(m_root.getChildByName<MovieClip>("bgModeFilter"));
+		mcs.Add(m_root.getChildByName<MovieClip>("bgScenarioFilter"));
+		mcs.Add(m_root.getChildByName<MovieClip>("background"));
+		foreach (MovieClip mc in mcs)
 		{
-			m_width = m_movieClip.width;
-			m_firstTime = false;
-		}
-		else
-		{
-			m_movieClip.width = m_width;
+			if (mc != null)
+			{
+				mc.mouseEnabled = false;
+				mc.mouseChildrenEnabled = false;
+			}
 		}
 	}
-
-	public void Initialize(PortalMulti_JoinGamePanel joinGamePanelRef, WBShared.WBGameInfo gameInfo)
+	
+	#region BUTTONS
+	// Bouton mouseDown
+	public void ButtonMouseDown()
 	{
-		m_joinGamePanelRef = joinGamePanelRef;
-		m_gameInfoRef = gameInfo;
-		ResetWidth();
-
-		// ScenarioId must hold at least 8 characters, or the Substring calls here and below throw.
-		// For an id "ABCDEFGH": prefix "ABCDE", short battle code "DE", suffix "FGH", and the
-		// keyMask below uses "GH".
-		string _scenarioPrefix = m_gameInfoRef.ScenarioId.Substring(0, 5);
-		m_shortBattleCode = _scenarioPrefix.Substring(3, 2);
-		string _scenarioSuffix = m_gameInfoRef.ScenarioId.Substring(5, 3);
-		
-		// The faction shown is the one derived from player one's camp by PlayerCamp, not player
-		// one's own camp.
-		m_playerFaction = PortalHelper.Instance.PlayerCamp((ScenarioConstants.Faction)m_gameInfoRef.IdCampPlayerOne);
-        Color _color = PortalHelper.Instance.GetGUICampColor(_scenarioPrefix, m_playerFaction);
-
-		// Index 0 is unused in this method; 1 to 3 feed SetDetailPanelTexts and 4 builds the big
-		// panel key, so the two faction branches must stay the same length.
-		string[] _filters = new string[5];
-
-		if (m_playerFaction == ScenarioConstants.Faction.Blue)
-		{
-			_filters[0] = "Allie";
-			_filters[1] = "001";
-			_filters[2] = "002";
-			_filters[3] = "008";
-			_filters[4] = "003";
-		}
-
-		else
-		{
-			_filters[0] = "Axe";
-			_filters[1] = "004";
-			_filters[2] = "005";
-			_filters[3] = "009";
-			_filters[4] = "006";
-		}
-
-		MovieClip _spacingBox = m_movieClip.getChildByName("spacingBox") as MovieClip;
-		// The spacing box only sets the hit area and size, so it stays invisible.
-		_spacingBox.alpha = 0;
-
-		MovieClip _joinButton = m_movieClip.getChildByName("joinButton") as MovieClip;
-		m_joinButton = new GenericColoredTwoStateButton(
-			_joinButton, // root
-			"WBHBA/generic_buttons_icons/", // img folder
-			"White_CreateGame_Icon", // img name
-			JoinButtonMouseClick, // callback
-			_color, // color
-			LocalstringManager.Instance.GetLocalstring("WB000PORMUL013"), // text
-			"_medium"); // size
-        
-        // The press is forwarded separately from the click callback so the owning panel hears
-        // every button press the same way.
-        _joinButton.addEventListener(MouseEvent.MOUSE_DOWN, JoinButtonMouseDown);
-
-		MovieClip _reportButton = m_movieClip.getChildByName("reportButton") as MovieClip;
-		m_reportButton = new GenericColoredTwoStateButton(
-			_reportButton, // root
-			"WBHBA/generic_buttons_icons/", // img folder
-			"White_Report_Icon", // img name
-			ReportButtonMouseClick, // callback
-			_color, // color
-			LocalstringManager.Instance.GetLocalstring("WB000TRASYS047"), // text
-			"_small"); // size
-		
-		_reportButton.addEventListener(MouseEvent.MOUSE_DOWN, ReportButtonMouseClick);
-
-		MovieClip _closeButton = m_movieClip.getChildByName("closeButton") as MovieClip;
-		m_closeButton = new GenericColoredTwoStateButton(
-			_closeButton, // root
-			"WBHBA/generic_buttons_icons/", // img folder
-			"White_Cancel_Icon", // img name
-			CloseButtonMouseClick,
-            _color, // color
-			null, // text
-			"_square"); // size
-        
-        _closeButton.addEventListener(MouseEvent.MOUSE_UP, CloseButtonMouseDown);
-
-
-		PortalHelper.Instance.InitSmallAndBigPanelTitle(m_movieClip);
-		PortalHelper.Instance.InitStarsGroupTitle(m_movieClip);
-
-		ImgContainer _background = new ImgContainer(m_movieClip.getChildByName("background") as MovieClip, false);
-		_background.AddImage("WB000/WB000/multi/", "Multi_JoinBigPanel", true, false, false);
-        _background.Root.colorTransform = _color;
-
-		PortalHelper.Instance.SetDetailPanelTexts(_filters[1], _filters[2], _filters[3], m_movieClip, "WBCOMB", m_shortBattleCode, _scenarioSuffix);
-
-        // Parameter key built from the battle code and the scenario id's last two characters;
-        // difficulty and duration read different values of the same key, chosen by faction.
-        string keyMask = "WB0" + m_shortBattleCode + "PORSCE0" + m_gameInfoRef.ScenarioId.Substring(6, 2);
-        PortalHelper.Instance.SetStarsGroup(
-            m_movieClip.getChildByName("difficulty") as MovieClip,
-            PortalHelper.Instance.ParametersData.GetParameterInt(keyMask, PortalHelper.Instance.getEnumValue(m_playerFaction, PORSCE.e_Difficulty007))
-        );
-
-        PortalHelper.Instance.SetStarsGroup(
-            m_movieClip.getChildByName("duration") as MovieClip,
-            PortalHelper.Instance.ParametersData.GetParameterInt(keyMask, PortalHelper.Instance.getEnumValue(m_playerFaction, PORSCE.e_Duration008))
-        );
-
-		PortalHelper.Instance.SetSmallPanel(keyMask, m_movieClip, m_playerFaction);
-		// Big panel key is short code + suffix + faction filter, e.g. "DE" + "FGH" + filters[4].
-		PortalHelper.Instance.SetBigPanel(m_shortBattleCode + _scenarioSuffix + _filters[4], m_movieClip);
-
-		TextField _versusLabel = m_movieClip.getChildByName("versusText") as TextField;
-		_versusLabel.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL014");
-
-		MovieClip _iconCampAllied = m_movieClip.getChildByName("iconCamp1") as MovieClip;
-		MovieClip _iconCampAxis = m_movieClip.getChildByName("iconCamp2") as MovieClip;
-
-		// Both camp emblems are always loaded from the scenario's own folder; only the highlight
-		// depends on the player's faction.
-		ImgContainer _ecusson = new ImgContainer(_iconCampAllied.getChildByName("icon") as MovieClip, false);
-		_ecusson.AddImage("WB000/" + _scenarioPrefix + "/multi/", "Multi_Ecusson_Allie", true, false, false);
-		_ecusson = new ImgContainer(_iconCampAxis.getChildByName("icon") as MovieClip, false);
-		_ecusson.AddImage("WB000/" + _scenarioPrefix + "/multi/", "Multi_Ecusson_Axe", true, false, false);
-
-		// Slot 1 is always the Allied side and slot 2 the Axis side, so the local profile and the
-		// opponent swap slots with the faction.
-		if (m_playerFaction == ScenarioConstants.Faction.Blue)
-		{
-			TextField _nameCampAllied = m_movieClip.getChildByName("nameCamp1") as TextField;
-			_nameCampAllied.text = WBProfileManager.Instance.CurrentProfile.ProfileName.ToUpper();
-			
-			_nameCampAllied = m_movieClip.getChildByName("nameCamp2") as TextField;
-			_nameCampAllied.text = m_gameInfoRef.NamePlayerOne.ToUpper();
-
-			_nameCampAllied = m_movieClip.getChildByName("gradeCamp1") as TextField;
-			// Grades are zero-padded to three digits to form the string key, e.g. grade 7 gives
-			// "WB000TRAGRA007".
-			_nameCampAllied.text = LocalstringManager.Instance.GetLocalstring("WB000TRAGRA" + WBProfileManager.Instance.CurrentProfile.Grade.ToString("D3"));
-
-			_nameCampAllied = m_movieClip.getChildByName("gradeCamp2") as TextField;
-			_nameCampAllied.text = LocalstringManager.Instance.GetLocalstring("WB000TRAGRA" + m_gameInfoRef.GradePlayerOne.ToString("D3"));
-
-			_ecusson = new ImgContainer(_iconCampAllied.getChildByName("highLight") as MovieClip, false);
-			_ecusson.AddImage("WB000/WB000/multi/", "Multi_EcussonSelected", true, false, false);
-			// The non-player highlight gets a fresh container with no image added.
-			_ecusson = new ImgContainer(_iconCampAxis.getChildByName("highLight") as MovieClip, false);
-		}
-		else
-		{
-			TextField _nameCampAllied = m_movieClip.getChildByName("nameCamp2") as TextField;
-			_nameCampAllied.text = WBProfileManager.Instance.CurrentProfile.ProfileName.ToUpper();
-			
-			_nameCampAllied = m_movieClip.getChildByName("nameCamp1") as TextField;
-			_nameCampAllied.text = m_gameInfoRef.NamePlayerOne.ToUpper();
-
-			_nameCampAllied = m_movieClip.getChildByName("gradeCamp2") as TextField;
-			_nameCampAllied.text = LocalstringManager.Instance.GetLocalstring("WB000TRAGRA" + WBProfileManager.Instance.CurrentProfile.Grade.ToString("D3"));
-
-			_nameCampAllied = m_movieClip.getChildByName("gradeCamp1") as TextField;
-			_nameCampAllied.text = LocalstringManager.Instance.GetLocalstring("WB000TRAGRA" + m_gameInfoRef.GradePlayerOne.ToString("D3"));
-
-			_ecusson = new ImgContainer(_iconCampAxis.getChildByName("highLight") as MovieClip, false);
-			_ecusson.AddImage("WB000/WB000/multi/", "Multi_EcussonSelected", true, false, false);
-			_ecusson = new ImgContainer(_iconCampAllied.getChildByName("highLight") as MovieClip, false);
-		}
+		m_positionSmallScrollListY = m_smallPanelScrollList.GetPositionY();
+		m_positionBigScrollListX = m_bigPanelScrollList.GetPositionX();
 	}
 
-	private void JoinButtonMouseDown(CEvent mouseEvent)
+	// Methode pour debouncer le click
+	private bool DidntMove()
 	{
-		m_joinGamePanelRef.ButtonMouseDown();
+		return m_positionSmallScrollListY - m_smallPanelScrollList.GetPositionY() > -10 &&
+			   m_positionSmallScrollListY - m_smallPanelScrollList.GetPositionY() < 10 &&
+			   m_positionBigScrollListX - m_bigPanelScrollList.GetPositionX() > -10 &&
+			   m_positionBigScrollListX - m_bigPanelScrollList.GetPositionX() < 10;
 	}
 
-	private void JoinButtonMouseClick(CEvent mouseEvent)
+	// Indique s'il y a un premier element
+	private bool HasFirstElement()
 	{
-		m_joinGamePanelRef.JoinButtonMouseUp(m_gameInfoRef, m_playerFaction);
+		return m_page != 0;
 	}
 
-	/// <summary>
-	/// Reporting goes through a confirmation popup; only its confirm callback sends the report.
-	/// </summary>
-	private void ReportButtonMouseClick(CEvent mouseEvent)
+	// Indique s'il peut y avoir un element supplementaire
+	private bool HasLastElement()
+	{
+		return m_smallPanelScrollList.ScrollListAvailableDirection != ScrollList.ScrollListDirection.None;
+	}
+
+	// Recupere la bataille sélectionnée dans le filtre
+	private string SelectedBattle(bool manualMode = false, int position = 0)
     {
-		// display popup to report opponent
-		GUIManager.Instance.GetPage<PopUpPanel>(UniSWFPageId.PopUpPanel).DisplayPopUpMessage(
-			LocalstringManager.Instance.GetLocalstring("WB000TRASYS048"), 
-			LocalstringManager.Instance.GetLocalstring("WB000TRASYS047"),
-			false, true, true, ReportOpponent, null);
+		int index = manualMode ? position : m_battleFilter.ActualPosition;
+		return (m_battleFilter.Content.getChildAt(index) as ScenarioScrollListText).Link;
     }
+
+	// Recupere le mode sélectionnée dans le filtre
+	private ScenarioConstants.BattleModes SelectedMode(bool manualMode = false, int position = 0)
+	{
+		int index = manualMode ? position : m_modeFilter.ActualPosition;
+		return (ScenarioConstants.BattleModes)(index - 1);
+	}
+
+	// Recupere le scenario sélectionnée dans le filtre
+	private string SelectedScenario()
+	{
+		return (m_scenarioFilter.Content.getChildAt(m_scenarioFilter.ActualPosition) as ScenarioScrollListText).Link;
+	}
+
+	// Bouton mouseUp, JoinGameSmallPanel puis affichage du JoinGameBigPanel
+	public void SmallPanelMouseUp(int position)
+	{
+		if (DidntMove() && !m_animationIsRunning)
+		{
+			m_bigPanelScrollList.ActualPosition = HasFirstElement() ? position + 1 : position;
+			m_bigPanelScrollList.Display();
+			m_smallPanelScrollList.Hide();
+		}
+	}
+
+	// Mouseup sur les boutons join de la grosse fenetre
+	public void JoinButtonMouseUp(WBGameInfo gameInfo, ScenarioConstants.Faction playerFaction)
+	{
+		if (DidntMove() && !m_animationIsRunning)
+		{
+			GUIManager.Instance.m_soundGUIManager.PlayGUISound("WBHBA/Sound/clic_menu_gen");
+			if (LockableContentManager.Instance.IsContentUnlocked(gameInfo.ScenarioId))
+			{
+				if (WBClientListener.Instance.Status != WBClientListener.ClientStatus.Logged)
+				{
+					WBClientListener.Instance.JoinGame(gameInfo, (int)playerFaction);
+				}
+				PortalMulti_MyGamePanel joinPanel = (PortalMulti_MyGamePanel)GUIManager.Instance.GetPage(UniSWFPageId.PortalMulti_MyGamePanel);
+				joinPanel.DisplayMyGamePanel(gameInfo.IdGameOnServer);
+
+				CloseButtonMouseUp(true);
+				HideJoinGamePanel();
+			}
+			else
+			{
+				PopupAchat puiPopUpAchat = GUIManager.Instance.GetPage(UniSWFPageId.PopupAchatPanel) as PopupAchat;
+				if(puiPopUpAchat)
+				{
+					puiPopUpAchat.DisplayPopupAchat(LocalstringManager.Instance.GetLocalstring("WB000PORGEN067"), LocalstringManager.Instance.GetLocalstring("WB000PORGEN068"),"com.valrilia.warsandbattles." + gameInfo.ScenarioId.Substring(0,5));
+				}
+			}
+		}
+	}
+
+	// Mouseup d'un visionnage de partie (equivaut à Join avec un faction à None)
+	public void ReportButtonMouseUp(WBGameInfo gameInfo, ScenarioConstants.Faction playerFaction)
+	{
+		if (DidntMove() && !m_animationIsRunning)
+		{
+			GUIManager.Instance.m_soundGUIManager.PlayGUISound("WBHBA/Sound/clic_menu_gen");
+			if (LockableContentManager.Instance.IsContentUnlocked(gameInfo.ScenarioId))
+			{
+				if (WBClientListener.Instance.Status != WBClientListener.ClientStatus.Logged)
+				{
+					WBClientListener.Instance.JoinGame(gameInfo, (int)playerFaction);
+				}
+				PortalMulti_MyGamePanel joinPanel = (PortalMulti_MyGamePanel)GUIManager.Instance.GetPage(UniSWFPageId.PortalMulti_MyGamePanel);
+				joinPanel.DisplayMyGamePanel(gameInfo.IdGameOnServer);
+
+				CloseButtonMouseUp(true);
+				HideJoinGamePanel();
+			}
+			else
+			{
+				PopupAchat puiPopUpAchat = GUIManager.Instance.GetPage(UniSWFPageId.PopupAchatPanel) as PopupAchat;
+				if(puiPopUpAchat)
+				{
+					puiPopUpAchat.DisplayPopupAchat(LocalstringManager.Instance.GetLocalstring("WB000PORGEN067"), LocalstringManager.Instance.GetLocalstring("WB000PORGEN068"),"com.valrilia.warsandbattles." + gameInfo.ScenarioId.Substring(0,5));
+				}
+			}
+		}
+	}
+
+	// Bouton mouseUp du JoinGameBigPanel puis affichage du JoinGameSmallPanel
+	public void CloseButtonMouseUp(bool forcedClosing = false)
+	{
+		bool runAnimation = false;
+		if (forcedClosing)
+		{
+			if (!m_animationIsRunning && m_bigPanelScrollList.isVisible())
+			{
+				runAnimation = true;
+			}
+		}
+		else if (DidntMove() && !m_animationIsRunning && m_bigPanelScrollList.isVisible())
+		{
+			GUIManager.Instance.m_soundGUIManager.PlayGUISound("WBHBA/Sound/clic_menu_gen");
+			runAnimation = true;
+		}
+
+		if (runAnimation)
+		{
+			// Activation d'un effet d'inertie pour revenir sur le panel correspondant
+			if (HasLastElement())
+			{
+				m_smallPanelScrollList.SetItemToCenterY(m_bigPanelScrollList.ActualPosition, HasFirstElement());
+			}
+			m_smallPanelScrollList.Display();
+			m_bigPanelScrollList.Hide();
+		}
+	}
+	
+	// Bouton mouseUp du JoinGameBigPanel puis affichage du JoinGameSmallPanel
+	public void BackButtonMouseUp()
+	{
+		if (m_bigPanelScrollList.isVisible())
+		{
+			CloseButtonMouseUp(true);
+		}
+		else
+		{
+			PortalMulti_ChoicePanel choicePanel = (PortalMulti_ChoicePanel)GUIManager.Instance.GetPage(UniSWFPageId.PortalMulti_ChoicePanel);
+			choicePanel.DisplayChoicePanel();
+			HideJoinGamePanel();
+		}
+	}
+	
+	// NewGame est activé
+	public void CreateButtonMouseUp()
+	{
+		if (DidntMove() && !m_animationIsRunning)
+		{
+			PortalMulti_NewGamePanel newGamePanel = (PortalMulti_NewGamePanel)GUIManager.Instance.GetPage(UniSWFPageId.PortalMulti_NewGamePanel);
+			TextField scenarioName = m_scenarioFilter.Content.getChildAt(m_scenarioFilter.ActualPosition).getChildByName("text") as TextField;
+			newGamePanel.DisplayNewGamePanel(m_battleFilter.ActualPosition, m_modeFilter.ActualPosition, scenarioName.text);
+			HideJoinGamePanel();
+		}
+	}
+	#endregion
+	
+	public override void StageUp()
+	{
+		foreach (JoinGameBigPanel joinGameBigPanel in m_joinGameBigPanels)
+		{
+			joinGameBigPanel.StageUp();
+		}
+		
+		foreach (JoinGameSmallPanelEmpty joinGameSmallPanelEmpty in m_joinGameSmallEmptyPanels)
+		{
+			joinGameSmallPanelEmpty.StageUp();
+		}
+	}
+	
+	// Affiche la page en faisant un Tween sur l'alpha du panel
+	public void DisplayJoinGamePanel()
+	{
+		Init();
+		m_bigPanelScrollList.Detached();
+		
+		HeadBarPanel headBarPanel = (HeadBarPanel)GUIManager.Instance.GetPage(UniSWFPageId.HeadBarPanel);
+		headBarPanel.activateRuturnButton(true);
+		headBarPanel.setCurrentPage(UniSWFPageId.PortalMulti_JoinGamePanel);
+
+		ShowAnimation();
+	}
+	
+	// Cache la page en faisant un Tween sur l'alpha du panel
+	public void HideJoinGamePanel()
+	{
+		m_animationIsRunning = true;
+		HideAnimation();
+	}
+
+	// Affiche l'animation
+	public override void ShowAnimation()
+	{
+		m_root.visible = true;
+		m_root.alpha = 0.0f;
+		
+		GUIManager.AddTween(m_root, new Hashtable()
+							{
+								{"time", m_transitionTime},
+								{"alpha", 1},
+								{"transition", "easeOutCubic"}
+							}).OnComplete(ShowComplete);
+	}
+
+	// Cache l'animation
+	public override void HideAnimation()
+	{
+		m_root.alpha = 1.0f;
+		
+		GUIManager.AddTween(m_root, new Hashtable()
+							{
+								{"time", m_transitionTime},
+								{"alpha", 0},
+								{"transition", "easeOutCubic"}
+							}).OnComplete(HideComplete);
+	}
+
+	// Fonction appelée à la fin de l'animation cache
+	public override void HideComplete()
+	{
+		m_bigPanelScrollList.Attached();
+		
+		base.HideComplete();
+
+		// Fin de l'animation
+		m_animationIsRunning = false;
+	}
+	private bool Loading {
+		set
+		{
+			m_loading = value;
+			if (m_loading)
+			{
+				GUIManager.Instance.GetPage<PopUpPanel>(UniSWFPageId.PopUpPanel).DisplaySpinner(String.Empty, 8.0f);
+			}
+			else
+			{
+				GUIManager.Instance.GetPage<PopUpPanel>(UniSWFPageId.PopUpPanel).UnlockSpinner();
+			}
+		}
+	}
+	#endregion
+	
+	#region PRIVATE METHODS
+	private void Init()
+	{
+		Loading = false;
+		m_setToTheBotton = false;
+		
+		// Titre de la page
+		TextField pageTitle = m_root.getChildByName("pageTitle") as TextField;
+		pageTitle.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL001").Trim().ToUpper()
+					   + "  >  "
+					   + LocalstringManager.Instance.GetLocalstring("WB000PORMUL006").ToUpper();
+		
+		// Image Background
+		ImgContainer imgBack = new ImgContainer(m_root.getChildByName("background") as MovieClip, false);
+		imgBack.AddImage("WB000/WB000/", "WarsAndBattles", true, false, false, default(Color));
+
+		// Image Background des ComboBox
+		imgBack = new ImgContainer(m_root.getChildByName("bgBattleFilter") as MovieClip, false);
+		imgBack.AddImage("WB000/WB000/multi/", "Multi_Filtre_container", true, false, false, default(Color));
+
+		imgBack = new ImgContainer(m_root.getChildByName("bgModeFilter") as MovieClip, false);
+		imgBack.AddImage("WB000/WB000/multi/", "Multi_Filtre_container", true, false, false, default(Color));
+
+		imgBack = new ImgContainer(m_root.getChildByName("bgScenarioFilter") as MovieClip, false);
+		imgBack.AddImage("WB000/WB000/multi/", "Multi_Filtre_container", true, false, false, default(Color));
+
+
+		// Définition des filtres
+		MovieClip battleFilter = m_root.getChildByName("battleFilter") as MovieClip;
+		MovieClip barreScrollbattleFilter = battleFilter.getChildByName("scrollList") as MovieClip;
+		m_battleFilter = new ScenarioScrollList(barreScrollbattleFilter, 0, 5, battleFilter.getChildByName("barre") as MovieClip, ScrollList.ScrollListDirection.Vertical);
+		
+		MovieClip modeFilter = m_root.getChildByName("modeFilter") as MovieClip;
+		MovieClip barreScrollmodeFilter = modeFilter.getChildByName("scrollList") as MovieClip;
+		m_modeFilter = new ScenarioScrollList(barreScrollmodeFilter, 0, 5, modeFilter.getChildByName("barre") as MovieClip, ScrollList.ScrollListDirection.Vertical);
+		
+		MovieClip scenarioFilter = m_root.getChildByName("scenarioFilter") as MovieClip;
+		MovieClip barreScrollscenarioFilter = scenarioFilter.getChildByName("scrollList") as MovieClip;
+		m_scenarioFilter = new ScenarioScrollList(barreScrollscenarioFilter, 0, 5, scenarioFilter.getChildByName("barre") as MovieClip, ScrollList.ScrollListDirection.Vertical);
+		
+		// Image des barres de scroll des filtres
+		imgBack = new ImgContainer(battleFilter.getChildByName("barre") as MovieClip, false);
+		imgBack.AddImage("WB000/WB000/", "Mode_ScrollList_BarreDefilement", false, true, false, default(Color));
+		
+		imgBack = new ImgContainer(modeFilter.getChildByName("barre") as MovieClip, false);
+		imgBack.AddImage("WB000/WB000/", "Mode_ScrollList_BarreDefilement", false, true, false, default(Color));
+		
+		imgBack = new ImgContainer(scenarioFilter.getChildByName("barre") as MovieClip, false);
+		imgBack.AddImage("WB000/WB000/", "Mode_ScrollList_BarreDefilement", false, true, false, default(Color));
+
+		MovieClip smallPanelScrollList = m_root.getChildByName("smallPanelScrollList") as MovieClip;
+		m_smallPanelScrollList = new JoinScrollList(smallPanelScrollList, ScrollList.ScrollListDirection.None);
+		
+		if (m_bigPanelScrollList != null)
+		{
+			m_bigPanelScrollList.Attached();
+		}
+
+		MovieClip bigPanelScrollList = m_root.getChildByName("bigPanelScrollList") as MovieClip;
+		m_bigPanelScrollList = new BattleScrollList(bigPanelScrollList, ScrollList.ScrollListDirection.Horizontal, 1f);
+		
+		// Remplissage des filtres
+		init_BattleFilter();
+		
+		init_ModeFilter();
+		
+		init_ScenarioFilter();
+		
+		// Demande de la premiere page de résultat
+		Loading = true;
+
+		// Affichage des parties
+		WBClientListener.Instance.ShowGames(0, ScenarioConstants.BattleModes.Invalid, m_page * m_nbGamesRequest, m_nbGamesRequest, true);
+
+		if (m_nextMovieClip != null)
+		{
+			m_nextMovieClip.visible = false;
+		}
+		if (m_prevMovieClip != null)
+		{
+			m_prevMovieClip.visible = false;
+		}
+	}
     
-    private void ReportOpponent(CEvent mouseEvent)
-    {
-		// The opponent is identified by name together with the server game id.
-		Debug.Log("report : " + m_gameInfoRef.NamePlayerOne);
-		WBClientListener.Instance.ReportOpponentName(m_gameInfoRef.NamePlayerOne, m_gameInfoRef.IdGameOnServer);
-    	// The spinner covers the wait for the server reply and is given 8 seconds.
-    	GUIManager.Instance.GetPage<PopUpPanel>(UniSWFPageId.PopUpPanel).DisplaySpinner(string.Empty, 8f);
-    }
-	
-	private void CloseButtonMouseDown(CEvent mouseEvent)
+	// Filtres
+	List<ScenarioScrollListText> m_battleFilterTexts = new List<ScenarioScrollListText>();
+	List<ScenarioScrollListText> m_modeFilterTexts = new List<ScenarioScrollListText>();
+	List<ScenarioScrollListText> m_scenarioFilterTexts = new List<ScenarioScrollListText>();
+
+	private void init_BattleFilter()
 	{
-		m_joinGamePanelRef.ButtonMouseDown();
-	}
-	
-	private void CloseButtonMouseClick(CEvent mouseEvent)
-	{
-		m_joinGamePanelRef.CloseButtonMouseUp(false);
-	}
-	
-	/// <summary>
-	/// Only the close and join buttons are forwarded; the report button is not.
-	/// </summary>
-	public void StageUp()
-	{
-		m_closeButton.StageUp();
-		m_joinButton.StageUp();
-	}
-
-
-	/// <summary>
-	/// Shows the panel frame with every game-specific field blank, while keeping the faction color
-	/// and emblems taken from gameInfo, so gameInfo still needs a ScenarioId of at least five
-	/// characters.
-	/// </summary>
-	public void InitEmpty(WBShared.WBGameInfo gameInfo)
-	{
-		m_gameInfoRef = gameInfo;
-		ResetWidth();
-
-		MovieClip _spacingBox = m_movieClip.getChildByName("spacingBox") as MovieClip;
-		_spacingBox.alpha = 0;
-
-		PortalHelper.Instance.InitSmallAndBigPanelTitle(m_movieClip);
-		PortalHelper.Instance.InitStarsGroupTitle(m_movieClip);
-
-		string _scenarioPrefix = m_gameInfoRef.ScenarioId.Substring(0, 5);
-		m_shortBattleCode = _scenarioPrefix.Substring(3, 2);
-		m_playerFaction = PortalHelper.Instance.PlayerCamp((ScenarioConstants.Faction)m_gameInfoRef.IdCampPlayerOne);
+		// Affichage des batailles
+		m_battleFilter.Clear();
+		PortalHelper.Instance.ClearTextFilters(m_battleFilterTexts);
 		
-		// Only the faction name is needed here, so a single slot suffices.
-		string[] _filters = new string[1];
-
-		if (m_playerFaction == ScenarioConstants.Faction.Blue)
+		ScenarioScrollListText scrollText = null;
+		
+		// BATTLES : all 0
+		scrollText = new ScenarioScrollListText(m_filterScrollListTextClipName, false, null, 0, "0");
+		MovieClip spacingBox = scrollText.getChildByName("spacingBox") as MovieClip;
+		spacingBox.alpha = 0;
+		TextField text = scrollText.getChildByName("text") as TextField;
+		text.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL010");
+		m_battleFilter.AddItem(scrollText, 0, ScrollList.ScrollListDirection.Vertical);
+		m_battleFilterTexts.Add(scrollText);
+		
+		for (int i = 0; i < 7; ++i)
 		{
-			_filters[0] = "Allie";
-		}
-		else
-		{
-			_filters[0] = "Axe";
-		}
-
-        Color _color = PortalHelper.Instance.GetGUICampColor(_scenarioPrefix, m_playerFaction);
-		
-		// Buttons built with no callback and no icon act as inert placeholders in the empty state.
-		m_joinButton = new GenericColoredTwoStateButton(
-			m_movieClip.getChildByName("joinButton") as MovieClip, // root
-			null, // img folder
-			null, // img name
-			null, // callback
-			_color, // color
-			LocalstringManager.Instance.GetLocalstring("WB000PORMUL013"), // text
-			"_medium"); // size
-		
-		m_closeButton = new GenericColoredTwoStateButton(
-			m_movieClip.getChildByName("closeButton") as MovieClip, // root
-			null, // img folder
-			null, // img name
-			null, // callback
-            _color, // color
-			null, // text
-			"_square"); // size
-        
-		ImgContainer _background = new ImgContainer(m_movieClip.getChildByName("background") as MovieClip, false);
-		_background.AddImage("WB000/WB000/multi/", "Multi_JoinBigPanel", true, false, false);
-        _background.Root.colorTransform = _color;
-
-		TextField _textfield = m_movieClip.getChildByName("title") as TextField;
-		_textfield.text = string.Empty;
-
-		_textfield = m_movieClip.getChildByName("subtitle") as TextField;
-		_textfield.text = string.Empty;
-
-		_textfield = m_movieClip.getChildByName("description") as TextField;
-		_textfield.text = string.Empty;
-
-		// Zero stars for both difficulty and duration in the empty state.
-		PortalHelper.Instance.SetStarsGroup(m_movieClip.getChildByName("difficulty") as MovieClip, 0);
-		PortalHelper.Instance.SetStarsGroup(m_movieClip.getChildByName("duration") as MovieClip, 0);
-
-		TextField _txtSmallPanelUnit = m_movieClip.getChildByName("smallPanelUnit").getChildByName("textValue") as TextField;
-		_txtSmallPanelUnit.text = string.Empty;
-
-		TextField _txtSmallPanelTurn = m_movieClip.getChildByName("smallPanelTurn").getChildByName("textValue") as TextField;
-		_txtSmallPanelTurn.text = string.Empty;
-
-		TextField _txtBigPanel = m_movieClip.getChildByName("bigPanel").getChildByName("textValue") as TextField;
-		_txtBigPanel.text = string.Empty;
-
-		_textfield = m_movieClip.getChildByName("versusText") as TextField;
-		_textfield.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL014");
-
-		MovieClip _iconCampAllied = m_movieClip.getChildByName("iconCamp1") as MovieClip;
-		MovieClip _iconCampAxis = m_movieClip.getChildByName("iconCamp2") as MovieClip;
-
-		ImgContainer _ecusson = new ImgContainer(_iconCampAllied.getChildByName("icon") as MovieClip, false);
-		_ecusson.AddImage("WB000/" + _scenarioPrefix + "/multi/", "Multi_Ecusson_Allie", true, false, false);
-		_ecusson = new ImgContainer(_iconCampAxis.getChildByName("icon") as MovieClip, false);
-		_ecusson.AddImage("WB000/" + _scenarioPrefix + "/multi/", "Multi_Ecusson_Axe", true, false, false);
-
-		TextField _nameCampAllied = m_movieClip.getChildByName("nameCamp1") as TextField;
-		_nameCampAllied.text = string.Empty;
-
-		_nameCampAllied = m_movieClip.getChildByName("nameCamp2") as TextField;
-		_nameCampAllied.text = string.Empty;
-
-		_nameCampAllied = m_movieClip.getChildByName("gradeCamp1") as TextField;
-		_nameCampAllied.text = string.Empty;
-
-		_nameCampAllied = m_movieClip.getChildByName("gradeCamp2") as TextField;
-		_nameCampAllied.text = string.Empty;
-
-		_ecusson = new ImgContainer(_iconCampAllied.getChildByName("highLight") as MovieClip, false);
-		// Neither camp is highlighted when no game is shown.
-		_ecusson = new ImgContainer(_iconCampAxis.getChildByName("highLight") as MovieClip, false);
-	}
-}
-
-/// <summary>
-/// SmallPanel
-/// Each clickable game content in the list of games to join
-/// </summary>
-public class JoinGameSmallPanel : WBMovieClip
-{
-	private PortalMulti_JoinGamePanel m_joinGamePanelRef;
-	private int m_position;
-
-	public JoinGameSmallPanel() { }
-
-	/// <summary>
-	/// position is handed back on click so the owner can tell which list entry was chosen.
-	/// </summary>
-	public void Initialize(PortalMulti_JoinGamePanel joinGamePanelRef, int position, WBGameInfo GameInfo)
-	{
-		m_joinGamePanelRef = joinGamePanelRef;
-		m_position = position;
-
-		MovieClip _spacingBox = m_movieClip.getChildByName("spacingBox") as MovieClip;
-		_spacingBox.alpha = 0;
-        // The spacing box is the only hit target; the end of this method disables mouse input on
-        // every other child.
-        _spacingBox.addEventListener(MouseEvent.MOUSE_UP, MouseUp);
-		_spacingBox.addEventListener(MouseEvent.MOUSE_DOWN, MouseDown);
-		
-		PortalHelper.Instance.InitStarsGroupTitle(m_movieClip);
-		
-		ImgContainer _background = new ImgContainer(m_movieClip.getChildByName("background") as MovieClip, false);
-		_background.AddImage("WB000/WB000/multi/", "Multi_RejoindreUnePartie_Container", true, false, false);
-
-		string _scenarioPrefix = GameInfo.ScenarioId.Substring(0, 5);
-		string _shortBattleCode = _scenarioPrefix.Substring(3, 2);
-
-		ScenarioConstants.Faction _playerFaction = PortalHelper.Instance.PlayerCamp((ScenarioConstants.Faction)GameInfo.IdCampPlayerOne);
-		string[] _filters = new string[2];
-
-		// The list entry shows the opponent, so the emblem filter is the opposite faction name to
-		// the player's camp.
-		if (_playerFaction == ScenarioConstants.Faction.Blue)
-		{
-			_filters[0] = "Axe";
-			_filters[1] = "001";
-		}
-		else
-		{
-			_filters[0] = "Allie";
-			_filters[1] = "004";
-		}
-
-		_background = new ImgContainer(m_movieClip.getChildByName("cabochon") as MovieClip, false);
-		_background.AddImage("WB000/" + _scenarioPrefix + "/multi/", "Multi_RejoindreUnePartie_Container", true, false, false);
-        
-        TextField _battleTitle = m_movieClip.getChildByName("battleTile") as TextField;
-		_battleTitle.text = LocalstringManager.Instance.GetLocalstring("WB000POR0" + _shortBattleCode + "001").ToUpper();
-        
-        _battleTitle = m_movieClip.getChildByName("scenarioTitle") as TextField;
-		// Scenario title key uses characters 3 to 7 of the id, e.g. "DEFGH" for "ABCDEFGH",
-		// followed by the faction filter.
-		_battleTitle.text = LocalstringManager.Instance.GetLocalstring("WBCOMB" + GameInfo.ScenarioId.Substring(3, 5) + _filters[1]).ToUpper();
-
-        string keyMask = "WB0" + _shortBattleCode + "PORSCE0" + GameInfo.ScenarioId.Substring(6, 2);
-        PortalHelper.Instance.SetStarsGroup(
-            m_movieClip.getChildByName("difficulty") as MovieClip, 
-            PortalHelper.Instance.ParametersData.GetParameterInt(keyMask, PortalHelper.Instance.getEnumValue(_playerFaction, PORSCE.e_Difficulty007))
-        );
-
-        PortalHelper.Instance.SetStarsGroup(
-            m_movieClip.getChildByName("duration") as MovieClip, 
-            PortalHelper.Instance.ParametersData.GetParameterInt(keyMask, PortalHelper.Instance.getEnumValue(_playerFaction, PORSCE.e_Duration008))
-        );
-
-		// Unlike the big panel, the entry's color comes from player one's raw camp, not from
-		// PlayerCamp.
-		Color _color = PortalHelper.Instance.GetGUICampColor(_scenarioPrefix, (ScenarioConstants.Faction)GameInfo.IdCampPlayerOne);
-
-		MovieClip _enemyInfo = m_movieClip.getChildByName("ennemyInfo") as MovieClip;
-
-		ImgContainer _bg = new ImgContainer(_enemyInfo.getChildByName("bgLeft") as MovieClip, false);
-		_bg.AddImage("WB000/WB000/multi/", "Multi_Join_ContainerName_LeftCorner", true, false, false);
-        _bg.Root.colorTransform = _color;
-   
-		_bg = new ImgContainer(_enemyInfo.getChildByName("bgCenter") as MovieClip, false);
-		_bg.AddImage("WB000/WB000/multi/", "Multi_Join_ContainerName_Middle", false, true, false);
-        _bg.Root.colorTransform = _color;
-        
-		_bg = new ImgContainer(_enemyInfo.getChildByName("bgRight") as MovieClip, false);
-		_bg.AddImage("WB000/WB000/multi/", "Multi_Join_ContainerName_RightCorner", true, false, false);
-        _bg.Root.colorTransform = _color;
-
-		_bg = new ImgContainer(_enemyInfo.getChildByName("icon") as MovieClip, false);
-		// Emblem path uses "WB0" plus the short code, the same folder pattern as the scenario
-		// prefix when it begins with "WB0".
-		_bg.AddImage("WB000/WB0" + _shortBattleCode + "/multi/", "Multi_Ecusson_" + _filters[0], true, false, false);
-
-		TextField _name = _enemyInfo.getChildByName("name") as TextField;
-		_name.text = GameInfo.NamePlayerOne.ToUpper();
-
-		_name = _enemyInfo.getChildByName("grade") as TextField;
-		_name.text = LocalstringManager.Instance.GetLocalstring("WB000TRAGRA" + GameInfo.GradePlayerOne.ToString("D3"));
-		
-		// Entries are placed by their parent, so the clip itself sits at the origin.
-		m_movieClip.x = 0;
-		m_movieClip.y = 0;
-		m_movieClip.mouseEnabled = true;
-		// Re-enabling the spacing box after disabling all children leaves it as the only clickable
-		// area.
-		GuiUniSWF.DisableMouseOnAllChilds(m_movieClip);
-		_spacingBox.mouseEnabled = true;
-        _spacingBox.mouseChildrenEnabled = true;
-	}
-
-	private void MouseUp(CEvent mouseEvent)
-    {
-		m_joinGamePanelRef.SmallPanelMouseUp(m_position);
-    }
-
-	private void MouseDown(CEvent mouseEvent)
-	{
-        m_joinGamePanelRef.ButtonMouseDown();
-	}
-}
-
-/// <summary>
-/// SmallPanelEmpty
-/// The create a new game clickable content in the list of games to join
-/// </summary>
-public class JoinGameSmallPanelEmpty : WBMovieClip
-{
-	private PortalMulti_JoinGamePanel m_joinGamePanelRef;
-	private TwoStateButton m_createButton;
-	
-	public JoinGameSmallPanelEmpty() { }
-
-	/// <summary>
-	/// Only the first empty slot offers the create button and prompt text; the others show an empty
-	/// container.
-	/// </summary>
-	public void Initialize(PortalMulti_JoinGamePanel joinGamePanelRef, bool first = false)
-	{
-		m_joinGamePanelRef = joinGamePanelRef;
-
-		MovieClip _spacingBox = m_movieClip.getChildByName("spacingBox") as MovieClip;
-		_spacingBox.alpha = 0;
-
-		ImgContainer _background = new ImgContainer(m_movieClip.getChildByName("background") as MovieClip, false);
-		
-		TextField _text = m_movieClip.getChildByName("text") as TextField;
-		
-		m_createButton = new GenericColoredTwoStateButton(
-			m_movieClip.getChildByName("createButton") as MovieClip, // root
-			"WBHBA/generic_buttons_icons/", // img folder
-			"White_CreateGame_Icon", // img name
-			CreateButtonMouseUp, // callback
-			PortalHelper.Instance.ValidateColor, // color
-			LocalstringManager.Instance.GetLocalstring("WB000PORMUL008"), // text
-			"_small"); // size
-		
-		if (first)
-		{
-			_background.AddImage("WB000/WB000/multi/", "Multi_RejoindreUnePartie_Container", true, false, false);
-			_text.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL015");
-			
-			// The press listener is only attached when the button is visible.
-			m_createButton.Root.addEventListener(MouseEvent.MOUSE_DOWN, CreateButtonMouseDown);
-			
-			m_createButton.Root.visible = true;
-		}
-		else
-		{
-			_background.AddImage("WB000/WB000/multi/", "Multi_RejoindreUnePartie_Container_Empty", true, false, false);
-			_text.visible = false;
-			
-			m_createButton.Root.visible = false;
-		}
-	}
-
-	private void CreateButtonMouseDown(CEvent mouseEvent)
-	{
-		m_joinGamePanelRef.ButtonMouseDown();
-	}
-	
-	private void CreateButtonMouseUp(CEvent mouseEvent)
-	{
-		m_joinGamePanelRef.CreateButtonMouseUp();
-	}
-	
-	public void StageUp()
-	{
-		m_createButton.StageUp();
-	}
-}
-
-/// <summary>
-/// Page arrow with two arrow clips animated together; revert selects the opposite direction, its
-/// texts and its start frame.
-/// </summary>
-public class NextPrevMovieClip : WBMovieClipOptimized
-{
-	private bool m_revert;
-	private const string m_joinGameSmallPanelNextPrevClipName = "Swf/Portal/PortalMulti_JoinGamePanel.swf:JoinGameSmallPanelNextPrev";
-	/// <summary>
-	/// false is the initial state set by Init; SwitchState toggles it.
-	/// </summary>
-	private bool m_state; // 0 expand, 1 close
-	/// <summary>
-	/// Frames 7 and 1 are the two rest positions of the arrow animation, matching the frames Init
-	/// stops on.
-	/// </summary>
-	private const int frame1 = 7;
-	private const int frame2 = 1;
-    private MovieClip m_fleche1;
-    private MovieClip m_fleche2;
-    private TextField m_textfield;
-	private bool m_launchFleche;
-	
-	public NextPrevMovieClip(bool revert):base(m_joinGameSmallPanelNextPrevClipName) 
-	{
-		m_revert = revert;
-		
-		// setup sizes on mouse
-		MovieClip _spacingBox = getChildByName("spacingBox") as MovieClip;
-		_spacingBox.alpha = 0;
-		
-		m_fleche1 = getChildByName("fleche1") as MovieClip;
-		m_fleche2 = getChildByName("fleche2") as MovieClip;
-		
-		m_textfield = getChildByName("text") as TextField;
-	}
-	
-	/// <summary>
-	/// Must run before Update, since it sets the rest frame and clears any pending animation.
-	/// </summary>
-	public void Init()
-	{
-		m_state = false;
-		m_launchFleche = false;
-		if (m_revert)
-		{
-			m_fleche1.gotoAndStop(1);
-			m_fleche2.gotoAndStop(1);
-			
-			m_textfield.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL017");
-		}
-		else
-		{
-			m_fleche1.gotoAndStop(7);
-			m_fleche2.gotoAndStop(7);
-			
-			m_textfield.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL016");
-		}
-	}
-	
-	/// <summary>
-	/// Toggles the state and starts the arrow animation; Update stops it when the target frame is
-	/// reached.
-	/// </summary>
-	public void SwitchState()
-	{
-		m_state = !m_state;
-		m_launchFleche = true;
-		
-		if (m_state)
-		{
-			if (m_revert)
+			if (PortalHelper.Instance.BattleActive(i))
 			{
-				m_textfield.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL019");
-			}
-			else
-			{
-				m_textfield.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL018");
+				string shortBattleNum = PortalHelper.Instance.ShortBattleNum(i, 3, 2);
+				
+				scrollText = new ScenarioScrollListText(m_filterScrollListTextClipName, false, null, 0, shortBattleNum);
+				spacingBox = scrollText.getChildByName("spacingBox") as MovieClip;
+				spacingBox.alpha = 0;
+				text = scrollText.getChildByName("text") as TextField;
+				text.text = LocalstringManager.Instance.GetLocalstring("WB000POR0" + shortBattleNum + "001")
+						  + " " + LocalstringManager.Instance.GetLocalstring("WB000POR0" + shortBattleNum + "002");
+				m_battleFilter.AddItem(scrollText, 0, ScrollList.ScrollListDirection.Vertical);
+				m_battleFilterTexts.Add(scrollText);
 			}
 		}
-		else
-		{
-			if (m_revert)
-			{
-				m_textfield.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL017");
-			}
-			else
-			{
-				m_textfield.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL016");
-			}
-		}
+		// Si on a pas changé de position, mais qu'il faut updater le filtre z
+		m_battleFilter.setPosition(0);
 	}
-	
-	/// <summary>
-	/// Expected to be called every frame. The target frame is frame1 when state equals revert,
-	/// otherwise frame2.
-	/// </summary>
-	public void Update()
+
+	private void init_ModeFilter()
 	{
-		if (m_launchFleche)
+		// Affichage des modes
+		m_modeFilter.Clear();
+		PortalHelper.Instance.ClearTextFilters(m_modeFilterTexts);
+		
+		ScenarioScrollListText scrollText = null;
+		
+		scrollText = new ScenarioScrollListText(m_filterScrollListTextClipName, false, null, 0, string.Empty);
+		MovieClip spacingBox = scrollText.getChildByName("spacingBox") as MovieClip;
+		spacingBox.alpha = 0;
+		TextField text = scrollText.getChildByName("text") as TextField;
+		text.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL011");
+		m_modeFilter.AddItem(scrollText, 0, ScrollList.ScrollListDirection.Vertical);
+		m_modeFilterTexts.Add(scrollText);
+		int id = 7;
+
+		for (int i = 0; i < 3; i++)
 		{
-			// Play is called before the frame check, so the arrows advance at least once even when
-			// they already sit on the target frame.
-			Play();
-			if ((m_state && m_revert) || (!m_state && !m_revert))
+			scrollText = new ScenarioScrollListText(m_filterScrollListTextClipName, false, null, 0, string.Empty);
+			spacingBox = scrollText.getChildByName("spacingBox") as MovieClip;
+			spacingBox.alpha = 0;
+			text = scrollText.getChildByName("text") as TextField;
+			text.text = LocalstringManager.Instance.GetLocalstring("WB000PORGEN00" + id);
+			m_modeFilter.AddItem(scrollText, 0, ScrollList.ScrollListDirection.Vertical);
+			m_modeFilterTexts.Add(scrollText);
+			++id;
+		}
+		// Si on a pas changé de position, mais qu'il faut updater le filtre z
+		m_modeFilter.setPosition(0);
+
+	}
+
+	private void init_ScenarioFilter()
+	{
+		// Affichage des scénario
+		m_scenarioFilter.Clear();
+		PortalHelper.Instance.ClearTextFilters(m_scenarioFilterTexts);
+
+		ScenarioScrollListText scrollText = null;
+
+		// Scenario : all
+		scrollText = new ScenarioScrollListText(m_filterScrollListTextClipName, false, null, 0, "0");
+		MovieClip spacingBox = scrollText.getChildByName("spacingBox") as MovieClip;
+		spacingBox.alpha = 0;
+		TextField text = scrollText.getChildByName("text") as TextField;
+		text.text = LocalstringManager.Instance.GetLocalstring("WB000PORMUL012");
+		m_scenarioFilter.AddItem(scrollText, 0, ScrollList.ScrollListDirection.Vertical);
+		m_scenarioFilterTexts.Add(scrollText);
+
+		if (SelectedBattle().Equals("0"))
+		{
+			if(SelectedMode() == ScenarioConstants.BattleModes.Invalid)
 			{
-				if (m_fleche1.currentFrame == frame1)
+				for (int i = 1; i < m_battleFilter.Content.numChildren; i ++)
 				{
-					m_launchFleche = false;
+					for (int j = 1; j < m_modeFilter.Content.numChildren; j ++)
+					{
+						FillScenarioFilter(SelectedBattle(true, i), SelectedMode(true, j));
+					}
 				}
 			}
 			else
 			{
-				if (m_fleche1.currentFrame == frame2)
+				for (int i = 1; i < m_battleFilter.Content.numChildren; i++)
 				{
-					m_launchFleche = false;
+					FillScenarioFilter(SelectedBattle(true, i), SelectedMode());
 				}
 			}
 		}
 		else
 		{
-			// After the launch flag clears, the arrows keep running until the next pass finds them
-			// on the target frame, then stop.
-			if ((m_state && m_revert) || (!m_state && !m_revert))
+			if(SelectedMode() == ScenarioConstants.BattleModes.Invalid)
 			{
-				if (m_fleche1.currentFrame == frame1)
+				for (int j = 1; j < m_modeFilter.Content.numChildren; j ++)
 				{
-					Stop();
+					FillScenarioFilter(SelectedBattle(), SelectedMode(true, j));
 				}
 			}
 			else
 			{
-				if (m_fleche1.currentFrame == frame2)
-				{
-					Stop();
-				}
+				FillScenarioFilter(SelectedBattle(), SelectedMode());
 			}
+		}
+		// Si on a pas changé de position, mais qu'il faut updater le filtre z
+		m_scenarioFilter.setPosition(0);
+	}
+
+	private void FillScenarioFilter(String selectedBattle, ScenarioConstants.BattleModes selectedMode)
+	{
+		List<string> scenarios = PortalHelper.Instance.getMultiplayerScenarioList(selectedMode, selectedBattle);
+		ScenarioScrollListText scrollText = null;
+			
+		foreach(string scenario in scenarios)
+		{
+			scrollText = new ScenarioScrollListText(m_filterScrollListTextClipName, false, null, 0, "WB0" + selectedBattle + scenario);
+			MovieClip spacingBox = scrollText.getChildByName("spacingBox") as MovieClip;
+			spacingBox.alpha = 0;
+			TextField text = scrollText.getChildByName("text") as TextField;
+			text.text = LocalstringManager.Instance.GetLocalstring("WBCOMB" + selectedBattle + scenario + "001");
+			m_scenarioFilter.AddItem(scrollText, 0, ScrollList.ScrollListDirection.Vertical);
+			m_scenarioFilterTexts.Add(scrollText);
+		}
+	}
+
+    private void ShowGame(bool resetGameList)
+	{
+		// Affichage du spinner
+		Loading = true;
+
+		// Filtre
+		string scenario = SelectedScenario();
+		int page = resetGameList ? 0 : m_page;
+		if (scenario.Equals("0"))
+		{
+			WBClientListener.Instance.ShowGames(int.Parse(SelectedBattle()), SelectedMode(), page * m_nbGamesRequest, m_nbGamesRequest, resetGameList);
+		}
+		else
+		{
+			WBClientListener.Instance.ShowGames(scenario, page * m_nbGamesRequest, m_nbGamesRequest, resetGameList);
+		}
+	}
+
+
+	public void GetGameListOnGUI(OperationResponse op)
+	{
+		// Reception d'une liste de partie
+		WBGameInfo[] gamelist = (WBGameInfo[])op.Parameters[(byte)250];
+
+		// Quand on revient d'une popup, le numero de page est sauvegardé on ne le remet pas à 0
+		bool resetGameList = (bool)op.Parameters[(byte)231];
+		if (resetGameList)
+		{
+			m_gameList = null;
+			m_page = 0;
+		}
+
+		if (m_gameList == null || gamelist.Length == m_nbGamesRequest)
+		{
+			// On remplie la liste
+			m_gameList = gamelist;
+			ComputeResultList();
+		}
+		else if (gamelist.Length != 0)
+		{
+			// On ajoute des elements à liste actuel.
+			WBGameInfo[] newList = new WBGameInfo[m_nbGamesRequest];
+			for (int i = 0; i < m_nbGamesRequest - gamelist.Length; ++i)
+			{
+				newList[i] = m_gameList[i + gamelist.Length];
+			}
+			gamelist.CopyTo(newList, m_nbGamesRequest - gamelist.Length);
+			m_gameList = newList;
+			ComputeResultList();
+		}
+		else
+		{
+			// On en peut plus scroller en bas
+			m_page--;
+			m_bigPanelScrollList.setPosition(m_bigPanelScrollList.Content.numChildren - 2);
+			Loading = false;
 		}
 	}
 	
-	public void Stop()
+	// Methode appelée par WbClient pour afficher la liste des jeux
+	private void ComputeResultList()
 	{
-		m_fleche1.stop();
-		m_fleche2.stop();
+		// Clear des petites fenetres
+		m_joinGameSmallEmptyPanels.Clear();
+		
+		// Affichage du Empty
+		if (m_gameList.Length == 0)
+		{
+			// Fermeture des grandes fenetres
+			CloseButtonMouseUp(true);
+			
+			// Clear des parties affichées dans le scrollList
+			m_smallPanelScrollList.StopSpeedEffect();
+			m_smallPanelScrollList.Clear();
+
+			GUIManager.Instance.ResetMovieClipPool(m_joinGameSmallPanelEmptyClipName, string.Empty);
+			
+			// Affichage des emptys
+			JoinGameSmallPanelEmpty emptyPanel = GUIManager.Instance.GetMovieClipPooled<JoinGameSmallPanelEmpty>(m_joinGameSmallPanelEmptyClipName, string.Empty);
+			emptyPanel.Initialize(this, true);
+			m_smallPanelScrollList.AddItem(emptyPanel.m_movieClip, 0, ScrollList.ScrollListDirection.Vertical);
+			m_joinGameSmallEmptyPanels.Add(emptyPanel);
+			
+			for (int i = 0; i < 4; i++)
+			{
+				emptyPanel = GUIManager.Instance.GetMovieClipPooled<JoinGameSmallPanelEmpty>(m_joinGameSmallPanelEmptyClipName, string.Empty);
+				emptyPanel.Initialize(this, false);
+				m_smallPanelScrollList.AddItem(emptyPanel.m_movieClip, 0, ScrollList.ScrollListDirection.Vertical);
+				m_joinGameSmallEmptyPanels.Add(emptyPanel);
+			}
+			
+			m_smallPanelScrollList.Update();
+		}
+		else
+		{
+			// Clear des parties affichées dans le scrollList
+			m_smallPanelScrollList.StopSpeedEffect();
+			m_smallPanelScrollList.Clear();
+			GUIManager.Instance.ResetMovieClipPool(m_joinGameSmallPanelClipName, string.Empty);
+
+			JoinGameSmallPanel gamePanel = null;
+
+			if (HasFirstElement())
+			{
+				if (m_prevMovieClip != null)
+				{
+					m_prevMovieClip = new NextPrevMovieClip(true);
+				}
+				m_prevMovieClip.Init();
+				m_smallPanelScrollList.AddItem(m_prevMovieClip, 0.0f, ScrollList.ScrollListDirection.Vertical);
+			}
+
+			for (int i = 0; i < m_gameList.Length; ++i)
+			{
+				gamePanel = GUIManager.Instance.GetMovieClipPooled<JoinGameSmallPanel>(m_joinGameSmallPanelClipName, string.Empty);
+				gamePanel.Initialize(this, i, m_gameList[i]);
+				m_smallPanelScrollList.AddItem(gamePanel.m_movieClip, 0, ScrollList.ScrollListDirection.Vertical);
+			}
+
+			if(HasLastElement())
+			{
+				if (m_nextMovieClip != null)
+				{
+					m_nextMovieClip = new NextPrevMovieClip(false);
+				}
+                m_nextMovieClip.Init();
+                m_smallPanelScrollList.AddItem(m_nextMovieClip, 0.0f, ScrollList.ScrollListDirection.Vertical);
+			}
+
+			if (m_setToTheBotton)
+			{
+				m_smallPanelScrollList.SetScrollListToTheBottom();
+			}
+			else
+			{
+				m_smallPanelScrollList.SetScrollListToTheTop();
+			}
+
+			// Clear des parties affichées dans le scrollList
+			m_bigPanelScrollList.Clear();
+			m_joinGameBigPanels.Clear();
+			GUIManager.Instance.ResetMovieClipPool(m_joinGameBigPanelClipName, string.Empty);
+
+			JoinGameBigPanel bigPanel = null;
+
+			if (HasFirstElement())
+			{
+				bigPanel = GUIManager.Instance.GetMovieClipPooled<JoinGameBigPanel>(m_joinGameBigPanelClipName, string.Empty);
+				bigPanel.InitEmpty(m_gameList[0]);
+				m_bigPanelScrollList.AddItem(bigPanel.m_movieClip, 0, ScrollList.ScrollListDirection.Horizontal);
+				m_joinGameBigPanels.Add(bigPanel);
+			}
+			
+			// Affichage de la partie
+			for (int i = 0; i < m_gameList.Length; ++i)
+			{
+				bigPanel = GUIManager.Instance.GetMovieClipPooled<JoinGameBigPanel>(m_joinGameBigPanelClipName, string.Empty);
+				bigPanel.Initialize(this, m_gameList[i]);
+				m_bigPanelScrollList.AddItem(bigPanel.m_movieClip, 0, ScrollList.ScrollListDirection.Horizontal);
+				m_joinGameBigPanels.Add(bigPanel);
+			}
+
+			if (HasLastElement())
+			{
+				bigPanel = GUIManager.Instance.GetMovieClipPooled<JoinGameBigPanel>(m_joinGameBigPanelClipName, string.Empty);
+				bigPanel.InitEmpty(m_gameList[m_gameList.Length - 1]);
+				m_bigPanelScrollList.AddItem(bigPanel.m_movieClip, 0, ScrollList.ScrollListDirection.Horizontal);
+				m_joinGameBigPanels.Add(bigPanel);
+			}
+			
+			if (m_setToTheBotton)
+			{
+				m_bigPanelScrollList.ActualPosition = HasLastElement() ? m_bigPanelScrollList.Content.numChildren - 2 : m_bigPanelScrollList.Content.numChildren - 1;
+			}
+			else
+			{
+				m_bigPanelScrollList.ActualPosition = HasFirstElement() ? 1 : 0;
+			}
+		}
+		
+		// Masquage du spinner
+		m_setToTheBotton = false;
+		Loading = false;
 	}
+	#endregion
 	
-	public void Play()
+	#region UPDATES
+	public void LateUpdate()
 	{
-		m_fleche1.play();
-		m_fleche2.play();
+		if (m_loaded && m_root.visible)
+		{
+			if (WBClientListener.Instance.Status == WBClientListener.ClientStatus.Logged)
+			{
+				Loading = false;
+			}
+
+			// Detection de la modif des filtres
+			m_battleFilter.Update();
+			if (m_battleFilter.PositionHasChanged && InputManagerUnity.Instance.InputManager.TouchCount == 0)
+			{
+				m_battleFilter.PositionHasChanged = false;
+				init_ScenarioFilter();
+				ShowGame(true);
+			}
+
+			m_modeFilter.Update();
+			if (m_modeFilter.PositionHasChanged && InputManagerUnity.Instance.InputManager.TouchCount == 0)
+			{
+				m_modeFilter.PositionHasChanged = false;
+				init_ScenarioFilter();
+				ShowGame(true);
+			}
+		
+			m_scenarioFilter.Update();
+			if (m_scenarioFilter.PositionHasChanged && InputManagerUnity.Instance.InputManager.TouchCount == 0)
+			{
+				m_scenarioFilter.PositionHasChanged = false;
+				ShowGame(true);
+			}
+			
+			if(!m_loading)
+			{
+				if(m_gameList.Length > 0)
+				{
+					int fullListHasMoved = 0;
+					int smallListHasMoved = 0;
+					
+					// Verification du scroll
+					if (m_smallPanelScrollList != null && m_smallPanelScrollList.isVisible())
+					{
+						smallListHasMoved = m_smallPanelScrollList.Update();
+					}
+
+					if (m_bigPanelScrollList != null && m_bigPanelScrollList.isVisible())
+					{
+						fullListHasMoved = m_bigPanelScrollList.Update(HasFirstElement(), HasLastElement());
+					}
+					
+					if (smallListHasMoved > 0 || fullListHasMoved > 0)
+					{
+						// Scroll vers le bas, il faut charger la suite si c'est possible
+						m_page++;
+						ShowGame(false);
+					}
+					if (smallListHasMoved < 0 || fullListHasMoved < 0)
+					{
+						--m_page;
+						if (m_page >= 0)
+						{
+							// Scroll vers le haut, il faut charger la page precedente
+							m_setToTheBotton = true;
+							ShowGame(false);
+						}
+						else 
+						{
+							m_page = 0;
+						}
+					}
+				}
+
+				// Vérification si un scroll a été lancé
+				if (m_smallPanelScrollList.LaunchSwitch)
+				{
+					m_smallPanelScrollList.LaunchSwitch = !m_smallPanelScrollList.LaunchSwitch;
+					m_nextMovieClip.SwitchState();
+					m_prevMovieClip.SwitchState();
+				}
+
+				// Screen update on evry visible panel
+				if (HasLastElement())
+				{
+					m_nextMovieClip.Update();
+				}
+				if (HasFirstElement())
+				{
+					m_prevMovieClip.Update();
+				}   
+			}
+		}
 	}
+	#endregion
 }
