@@ -300,14 +300,14 @@ public static class Program
     private static string FindResources()
     {
         DirectoryInfo directory = new DirectoryInfo(AppContext.BaseDirectory);
-        while (directory != null && !Directory.Exists(Path.Combine(directory.FullName, "001_DigitalOpus", "Resources")))
+        while (directory != null && !Directory.Exists(Path.Combine(directory.FullName, "DigitalOpus", "Resources")))
         {
             directory = directory.Parent;
         }
         if (directory == null)
         {
-            throw new DirectoryNotFoundException("001_DigitalOpus/Resources not found above " + AppContext.BaseDirectory);
+            throw new DirectoryNotFoundException("DigitalOpus/Resources not found above " + AppContext.BaseDirectory);
         }
-        return Path.Combine(directory.FullName, "001_DigitalOpus", "Resources");
+        return Path.Combine(directory.FullName, "DigitalOpus", "Resources");
     }
 }

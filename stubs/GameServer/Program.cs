@@ -1,7 +1,7 @@
 // Stand-in for the game's server, written for this project.
 // The console program: dotnet run --project stubs/GameServer -- [--port N] [--resources FOLDER]
 // Listens on 127.0.0.1 only (port 5055 by default, the client's), reads the shipped parameter
-// sheets and maps from FOLDER (by default the repository's 001_DigitalOpus/Resources, found by
+// sheets and maps from FOLDER (by default the repository's DigitalOpus/Resources, found by
 // walking up from the program), and runs until Ctrl+C.
 
 using System;
@@ -48,13 +48,13 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The first folder up from the program that holds 001_DigitalOpus/Resources.
+        /// The first folder up from the program that holds DigitalOpus/Resources.
         /// </summary>
         public static string FindResources()
         {
             for (DirectoryInfo directory = new DirectoryInfo(AppContext.BaseDirectory); directory != null; directory = directory.Parent)
             {
-                string resources = Path.Combine(directory.FullName, "001_DigitalOpus", "Resources");
+                string resources = Path.Combine(directory.FullName, "DigitalOpus", "Resources");
                 if (Directory.Exists(resources))
                     return resources;
             }

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine, written for this project: Engine, the host-side API. It is not a
 // Unity member; the start program plays Unity's role through it:
 //
-//   Engine.ResourcesRoot = ".../001_DigitalOpus/Resources";   // text assets for Resources.Load
+//   Engine.ResourcesRoot = ".../DigitalOpus/Resources";   // text assets for Resources.Load
 //   Engine.DataFolder = "...";            // persistentDataPath and PlayerPrefs (default ~/.wargame)
 //   Engine.RegisterScene("Portal", () => { ...new GameObject(...), AddComponent, set fields... });
 //   Engine.RegisterPrefab("Prefabs/PhotonClient", () => { var go = new GameObject(...); ...; return go; });

@@ -24,7 +24,7 @@ namespace GameRules.Tests
             {
                 directory = directory.Parent;
             }
-            return Path.Combine(directory.FullName, "001_DigitalOpus", "Resources");
+            return Path.Combine(directory.FullName, "DigitalOpus", "Resources");
         }
 
         public static WBParametersData Parameters()
