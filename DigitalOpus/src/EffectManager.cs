@@ -205,7 +205,7 @@ public class EffectManager : MonoBehaviour {
     {
 		// The loop sound waits for the full length of the acceleration clip, so the two sounds do
 		// not overlap on m_audioMove.
-		if(m_accelerationAudio) { // fix MAT-1675
+		if(m_accelerationAudio) {
 			yield return new WaitForSeconds(m_accelerationAudio.length);
 		}
         // The state is checked again after the wait, because the unit may have stopped or changed
@@ -409,7 +409,7 @@ public class EffectManager : MonoBehaviour {
 
 	public void PlaySound(AudioSource audioSource, string soundFile, float volumeRatio = 1.0f, float fadeInTime = 0.1f) {
 		if(soundFile == null) {
-			return; // FIX for MAT-1744
+			return;
 		}
         AudioClip audio = Resources.Load(m_directory + "/Sound/Effect/" + soundFile) as AudioClip;
         if (audio != null)

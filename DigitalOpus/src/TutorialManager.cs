@@ -155,7 +155,6 @@ public class TutorialManager : MonoBehaviour
         {
             WBProfileManager.Instance.CurrentProfile.TutorialsDone.Add(m_excelId);
 
-            //Analytic#DB#13.2
             Dictionary<string, string> option = new Dictionary<string, string>() 
             { 
                 { "Tutorial Id", m_excelId } 
@@ -184,7 +183,6 @@ public class TutorialManager : MonoBehaviour
             {
                 WBProfileManager.Instance.CurrentProfile.TutorialsDone.Add(excelId);
 
-                //Analytic#DB#13.2
                 Dictionary<string, string> option = new Dictionary<string, string>() 
                 { 
                     { "Tutorial Id", excelId } 

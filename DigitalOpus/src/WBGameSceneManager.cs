@@ -291,7 +291,6 @@ public class WBGameSceneManager : MonoBehaviour
 
         m_flagContainer.Initialize();
 
-        //Analytic#DB#32
         WBFlurryManager.Instance.LogEvent("Scenario Duration", true);
         WBFlurryManager.Instance.LogEvent(WBFlurryManager.AddIngameEventDetail("Scenario Start Level "), false);
 
