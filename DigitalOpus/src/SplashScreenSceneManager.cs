@@ -28,7 +28,7 @@ public class SplashScreenSceneManager : MonoBehaviour
   private void Update()
   {
     SplashScreen splashScreen1 = GUIManager.Instance.GetPage(UniSWFPageId.SplashScreen) as SplashScreen;
-    if ((Object) splashScreen1 == (Object) null)
+    if (splashScreen1 == null)
       return;
     if (this.m_currentState == SplashScreenSceneManager.SplashScreenState.TorletixLogoDisplayed)
     {

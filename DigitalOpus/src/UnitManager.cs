@@ -76,12 +76,12 @@ public class UnitManager : MonoBehaviour
   {
     if (currentSelectedStack.GetComponent<UnitStack>().LogicStack.SelectedUnits.Count == 0)
     {
-      Debug.Log((object) "null, no selected units");
-      return (UnitStack) null;
+      Debug.Log("null, no selected units");
+      return null;
     }
     // The move action targets the last hex of the path; an empty path throws here.
     MoveAction action = new MoveAction(selectedPathHex[selectedPathHex.Count - 1].m_gridCoordinates, actorsList, option);
-    WBGameSceneManager.GetSceneManager().m_scenarioManager.AddMultiAction((WBAction) action);
+    WBGameSceneManager.GetSceneManager().m_scenarioManager.AddMultiAction(action);
     return this.MoveLogicUnits(action, currentSelectedStack, selectedPathHex, selectedDisplayPath, actorsList, option);
   }
 
@@ -89,19 +89,19 @@ public class UnitManager : MonoBehaviour
   {
     if (currentSelectedStack.GetComponent<UnitStack>().LogicStack.SelectedUnits.Count == 0)
     {
-      Debug.Log((object) "null, no selected units");
-      return (UnitStack) null;
+      Debug.Log("null, no selected units");
+      return null;
     }
     ScenarioLogic scenarioLogic = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic();
     UnitStack component1 = currentSelectedStack.GetComponent<UnitStack>();
     UnitStack unitStack = component1;
     // Only a move with option 1 is remembered as the pursuit move; any other value clears the
     // previous one.
-    this.m_lastPursuitActionMove = pursuit == 1 ? actionMove : (MoveAction) null;
+    this.m_lastPursuitActionMove = pursuit == 1 ? actionMove : null;
     if (!actionMove.ExecuteAction(scenarioLogic))
     {
-      Debug.Log((object) "null, move action no success");
-      return (UnitStack) null;
+      Debug.Log("null, move action no success");
+      return null;
     }
     List<StackMoveAction> moveActionList = actionMove.MoveActionList;
     // The action is assumed to report at least two stack orders, for the source stack and then the
@@ -109,15 +109,9 @@ public class UnitManager : MonoBehaviour
     StackMoveAction firstStackOrder = moveActionList[0];
     StackMoveAction secondStackOrder = moveActionList[1];
     // This text is built but never logged or returned.
-    string str = string.Concat(new object[4]
-    {
-      (object) "Order : ",
-      (object) firstStackOrder,
-      (object) " ",
-      (object) secondStackOrder
-    }) + " // Actors list : ";
-    foreach (string str2 in actorsList)
-      str = str + str2 + " ";
+    string orders = "Order : " + firstStackOrder + " " + secondStackOrder + " // Actors list : ";
+    foreach (string actor in actorsList)
+      orders = orders + actor + " ";
     // A full stack merging into an occupied hex only flags fusion; its object keeps being used as
     // the destination.
     if (firstStackOrder == StackMoveAction.NewStackOccupied && secondStackOrder == StackMoveAction.FusionStack)
@@ -151,7 +145,7 @@ public class UnitManager : MonoBehaviour
       {
         // Splitting into an occupied hex builds a moving logic stack from the selected units; it
         // has no hexagon and is fused into the destination stack on arrival.
-        StackLogic stackLogic1 = new StackLogic(component1.LogicStack.ScenarioLogic, (HexagonLogic) null);
+        StackLogic stackLogic1 = new StackLogic(component1.LogicStack.ScenarioLogic, null);
         stackLogic1.AddUnits(component1.LogicStack.SelectedUnits);
         UnitStack oldUnitStack = this.AddNewStackWithVisual(stackLogic1, selectedPathHex[0].m_gridCoordinates, component1);
         unitStack.LogicStack.ResetSelectedUnits();
@@ -168,19 +162,19 @@ public class UnitManager : MonoBehaviour
   public UnitStack PlayerReinforceLogicUnits(MapCoordinate coord, List<string> actorsList)
   {
     ReinforcementAction action = new ReinforcementAction(coord, actorsList);
-    WBGameSceneManager.GetSceneManager().m_scenarioManager.AddMultiAction((WBAction) action);
+    WBGameSceneManager.GetSceneManager().m_scenarioManager.AddMultiAction(action);
     return this.ReinforceLogicUnits(action);
   }
 
   public UnitStack ReinforceLogicUnits(ReinforcementAction actionReinforce)
   {
     ScenarioLogic scenarioLogic = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic();
-    bool flag = actionReinforce.ExecuteAction(scenarioLogic);
-    UnitStack unitStack = (UnitStack) null;
-    if (!flag)
+    bool success = actionReinforce.ExecuteAction(scenarioLogic);
+    UnitStack unitStack = null;
+    if (!success)
     {
-      Debug.Log((object) "null, move action no success");
-      return (UnitStack) null;
+      Debug.Log("null, move action no success");
+      return null;
     }
     // The first actor id finds the logic stack the reinforcements ended up in, so ActorsList must
     // not be empty.
@@ -205,14 +199,14 @@ public class UnitManager : MonoBehaviour
 
   public UnitStack AddNewStack(StackLogic stackLogic)
   {
-    UnitStack unitStack = (UnitStack) null;
+    UnitStack unitStack = null;
     // Returns null if the logic stack already has a visual, so callers must check before using the
     // result.
     if (!this.m_unitStacks.ContainsKey(stackLogic))
     {
-      GameObject gameObject = Object.Instantiate((Object) this.UnitStackPrefab) as GameObject;
+      GameObject gameObject = Object.Instantiate(this.UnitStackPrefab) as GameObject;
       unitStack = gameObject.GetComponent<UnitStack>();
-      unitStack.Initialize(stackLogic, (MapCoordinate) null, (GameObject) null);
+      unitStack.Initialize(stackLogic, null, null);
       gameObject.transform.parent = this.m_unitStackRoot.transform;
       this.m_unitStacks.Add(unitStack.LogicStack, gameObject);
     }
@@ -221,24 +215,24 @@ public class UnitManager : MonoBehaviour
 
   public UnitStack AddNewStackWithVisual(StackLogic stackLogic, MapCoordinate unitPos, UnitStack oldUnitStack)
   {
-    UnitStack unitStack = (UnitStack) null;
+    UnitStack unitStack = null;
     // A null stackLogic passes this check but then throws at GetStackTopUnitId further down.
     if (stackLogic == null || !this.m_unitStacks.ContainsKey(stackLogic))
     {
-      GameObject gameObject = Object.Instantiate((Object) this.UnitStackPrefab) as GameObject;
+      GameObject gameObject = Object.Instantiate(this.UnitStackPrefab) as GameObject;
       unitStack = gameObject.GetComponent<UnitStack>();
       // The old mesh is reused only when it shows a known unit whose id matches the new stack's
       // top unit; otherwise a fresh visual is built.
       if (oldUnitStack.m_graphicStack.GetComponent<StackGraphic>().IsUnknownUnitMesh() || stackLogic.GetStackTopUnitId().ExcelId != oldUnitStack.m_graphicStack.GetComponent<StackGraphic>().CurrentUnitId)
       {
-        unitStack.Initialize(stackLogic, unitPos, (GameObject) null);
+        unitStack.Initialize(stackLogic, unitPos, null);
       }
       else
       {
         unitStack.Initialize(stackLogic, unitPos, oldUnitStack.m_graphicStack.GetComponent<StackGraphic>().m_visualStack);
         // The old stack gives up its visual stack and unit id so the two stacks never share one
         // mesh. Its sounds are then rebuilt for the given logic stack.
-        oldUnitStack.m_graphicStack.GetComponent<StackGraphic>().m_visualStack = (GameObject) null;
+        oldUnitStack.m_graphicStack.GetComponent<StackGraphic>().m_visualStack = null;
         oldUnitStack.m_graphicStack.GetComponent<StackGraphic>().CurrentUnitId = null;
         oldUnitStack.m_graphicStack.GetComponent<StackGraphic>().InitializeSoundStack(stackLogic);
         oldUnitStack.transform.parent = this.m_unitStackRoot.transform;
@@ -312,38 +306,38 @@ public class UnitManager : MonoBehaviour
 
   public StackLogic GetAssociatedLogicStack(string unitExcelId)
   {
-    foreach (StackLogic index in this.m_unitStacks.Keys)
+    foreach (StackLogic stackLogic in this.m_unitStacks.Keys)
     {
-      foreach (UnitData unit in index.Units)
+      foreach (UnitData unit in stackLogic.Units)
       {
         // The match is a substring match, so a short id can also match longer ids that contain it.
         if (unit.ExcelId.Contains(unitExcelId))
-          return index;
+          return stackLogic;
       }
     }
-    return (StackLogic) null;
+    return null;
   }
 
   public List<StackLogic> GetAssociatedLogicStacks(List<string> unitExcelIds)
   {
     List<StackLogic> stackLogicList = new List<StackLogic>();
-    foreach (string str in unitExcelIds)
+    foreach (string unitExcelId in unitExcelIds)
     {
-      bool flag = false;
+      bool found = false;
       // For each id only the first stack not already listed is added, so each id adds at most one
       // stack.
-      foreach (StackLogic index in this.m_unitStacks.Keys)
+      foreach (StackLogic stackLogic in this.m_unitStacks.Keys)
       {
-        foreach (UnitData unit in index.Units)
+        foreach (UnitData unit in stackLogic.Units)
         {
-          if (unit.ExcelId.Contains(str) && !stackLogicList.Contains(index))
+          if (unit.ExcelId.Contains(unitExcelId) && !stackLogicList.Contains(stackLogic))
           {
-            stackLogicList.Add(index);
-            flag = true;
+            stackLogicList.Add(stackLogic);
+            found = true;
             break;
           }
         }
-        if (flag)
+        if (found)
           break;
       }
     }
@@ -353,21 +347,21 @@ public class UnitManager : MonoBehaviour
   public List<UnitData> GetAssociatedUnitData(List<string> unitExcelIds)
   {
     List<UnitData> unitDataList = new List<UnitData>();
-    foreach (string str in unitExcelIds)
+    foreach (string unitExcelId in unitExcelIds)
     {
-      bool flag = false;
-      foreach (StackLogic index in this.m_unitStacks.Keys)
+      bool found = false;
+      foreach (StackLogic stackLogic in this.m_unitStacks.Keys)
       {
-        foreach (UnitData unit in index.Units)
+        foreach (UnitData unit in stackLogic.Units)
         {
-          if (unit.ExcelId.Contains(str) && !unitDataList.Contains(unit))
+          if (unit.ExcelId.Contains(unitExcelId) && !unitDataList.Contains(unit))
           {
             unitDataList.Add(unit);
-            flag = true;
+            found = true;
             break;
           }
         }
-        if (flag)
+        if (found)
           break;
       }
     }
@@ -376,10 +370,10 @@ public class UnitManager : MonoBehaviour
 
   public List<StackLogic> AttackLogicUnits(GameObject currentSelectedStack, List<StackLogic> possibleAttackingStacks, List<AirUnitLogic> airSupports, HexagonLogic targetHexagon)
   {
-    Debug.Log((object) "Enter AttackLogicUnits");
+    Debug.Log("Enter AttackLogicUnits");
     ScenarioLogic scenarioLogic = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic();
     List<string> actorsList = new List<string>();
-    if ((Object) currentSelectedStack != (Object) null)
+    if (currentSelectedStack != null)
     {
       foreach (UnitData unitData in currentSelectedStack.GetComponent<UnitStack>().LogicStack.SelectedUnits)
         actorsList.Add(unitData.ExcelId);
@@ -394,53 +388,53 @@ public class UnitManager : MonoBehaviour
       if (airSupport.Selected)
         actorsList.Add(airSupport.AirUnitData.ExcelId);
     }
-    bool flag = false;
-    if ((Object) currentSelectedStack != (Object) null)
+    bool success = false;
+    if (currentSelectedStack != null)
     {
       // With a selected ground stack this is an attack; without one, only the air units can act,
       // so it becomes a bombing.
       AttackAction action = new AttackAction(targetHexagon.m_gridCoordinates, actorsList);
-      WBGameSceneManager.GetSceneManager().m_scenarioManager.AddMultiAction((WBAction) action);
-      flag = action.ExecuteAction(scenarioLogic);
+      WBGameSceneManager.GetSceneManager().m_scenarioManager.AddMultiAction(action);
+      success = action.ExecuteAction(scenarioLogic);
     }
     else
     {
       BombingAction action = new BombingAction(targetHexagon.m_gridCoordinates, actorsList);
-      WBGameSceneManager.GetSceneManager().m_scenarioManager.AddMultiAction((WBAction) action);
-      flag = action.ExecuteAction(scenarioLogic);
+      WBGameSceneManager.GetSceneManager().m_scenarioManager.AddMultiAction(action);
+      success = action.ExecuteAction(scenarioLogic);
     }
     // On success this returns the scenario's list of changed stacks itself, not a copy.
-    return !flag ? (List<StackLogic>) null : scenarioLogic.StacksToUpdate;
+    return !success ? null : scenarioLogic.StacksToUpdate;
   }
 
   public List<StackLogic> AmbushLogicUnits(GameObject currentTargetStack, GameObject currentSelectedStack, List<StackLogic> possibleAttackingStacks)
   {
-    Debug.Log((object) "Enter AmbushLogicUnits");
+    Debug.Log("Enter AmbushLogicUnits");
     List<string> actorsList = new List<string>();
-    if ((Object) currentTargetStack != (Object) null)
+    if (currentTargetStack != null)
     {
       foreach (UnitData unitData in currentTargetStack.GetComponent<UnitStack>().LogicStack.SelectedUnits)
         actorsList.Add(unitData.ExcelId);
     }
-    // The flag is never changed, so both null-return branches are dead and this always returns an
+    // success is never changed, so both null-return branches are dead and this always returns an
     // empty list.
-    bool flag = true;
-    if ((Object) currentSelectedStack != (Object) null && (Object) currentTargetStack != (Object) null)
+    bool success = true;
+    if (currentSelectedStack != null && currentTargetStack != null)
     {
       // Reads currentTargetStack only when it is set, as the actor list above does.
       AttackAction action = new AttackAction(currentTargetStack.GetComponent<UnitStack>().LogicStack.GetCoordinates(), actorsList);
-      WBGameSceneManager.GetSceneManager().m_scenarioManager.AddMultiAction((WBAction) action);
+      WBGameSceneManager.GetSceneManager().m_scenarioManager.AddMultiAction(action);
     }
-    if (!flag)
-      return (List<StackLogic>) null;
+    if (!success)
+      return null;
     using (List<StackLogic>.Enumerator enumerator = possibleAttackingStacks.GetEnumerator())
     {
       while (enumerator.MoveNext())
       {
         AttackAction action = new AttackAction(enumerator.Current.GetCoordinates(), actorsList);
-        WBGameSceneManager.GetSceneManager().m_scenarioManager.AddMultiAction((WBAction) action);
-        if (!flag)
-          return (List<StackLogic>) null;
+        WBGameSceneManager.GetSceneManager().m_scenarioManager.AddMultiAction(action);
+        if (!success)
+          return null;
       }
     }
     return new List<StackLogic>();
@@ -547,25 +541,25 @@ public class UnitManager : MonoBehaviour
 
   public string GetCombatSoundName(int myType, int attackerType, UnitManager.CombatFeedback combatFeedback)
   {
-    string str = string.Empty;
+    string soundName = string.Empty;
     switch (combatFeedback)
     {
       case UnitManager.CombatFeedback.Hit:
-        str = myType != 1 ? "Hit_Miss_Destroy/WAV/Heavy_Hit" : "Hit_Miss_Destroy/WAV/Infantry_Hit";
+        soundName = myType != 1 ? "Hit_Miss_Destroy/WAV/Heavy_Hit" : "Hit_Miss_Destroy/WAV/Infantry_Hit";
         break;
       case UnitManager.CombatFeedback.Miss:
-        str = attackerType != 1 ? "Hit_Miss_Destroy/WAV/Infantry_Miss_Heavy" : "Hit_Miss_Destroy/WAV/Infantry_Miss";
+        soundName = attackerType != 1 ? "Hit_Miss_Destroy/WAV/Infantry_Miss_Heavy" : "Hit_Miss_Destroy/WAV/Infantry_Miss";
         break;
       case UnitManager.CombatFeedback.Destroy:
         // For Destroy, type 1 depends on the attacker's type (1 or other), type 2 uses the heavy
         // sound, and any other type uses the support sound.
-        str = myType != 1 ? (myType != 2 ? "Hit_Miss_Destroy/WAV/Support_Destroy" : "Hit_Miss_Destroy/WAV/Heavy_Destroy") : (attackerType != 1 ? "Hit_Miss_Destroy/WAV/Infantry_Destroy_Heavy" : "Hit_Miss_Destroy/WAV/Infantry_Destroy");
+        soundName = myType != 1 ? (myType != 2 ? "Hit_Miss_Destroy/WAV/Support_Destroy" : "Hit_Miss_Destroy/WAV/Heavy_Destroy") : (attackerType != 1 ? "Hit_Miss_Destroy/WAV/Infantry_Destroy_Heavy" : "Hit_Miss_Destroy/WAV/Infantry_Destroy");
         break;
       default:
-        Debug.LogWarning((object) "Could not find sound for this combat case");
+        Debug.LogWarning("Could not find sound for this combat case");
         break;
     }
-    return str;
+    return soundName;
   }
 
   public string GetCombatAnimName(int myType, int attackerType, UnitManager.CombatFeedback combatFeedback, EffectManager effectManager)
@@ -581,7 +575,7 @@ public class UnitManager : MonoBehaviour
         break;
       case UnitManager.CombatFeedback.Destroy:
         baseAnimName = "Death";
-        if ((Object) effectManager != (Object) null)
+        if (effectManager != null)
         {
           // Death animations pick a random numbered variant, such as Death_01.
           baseAnimName = this.GetAnimVariety(effectManager, baseAnimName, "00");
@@ -589,7 +583,7 @@ public class UnitManager : MonoBehaviour
         }
         break;
       default:
-        Debug.LogWarning((object) "Could not find anim for this combat case");
+        Debug.LogWarning("Could not find anim for this combat case");
         break;
     }
     return baseAnimName;
@@ -597,17 +591,17 @@ public class UnitManager : MonoBehaviour
 
   public string GetAnimVariety(EffectManager effectManager, string baseAnimName, string format, string orientation = "")
   {
-    if ((Object) effectManager.m_animation == (Object) null)
-      return (string) null;
+    if (effectManager.m_animation == null)
+      return null;
     int firstIndex = 1;
     int index = firstIndex;
     string separator = "_";
     string name = baseAnimName + separator + index.ToString(format) + orientation;
     AnimationClip clip = effectManager.m_animation.GetClip(name);
     // With no _01 clip the plain base name is used, plus the orientation.
-    if ((Object) clip == (Object) null)
+    if (clip == null)
       return baseAnimName + orientation;
-    while ((Object) clip != (Object) null)
+    while (clip != null)
     {
       ++index;
       name = baseAnimName + separator + index.ToString(format) + orientation;
@@ -640,33 +634,33 @@ public class UnitManager : MonoBehaviour
     if (this.m_airUnits == null)
       this.m_airUnits = new Dictionary<AirUnitLogic, GameObject>();
     this.m_airUnits.Clear();
-    if ((Object) this.m_airUnitRoot == (Object) null)
+    if (this.m_airUnitRoot == null)
     {
       this.m_airUnitRoot = new GameObject();
       this.m_airUnitRoot.name = "AirUnitRoot";
     }
     foreach (AirUnitLogic airUnit in airUnits)
     {
-      UnitStack unitStack = (UnitStack) null;
-      GameObject gameObject = Object.Instantiate((Object) this.UnitStackPrefab) as GameObject;
+      UnitStack unitStack = null;
+      GameObject gameObject = Object.Instantiate(this.UnitStackPrefab) as GameObject;
       unitStack = gameObject.GetComponent<UnitStack>();
       unitStack.InitializeAirUnit(airUnit);
       gameObject.transform.parent = this.m_airUnitRoot.transform;
       this.m_airUnits.Add(unitStack.AirUnitLogic, gameObject);
-      Debug.Log((object) ("AddNewStack : " + (object) gameObject.name));
+      Debug.Log("AddNewStack : " + gameObject.name);
     }
   }
 
   public void HideFlagRetreat()
   {
-    if (!((Object) this.m_flatRetreat != (Object) null))
+    if (this.m_flatRetreat == null)
       return;
     this.m_flatRetreat.SetActive(false);
   }
 
   public void DisplayFlagRetreat(Vector3 position)
   {
-    if (!((Object) this.m_flatRetreat != (Object) null))
+    if (this.m_flatRetreat == null)
       return;
     this.m_flatRetreat.transform.position = position;
     IngameCameraController cameraController = WBGameSceneManager.GetSceneManager().m_cameraController;
