@@ -115,11 +115,8 @@ public class AmbientSound : MonoBehaviour
             randomMusicNumber = Random.Range(0, m_musicFileName.Count);
         }
         // With one track, the only index is played again even though it repeats the last one.
-        if (randomMusicNumber != m_lastMusicIndex || m_musicFileName.Count == 1)
-        {
-            clip = Resources.Load(m_battleDirectory + "/Sound/Ambient/" + m_musicFileName[randomMusicNumber]) as AudioClip;
-            m_lastMusicIndex = randomMusicNumber;
-        }
+        clip = Resources.Load(m_battleDirectory + "/Sound/Ambient/" + m_musicFileName[randomMusicNumber]) as AudioClip;
+        m_lastMusicIndex = randomMusicNumber;
 
         return clip;
     }
