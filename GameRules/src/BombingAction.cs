@@ -26,7 +26,7 @@ namespace GameRules
 
         public override bool ExecuteAction(ScenarioLogic scenarioLogic)
         {
-            if (scenarioLogic.LogicMap.GetHexagonByGridCoord(TargetCoordinates).StackLogic == null)
+            if (!IsRealizable(scenarioLogic))
                 return false;
 
             List<HexagonLogic> tmpZOC = new List<HexagonLogic>();
