@@ -458,7 +458,7 @@ public class PortalMulti_JoinGamePanel : GuiUniSWF
 		Loading = true;
 
 		// Affichage des parties
-		WBClientListener.Instance.ShowGames(0, ScenarioConstants.BattleModes.Invalid, m_page * m_nbGamesRequest, m_nbGamesRequest, true);
+		WBClientListener.Instance.ShowGames(0, ScenarioConstants.BattleModes.Invalid, 0, m_nbGamesRequest, true);
 
 		if (m_nextMovieClip != null)
 		{

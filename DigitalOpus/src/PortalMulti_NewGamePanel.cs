@@ -383,7 +383,7 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
         ScenarioScrollListText scenarioScrollListText = null;
         int numeroLigne = 0;
         // Filled from the current mode and battle. An empty result leaves the list empty, and
-        // ScenarioSwitch then reads a row that does not exist.
+        // ScenarioSwitch is then not called, since it reads the selected row.
         List<string> listScenarios = PortalHelper.Instance.getMultiplayerScenarioList(SelectedMode(), SelectedBattle());
 
         for (int cptScenario = 0; cptScenario < listScenarios.Count; cptScenario++)
@@ -441,7 +441,10 @@ public class PortalMulti_NewGamePanel : GuiUniSWF
             m_scenarioScrollList.setPosition(numeroLigne);
         }
 
-        ScenarioSwitch();
+        if (listScenarios.Count > 0)
+        {
+            ScenarioSwitch();
+        }
     }
 
     /// <summary>

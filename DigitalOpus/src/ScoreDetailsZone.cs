@@ -35,10 +35,10 @@ public class ScoreDetailsZone : JournalZone
 
 	public void Initialize(UnityEngine.Color color, string battleName)
 	{
-		// Bounds are refreshed and the old rows removed first, so that height measures only the
+		// The old rows are removed and the bounds refreshed first, so that height measures only the
 		// fixed clip and calling this again does not stack rows.
-		this.updateBounds();
 		this.ClearRemovableChilds();
+		this.updateBounds();
 
 		ScenarioLogic scenario = WBGameSceneManager.GetSceneManager().m_scenarioManager.GetScenarioLogic();
 

@@ -48,14 +48,6 @@ namespace GameRules
 
                 UnitData unit = stack.SelectedUnits[0];
                 int baseLifePoints = stack.GetBaseLifePoints(unit);
-                // Life points are capped at the unit's base value; with a base of 10, 8 plus 5
-                // gives 10.
-                unit.CurrentLifePoint += Option1;
-                if (unit.CurrentLifePoint >= baseLifePoints)
-                {
-                    unit.CurrentLifePoint = baseLifePoints;
-                }
-
                 // In automatic mode no points, activation or constraints apply; the other modes
                 // charge replenishment points.
                 if (scenarioLogic.GetReplenishmentModeForFaction(stack.GetStackFaction()) != ScenarioConstants.ReplenishmentMode.Automatic)
@@ -68,9 +60,8 @@ namespace GameRules
                         return false;
                     }
 
-                    // Life points are already raised at this point, so a failure here or at the
-                    // activation check keeps the healed value but returns false without marking
-                    // the unit replenished.
+                    // Life points are raised only once the points are paid, so a failure here or
+                    // at the activation check leaves the unit as it was.
                     if (!scenarioLogic.UseReplenishmentPoint(stack.GetUnitType(unit), stack.GetStackFaction(), Option1))
                     {
                         return false;
@@ -95,6 +86,14 @@ namespace GameRules
                             unit.m_unitImpulsionData.HasMove = true;
                             break;
                     }
+                }
+
+                // Life points are capped at the unit's base value; with a base of 10, 8 plus 5
+                // gives 10.
+                unit.CurrentLifePoint += Option1;
+                if (unit.CurrentLifePoint >= baseLifePoints)
+                {
+                    unit.CurrentLifePoint = baseLifePoints;
                 }
 
                 unit.HasReplenished = true;

@@ -55,12 +55,12 @@ public partial class ScenarioLogic
 
         tmpLineModifier = new CombatModifier();
         tmpLineModifier.m_type = CombatModifierType.SpecialUnit;
-        tmpLineModifier.m_camp = CombatCamp.Attack;
+        tmpLineModifier.m_camp = CombatCamp.Defense;
         tmpLineModifier.m_impact = CombatModifierImpact.Line;
 
         tmpColModifier = new CombatModifier();
         tmpColModifier.m_type = CombatModifierType.SpecialUnit;
-        tmpColModifier.m_camp = CombatCamp.Attack;
+        tmpColModifier.m_camp = CombatCamp.Defense;
         tmpColModifier.m_impact = CombatModifierImpact.Column;
 
         // On defense, every unit in the stack contributes, not only selected ones.

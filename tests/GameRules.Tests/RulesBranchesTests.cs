@@ -100,6 +100,44 @@ namespace GameRules.Tests
         }
 
         [Fact]
+        public void AReplenishmentThatIsNotPaidHealsNothing()
+        {
+            ScenarioLogic logic = Start(out ScenarioData data);
+            PlayUntil(logic, ScenarioConstants.Faction.Red, 1);
+            UnitData panzer = Stack(logic, "GRUNUM012").Units[0];
+            panzer.CurrentLifePoint = 5;
+            logic.ActivationPoints = 0;
+
+            Assert.False(new ReplenishmentAction(new MapCoordinate(2, 0), new List<string> { "WB001GRUNUM012" }, 2).ExecuteAction(logic));
+
+            Assert.Equal(5, panzer.CurrentLifePoint);
+        }
+
+        [Fact]
+        public void ASpecialUnitsBonusHelpsTheSideItStandsWith()
+        {
+            ScenarioLogic logic = Start(out ScenarioData data);
+            StackLogic infantry = Stack(logic, "GRUNUM001");
+            infantry.AddSelectedUnits(infantry.Units);
+            List<StackLogic> attackers = new List<StackLogic> { infantry };
+            logic.ComputePreCombatModifiedForceRatio(attackers, Stack(logic, "GRUNUM012"));
+            int column = logic.GetGlobalRatioModifier().m_columnValue;
+
+            // The defending panzer gets a special unit's bonus of two columns.
+            List<string> panzerRow = Parameter.Instance.Get("WB001GRUNUM012");
+            panzerRow[20] = "C2";
+            try
+            {
+                logic.ComputePreCombatModifiedForceRatio(attackers, Stack(logic, "GRUNUM012"));
+                Assert.Equal(column - 2, logic.GetGlobalRatioModifier().m_columnValue);
+            }
+            finally
+            {
+                panzerRow[20] = "0";
+            }
+        }
+
+        [Fact]
         public void HistoricalWeatherFollowsTheTurnsOfTheBattle()
         {
             ScenarioLogic logic = Start(out ScenarioData data);

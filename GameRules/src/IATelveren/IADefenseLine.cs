@@ -26,8 +26,8 @@ namespace GameRules.IATelveren
         public List<HexagonLogic> LeftWing = null;
 
         /// <summary>
-        /// The father must already be initialized; its hexagon list is copied, but the hexagon
-        /// entries themselves are shared with the father.
+        /// The father must already be initialized; its hexagon list and entries are copied, so
+        /// evaluating the child leaves the father's values as they were.
         /// </summary>
         public IADefenseLine(IADefenseLine FatherLine)
         {
@@ -35,7 +35,7 @@ namespace GameRules.IATelveren
 
             Init(m_fatherLine.m_scenarioLogic);
 
-            DefenseHexagons = new List<IAHexagonNeededValues>(m_fatherLine.DefenseHexagons);
+            DefenseHexagons = m_fatherLine.DefenseHexagons.ConvertAll(av => new IAHexagonNeededValues { Hex = av.Hex, fDefense = av.fDefense });
         }
 
         public IADefenseLine(ScenarioLogic scenarioLogic)
